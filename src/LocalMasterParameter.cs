@@ -1,0 +1,8 @@
+using System;
+
+[Serializable()]
+public class LocalMasterParameter
+{
+	public int t;
+	public ulong v;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable()]
+public class LocalMasterParameterString
+{
+	public int t;
+	public string s;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no behaviour beyond MonoBehaviour.
+/// </summary>
+public class TutorialChipManager : MonoBehaviour {
+}
