@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 
-using MiniJSON;
 
 public class AreaSelect : MonoBehaviour
 {

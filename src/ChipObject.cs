@@ -3,7 +3,6 @@ using UnityEngine.Serialization;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using MiniJSON;
 
 [System.Serializable]
 public class ChipObject : MonoBehaviour

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using AppDefine;
+using static AppDefine;
 
 ///<summary>
 ///チップ演出の基礎クラス

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using AppDefine;
+using static AppDefine;
 
 /// <summary>
 /// Time bomb chip. It shows a countdown effect, then flies an attribute-coloured orb from the chip

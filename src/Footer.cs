@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using GallerexGlobal.Data;
-using MBE;
 
 public class Footer : MonoBehaviour 
 {

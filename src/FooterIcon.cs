@@ -1,6 +1,5 @@
 using UnityEngine;
 using GallerexGlobal.Data;
-using MBE;
 
 public class FooterIcon : MonoBehaviour
 {

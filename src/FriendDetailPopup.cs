@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using CommonEnum;
 
 /// <summary>
 /// Friend detail popup. The button pressed is recorded and acted on in OnClosed, after the close

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ExNGUI;
 
 /// <summary>
 /// Popup showing the helper player and the development points earned. setResult must be called

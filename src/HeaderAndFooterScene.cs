@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GallerexGlobal.Protocol.JSON.Home;
-using GallerexGlobal.Protocol.JSON;
 using GallerexGlobal.Data;
 using GallerexGlobal;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using GallerexGlobal;
 using GallerexGlobal.Data;
-using GallerexGlobal.Protocol.JSON;
 
 public class HeaderEXPGage : MonoBehaviour 
 {

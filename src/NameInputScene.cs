@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using ADVEngine;
-using WsWebAPI;
 using libmwf;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using MiniJSON;
 
 /// <summary>
 /// Start-up download screen. It shows a progress bar, asks about voice files during the tutorial,

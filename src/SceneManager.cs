@@ -1,11 +1,9 @@
 using UnityEngine;
-using Model;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BattleManager;
-using LobiRecSample;
-using QuestResultData;
+using static BattleManager;
+using static QuestResultData;
 
 public class SceneManager : MonoBehaviour
 {

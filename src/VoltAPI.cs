@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;
-using MBE.Connector;
 using System.Collections.Generic;
 using System;
 
