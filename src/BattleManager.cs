@@ -2119,7 +2119,7 @@ public class BattleManager : MonoBehaviour
 		menuWindow.SetParameter( stageRes.questName , stageRes.stageName);
 
 		// Fetches the quest stage parameters that the star window reads.
-		yield return StartCoroutine( GameDataCache.getCacheConnector.getQuestStageData( stageRes.questId ) );
+		yield return StartCoroutine( GameDataCache.getCacheConnector.getQuestStageData( stageRes.questId, false ) );
 
 		yield return StartCoroutine(loadStageModel(stageRes.stageAssetBundle));
 	}

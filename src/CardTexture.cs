@@ -24,6 +24,7 @@ public class CardTexture : MonoBehaviour
 		Failure = 4,
 		Iconskill = 5,
 		Eyeline = 6,
+		Enemy = 7,
 	}
 
 	/// <summary>

@@ -7,6 +7,10 @@ using System;
 /// </summary>
 [Serializable]
 public class MenuCardParam{
+	// Default sort of the deck edit lists, stored as the card select's sort and order values.
+	public enum SortType { BY_CREATE_TIME = (int)CharSelect_Individual.CardSortType.GET }
+	public enum SortOrder { ZA_OR_HIGHER_VALUE_LAST = (int)SummarySortAlgorithm.OrderType.Descending }
+
 	public MenuCardParam()
     {
 		mid = 0;

@@ -121,7 +121,7 @@ public class CompositionMaterialsSelect : SortRunnable
                 // Restricted mode greys every card except those in the base card's LBSubList,
                 // overriding the grey state set above. If that list is empty the loop never runs,
                 // and the state above is kept.
-                for (int j = 0; j < GameDataCache.LBSubList[CompositionData.s_SelectIcon.manageId].Count; j++)
+                for (int j = 0; j < GameDataCache.LBSubList[CompositionData.s_SelectIcon.manageId].Length; j++)
                 {
                     if (charaList[pos].manageId == GameDataCache.LBSubList[CompositionData.s_SelectIcon.manageId][j])
                     {
@@ -213,7 +213,7 @@ public class CompositionMaterialsSelect : SortRunnable
 
             for (int i = 0; i < CompositionData.s_SelectMaterialsList.Count; i++)
             {
-                for (int j = 0; j < GameDataCache.LBSubList[CompositionData.s_SelectIcon.manageId].Count; j++)
+                for (int j = 0; j < GameDataCache.LBSubList[CompositionData.s_SelectIcon.manageId].Length; j++)
                 {
                     if (CompositionData.s_SelectMaterialsList[i].manageId == GameDataCache.LBSubList[CompositionData.s_SelectIcon.manageId][j])
                     {
@@ -338,7 +338,7 @@ public class CompositionMaterialsSelect : SortRunnable
             bool ischgAll = false;
             for (int i = 0; i < CompositionData.s_SelectMaterialsList.Count; i++)
             {
-                for (int j = 0; j < GameDataCache.LBSubList[CompositionData.s_SelectIcon.manageId].Count; j++)
+                for (int j = 0; j < GameDataCache.LBSubList[CompositionData.s_SelectIcon.manageId].Length; j++)
                 {
                     if (CompositionData.s_SelectMaterialsList[i].manageId == GameDataCache.LBSubList[CompositionData.s_SelectIcon.manageId][j])
                     {
@@ -380,7 +380,7 @@ public class CompositionMaterialsSelect : SortRunnable
                 // Any selected LBSubList card unlocks picking any card.
                 for (int i = 0; i < CompositionData.s_SelectMaterialsList.Count; i++)
                 {
-                    for (int j = 0; j < GameDataCache.LBSubList[CompositionData.s_SelectIcon.manageId].Count; j++)
+                    for (int j = 0; j < GameDataCache.LBSubList[CompositionData.s_SelectIcon.manageId].Length; j++)
                     {
                         if (CompositionData.s_SelectMaterialsList[i].manageId == GameDataCache.LBSubList[CompositionData.s_SelectIcon.manageId][j])
                         {

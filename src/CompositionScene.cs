@@ -117,7 +117,7 @@ public class CompositionScene : Scene
         OverlayUIController.FadeIn(0.15f);
         yield return StartCoroutine(OverlayUIController.Instance.waitFade());
         this.GetComponent<MultiTweenerController>().Play(true);
-        yield return StartCoroutine(this.startSimpleTutorial("tutorial_powerup", "powerup"));
+        yield return StartCoroutine(this.startSimpleTutorial("tutorial_powerup", "powerup", 3));
         
         // Buttons are enabled only after the fade, the intro tween and the tutorial have finished.
         Scene.fButtonEnable = true;

@@ -210,7 +210,7 @@ public class DataCacheConnector : MonoBehaviour {
     }
 
     //ランク情報Masterリストを取得
-    public IEnumerator getRankMasterList(uint mRankId, uint rankValue)
+    public IEnumerator getRankMasterList(uint mRankId, uint rankValue = 0)
     {
         //キャッシュを確認
         if (GameDataCache.rankMasterList.ContainsKey(mRankId))

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using libmwf.Connect;
+using GallerexGlobal.Data;
 
  [System.Serializable]
 public class QuestStageData: DataInterface

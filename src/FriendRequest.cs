@@ -56,7 +56,7 @@ public class FriendRequest : MonoBehaviour
 		nameLabel.text = this.request.name;
 		rankLabel.text = this.request.level.ToString ();
 		timeLabel.text = this.request.recieveDate;
-		StartCoroutine(cardTex.Load(this.request.leader));
+		StartCoroutine(cardTex.Load(this.request.leader, CardTexture.CardType.Battle));
 	}
 
 	/// <summary>

@@ -540,7 +540,7 @@ public class GachaShopScene : Scene
         cOverPopup.gameObject.SetActive(false);
         changeGachaPhase(GachaShopScene.GACHA_PHASE.GACHA_SHOP_LIST);
         gachaPay.gameObject.SetActive(true);
-        collider.SetColliderEnabled(enable: false);
+        collider.SetColliderEnabled(enabled: false);
         yield return null;
     }
 
@@ -890,7 +890,7 @@ public class GachaShopScene : Scene
                 case 4:
                     gachaPay.gameObject.SetActive(value: true);
                     gachaBeginner.gameObject.SetActive(value: false);
-                    gachaPay.Initialize(check: false);
+                    gachaPay.Initialize(hiddenTicket: false);
                     sortlist.Add(gachaPay);
                     break;
                 case 3:
@@ -1444,7 +1444,7 @@ public class GachaShopScene : Scene
         isFadeIn = true;
         OverlayUIController.FadeOut(0.25f, 0f, 0f, 0f, 1f, true);
         yield return StartCoroutine(SingletonMonoBehaviour<OverlayUIController>.Instance.waitFade());
-        SceneManager.Instance.SetNextSceneOnCache("CharacterGetProduction", useEffect: false);
+        SceneManager.Instance.SetNextSceneOnCache("CharacterGetProduction", isReset: false);
     }
 
     private IEnumerator changeGachaNew()
@@ -1464,7 +1464,7 @@ public class GachaShopScene : Scene
         isFadeIn = true;
         OverlayUIController.FadeOut(0.25f, 0f, 0f, 0f, 1f, true);
         yield return StartCoroutine(SingletonMonoBehaviour<OverlayUIController>.Instance.waitFade());
-        SceneManager.Instance.SetNextSceneOnCache("CharacterGet", useEffect: false);
+        SceneManager.Instance.SetNextSceneOnCache("CharacterGet", isReset: false);
     }
 
     /// <summary>
@@ -1589,7 +1589,7 @@ public class GachaShopScene : Scene
                         setTitle(1);
                         isFadeIn = true;
                     }
-                    SceneManager.Instance.SetNextSceneOnCache("GachaPayNormal", useEffect: false);
+                    SceneManager.Instance.SetNextSceneOnCache("GachaPayNormal", isReset: false);
                     iconAtlasLoader.ClearAtlas();
                     // Categories 1, 4 and 5 mark the draw as rare for the next scene; all others
                     // do not.
@@ -1683,7 +1683,7 @@ public class GachaShopScene : Scene
             gachaInfo.gameObject.SetActive(value: true);
             gachaInfo.createInfo(currentShopInfo);
             gachaListView.SetActive(value: false);
-            collider.SetColliderEnabled(enable: false);
+            collider.SetColliderEnabled(enabled: false);
             tween.Reset();
             tween.Play(playing: true);
             yield return StartCoroutine(tween.WaitTween());
@@ -1693,7 +1693,7 @@ public class GachaShopScene : Scene
     public void pushGachaInfoNo()
     {
         hotInfoConfirm.Close();
-        collider.SetColliderEnabled(enable: false);
+        collider.SetColliderEnabled(enabled: false);
     }
 
     private IEnumerator waitColliderEnable(bool isEnable, float wait)

@@ -217,6 +217,9 @@ public class GameDataCache
 		pointEventRankingStatus = 0;
 	}
 
+	// Server status bits that a screen clears once it has acted on them (bit 30 is set on login).
+	public static class SERVER_ACTION_TYPE { public const ulong LOGIN_BONUS_ACTION = 1ul << 30; }
+
 	public static void unsetServerStatus(ulong unsetFlag)
 	{
 		MBEDebug.LogWarning("■unsetServerStatus" + unsetFlag);

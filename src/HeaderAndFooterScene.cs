@@ -111,6 +111,11 @@ public class HeaderAndFooterScene : Scene
 		this.navigateBar.SetScrollMessage(messages, true);
 	}
 
+	public void setNavigateMessage(string message)
+	{
+		setNavigateMessage(new string[] { message });
+	}
+
 	/// <summary>
 	/// ヘッダーの「石」の処理を更新する
 	/// </summary>
@@ -213,6 +218,9 @@ public class HeaderAndFooterScene : Scene
 
 	
 	//--------------------------統合GUIシーン---------------------------
+	// Footer icon situation types (FooterIconData.IconData.type); DEFAULT is the plain icon.
+	public static class HFButtonSituation { public const int DEFAULT = 1; public const int SITUATION4 = 4; }
+
 	// 状況によるボタンの画像の切り替え
 	public void setFooterButtonChangeSituation(string name, int type = 1)
 	{

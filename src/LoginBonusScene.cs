@@ -183,7 +183,7 @@ public class LoginBonusScene : Scene
 
 		if (GameDataCache.TutorialProgress < (int)TutorialEventManager.EVENT_ID.LOGIN_BONUS) {
 			// プログレスが12未満なら
-			StartCoroutine (VoltAPI.getInstance.tutorialProgressReport ((int)TutorialEventManager.EVENT_ID.LOGIN_BONUS));
+			StartCoroutine (VoltAPI.getInstance.tutorialProgressReport ((int)TutorialEventManager.EVENT_ID.LOGIN_BONUS, 1));
 		}
 
 		if (OverlayUIController.IsLoadingView) {

@@ -328,7 +328,7 @@ public class SceneManager : MonoBehaviour
 		isAdditiveClear = true;
 	}
 
-	public void SetNextSceneOnCache(string sceneName,bool isReset)
+	public void SetNextSceneOnCache(string sceneName,bool isReset = false)
 	{
 		nextSceneName = sceneName;
 		this.isReset = isReset;

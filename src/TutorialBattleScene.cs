@@ -12,7 +12,7 @@ public class TutorialBattleScene : Scene {
 	/// Must be set before the scene initializes; Initialize reads it once to choose the runnable
 	/// component.
 	/// </summary>
-	public static TutorialDefine.RUNNABLE_TYPE s_RunnableType = TutorialDefine.RUNNABLE_TYPE.TUTORIAL_BATTLE_01;
+	public static TutorialDefine.RUNNABLE_TYPE s_RunnableType = TutorialDefine.RUNNABLE_TYPE.FIRST_BATTLE;
 
 	// Runnableは軽いので、アタッチして実行させる。
 	private TutorialBattleRunnable tutorialRunnable;

@@ -532,10 +532,10 @@ public class VoltAPI : MonoBehaviour
 					}
 					//END
                     if(res.cardstory != null && res.cardstory.Count > 0) {
-                        GameDataCache.cardStoryList = (List<CardStory>)res.cardstory;
+                        GameDataCache.cardStoryList = (Dictionary<string, Dictionary<string, CardStoryData>>)res.cardstory;
                     }
                     if(res.mainstory != null && res.mainstory.Count > 0) {
-                        GameDataCache.mainStoryList = (List<MainStory>)res.mainstory;
+                        GameDataCache.mainStoryList = (List<MainStoryData>)res.mainstory;
                     }
                     if(res.appinfo != null) {
                         GameDataCache.AppInfo = res.appinfo;
@@ -1368,8 +1368,8 @@ public class VoltAPI : MonoBehaviour
 						#if UNITY_ANDROID
 						Partytrack.sendPayment("家電石×"+ (GameDataCache.s_buyPayItemResult.count + GameDataCache.s_buyPayItemResult.freecount), 1 , "JPY", (double)GameDataCache.s_buyPayItemResult.buy_price);
 						#endif
-                        GameDataCache.addStoneNum(GameDataCache.s_buyPayItemResult.count, isDia: true);
-                        GameDataCache.addStoneNum(GameDataCache.s_buyPayItemResult.freecount, isDia: false);
+                        GameDataCache.addStoneNum(GameDataCache.s_buyPayItemResult.count, isRealMoney: true);
+                        GameDataCache.addStoneNum(GameDataCache.s_buyPayItemResult.freecount, isRealMoney: false);
                         //WalletButtonのテキストを更新しないといけない。。。だるい。。
                         HeaderAndFooterScene hfScene = SceneManager.Instance.getHeaderFooterScene();
                         if (hfScene != null) {

@@ -1,0 +1,105 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Achievement screen (level "Achievement"): one-time, daily and weekly/monthly missions on three
+/// tabs. Claiming a reward goes through AchievementAquireConnector, which stores the new lists here.
+/// </summary>
+public class AchievementScene : Scene
+{
+	public enum LAST_SELECTED
+	{
+		ONE_TIME,
+		SHORT_TERM,
+		LONG_TERM,
+	}
+
+	public static AchievementData Data;
+	public static LAST_SELECTED State = LAST_SELECTED.ONE_TIME;
+
+	// Connection type id of the list request.
+	private const int CONNECT_ACHIEVEMENT_LIST = 300;
+
+	[SerializeField] private AchievementList achievementList;
+	[SerializeField] private ItemAtlasLoader itemAtlasLoader;
+
+	private UIAtlas itemAtlas;
+
+	protected override void Initialize()
+	{
+		SceneManager.Instance.SetBackGroundScene("homeBG");
+		SceneManager.Instance.SetAdditiveScene("headerandfooter");
+	}
+
+	protected override IEnumerator LoadCoroutine()
+	{
+		yield return StartCoroutine(itemAtlasLoader.LoadAtlas("ItemAtlas"));
+		itemAtlas = itemAtlasLoader.getAtlas("ItemAtlas");
+
+		ConnectorManager.getInstance.createConnectInstance<AchievementData>(CONNECT_ACHIEVEMENT_LIST, "achievement/get_list", new List<P_GET>(), true);
+		yield return StartCoroutine(ConnectorManager.getInstance.waitConnectionByType(CONNECT_ACHIEVEMENT_LIST));
+		foreach (CONNECTION_DATA cd in ConnectorManager.getInstance.getFinishedConnection(CONNECT_ACHIEVEMENT_LIST))
+		{
+			AchievementData res = cd.c.getResult<AchievementData>();
+			if (res != null)
+			{
+				Data = res;
+			}
+			ConnectorManager.getInstance.deleteConnection(cd);
+		}
+		yield return StartCoroutine(achievementList.initialize(selectedList(), itemAtlas));
+		OverlayUIController.FadeIn();
+		yield return StartCoroutine(OverlayUIController.Instance.waitFade());
+		fButtonEnable = true;
+	}
+
+	/// <summary>
+	/// The long-term tab lists the weekly missions, then the monthly ones.
+	/// </summary>
+	private AchievementInfo[] selectedList()
+	{
+		if (Data == null)
+		{
+			return new AchievementInfo[0];
+		}
+		switch (State)
+		{
+		case LAST_SELECTED.SHORT_TERM:
+			return Data.dailyList;
+		case LAST_SELECTED.LONG_TERM:
+			List<AchievementInfo> list = new List<AchievementInfo>();
+			if (Data.weeklyList != null) list.AddRange(Data.weeklyList);
+			if (Data.monthlyList != null) list.AddRange(Data.monthlyList);
+			return list.ToArray();
+		default:
+			return Data.oneTimeList;
+		}
+	}
+
+	private void selectTab(LAST_SELECTED state)
+	{
+		State = state;
+		StartCoroutine(achievementList.refresh(selectedList()));
+	}
+
+	public void pushOneTimeTab()
+	{
+		selectTab(LAST_SELECTED.ONE_TIME);
+	}
+
+	public void pushShortTermTab()
+	{
+		selectTab(LAST_SELECTED.SHORT_TERM);
+	}
+
+	public void pushLongTermTab()
+	{
+		selectTab(LAST_SELECTED.LONG_TERM);
+	}
+
+	public void pushReturnButton()
+	{
+		SceneManager.Instance.SetNextSceneAdditive("home", true);
+	}
+}

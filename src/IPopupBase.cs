@@ -1,0 +1,100 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Base of the popup windows (a class despite the I). Open shows the window and plays the open
+/// tween of its MultiTweenerController, if it has one; Close plays it back, then OnClosed hides
+/// the window. Subclasses hook OnAwake, OnOpen and OnClosed and call the base.
+/// </summary>
+public class IPopupBase : MonoBehaviour
+{
+	[SerializeField]
+	protected UILabel titleLabel;
+	[SerializeField]
+	protected UILabel messageLabel;
+
+	private bool opened = false;
+	private bool closing = false;
+
+	public bool isOpen
+	{
+		get { return opened; }
+	}
+
+	void Awake()
+	{
+		OnAwake();
+	}
+
+	/// <summary>A window not opened yet starts hidden.</summary>
+	protected virtual void OnAwake()
+	{
+		if (!opened)
+		{
+			gameObject.SetActive(false);
+		}
+	}
+
+	protected virtual void OnOpen()
+	{
+	}
+
+	protected virtual void OnClosed()
+	{
+		gameObject.SetActive(false);
+	}
+
+	public virtual void Open()
+	{
+		opened = true;
+		closing = false;
+		gameObject.SetActive(true);
+		MultiTweenerController tween = GetComponent<MultiTweenerController>();
+		if (tween != null)
+		{
+			tween.ResetToBeginning();
+			tween.Play(true);
+		}
+		OnOpen();
+	}
+
+	public virtual void Open(string title, string message)
+	{
+		if (titleLabel != null) titleLabel.text = title;
+		if (messageLabel != null) messageLabel.text = message;
+		Open();
+	}
+
+	public virtual void Close()
+	{
+		if (!opened || closing) return;
+		opened = false;
+		closing = true;
+		MultiTweenerController tween = GetComponent<MultiTweenerController>();
+		if (tween != null && gameObject.activeInHierarchy)
+		{
+			tween.Play(false);
+			StartCoroutine(WaitClose(tween));
+		}
+		else
+		{
+			closing = false;
+			OnClosed();
+		}
+	}
+
+	private IEnumerator WaitClose(MultiTweenerController tween)
+	{
+		yield return StartCoroutine(tween.WaitTween());
+		closing = false;
+		OnClosed();
+	}
+
+	/// <summary>Waits for the open or close tween.</summary>
+	public IEnumerator WaitTween()
+	{
+		MultiTweenerController tween = GetComponent<MultiTweenerController>();
+		if (tween != null) yield return StartCoroutine(tween.WaitTween());
+		while (closing) yield return null;
+	}
+}

@@ -1,0 +1,60 @@
+using UnityEngine;
+
+/// <summary>
+/// A popup with a title, a message and one button (OnPushOK). On close it sends notifyMessage to
+/// notifyObject, once.
+/// </summary>
+public class PopupSimple : IPopupBase
+{
+	protected GameObject notifyObject;
+	protected string notifyMessage;
+
+	public bool IsOpen
+	{
+		get { return isOpen; }
+	}
+
+	/// <summary>A popup made without its prefab gets its own labels.</summary>
+	protected override void OnAwake()
+	{
+		if (titleLabel == null) titleLabel = AddLabel("Title");
+		if (messageLabel == null) messageLabel = AddLabel("Message");
+		base.OnAwake();
+	}
+
+	private UILabel AddLabel(string name)
+	{
+		GameObject obj = new GameObject(name);
+		obj.transform.parent = transform;
+		obj.layer = gameObject.layer;
+		return obj.AddComponent<UILabel>();
+	}
+
+	public void Open(string title, string message, GameObject notifyObj, string notifyMsg)
+	{
+		notifyObject = notifyObj;
+		notifyMessage = notifyMsg;
+		Open(title, message);
+	}
+
+	public void OnPushOK()
+	{
+		Close();
+	}
+
+	protected override void OnClosed()
+	{
+		base.OnClosed();
+		Notify(notifyMessage);
+	}
+
+	protected void Notify(string message)
+	{
+		GameObject target = notifyObject;
+		notifyObject = null;
+		if (target != null && !string.IsNullOrEmpty(message))
+		{
+			target.SendMessage(message);
+		}
+	}
+}

@@ -1,0 +1,114 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Title ("tap to start") screen, the hub every error and the date change return to. Checks the
+/// app version, shows the version notice when an update exists, then goes home after a tap or
+/// a few seconds.
+/// </summary>
+public class StartScene : Scene
+{
+	/// <summary>
+	/// Set when a battle left unfinished is dropped here; the next login sends it (btd=1) and
+	/// clears it.
+	/// </summary>
+	public static bool battle_deleted_flg = false;
+
+	private const float AUTO_CHANGE_TIME = 5.0f;
+
+	[SerializeField]
+	private StartTextVersionInfoPopupWindow versionInfoPopup;
+
+	private bool isPushEnable;
+	private bool isChange;
+
+	protected override void Initialize()
+	{
+		isPushEnable = false;
+		isChange = false;
+		if (versionInfoPopup != null)
+		{
+			versionInfoPopup.startScene = this;
+			versionInfoPopup.gameObject.SetActive(false);
+		}
+	}
+
+	protected override IEnumerator LoadCoroutine()
+	{
+		if (OverlayUIController.IsLoadingView)
+		{
+			OverlayUIController.loadingEnd(true);
+			yield return StartCoroutine(SingletonMonoBehaviour<OverlayUIController>.Instance.waitLoadingAction());
+		}
+		OverlayUIController.FadeIn(0.15f);
+		yield return StartCoroutine(SingletonMonoBehaviour<OverlayUIController>.Instance.waitFade());
+
+		yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECTOR_TYPE.API));
+		GameDataCache.versiondata = null;
+		yield return StartCoroutine(VoltAPI.getInstance.getVersion());
+
+		// This version is refused: only the update button is offered.
+		if (GameDataCache.versiondata != null && !GameDataCache.versiondata.checkResult)
+		{
+			openVersionInfo("バージョンアップのお知らせ", "新しいバージョンが公開されています。\nストアからアップデートしてください。", true);
+			yield break;
+		}
+		// An optional update: the notice offers to go on without it (pushNonUpdate).
+		if (GameDataCache.AppInfo != null && GameDataCache.AppInfo.existUpdate)
+		{
+			openVersionInfo("バージョンアップのお知らせ", "新しいバージョンが公開されています。", false);
+			yield break;
+		}
+
+		isPushEnable = true;
+		Scene.fButtonEnable = true;
+		//一定時間経過したら次へ
+		yield return new WaitForSeconds(AUTO_CHANGE_TIME);
+		pushChangeScene();
+	}
+
+	protected override IEnumerator EndCoroutine()
+	{
+		OverlayUIController.FadeOut(0.1f, Color.black);
+		yield return StartCoroutine(SingletonMonoBehaviour<OverlayUIController>.Instance.waitFade());
+	}
+
+	private void openVersionInfo(string title, string message, bool isUpdateOnly)
+	{
+		versionInfoPopup.gameObject.SetActive(true);
+		versionInfoPopup.Open();
+		versionInfoPopup.initialize();
+		versionInfoPopup.setParameter(title, message, isUpdateOnly);
+	}
+
+	/// <summary>
+	/// The tap on the title screen.
+	/// </summary>
+	public void pushChangeScene()
+	{
+		if (!isPushEnable)
+		{
+			return;
+		}
+		changeScene();
+	}
+
+	/// <summary>
+	/// Goes home (which a pending login turns into LoginBonus), once.
+	/// </summary>
+	public void changeScene()
+	{
+		if (isChange)
+		{
+			return;
+		}
+		isChange = true;
+		// A battle left unfinished is not resumed from here: the server is told at login.
+		if (GameDataCache.GameStartData != null && !string.IsNullOrEmpty(GameDataCache.GameStartData.battleCode))
+		{
+			battle_deleted_flg = true;
+			GameDataCache.GameStartData.battleCode = string.Empty;
+		}
+		SceneManager.Instance.SetNextScene("home");
+	}
+}

@@ -1,0 +1,562 @@
+// The engine stand-in's host part: the frame loop, level loading and settings (for start/ and the tests).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
+
+namespace UnityEngine
+{
+	public static class EngineHost
+	{
+		internal class Invocation
+		{
+			public string methodName;
+			public float at;
+			public float repeat;
+			public int frame;
+		}
+
+		class PendingLoad
+		{
+			public string name;
+			public bool additive;
+			public AsyncOperation op;
+		}
+
+		static string dataPath = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+		public static string DataPath
+		{
+			get { return string.IsNullOrEmpty(dataPath) ? Path.Combine(Directory.GetCurrentDirectory(), ".data") : dataPath; }
+			set { dataPath = value; PlayerPrefs.Reset(); }
+		}
+		public static string HostRedirect { get; set; } = Environment.GetEnvironmentVariable("GAME_HOST");
+		public static string LevelsFile { get; set; } = AppContext.BaseDirectory + "Levels.txt";
+		public static event Action<string> LevelLoaded;
+		public static event Action<string> RequestSent;
+		public static List<Exception> Exceptions = new List<Exception>();
+		public static List<string> OpenedURLs = new List<string>();
+		public static bool QuitRequested;
+		public static int Frame { get { return Time.frameCount; } }
+		public static string CurrentLevel { get; private set; }
+
+		static readonly List<GameObject> objects = new List<GameObject>();
+		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+		static readonly List<PendingLoad> loads = new List<PendingLoad>();
+		static readonly List<KeyValuePair<AsyncOperation, int>> pendingOps = new List<KeyValuePair<AsyncOperation, int>>();
+		static readonly Dictionary<(Type, string, Type), MethodInfo> messages = new Dictionary<(Type, string, Type), MethodInfo>();
+		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+		static readonly Dictionary<string, GameObject> templates = new Dictionary<string, GameObject>();
+		static Dictionary<string, string> levels, prefabs;
+		static string levelsRead;
+		internal static bool inEndOfFrame;
+
+		public static void Boot(string firstLevel)
+		{
+			foreach (GameObject go in objects.ToArray())
+			{
+				if (go.transform.parentValue == null) DestroyNow(go);
+			}
+			objects.Clear();
+			coroutines.Clear();
+			destroyQueue.Clear();
+			loads.Clear();
+			pendingOps.Clear();
+			Exceptions.Clear();
+			Time.Reset();
+			DoLoad(firstLevel, false);
+		}
+
+		public static int RunFrames(int count)
+		{
+			for (int i = 0; i < count; i++) Step();
+			return count;
+		}
+
+		public static bool RunUntil(Func<bool> done, int maxFrames)
+		{
+			for (int i = 0; i < maxFrames; i++)
+			{
+				Step();
+				if (done()) return true;
+			}
+			return false;
+		}
+
+		public static void Step()
+		{
+			while (loads.Count > 0)
+			{
+				PendingLoad load = loads[0];
+				loads.RemoveAt(0);
+				DoLoad(load.name, load.additive);
+				if (load.op != null) load.op.done = true;
+			}
+			foreach (KeyValuePair<AsyncOperation, int> op in pendingOps.ToArray())
+			{
+				if (op.Value < Time.frameCount)
+				{
+					op.Key.done = true;
+					pendingOps.Remove(op);
+				}
+			}
+			for (int pass = 0; pass < 10; pass++)
+			{
+				bool any = false;
+				foreach (MonoBehaviour mb in Behaviours())
+				{
+					if (!mb.started && mb.onEnableCalled && !mb.destroyed)
+					{
+						mb.started = any = true;
+						Call(mb, "Start");
+					}
+				}
+				if (!any) break;
+			}
+			foreach (MonoBehaviour mb in Behaviours())
+			{
+				if (mb.started && mb.onEnableCalled && !mb.destroyed) Call(mb, "Update");
+			}
+			RunInvokes();
+			foreach (Coroutine co in coroutines.ToArray())
+			{
+				if (co.Ready(false)) co.Advance();
+			}
+			foreach (MonoBehaviour mb in Behaviours())
+			{
+				if (mb.started && mb.onEnableCalled && !mb.destroyed) Call(mb, "LateUpdate");
+			}
+			DestroyDue();
+			inEndOfFrame = true;
+			foreach (Coroutine co in coroutines.ToArray())
+			{
+				if (co.Ready(true)) co.Advance();
+			}
+			inEndOfFrame = false;
+			coroutines.RemoveAll(c => c.done);
+			DestroyDue();
+			WWW.WaitForAny(Time.frameDuration);
+			Time.Advance();
+		}
+
+		static void DestroyDue()
+		{
+			foreach (KeyValuePair<Object, float> d in destroyQueue.ToArray())
+			{
+				if (d.Value <= Time.time)
+				{
+					destroyQueue.Remove(d);
+					DestroyNow(d.Key);
+				}
+			}
+		}
+
+		static void RunInvokes()
+		{
+			foreach (MonoBehaviour mb in Behaviours())
+			{
+				if (mb.invokes.Count == 0 || mb.destroyed) continue;
+				foreach (Invocation inv in mb.invokes.ToArray())
+				{
+					if (inv.at > Time.time || inv.frame >= Time.frameCount || !mb.invokes.Contains(inv)) continue;
+					if (inv.repeat > 0f) inv.at += inv.repeat;
+					else mb.invokes.Remove(inv);
+					MethodInfo m = FindMessage(mb.GetType(), inv.methodName, null);
+					if (m != null) Invoke(mb, m, null);
+				}
+			}
+		}
+
+		internal static GameObject[] SceneObjects()
+		{
+			return objects.ToArray();
+		}
+
+		static List<MonoBehaviour> Behaviours()
+		{
+			List<MonoBehaviour> list = new List<MonoBehaviour>();
+			foreach (GameObject go in objects.ToArray())
+			{
+				foreach (Component c in go.components)
+				{
+					MonoBehaviour mb = c as MonoBehaviour;
+					if (mb != null) list.Add(mb);
+				}
+			}
+			return list;
+		}
+
+		internal static void Register(GameObject go)
+		{
+			objects.Add(go);
+		}
+
+		internal static void QueueDestroy(Object obj, float at)
+		{
+			destroyQueue.Add(new KeyValuePair<Object, float>(obj, at));
+		}
+
+		internal static void DestroyNow(Object obj)
+		{
+			if (obj.destroyed) return;
+			GameObject go = obj as GameObject;
+			Component comp = obj as Component;
+			if (go != null)
+			{
+				Transform parent = go.transform.parentValue;
+				if (parent != null) parent.children.Remove(go.transform);
+				DestroyTree(go);
+			}
+			else if (comp is Transform)
+			{
+				Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+			}
+			else if (comp != null)
+			{
+				DestroyComponent(comp);
+				comp.gameObjectValue.components.Remove(comp);
+			}
+			else
+			{
+				obj.destroyed = true;
+			}
+		}
+
+		static void DestroyTree(GameObject go)
+		{
+			foreach (Component c in go.components.ToArray()) DestroyComponent(c);
+			foreach (Transform child in go.transform.children.ToArray()) DestroyTree(child.gameObjectValue);
+			go.destroyed = true;
+			objects.Remove(go);
+		}
+
+		static void DestroyComponent(Component c)
+		{
+			MonoBehaviour mb = c as MonoBehaviour;
+			if (mb != null && !mb.destroyed)
+			{
+				if (mb.onEnableCalled)
+				{
+					mb.onEnableCalled = false;
+					Call(mb, "OnDisable");
+				}
+				mb.StopAllCoroutines();
+				mb.invokes.Clear();
+				if (mb.awoken) Call(mb, "OnDestroy");
+			}
+			c.destroyed = true;
+		}
+
+		// A message method by name, on any access level; with a value, a one-parameter method that takes it is preferred.
+		internal static MethodInfo FindMessage(Type type, string name, object value)
+		{
+			(Type, string, Type) key = (type, name, value == null ? null : value.GetType());
+			MethodInfo found;
+			if (messages.TryGetValue(key, out found)) return found;
+			List<MethodInfo> candidates = new List<MethodInfo>();
+			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				candidates.AddRange(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(m => m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1));
+			}
+			Func<MethodInfo, bool> takesValue = m => m.GetParameters().Length == 1 && (value == null ? !m.GetParameters()[0].ParameterType.IsValueType || m.GetParameters()[0].HasDefaultValue : m.GetParameters()[0].ParameterType.IsInstanceOfType(value));
+			found = value != null
+				? candidates.FirstOrDefault(takesValue) ?? candidates.FirstOrDefault(m => m.GetParameters().Length == 0)
+				: candidates.FirstOrDefault(m => m.GetParameters().Length == 0) ?? candidates.FirstOrDefault(takesValue);
+			messages[key] = found;
+			return found;
+		}
+
+		internal static void Call(MonoBehaviour mb, string name)
+		{
+			MethodInfo m = FindMessage(mb.GetType(), name, null);
+			if (m != null && m.GetParameters().Length == 0) Invoke(mb, m, null);
+		}
+
+		internal static void Invoke(MonoBehaviour target, MethodInfo m, object[] args)
+		{
+			object result;
+			try
+			{
+				result = m.Invoke(target, args);
+			}
+			catch (TargetInvocationException e)
+			{
+				HandleException(e.InnerException ?? e);
+				return;
+			}
+			catch (Exception e)
+			{
+				HandleException(e);
+				return;
+			}
+			IEnumerator routine = result as IEnumerator;
+			if (routine != null) target.StartCoroutine(routine);
+		}
+
+		internal static void HandleException(Exception e)
+		{
+			Exceptions.Add(e);
+			Debug.LogException(e);
+		}
+
+		internal static void RaiseRequestSent(string url)
+		{
+			Action<string> handler = RequestSent;
+			if (handler != null) handler(url);
+		}
+
+		internal static void OpenURL(string url)
+		{
+			OpenedURLs.Add(url);
+			Debug.Log("OpenURL: " + url);
+		}
+
+		internal static Type FindType(string name)
+		{
+			Type found;
+			if (types.TryGetValue(name, out found)) return found;
+			for (int attempt = 0; attempt < 2 && found == null; attempt++)
+			{
+				if (attempt == 1)
+				{
+					try { Assembly.Load("Game"); } catch (Exception) { }
+				}
+				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+				{
+					Type[] all;
+					try { all = a.GetTypes(); } catch (ReflectionTypeLoadException e) { all = e.Types.Where(t => t != null).ToArray(); }
+					found = all.FirstOrDefault(t => (t.FullName == name || t.Name == name) && !t.IsNested && typeof(Component).IsAssignableFrom(t));
+					if (found != null) break;
+				}
+			}
+			if (found != null) types[name] = found;
+			return found;
+		}
+
+		internal static bool LoadPending { get { return loads.Count > 0; } }
+
+		internal static AsyncOperation QueueLoad(string name, bool additive)
+		{
+			AsyncOperation op = new AsyncOperation();
+			loads.Add(new PendingLoad { name = name, additive = additive, op = op });
+			return op;
+		}
+
+		// Done at the next frame.
+		internal static void CompleteNextFrame(AsyncOperation op)
+		{
+			pendingOps.Add(new KeyValuePair<AsyncOperation, int>(op, Time.frameCount));
+		}
+
+		static void ReadLevels()
+		{
+			if (levels != null && levelsRead == LevelsFile) return;
+			levels = new Dictionary<string, string>();
+			prefabs = new Dictionary<string, string>();
+			templates.Clear();
+			levelsRead = LevelsFile;
+			if (!File.Exists(LevelsFile))
+			{
+				Debug.LogWarning("Levels file not found: " + LevelsFile);
+				return;
+			}
+			foreach (string raw in File.ReadAllLines(LevelsFile))
+			{
+				int hash = raw.IndexOf('#');
+				string[] f = (hash >= 0 ? raw.Substring(0, hash) : raw).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+				if (f.Length == 3 && f[0] == "prefab") prefabs[f[1]] = f[2];
+				else if (f.Length >= 2) levels[f[0]] = f[1];
+			}
+		}
+
+		static void DoLoad(string name, bool additive)
+		{
+			ReadLevels();
+			if (!additive)
+			{
+				foreach (GameObject go in objects.ToArray())
+				{
+					if (go.transform.parentValue == null && !go.keepOnLoad) DestroyNow(go);
+				}
+				CurrentLevel = name;
+				Time.levelLoadTime = Time.time;
+			}
+			GameObject uiRoot = new GameObject("UI Root");
+			uiRoot.activeSelfValue = false;
+			Type uiRootType = FindType("UIRoot");
+			if (uiRootType != null) uiRoot.AddComponent(uiRootType);
+			GameObject root = new GameObject(name);
+			root.transform.SetParent(uiRoot.transform, false);
+			string className;
+			if (levels.TryGetValue(name, out className))
+			{
+				Type type = FindType(className);
+				if (type == null) Debug.LogError("Level " + name + ": class " + className + " not found");
+				else FillFields(root.AddComponent(type), root.transform, new HashSet<Type>());
+			}
+			else
+			{
+				Debug.LogWarning("Level " + name + " is not in the levels file; loaded blank.");
+			}
+			uiRoot.SetActive(true);
+			Action<string> handler = LevelLoaded;
+			if (handler != null) handler(name);
+		}
+
+		// Serialized reference fields get blank objects under parent, as in a scene whose references are all set;
+		// an object also carries the components that the scripts read from it with GetComponent<T>().
+		static void FillFields(Component c, Transform parent, HashSet<Type> chain)
+		{
+			chain = new HashSet<Type>(chain) { c.GetType() };
+			Dictionary<string, HashSet<Type>> read = Reads(c.GetType());
+			AddRead(c.gameObject, read, "", chain);
+			foreach (FieldInfo f in Object.SerializedFields(c.GetType()))
+			{
+				Type ft = f.FieldType;
+				if (f.GetValue(c) != null || f.DeclaringType.Namespace == "UnityEngine") continue;
+				if (ft == typeof(GameObject) || ft == typeof(Transform))
+				{
+					Transform child = NewChild(f.Name, parent);
+					f.SetValue(c, ft == typeof(GameObject) ? (object)child.gameObject : child);
+					AddRead(child.gameObject, read, f.Name, chain);
+				}
+				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.ContainsGenericParameters && !chain.Contains(ft))
+				{
+					Transform child = NewChild(f.Name, parent);
+					Component added = child.gameObject.AddComponent(ft);
+					f.SetValue(c, added);
+					AddRead(child.gameObject, read, f.Name, chain);
+					FillFields(added, child, chain);
+				}
+			}
+		}
+
+		static void AddRead(GameObject go, Dictionary<string, HashSet<Type>> read, string key, HashSet<Type> chain)
+		{
+			HashSet<Type> types;
+			if (!read.TryGetValue(key, out types)) return;
+			foreach (Type t in types)
+			{
+				if (typeof(Component).IsAssignableFrom(t) && t != typeof(Transform) && !t.IsAbstract && !t.ContainsGenericParameters && !chain.Contains(t) && go.GetComponent(t) == null)
+				{
+					FillFields(go.AddComponent(t), go.transform, chain);
+				}
+			}
+		}
+
+		static readonly Dictionary<Type, Dictionary<string, HashSet<Type>>> reads = new Dictionary<Type, Dictionary<string, HashSet<Type>>>();
+		static readonly Dictionary<short, OperandType> operands = typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static)
+			.Select(f => (OpCode)f.GetValue(null)).ToDictionary(o => o.Value, o => o.OperandType);
+
+		// The components a script reads with GetComponent<T>() from its own object (key "") or from a field (key: its name),
+		// found in the IL of its methods, coroutines and lambdas.
+		static Dictionary<string, HashSet<Type>> Reads(Type type)
+		{
+			Dictionary<string, HashSet<Type>> found;
+			if (reads.TryGetValue(type, out found)) return found;
+			found = new Dictionary<string, HashSet<Type>>();
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+			{
+				Scan(t, type, found, 0);
+			}
+			reads[type] = found;
+			return found;
+		}
+
+		static void Scan(Type scanned, Type owner, Dictionary<string, HashSet<Type>> found, int depth)
+		{
+			const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+			foreach (MethodBase m in scanned.GetMethods(all).Cast<MethodBase>().Concat(scanned.GetConstructors(all)))
+			{
+				byte[] il;
+				try { il = m.GetMethodBody()?.GetILAsByteArray(); } catch (Exception) { il = null; }
+				if (il == null) continue;
+				Type[] typeArgs = scanned.IsGenericType ? scanned.GetGenericArguments() : null;
+				Type[] methodArgs = m.IsGenericMethod ? m.GetGenericArguments() : null;
+				bool self = false;
+				string field = null;
+				// Locals holding a clone of a field's object: Instantiate(field) as GameObject.
+				Dictionary<int, string> locals = new Dictionary<int, string>();
+				for (int i = 0; i < il.Length;)
+				{
+					short code = il[i] == 0xFE && i + 1 < il.Length ? (short)(0xFE00 | il[i + 1]) : il[i];
+					i += code > 0xFF || code < 0 ? 2 : 1;
+					OperandType ot;
+					if (!operands.TryGetValue(code, out ot)) break;
+					int size = ot == OperandType.InlineNone ? 0 : ot == OperandType.ShortInlineBrTarget || ot == OperandType.ShortInlineI || ot == OperandType.ShortInlineVar ? 1
+						: ot == OperandType.InlineVar ? 2 : ot == OperandType.InlineI8 || ot == OperandType.InlineR ? 8 : 4;
+					int token = size == 1 ? il[i] : size == 2 ? BitConverter.ToUInt16(il, i) : i + 4 <= il.Length ? BitConverter.ToInt32(il, i) : 0;
+					i += ot == OperandType.InlineSwitch ? 4 + 4 * token : size;
+					bool wasSelf = self;
+					string wasField = field;
+					self = code == 0x02;
+					field = null;
+					int stloc = code >= 0x0A && code <= 0x0D ? code - 0x0A : code == 0x13 || code == unchecked((short)0xFE0E) ? token : -1;
+					int ldloc = code >= 0x06 && code <= 0x09 ? code - 0x06 : code == 0x11 || code == unchecked((short)0xFE0C) ? token : -1;
+					if (stloc >= 0 && wasField != null) locals[stloc] = wasField;
+					else if (stloc >= 0) locals.Remove(stloc);
+					if (ldloc >= 0 && locals.ContainsKey(ldloc)) field = locals[ldloc];
+					if ((code == 0x75 || code == 0x74) && wasField != null) field = wasField;
+					try
+					{
+						if (code == 0x7B)
+						{
+							FieldInfo f = m.Module.ResolveField(token, typeArgs, methodArgs);
+							if (wasSelf && f.FieldType.IsAssignableFrom(owner) && typeof(Component).IsAssignableFrom(f.FieldType)) self = true;
+							else if (wasSelf && f.DeclaringType.IsAssignableFrom(owner)) field = f.Name;
+						}
+						else if ((code == 0x28 || code == 0x6F) && (wasSelf || wasField != null))
+						{
+							MethodInfo called = m.Module.ResolveMethod(token, typeArgs, methodArgs) as MethodInfo;
+							if (called == null) continue;
+							if (called.Name == "get_gameObject" || called.Name == "Instantiate" && wasField != null)
+							{
+								self = wasSelf;
+								field = wasField;
+							}
+							else if (called.Name == "GetComponent" && called.IsGenericMethod)
+							{
+								string key = wasSelf ? "" : wasField;
+								if (!found.ContainsKey(key)) found[key] = new HashSet<Type>();
+								found[key].Add(called.GetGenericArguments()[0]);
+							}
+						}
+					}
+					catch (Exception)
+					{
+					}
+				}
+			}
+			if (depth < 3)
+			{
+				foreach (Type nested in scanned.GetNestedTypes(BindingFlags.Public | BindingFlags.NonPublic)) Scan(nested, owner, found, depth + 1);
+			}
+		}
+
+		static Transform NewChild(string name, Transform parent)
+		{
+			GameObject go = new GameObject(name, parent.gameObject.inScene);
+			go.transform.SetParent(parent, false);
+			return go.transform;
+		}
+
+		// A prefab of the levels file: a template outside the scene.
+		internal static GameObject Prefab(string path)
+		{
+			ReadLevels();
+			GameObject template;
+			if (templates.TryGetValue(path, out template) && template) return template;
+			string className;
+			if (!prefabs.TryGetValue(path, out className)) return null;
+			template = new GameObject(path.Substring(path.LastIndexOf('/') + 1), false);
+			Type type = FindType(className);
+			if (type == null) Debug.LogError("Prefab " + path + ": class " + className + " not found");
+			else FillFields(template.AddComponent(type), template.transform, new HashSet<Type>());
+			templates[path] = template;
+			return template;
+		}
+	}
+}
