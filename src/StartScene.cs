@@ -103,12 +103,20 @@ public class StartScene : Scene
 			return;
 		}
 		isChange = true;
+		// A player with no tutorial step done (status 0, which PreLoad sends here) starts the tutorial.
+		if (GameDataCache.GameStartData != null && GameDataCache.GameStartData.tutorialProgress != null && GameDataCache.GameStartData.tutorialProgress.status == TutorialDefine.INCOMPLETE)
+		{
+			SceneManager.Instance.SetNextScene(TutorialDefine.getChangeSceneName((TutorialDefine.TUTORIAL_TYPE)GameDataCache.GameStartData.tutorialProgress.progressId));
+			return;
+		}
 		// A battle left unfinished is not resumed from here: the server is told at login.
 		if (GameDataCache.GameStartData != null && !string.IsNullOrEmpty(GameDataCache.GameStartData.battleCode))
 		{
 			battle_deleted_flg = true;
 			GameDataCache.GameStartData.battleCode = string.Empty;
 		}
+		// Leaving the title screen is a login: the move home becomes LoginBonus.
+		SceneManager.Instance.onChangeLogin();
 		SceneManager.Instance.SetNextScene("home");
 	}
 }

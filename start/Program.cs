@@ -26,13 +26,27 @@ public static class Program
 			EngineHost.RequestSent += url => Console.WriteLine("[request] " + url);
 			Console.WriteLine("[start] server " + server.BaseUrl + ", data " + data + (newPlayer ? ", new player" : ""));
 			EngineHost.Boot("PreStart");
-			string goal = newPlayer ? null : "home";
-			bool reached = EngineHost.RunUntil(() => goal == null ? EngineHost.CurrentLevel == "Policy" && InPlay("Policy") : InPlay(goal), maxFrames);
+			string goal = newPlayer ? "Policy" : "home";
+			bool reached = PlayUntil(() => EngineHost.CurrentLevel == goal && InPlay(goal), maxFrames);
 			Console.WriteLine(reached
 				? "[start] " + EngineHost.CurrentLevel + " is in play after " + EngineHost.Frame + " frames, " + EngineHost.Exceptions.Count + " exceptions"
 				: "[start] stopped at " + EngineHost.CurrentLevel + " after " + EngineHost.Frame + " frames, " + EngineHost.Exceptions.Count + " exceptions");
 			return reached && EngineHost.Exceptions.Count == 0 ? 0 : 1;
 		}
+	}
+
+	// Runs frames until done; the player taps the login bonus screen (each of its pages waits for a tap)
+	// once a second while it is in play.
+	public static bool PlayUntil(Func<bool> done, int maxFrames)
+	{
+		return EngineHost.RunUntil(() =>
+		{
+			if (EngineHost.Frame % 30 == 0 && InPlay("LoginBonus"))
+			{
+				GameObject.Find("LoginBonus").SendMessage("onTouchScreen");
+			}
+			return done();
+		}, maxFrames);
 	}
 
 	// The level's root Scene has reached PHASE_PLAY.

@@ -12,7 +12,7 @@ using LitJson;
 
 namespace GameServerStandIn
 {
-	public sealed class GameServer : IDisposable
+	public sealed partial class GameServer : IDisposable
 	{
 		// multiLoad bits (AppDefine.MULTI_API_BIT_*) and the field each one fills in MultiResponse.
 		static readonly string[][] MultiFields = new string[][]{
@@ -33,7 +33,7 @@ namespace GameServerStandIn
 		readonly object sync = new object();
 		JsonData seed;
 		JsonData player;
-		int progressId, progressStatus, loginCount;
+		int progressId, progressStatus;
 		ulong pendingStatus;
 
 		public int Port { get; private set; }
@@ -41,9 +41,26 @@ namespace GameServerStandIn
 		public bool NewPlayer { get; set; }
 		public event Action<string> RequestReceived;
 
+		// The endpoints and multiLoad fields that the other files of the server answer (GameServer.<part>.cs).
+		readonly Dictionary<string, Func<Dictionary<string, string>, JsonData>> actions = new Dictionary<string, Func<Dictionary<string, string>, JsonData>>();
+		readonly Dictionary<string, Func<JsonData>> multiAnswers = new Dictionary<string, Func<JsonData>>();
+
+		partial void AddQuest();
+		partial void AddCards();
+		partial void AddShop();
+		partial void AddSocial();
+		partial void AddInfo();
+		partial void AddTutorial();
+
 		public GameServer(int port = 0)
 		{
 			Port = port;
+			AddQuest();
+			AddCards();
+			AddShop();
+			AddSocial();
+			AddInfo();
+			AddTutorial();
 		}
 
 		public void Start()
@@ -59,6 +76,7 @@ namespace GameServerStandIn
 				player["name"] = "";
 				player["level"] = 1;
 				player["exp"] = 0;
+				player["loginDays"] = 0;
 				player["cards"] = new JsonData();
 				player["cards"].SetJsonType(JsonType.Array);
 				player["deck"] = JsonMapper.ToObject("[0,0,0,0,0]");
@@ -77,6 +95,13 @@ namespace GameServerStandIn
 			listener.Start();
 			thread = new Thread(Loop) { IsBackground = true, Name = "GameServer" };
 			thread.Start();
+		}
+
+		// The seed data of one part of the server: seed.<part>.json beside the assembly.
+		static JsonData Seed(string part)
+		{
+			string dir = Path.GetDirectoryName(typeof(GameServer).Assembly.Location);
+			return JsonMapper.ToObject(File.ReadAllText(Path.Combine(dir, "seed." + part + ".json")));
 		}
 
 		public void Dispose()
@@ -171,6 +196,8 @@ namespace GameServerStandIn
 				if (action.EndsWith("update_user_name", StringComparison.Ordinal)) return Obj("checkword", name, "isNGWord", false);
 				return Obj("isResult", !outOfRange, "isNGWord", false, "isOutOfRange", outOfRange, "inviteResult", 0, "name", (string)player["name"]);
 			}
+			Func<Dictionary<string, string>, JsonData> handler;
+			if (actions.TryGetValue(action, out handler)) return handler(form);
 			Console.WriteLine("[GameServer] unknown endpoint " + action + ", answering {}");
 			return Obj();
 		}
@@ -199,7 +226,10 @@ namespace GameServerStandIn
 					case "staminaBase":		res[field] = 0; break;
 					case "cardstory":		res[field] = Obj(); break;
 					case "supportData":		res[field] = Obj("notFriendCount", 0, "friendCount", 0, "getGachaPoint", 0, "totalGachaPoint", 0, "gachaCount", 0, "userStatus", UserStatus()); break;
-					default:				res[field] = Arr(); break;	// lists the stand-in holds nothing of
+					default:
+						Func<JsonData> answer;
+						res[field] = multiAnswers.TryGetValue(field, out answer) ? answer() : Arr();	// else a list the stand-in holds nothing of
+						break;
 					}
 				}
 			}
@@ -334,16 +364,20 @@ namespace GameServerStandIn
 				"friendCode", (string)player["friendCode"], "iconData", icons);
 		}
 
-		// Total login bonus (type 2): day n of the seed's reward cycle, and the next one.
+		// Total login bonus (type 2), once a game day (days turn at 04:00, as the client's checkLoginTime): the player's
+		// login days go up by one; day n (1-based) gets the n-th reward of the seed's cycle, and the next one is announced.
 		JsonData LoginBonus()
 		{
-			loginCount++;
+			string today = DateTime.Now.AddHours(-4).ToString("yyyy-MM-dd");
+			if ((string)player["lastLoginBonus"] == today) return Obj("rewards", Arr());
+			player["lastLoginBonus"] = today;
+			int day = (int)player["loginDays"] + 1;
+			player["loginDays"] = day;
 			JsonData table = seed["loginBonus"];
 			JsonData rows = Arr();
 			foreach (JsonData r in table) rows.Add(Arr(r));
-			int pos = (loginCount - 1) % table.Count, next = loginCount % table.Count;
-			JsonData info = Obj("type", 2, "position", pos, "nextPosition", next,
-				"rewardList", Arr(table[pos]), "nextRewardList", Arr(table[next]), "rewardTable", rows);
+			JsonData info = Obj("type", 2, "position", day, "nextPosition", day + 1,
+				"rewardList", Arr(table[(day - 1) % table.Count]), "nextRewardList", Arr(table[day % table.Count]), "rewardTable", rows);
 			return Obj("rewards", Arr(info));
 		}
 

@@ -51,6 +51,9 @@ namespace UnityEngine
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 		static readonly Dictionary<string, GameObject> templates = new Dictionary<string, GameObject>();
 		static Dictionary<string, string> levels, prefabs;
+		// Levels-file scene data: "<Class>.<field>" -> element count, and -> components its objects carry.
+		static Dictionary<string, int> arrays;
+		static Dictionary<string, List<string>> carried;
 		static string levelsRead;
 		internal static bool inEndOfFrame;
 
@@ -356,6 +359,8 @@ namespace UnityEngine
 			if (levels != null && levelsRead == LevelsFile) return;
 			levels = new Dictionary<string, string>();
 			prefabs = new Dictionary<string, string>();
+			arrays = new Dictionary<string, int>();
+			carried = new Dictionary<string, List<string>>();
 			templates.Clear();
 			levelsRead = LevelsFile;
 			if (!File.Exists(LevelsFile))
@@ -367,7 +372,14 @@ namespace UnityEngine
 			{
 				int hash = raw.IndexOf('#');
 				string[] f = (hash >= 0 ? raw.Substring(0, hash) : raw).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+				int count;
 				if (f.Length == 3 && f[0] == "prefab") prefabs[f[1]] = f[2];
+				else if (f.Length == 3 && f[0] == "array" && int.TryParse(f[2], out count)) arrays[f[1]] = count;
+				else if (f.Length == 3 && f[0] == "object")
+				{
+					if (!carried.ContainsKey(f[1])) carried[f[1]] = new List<string>();
+					carried[f[1]].Add(f[2]);
+				}
 				else if (f.Length >= 2) levels[f[0]] = f[1];
 			}
 		}
@@ -416,22 +428,65 @@ namespace UnityEngine
 			foreach (FieldInfo f in Object.SerializedFields(c.GetType()))
 			{
 				Type ft = f.FieldType;
-				if (f.GetValue(c) != null || f.DeclaringType.Namespace == "UnityEngine") continue;
-				if (ft == typeof(GameObject) || ft == typeof(Transform))
+				if (f.DeclaringType.Namespace == "UnityEngine") continue;
+				string key = null;
+				for (Type t = c.GetType(); key == null && t != null && t != f.DeclaringType.BaseType; t = t.BaseType)
 				{
-					Transform child = NewChild(f.Name, parent);
-					f.SetValue(c, ft == typeof(GameObject) ? (object)child.gameObject : child);
-					AddRead(child.gameObject, read, f.Name, chain);
+					if (arrays.ContainsKey(t.Name + "." + f.Name) || carried.ContainsKey(t.Name + "." + f.Name)) key = t.Name + "." + f.Name;
 				}
-				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.ContainsGenericParameters && !chain.Contains(ft))
+				Type et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+				int count;
+				if (et != null && key != null && arrays.TryGetValue(key, out count))
 				{
-					Transform child = NewChild(f.Name, parent);
-					Component added = child.gameObject.AddComponent(ft);
-					f.SetValue(c, added);
-					AddRead(child.gameObject, read, f.Name, chain);
-					FillFields(added, child, chain);
+					IList list = ft.IsArray ? Array.CreateInstance(et, count) : (IList)Activator.CreateInstance(ft);
+					for (int i = 0; i < count; i++)
+					{
+						object item = Blank(f.Name + i, et, f.Name, key, parent, read, chain);
+						if (ft.IsArray) list[i] = item;
+						else list.Add(item);
+					}
+					f.SetValue(c, list);
+				}
+				else if (f.GetValue(c) == null)
+				{
+					object item = Blank(f.Name, ft, f.Name, key, parent, read, chain);
+					if (item != null) f.SetValue(c, item);
 				}
 			}
+		}
+
+		// A blank GameObject, Transform or component for a field (or an element of it), with the components the
+		// levels file says it carries; null for a type that cannot be made.
+		static object Blank(string name, Type ft, string field, string key, Transform parent, Dictionary<string, HashSet<Type>> read, HashSet<Type> chain)
+		{
+			bool component = typeof(Component).IsAssignableFrom(ft) && ft != typeof(Transform);
+			if (component && chain.Contains(ft))
+			{
+				// A reference back to an object being filled points at that object, as in a scene.
+				for (Transform t = parent; t != null; t = t.parent)
+				{
+					Component up = t.gameObject.GetComponent(ft);
+					if (up != null) return up;
+				}
+				return null;
+			}
+			if (component && (ft.IsAbstract || ft.ContainsGenericParameters || chain.Contains(ft))) return null;
+			if (!component && ft != typeof(GameObject) && ft != typeof(Transform)) return null;
+			Transform child = NewChild(name, parent);
+			Component added = component ? child.gameObject.AddComponent(ft) : null;
+			List<string> extra;
+			if (key != null && carried.TryGetValue(key, out extra))
+			{
+				foreach (string className in extra)
+				{
+					Type type = FindType(className);
+					if (type == null) Debug.LogError("Levels file: " + key + ": class " + className + " not found");
+					else if (child.gameObject.GetComponent(type) == null) FillFields(child.gameObject.AddComponent(type), child, chain);
+				}
+			}
+			AddRead(child.gameObject, read, field, chain);
+			if (added != null) FillFields(added, child, chain);
+			return ft == typeof(GameObject) ? (object)child.gameObject : ft == typeof(Transform) ? child : added;
 		}
 
 		static void AddRead(GameObject go, Dictionary<string, HashSet<Type>> read, string key, HashSet<Type> chain)

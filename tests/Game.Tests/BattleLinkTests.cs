@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// A player turn of the battle: chips placed as the tutorial battle places them, one swap, the links
+// the board finds, the attack that the links give and the damage it does to the enemy.
+public class BattleLinkTests : IDisposable
+{
+	static readonly string GameLevels = EngineHost.LevelsFile;
+
+	public void Dispose()
+	{
+		EngineHost.LevelsFile = GameLevels;
+	}
+
+	// 0 red, 1 yellow, 2 green, 3 blue, 4 purple (the order of the appearing chips).
+	static readonly AppDefine.ChipAttribute[] Attributes = { AppDefine.ChipAttribute.RED, AppDefine.ChipAttribute.YELLOW, AppDefine.ChipAttribute.GREEN, AppDefine.ChipAttribute.BLUE, AppDefine.ChipAttribute.PURPLE };
+
+	class Battle
+	{
+		public ChipManager chips;
+		public PlayerUnitManager players;
+		public BattleUnit player, enemy;
+		public List<AppDefine.PuzzleAction> actions = new List<AppDefine.PuzzleAction>();
+	}
+
+	static object Field(object obj, string name)
+	{
+		for (Type t = obj.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (f != null) return f.GetValue(obj);
+		}
+		throw new MissingFieldException(obj.GetType().Name, name);
+	}
+
+	// The battle wired as tutorialInitialize wires it, one red player unit (attack 100) and one green
+	// enemy (HP 1000), the board from createChipMap (rows from the top, y = 5, down), the turn begun.
+	static Battle Begin(int[] board)
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		EngineHost.DataPath = dir;
+		// The battle manager as the root of a level; the unit prefab carries its BattleUnit.
+		EngineHost.LevelsFile = Path.Combine(dir, "Levels.txt");
+		File.WriteAllText(EngineHost.LevelsFile, File.ReadAllText(AppContext.BaseDirectory + "Levels.txt")
+			+ "\nBattleLinkTest BattleManager\nobject IBattleUnitManager.prefabBattleUnit BattleUnit\n");
+		EngineHost.Boot("BattleLinkTest");
+		BattleManager manager = (BattleManager)UnityEngine.Object.FindObjectOfType(typeof(BattleManager));
+		manager.tutorialInitialize();
+		// The player's option without chip delete effects (the effect list is asset data).
+		SingletonMonoBehaviour<OptionSettings>.Instance.DisableBattleEffect = true;
+		PlayerUnitManager players = (PlayerUnitManager)Field(manager, "playerManager");
+		EnemyUnitManager enemies = (EnemyUnitManager)Field(manager, "enemyManager");
+		Battle battle = new Battle { chips = (ChipManager)Field(manager, "chipManager"), players = players };
+		// The unit prefab's label masters: a child "Label" as the creators look for it.
+		foreach (IBattleUnitManager units in new IBattleUnitManager[] { players, enemies })
+		{
+			foreach (OverlayUILabelCreator creator in ((GameObject)Field(units, "prefabBattleUnit")).GetComponentsInChildren<OverlayUILabelCreator>(true))
+			{
+				GameObject master = (GameObject)Field(creator, "masterLabel");
+				master.AddComponent<CountAnimationLabel>();
+				GameObject label = new GameObject("Label");
+				label.transform.parent = master.transform;
+				label.AddComponent<AttackPointLabel>().label = label.AddComponent<UILabel>();
+			}
+		}
+		players.StartCoroutine(players.createBattleUnit(new CardData { cardName = "P", hitpoint = 500, hitpointMax = 500, attackpoint = 100, attributeId = AppDefine.ChipAttribute.RED, slotNo = 0 }));
+		enemies.StartCoroutine(enemies.createBattleUnit(battle.chips, new CardData { cardName = "E", hitpoint = 1000, hitpointMax = 1000, attackpoint = 50, attributeId = AppDefine.ChipAttribute.GREEN }, Vector3.zero));
+		Assert.True(EngineHost.RunUntil(() => players.UnitCount == 1 && enemies.UnitCount == 1, 60), string.Join("\n", EngineHost.Exceptions));
+		players.initializeForHitPointAggregate();
+		battle.player = players.getUnitByIndex(0);
+		battle.enemy = enemies.getUnitByIndex(0);
+
+		battle.chips.SetChipDataList(Attributes.Select((a, i) => new ChipData { id = i + 1, attribute = a }).ToArray());
+		// Refills are never red, so only the swap's links feed the red unit.
+		for (int i = 0; i < Attributes.Length; i++) battle.chips.AddAppearChip(new ChipManager.AppearChip { manageId = i + 1, weight = i == 0 ? 0 : 1 });
+		battle.chips.Initialize(battle.chips.createChipMap(board));
+		// Records each action on its way to the player's addAction.
+		battle.chips.setOnAddAction((action, positions) => { battle.actions.Add(action); players.addAction(action, positions); });
+		EngineHost.Exceptions.Clear();
+		battle.chips.BeginTurn();
+		Assert.True(EngineHost.RunUntil(() => battle.chips.CurrentState == ChipManager.State.STATE_USER, 30));
+		return battle;
+	}
+
+	static string Cells(OneLink link)
+	{
+		return string.Join(" ", link.chips.Select(c => c.FieldX + "," + c.FieldY + ":" + c.Attribute));
+	}
+
+	// The actions the chip manager sends once the swapped chips have moved and the links are removed.
+	static string Actions(Battle battle)
+	{
+		Assert.True(EngineHost.RunUntil(() => battle.actions.Count > 0, 60), string.Join("\n", EngineHost.Exceptions));
+		return string.Join(" ", battle.actions.Select(a => a.attribute + "x" + a.num + "@" + a.combination));
+	}
+
+	// The player's attack (as when the board settles): the enemy's hit points after it.
+	static int Strike(Battle battle)
+	{
+		battle.players.changePhaseWaitAttack();
+		Assert.True(EngineHost.RunUntil(() => battle.enemy.Hitpoint < 1000, 120), string.Join("\n", EngineHost.Exceptions));
+		Assert.Empty(EngineHost.Exceptions);
+		return battle.enemy.Hitpoint;
+	}
+
+	[Fact]
+	public void SwapMakingThreeRedsLinksThemAndTheRedUnitHitsTheGreenEnemyDouble()
+	{
+		Battle battle = Begin(new[] {
+			0, 1, 2, 3, 4, 0, 1,
+			3, 4, 0, 1, 2, 3, 4,
+			1, 2, 3, 4, 0, 1, 2,
+			4, 0, 1, 2, 3, 4, 0,
+			2, 3, 0, 0, 1, 2, 3,
+			0, 0, 2, 3, 4, 0, 1,
+		});
+		ChipManager chips = battle.chips;
+		ChipObject red = chips.ChipMap[2, 1];
+
+		// The red chip at (2,1) moves down: red, red, red along the bottom row.
+		chips.ExchangeChip(2, 1, 2, 0);
+		Assert.Equal(ChipManager.State.STATE_EXCHANGE, chips.NextState);
+		Assert.Same(red, chips.ChipMap[2, 0]);
+		// The column pass (walking each row) holds the horizontal runs; the row pass holds the vertical ones.
+		List<OneLink> horizontal = (List<OneLink>)Field(chips, "workColumnLinkList");
+		Assert.Empty((List<OneLink>)Field(chips, "workRowLinkList"));
+		OneLink link = Assert.Single(horizontal);
+		Assert.Equal("0,0:RED 1,0:RED 2,0:RED", Cells(link));
+		Assert.Equal(1, link.LinkLevel);
+
+		// The run becomes one action (3 red chips, first combo); the red unit's forecast is its attack:
+		// 100 * (chain of 3: 1.0) * (combo 1: 1.0). Red on green is strong (x2): 200 of the enemy's 1000.
+		Assert.Equal("REDx3@1", Actions(battle));
+		Assert.Equal(100, battle.player.TotalAttack);
+		Assert.Equal(800, Strike(battle));
+	}
+
+	[Fact]
+	public void FourRedsInARowClearTheWholeRowAndTheRedChainOfFiveHitsHarder()
+	{
+		Battle battle = Begin(new[] {
+			0, 1, 2, 3, 4, 0, 1,
+			3, 4, 0, 1, 2, 3, 4,
+			1, 2, 3, 4, 0, 1, 2,
+			4, 0, 1, 2, 3, 4, 0,
+			2, 3, 0, 0, 1, 2, 3,
+			0, 0, 2, 0, 4, 0, 1,
+		});
+		battle.chips.ExchangeChip(2, 1, 2, 0);
+
+		// Four in a row: the run is overridden (level 5) by a line clear of its row (level 10).
+		List<OneLink> horizontal = (List<OneLink>)Field(battle.chips, "workColumnLinkList");
+		Assert.Empty((List<OneLink>)Field(battle.chips, "workRowLinkList"));
+		Assert.Equal(2, horizontal.Count);
+		Assert.Equal("0,0:RED 1,0:RED 2,0:RED 3,0:RED", Cells(horizontal[0]));
+		Assert.Equal(5, horizontal[0].LinkLevel);
+		Assert.Equal("0,0:RED 1,0:RED 2,0:RED 3,0:RED 4,0:PURPLE 5,0:RED 6,0:YELLOW", Cells(horizontal[1]));
+		Assert.Equal(10, horizontal[1].LinkLevel);
+
+		// The cleared row gives one action per attribute in one combo; the five reds are a chain of
+		// five: 100 * (1 + 0.25 * 2) = 150, and x2 on green: 300.
+		Assert.Equal("REDx5@1 PURPLEx1@1 YELLOWx1@1", Actions(battle));
+		Assert.Equal(150, battle.player.TotalAttack);
+		Assert.Equal(700, Strike(battle));
+	}
+}
