@@ -176,13 +176,15 @@ public class ConnectorManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Drops every API connection, running or not.
+	/// Drops the API connections whose replies nobody read. Running ones go on: a request made just
+	/// before a scene change (the footer's and the icons' pre-fetches) is read by its own coroutine and
+	/// waited for by the next scene (OfficeKitchenetteTopScene.LoadCoroutine).
 	/// </summary>
 	public void destroyConnection()
 	{
 		foreach (CONNECTION_DATA data in this.connections)
 		{
-			if (data.c != null)
+			if (data.c != null && data.c.IsFinished)
 			{
 				UnityEngine.Object.Destroy(data.c.gameObject);
 			}
@@ -194,7 +196,7 @@ public class ConnectorManager : MonoBehaviour
 				UnityEngine.Object.Destroy(connect.gameObject);
 			}
 		}
-		this.connections.Clear();
+		this.connections.RemoveAll(d => d.c == null || d.c.IsFinished);
 		this.released.Clear();
 	}
 

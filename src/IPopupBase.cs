@@ -1,5 +1,7 @@
 using UnityEngine;
+using System;
 using System.Collections;
+using System.Reflection;
 
 /// <summary>
 /// Base of the popup windows (a class despite the I). Open shows the window and plays the open
@@ -79,7 +81,7 @@ public class IPopupBase : MonoBehaviour
 		else
 		{
 			closing = false;
-			OnClosed();
+			Closed();
 		}
 	}
 
@@ -87,7 +89,14 @@ public class IPopupBase : MonoBehaviour
 	{
 		yield return StartCoroutine(tween.WaitTween());
 		closing = false;
-		OnClosed();
+		Closed();
+	}
+
+	// The end of Close is found by name, as a tween's finish event reaches it, so a subclass's own
+	// OnClosed runs even where it does not override (src/SkillWindow.cs).
+	private void Closed()
+	{
+		GetType().GetMethod("OnClosed", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(this, null);
 	}
 
 	/// <summary>Waits for the open or close tween.</summary>

@@ -39,7 +39,7 @@ public class TradeListItem : MonoBehaviour
 			foreach (LaboMaterial m in product.MaterialList)
 			{
 				ItemInfo info = GameDataCache.getMaterialInfo(m.materialId);
-				text += (text.Length > 0 ? "\n" : string.Empty) + (info != null ? info.master.display_name + " " + info.count : "0") + "/" + m.count;
+				text += (text.Length > 0 ? "\n" : string.Empty) + (info != null ? info.master.display_name + " " + GameDataCache.getMaterialCount(m.materialId) : "0") + "/" + m.count;
 			}
 		}
 		materialLabel.text = text;

@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// A short tutorial shown once on a screen (prefab "Tutorial/TutorialSimple"): the pages of
-/// TutorialMessage for its type with a picture, each page ended by a tap.
+/// A short tutorial shown once on a screen (prefab "Tutorial/TutorialSimple"): a number of picture
+/// pages, each ended by a tap.
 /// </summary>
 public class TutorialSimple : MonoBehaviour
 {
@@ -16,10 +16,10 @@ public class TutorialSimple : MonoBehaviour
 	private EventDelegate.Callback finishCallBack;
 
 	/// <summary>
-	/// type is a TutorialMessage.TutorialType; assetName names the picture under
-	/// Resources "Tutorial/". callBack runs when the last page is tapped.
+	/// range is the number of pages; page n (1-based) shows the picture "Tutorial/assetName_n"
+	/// of Resources. callBack runs when the last page is tapped.
 	/// </summary>
-	public void tutorialInitialize(int type, string assetName, EventDelegate.Callback callBack)
+	public void tutorialInitialize(int range, string assetName, EventDelegate.Callback callBack)
 	{
 		isFinished = false;
 		finishCallBack = callBack;
@@ -27,11 +27,7 @@ public class TutorialSimple : MonoBehaviour
 		{
 			navigation = gameObject.AddComponent<TutorialNavigation>();
 		}
-		if (picture != null)
-		{
-			picture.mainTexture = Resources.Load("Tutorial/" + assetName) as Texture;
-		}
-		StartCoroutine(run(TutorialMessage.getMessages((TutorialMessage.TutorialType)type)));
+		StartCoroutine(run(range, assetName));
 	}
 
 	public bool checkFinished()
@@ -50,12 +46,16 @@ public class TutorialSimple : MonoBehaviour
 		}
 	}
 
-	private IEnumerator run(string[] messages)
+	private IEnumerator run(int range, string assetName)
 	{
 		yield return StartCoroutine(navigation.open(true));
-		foreach (string message in messages)
+		for (int page = 1; page <= range; page++)
 		{
-			yield return StartCoroutine(navigation.writer(message));
+			if (picture != null)
+			{
+				picture.mainTexture = Resources.Load("Tutorial/" + assetName + "_" + page) as Texture;
+			}
+			navigation.IsNextPage = false;
 			while (!navigation.IsNextPage)
 			{
 				yield return null;

@@ -51,6 +51,7 @@ namespace GameServerStandIn
 		partial void AddSocial();
 		partial void AddInfo();
 		partial void AddTutorial();
+		partial void AddComeback(JsonData loginAnswer);
 
 		public GameServer(int port = 0)
 		{
@@ -147,10 +148,13 @@ namespace GameServerStandIn
 			{
 				string access = Get(form, "access");
 				if (access == "") access = "acc" + Fnv(Get(form, "uid")).ToString("x8");
-				JsonData data = Answer(action, form);
+				JsonData data;
+				int code = 0;
+				try { data = Answer(action, form); }
+				catch (ServerRefusal r) { data = Obj(); code = r.Code; Console.WriteLine("[GameServer] " + action + " refused: " + r.Message); }
 				ulong st = pendingStatus;
 				pendingStatus = 0;
-				json = "{\"data\":" + data.ToJson() + ",\"access\":\"" + access + "\",\"error_code\":\"0\",\"__st\":\"" + st
+				json = "{\"data\":" + data.ToJson() + ",\"access\":\"" + access + "\",\"error_code\":\"" + code + "\",\"__st\":\"" + st
 					+ "\",\"__ver\":\"" + (string)seed["masterVersion"] + "\",\"error_msg\":\"\"}";
 			}
 			Reply(ctx, 200, "application/json", Encoding.UTF8.GetBytes(json));
@@ -184,7 +188,6 @@ namespace GameServerStandIn
 				return Obj("isResult", true);
 			case "inventory/deck_edit":
 				return Obj("isResult", EditDeck(Get(form, "deckData")));
-			case "user_status/create_initialize_user_status":
 			case "user_status/update_user_name":
 				string name = Get(form, "display_name").Trim();
 				bool outOfRange = name.Length == 0 || name.Length > 10;
@@ -223,8 +226,6 @@ namespace GameServerStandIn
 					case "startdata":		res[field] = StartData(); break;
 					case "assetversions":	res[field] = AssetVersions(); break;
 					case "shopHash":		res[field] = ""; break;
-					case "staminaBase":		res[field] = 0; break;
-					case "cardstory":		res[field] = Obj(); break;
 					case "supportData":		res[field] = Obj("notFriendCount", 0, "friendCount", 0, "getGachaPoint", 0, "totalGachaPoint", 0, "gachaCount", 0, "userStatus", UserStatus()); break;
 					default:
 						Func<JsonData> answer;
@@ -264,7 +265,7 @@ namespace GameServerStandIn
 			foreach (JsonData c in player["cards"]) owned.Add((int)c["mid"]);
 			return Obj("n", (string)player["name"], "lv", lv, "code", (string)player["friendCode"], "exp", exp,
 				"nexp", BaseExp(lv + 1), "bexp", BaseExp(lv), "snexp", BaseExp(lv + 1) - exp, "profile", "",
-				"mdc", 20 + lv, "mislo", 100, "mexslo", 400, "ms", (int)player["staminaMax"],
+				"mdc", 20 + lv, "mislo", (int)player["slots"], "mexslo", 400, "ms", (int)player["staminaMax"],
 				"fmoney", (int)player["freeMoney"], "pmoney", (int)player["paidMoney"], "gmoney", (int)player["gold"],
 				"flen", 0, "mflen", 20 + lv / 2, "picmax", seed["cardMaster"].Count, "piccount", owned.Count,
 				"star", 0, "gpoint", 0, "combo", 0);
@@ -292,7 +293,7 @@ namespace GameServerStandIn
 				int lv = (int)c["level"], hp = Grow(m, "hitpoint", lv), ap = Grow(m, "attack", lv), rp = Grow(m, "recovery", lv);
 				int pex = (int)m["powerup_exp"];
 				list.Add(Obj("mid", (int)c["mid"], "instanceId", (int)c["instanceId"], "slotId", (int)c["instanceId"],
-					"level", lv, "love", (int)c["love"], "exp", (int)c["exp"], "ns", 0, "ls", 0, "lbc", 0,
+					"level", lv, "love", (int)c["love"], "exp", (int)c["exp"], "ns", 0, "ls", c.ContainsKey("lock") ? (int)c["lock"] : 0, "lbc", 0,
 					"hp", hp, "bhp", hp, "lehp", 0, "ap", ap, "bap", ap, "leap", 0, "rp", rp, "brp", rp, "lerp", 0,
 					"dlm", (int)m["level_max_default"], "res", (string)m["resource"], "rare", (int)m["rare"], "cost", (int)m["cost"],
 					"p", (int)m["price"] * lv, "at", (int)m["attribute"], "ct", (int)m["card_category"], "card_no", (int)m["card_no"],
@@ -378,7 +379,9 @@ namespace GameServerStandIn
 			foreach (JsonData r in table) rows.Add(Arr(r));
 			JsonData info = Obj("type", 2, "position", day, "nextPosition", day + 1,
 				"rewardList", Arr(table[(day - 1) % table.Count]), "nextRewardList", Arr(table[day % table.Count]), "rewardTable", rows);
-			return Obj("rewards", Arr(info));
+			JsonData answer = Obj("rewards", Arr(info));
+			AddComeback(answer);
+			return answer;
 		}
 
 		static JsonData Obj(params object[] kv)
@@ -461,6 +464,17 @@ namespace GameServerStandIn
 			ctx.Response.ContentLength64 = body.Length;
 			ctx.Response.OutputStream.Write(body, 0, body.Length);
 			ctx.Response.OutputStream.Close();
+		}
+	}
+
+	// A request the server refuses: answered with this error code (the client's error popup).
+	public sealed class ServerRefusal : Exception
+	{
+		public readonly int Code;
+
+		public ServerRefusal(int code, string message) : base(message)
+		{
+			Code = code;
 		}
 	}
 }

@@ -54,6 +54,8 @@ namespace UnityEngine
 		// Levels-file scene data: "<Class>.<field>" -> element count, and -> components its objects carry.
 		static Dictionary<string, int> arrays;
 		static Dictionary<string, List<string>> carried;
+		// "<Class>.<field>" -> the named children ({ name, component }) its objects have.
+		static Dictionary<string, List<string[]>> named;
 		static string levelsRead;
 		internal static bool inEndOfFrame;
 
@@ -361,6 +363,7 @@ namespace UnityEngine
 			prefabs = new Dictionary<string, string>();
 			arrays = new Dictionary<string, int>();
 			carried = new Dictionary<string, List<string>>();
+			named = new Dictionary<string, List<string[]>>();
 			templates.Clear();
 			levelsRead = LevelsFile;
 			if (!File.Exists(LevelsFile))
@@ -379,6 +382,11 @@ namespace UnityEngine
 				{
 					if (!carried.ContainsKey(f[1])) carried[f[1]] = new List<string>();
 					carried[f[1]].Add(f[2]);
+				}
+				else if (f.Length == 4 && f[0] == "child")
+				{
+					if (!named.ContainsKey(f[1])) named[f[1]] = new List<string[]>();
+					named[f[1]].Add(new[] { f[2], f[3] });
 				}
 				else if (f.Length >= 2) levels[f[0]] = f[1];
 			}
@@ -432,7 +440,7 @@ namespace UnityEngine
 				string key = null;
 				for (Type t = c.GetType(); key == null && t != null && t != f.DeclaringType.BaseType; t = t.BaseType)
 				{
-					if (arrays.ContainsKey(t.Name + "." + f.Name) || carried.ContainsKey(t.Name + "." + f.Name)) key = t.Name + "." + f.Name;
+					if (arrays.ContainsKey(t.Name + "." + f.Name) || carried.ContainsKey(t.Name + "." + f.Name) || named.ContainsKey(t.Name + "." + f.Name)) key = t.Name + "." + f.Name;
 				}
 				Type et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
 				int count;
@@ -470,18 +478,35 @@ namespace UnityEngine
 				}
 				return null;
 			}
-			if (component && (ft.IsAbstract || ft.ContainsGenericParameters || chain.Contains(ft))) return null;
+			// An abstract field gets an object only when the levels file names a concrete subclass for it.
+			bool concrete = !ft.IsAbstract || (key != null && carried.ContainsKey(key) && carried[key].Any(c => { Type t = FindType(c); return t != null && ft.IsAssignableFrom(t) && !t.IsAbstract; }));
+			if (component && (!concrete || ft.ContainsGenericParameters || chain.Contains(ft))) return null;
 			if (!component && ft != typeof(GameObject) && ft != typeof(Transform)) return null;
 			Transform child = NewChild(name, parent);
-			Component added = component ? child.gameObject.AddComponent(ft) : null;
-			List<string> extra;
-			if (key != null && carried.TryGetValue(key, out extra))
+			List<string> extra = null;
+			bool carries = key != null && carried.TryGetValue(key, out extra);
+			// A carried subclass of the field's type is the field's component (a scene's SupportPageWebView in a UIWebView field).
+			Type own = ft;
+			if (component && carries) foreach (string className in extra) { Type t = FindType(className); if (t != null && ft.IsAssignableFrom(t) && !t.IsAbstract) own = t; }
+			Component added = component ? child.gameObject.AddComponent(own) : null;
+			if (carries)
 			{
 				foreach (string className in extra)
 				{
 					Type type = FindType(className);
 					if (type == null) Debug.LogError("Levels file: " + key + ": class " + className + " not found");
 					else if (child.gameObject.GetComponent(type) == null) FillFields(child.gameObject.AddComponent(type), child, chain);
+				}
+			}
+			List<string[]> kids;
+			if (key != null && named.TryGetValue(key, out kids))
+			{
+				foreach (string[] kid in kids)
+				{
+					Type type = FindType(kid[1]);
+					Transform sub = child.Find(kid[0]) ?? NewChild(kid[0], child);
+					if (type == null) Debug.LogError("Levels file: " + key + ": class " + kid[1] + " not found");
+					else if (sub.gameObject.GetComponent(type) == null) FillFields(sub.gameObject.AddComponent(type), sub, chain);
 				}
 			}
 			AddRead(child.gameObject, read, field, chain);

@@ -325,7 +325,9 @@ namespace UnityEngine
 			string path = name.TrimStart('/');
 			int slash = path.IndexOf('/');
 			string first = slash < 0 ? path : path.Substring(0, slash);
-			foreach (GameObject go in EngineHost.SceneObjects())
+			// The shallowest match first, so that a level's root wins over a deeper object of the same name
+			// (the footer's "home" icon against the level "home").
+			foreach (GameObject go in EngineHost.SceneObjects().Where(go => go.name == first).OrderBy(Depth))
 			{
 				if (go.name != first || !go.activeInHierarchy) continue;
 				if (name.StartsWith("/") && go.transform.parentValue != null) continue;
@@ -334,6 +336,13 @@ namespace UnityEngine
 				if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 			}
 			return null;
+		}
+
+		static int Depth(GameObject go)
+		{
+			int depth = 0;
+			for (Transform t = go.transform.parentValue; t != null; t = t.parentValue) depth++;
+			return depth;
 		}
 
 		public static GameObject FindWithTag(string tag)

@@ -79,6 +79,8 @@ namespace UnityEngine
 				return null;
 			}
 			IEnumerator routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { value });
+			// A method that returns no enumerator starts nothing (HeaderAndFooterScene.EndCoroutine returns null).
+			if (routine == null) return null;
 			Coroutine co = StartCoroutine(routine);
 			if (co != null) co.methodName = methodName;
 			return co;

@@ -8,15 +8,8 @@ using Xunit;
 
 // A player turn of the battle: chips placed as the tutorial battle places them, one swap, the links
 // the board finds, the attack that the links give and the damage it does to the enemy.
-public class BattleLinkTests : IDisposable
+public class BattleLinkTests
 {
-	static readonly string GameLevels = EngineHost.LevelsFile;
-
-	public void Dispose()
-	{
-		EngineHost.LevelsFile = GameLevels;
-	}
-
 	// 0 red, 1 yellow, 2 green, 3 blue, 4 purple (the order of the appearing chips).
 	static readonly AppDefine.ChipAttribute[] Attributes = { AppDefine.ChipAttribute.RED, AppDefine.ChipAttribute.YELLOW, AppDefine.ChipAttribute.GREEN, AppDefine.ChipAttribute.BLUE, AppDefine.ChipAttribute.PURPLE };
 
@@ -38,18 +31,14 @@ public class BattleLinkTests : IDisposable
 		throw new MissingFieldException(obj.GetType().Name, name);
 	}
 
-	// The battle wired as tutorialInitialize wires it, one red player unit (attack 100) and one green
+	// The battle of the Stage level wired as tutorialInitialize wires it, one red player unit (attack 100) and one green
 	// enemy (HP 1000), the board from createChipMap (rows from the top, y = 5, down), the turn begun.
 	static Battle Begin(int[] board)
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		EngineHost.DataPath = dir;
-		// The battle manager as the root of a level; the unit prefab carries its BattleUnit.
-		EngineHost.LevelsFile = Path.Combine(dir, "Levels.txt");
-		File.WriteAllText(EngineHost.LevelsFile, File.ReadAllText(AppContext.BaseDirectory + "Levels.txt")
-			+ "\nBattleLinkTest BattleManager\nobject IBattleUnitManager.prefabBattleUnit BattleUnit\n");
-		EngineHost.Boot("BattleLinkTest");
+		EngineHost.Boot("Stage");
 		BattleManager manager = (BattleManager)UnityEngine.Object.FindObjectOfType(typeof(BattleManager));
 		manager.tutorialInitialize();
 		// The player's option without chip delete effects (the effect list is asset data).
@@ -57,18 +46,6 @@ public class BattleLinkTests : IDisposable
 		PlayerUnitManager players = (PlayerUnitManager)Field(manager, "playerManager");
 		EnemyUnitManager enemies = (EnemyUnitManager)Field(manager, "enemyManager");
 		Battle battle = new Battle { chips = (ChipManager)Field(manager, "chipManager"), players = players };
-		// The unit prefab's label masters: a child "Label" as the creators look for it.
-		foreach (IBattleUnitManager units in new IBattleUnitManager[] { players, enemies })
-		{
-			foreach (OverlayUILabelCreator creator in ((GameObject)Field(units, "prefabBattleUnit")).GetComponentsInChildren<OverlayUILabelCreator>(true))
-			{
-				GameObject master = (GameObject)Field(creator, "masterLabel");
-				master.AddComponent<CountAnimationLabel>();
-				GameObject label = new GameObject("Label");
-				label.transform.parent = master.transform;
-				label.AddComponent<AttackPointLabel>().label = label.AddComponent<UILabel>();
-			}
-		}
 		players.StartCoroutine(players.createBattleUnit(new CardData { cardName = "P", hitpoint = 500, hitpointMax = 500, attackpoint = 100, attributeId = AppDefine.ChipAttribute.RED, slotNo = 0 }));
 		enemies.StartCoroutine(enemies.createBattleUnit(battle.chips, new CardData { cardName = "E", hitpoint = 1000, hitpointMax = 1000, attackpoint = 50, attributeId = AppDefine.ChipAttribute.GREEN }, Vector3.zero));
 		Assert.True(EngineHost.RunUntil(() => players.UnitCount == 1 && enemies.UnitCount == 1, 60), string.Join("\n", EngineHost.Exceptions));

@@ -1,0 +1,305 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class CardJobTests
+{
+	const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+	// Home's footer icon "CharacterMenu" (FooterIcon.on: an additive scene change).
+	static GameRun ToCharacterMenu()
+	{
+		GameRun run = new GameRun();
+		Assert.True(run.PlayTo("home"));
+		SceneManager.Instance.SetNextSceneAdditive("CharacterMenu", true);
+		Assert.True(run.PlayTo("CharacterMenu"));
+		return run;
+	}
+
+	// A button of the character menu scene, wired with its category, touched.
+	static void Tap(CharMenu_ButtonTouchBehaviour.Category category)
+	{
+		GameObject button = new GameObject(category.ToString());
+		button.transform.parent = GameObject.Find("CharacterMenu").transform;
+		CharMenu_ButtonTouchBehaviour touch = button.AddComponent<CharMenu_ButtonTouchBehaviour>();
+		typeof(CharMenu_ButtonTouchBehaviour).GetField("category", Private).SetValue(touch, category);
+		button.SendMessage("OnStillTouch");
+	}
+
+	// The server's player state (its cards, deck, gold).
+	static LitJson.JsonData Kept(GameRun run)
+	{
+		return (LitJson.JsonData)typeof(GameServerStandIn.GameServer).GetField("player", Private).GetValue(run.Server);
+	}
+
+	static LitJson.JsonData KeptCard(GameRun run, ulong instanceId)
+	{
+		foreach (LitJson.JsonData c in Kept(run)["cards"]) if ((int)c["instanceId"] == (int)instanceId) return c;
+		return null;
+	}
+
+	static T Field<T>(object o, string name)
+	{
+		return (T)o.GetType().GetField(name, Private | BindingFlags.Public).GetValue(o);
+	}
+
+	// Plays until the level is in play, tapping through a screen's one-time guide.
+	static bool PlayThroughGuide(string level)
+	{
+		return Program.PlayUntil(() =>
+		{
+			TutorialSimple guide = Object.FindObjectOfType<TutorialSimple>();
+			if (guide != null && EngineHost.Frame % 10 == 0) guide.SendMessage("OnClick");
+			return Program.InPlay(level);
+		}, 5000);
+	}
+
+	// Scene wiring the levels file cannot say: the screen's panels refer to one another (one object each),
+	// where the levels file gives every reference field an object of its own.
+	static void Share(Component root, params Component[] panels)
+	{
+		foreach (MonoBehaviour b in root.GetComponentsInChildren<MonoBehaviour>(true))
+		{
+			for (System.Type t = b.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(Private | BindingFlags.Public | BindingFlags.DeclaredOnly))
+				{
+					Component panel = panels.FirstOrDefault(p => f.FieldType == p.GetType());
+					if (panel != null && b != panel) f.SetValue(b, panel);
+				}
+			}
+		}
+	}
+
+	// Runs wire on the level's root as soon as the level is loaded, before its scene starts loading data.
+	static void OnLoad(string level, System.Action<GameObject> wire)
+	{
+		System.Action<string> handler = null;
+		handler = name =>
+		{
+			if (name != level) return;
+			EngineHost.LevelLoaded -= handler;
+			wire(GameObject.Find(level));
+		};
+		EngineHost.LevelLoaded += handler;
+	}
+
+	// An icon's card parameter is the one on the icon's own object, and a recipe row's base card is its base icon's.
+	static void WireIcons(GameObject root)
+	{
+		foreach (IconBase icon in root.GetComponentsInChildren<IconBase>(true))
+		{
+			if (icon.GetComponent<IconCardParameter>() != null) icon.parameter = icon.GetComponent<IconCardParameter>();
+		}
+		foreach (EvolutionSummaryItem item in root.GetComponentsInChildren<EvolutionSummaryItem>(true))
+		{
+			typeof(EvolutionSummaryItem).GetField("baseCardParam", Private).SetValue(item, item.baseIcon.GetComponent<IconCardParameter>());
+		}
+	}
+
+	// The player scrolls a paged card list until an icon shows a card that matches.
+	static IconBase Scroll(PageManager pages, System.Func<MenuCardParam, bool> match)
+	{
+		for (int page = 0; page < 20; page++)
+		{
+			pages.setPageImmediate(page);
+			foreach (IconBase icon in pages.GetComponentsInChildren<IconBase>())
+			{
+				IconCardParameter p = icon.GetComponent<IconCardParameter>();
+				if (icon.gameObject.activeInHierarchy && p != null && p.getMenuCardParam() != null && p.getMenuCardParam().instanceId != 0 && match(p.getMenuCardParam())) return icon;
+			}
+		}
+		return null;
+	}
+
+	[Fact]
+	public void MenuButtonsLoadTheCardsAndOpenTheirScreens()
+	{
+		using GameRun run = ToCharacterMenu();
+		Tap(CharMenu_ButtonTouchBehaviour.Category.LIMIT_BREAK);
+		EngineHost.RunFrames(60);
+		Assert.True(Program.InPlay("CharacterMenu"));
+		Tap(CharMenu_ButtonTouchBehaviour.Category.LIST);
+		Assert.True(run.PlayTo("CharacterList"));
+		foreach (LitJson.JsonData c in Kept(run)["cards"])
+		{
+			Assert.Equal((uint)(int)c["level"], GameDataCache.cardInventorySlots[(ulong)(int)c["instanceId"]].level);
+		}
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void DetailLocksTheCardOnTheServer()
+	{
+		using GameRun run = ToCharacterMenu();
+		Tap(CharMenu_ButtonTouchBehaviour.Category.LIST);
+		Assert.True(run.PlayTo("CharacterList"));
+		// The first card of the list, touched.
+		IconBase icon = Object.FindObjectsOfType<IconBase>().First(i => i.GetComponent<IconCardParameter>() != null && i.GetComponent<IconCardParameter>().getMenuCardParam() != null);
+		ulong id = icon.GetComponent<IconCardParameter>().getMenuCardParam().instanceId;
+		GameObject.Find("CharacterList").SendMessage("longTouchEvent", icon.gameObject);
+		Assert.True(run.PlayTo("CharacterDetail"));
+		CharacterDetailScene detail = GameObject.Find("CharacterDetail").GetComponent<CharacterDetailScene>();
+		detail.PushRockIcon();
+		Assert.True(Program.PlayUntil(() => GameDataCache.getCardSlotProtection(id) == 1, 300));
+		MenuCardParam card = GameDataCache.cardInventorySlots[id];
+		Assert.Equal(card.master.display_name, Field<UILabel>(detail, "displayNameLabel").text);
+		Assert.Equal("ico_lock", Field<UIButton>(detail, "lockButton").normalSprite);
+		Assert.Equal(1, (int)KeptCard(run, id)["lock"]);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void DeckEditPutsAFreeCardIntoTheDeck()
+	{
+		using GameRun run = ToCharacterMenu();
+		Tap(CharMenu_ButtonTouchBehaviour.Category.EDIT);
+		Assert.True(run.PlayTo("DeckEdit"));
+		DeckEditScene edit = GameObject.Find("DeckEdit").GetComponent<DeckEditScene>();
+		edit.deckPanalList[0].pushAllOrganize();
+		Assert.True(run.PlayTo("DeckEdit_CharacterSelect"));
+		DeckEdit_CharSelectScene select = GameObject.Find("DeckEdit_CharacterSelect").GetComponent<DeckEdit_CharSelectScene>();
+		// A card of the list that is in no deck, touched: it goes into the first empty slot (the fourth).
+		IconBase icon = Scroll(select.together.pageManager, c => !GameDataCache.isDeckSet(c.instanceId));
+		ulong id = icon.GetComponent<IconCardParameter>().getMenuCardParam().instanceId;
+		select.together.shortTouchEvent(icon.gameObject);
+		select.together.panal.pushOKButton();
+		Assert.True(run.PlayTo("DeckEdit"));
+		Assert.Equal(new ulong[] { 1, 2, 3, id, 0 }, GameDataCache.getDeckData(GameDataCache.CurrentDeckType).slots.Select(s => s.instance_id));
+		Assert.Equal(new[] { 1, 2, 3, (int)id, 0 }, Kept(run)["deck"].Cast<LitJson.JsonData>().Select(d => (int)d));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void PowerUpGivesTheBaseTheMaterialsExpAndTakesTheGold()
+	{
+		using GameRun run = ToCharacterMenu();
+		OnLoad("Composition", root =>
+		{
+			CompositionScene s = root.GetComponent<CompositionScene>();
+			Share(s, s.baseSelect, s.stanby, s.materialsSelect, s.result, s.switcher);
+		});
+		Tap(CharMenu_ButtonTouchBehaviour.Category.TRAIN);
+		Assert.True(PlayThroughGuide("Composition"));
+		CompositionScene scene = GameObject.Find("Composition").GetComponent<CompositionScene>();
+		// Base: the washing machine (card 3, Lv 5, exp 200); material: the level-1 TV (card 4, power-up exp 100, another attribute).
+		scene.baseSelect.shortTouchEvent(Scroll(scene.baseSelect.pageManager, c => c.instanceId == 3).gameObject);
+		Assert.True(Program.PlayUntil(() => scene.stanby.gameObject.activeSelf && CompositionStanby.s_RankMasterList != null, 300));
+		scene.stanby.pushMaterialSelect();
+		Assert.True(Program.PlayUntil(() => scene.materialsSelect.gameObject.activeSelf && !scene.stanby.gameObject.activeSelf, 300));
+		scene.materialsSelect.shortTouchEvent(Scroll(scene.materialsSelect.pageManager, c => c.instanceId == 4).gameObject);
+		Assert.Equal(100, CompositionData.s_CompositionSumExp);
+		Assert.Equal(500, CompositionData.s_CompositionPrice);
+		Assert.Equal("6", Field<UILabel>(scene.materialsSelect.paramWindow, "afterLevelLabel").text);
+		scene.switcher.stanbyInitializeAndActive();
+		Assert.True(Program.PlayUntil(() => scene.stanby.gameObject.activeSelf, 300));
+		scene.stanby.pushCompositionButton();
+		Assert.True(run.PlayTo("CompositionProduction"));
+		Assert.Equal(6u, CompositionData.s_CompositionResultData.afterParam.level);
+		Assert.Equal(300u, CompositionData.s_CompositionResultData.afterParam.exp);
+		Assert.Equal(24500, CompositionData.s_CompositionResultData.afterGameMoney);
+		Assert.False(GameDataCache.cardInventorySlots.ContainsKey(4));
+		Assert.Equal(6, (int)KeptCard(run, 3)["level"]);
+		Assert.Null(KeptCard(run, 4));
+		Assert.Equal(24500, (int)Kept(run)["gold"]);
+		// The end of the production's result animation (an animation event) opens the result popup.
+		CompositionProductionScene production = GameObject.Find("CompositionProduction").GetComponent<CompositionProductionScene>();
+		production.OnEndResultAnimation();
+		EngineHost.RunFrames(30);
+		CompositionProductionPopUpWindow popup = Field<CompositionProductionPopUpWindow>(production, "resultPopupWindow");
+		Assert.Equal("EXPを100獲得した！", Field<UILabel>(popup, "expText").text);
+		Assert.Equal("LVが1上昇した！", Field<UILabel>(popup, "levelText").text);
+		production.resultEnd();
+		Assert.True(run.PlayTo("Composition"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void SaleSellsTheChosenCardsForTheirPrice()
+	{
+		using GameRun run = ToCharacterMenu();
+		Tap(CharMenu_ButtonTouchBehaviour.Category.BUY);
+		Assert.True(run.PlayTo("CharacterSale"));
+		CharacterSaleScene scene = GameObject.Find("CharacterSale").GetComponent<CharacterSaleScene>();
+		// Cards in the deck are not for sale.
+		Assert.Null(Scroll(scene.pageManager, c => GameDataCache.isDeckSet(c.instanceId)));
+		// The two TVs, out of any deck: Lv 1 (price 200) and Lv 20 (price 4000).
+		scene.shortTouchEvent(Scroll(scene.pageManager, c => c.instanceId == 4).gameObject);
+		scene.shortTouchEvent(Scroll(scene.pageManager, c => c.instanceId == 5).gameObject);
+		Assert.Equal("4200", scene.parameterPanal.moneyLabel.text);
+		scene.pushSaleButton();
+		// The confirmation's Yes.
+		scene.resultPopup.pushYes();
+		Assert.True(Program.PlayUntil(() => !GameDataCache.cardInventorySlots.ContainsKey(5), 300));
+		EngineHost.RunFrames(30);
+		Assert.False(GameDataCache.cardInventorySlots.ContainsKey(4));
+		Assert.Equal(29200, SceneManager.Instance.getHeaderFooterScene().getMoney());
+		Assert.Equal("0", scene.parameterPanal.moneyLabel.text);
+		Assert.Null(KeptCard(run, 4));
+		Assert.Null(KeptCard(run, 5));
+		Assert.Equal(29200, (int)Kept(run)["gold"]);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void EvolutionTurnsTheBaseAndTheMaterialIntoTheRecipesCard()
+	{
+		using GameRun run = ToCharacterMenu();
+		OnLoad("Evolution", WireIcons);
+		Tap(CharMenu_ButtonTouchBehaviour.Category.EVOLVE);
+		Assert.True(PlayThroughGuide("Evolution"));
+		EvolutionScene scene = GameObject.Find("Evolution").GetComponent<EvolutionScene>();
+		// The recipe of the Lv 20 TV (card 5): another TV and 2000 gold make a refrigerator.
+		EvolutionSummaryItem[] rows = scene.baseWindow.pageManager.GetComponentsInChildren<EvolutionSummaryItem>()
+			.Where(i => i.gameObject.activeInHierarchy && i.getBasecardParam() != null).ToArray();
+		EvolutionSummaryItem item = rows.First(i => i.getBasecardParam().instanceId == 5);
+		Assert.Equal(AppDefine.EvolutionType.OK, item.State);
+		Assert.Equal("必要なゴールド: 2000", item.gold.text);
+		// The Lv 1 TV has the same recipe but is below its level cap.
+		Assert.Equal(AppDefine.EvolutionType.LEVEL_SHORTAGE, rows.First(i => i.getBasecardParam().instanceId == 4).State);
+		scene.pushBaseSelectToStandby(item);
+		// Each window change runs to its end before the next touch is taken.
+		System.Func<bool> idle = () => !Field<bool>(scene, "isLock");
+		Assert.True(Program.PlayUntil(() => idle() && scene.standbyWindow.gameObject.activeSelf, 300));
+		scene.standbyWindow.pushMaterialSelect();
+		Assert.True(Program.PlayUntil(() => idle() && scene.materialSelectWindow.gameObject.activeSelf, 300));
+		GameObject material = Scroll(scene.materialSelectWindow.pageManager, c => c.instanceId == 4).gameObject;
+		scene.materialSelectWindow.SendMessage("shortTapEventAdd", material);
+		scene.materialSelectWindow.pushOK();
+		Assert.True(Program.PlayUntil(() => idle() && scene.standbyWindow.gameObject.activeSelf, 300));
+		Assert.Equal(new ulong[] { 4 }, scene.standbyWindow.SelectMaterialList);
+		scene.standbyWindow.pushSendButton();
+		Assert.True(run.PlayTo("EvolutionProduction"));
+		MenuCardParam evolved = GameDataCache.cardInventorySlots.Values.Single(c => c.manageId == 1002 && c.instanceId > 5);
+		Assert.False(GameDataCache.cardInventorySlots.ContainsKey(4));
+		Assert.False(GameDataCache.cardInventorySlots.ContainsKey(5));
+		Assert.Equal(1u, evolved.level);
+		Assert.Equal("chara_1002", EvolutionProductionScene.s_afterCardResourceName);
+		Assert.Equal(1002, (int)KeptCard(run, evolved.instanceId)["mid"]);
+		Assert.Null(KeptCard(run, 5));
+		Assert.Equal(23000, (int)Kept(run)["gold"]);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void PictureBookShowsTheMetCardsAndOpensOnesDetail()
+	{
+		using GameRun run = new GameRun();
+		Assert.True(run.PlayTo("home"));
+		// The factory profile's picture book button.
+		SceneManager.Instance.SetNextSceneAdditive("PictrueBook");
+		Assert.True(run.PlayTo("PictrueBook"));
+		Assert.Equal(new ulong[] { 1001, 1002, 1003, 1004 }, GameDataCache.PictureBook.Keys.OrderBy(k => k));
+		Assert.All(GameDataCache.PictureBook.Values, p => Assert.Equal(0, p.display_status));
+		PictrueBookScene scene = GameObject.Find("PictrueBook").GetComponent<PictrueBookScene>();
+		IconBase icon = scene.pictrueBookList.pageManager.GetComponentsInChildren<IconBase>().First(i => i.gameObject.activeInHierarchy);
+		Assert.Equal("NO.1    ", Field<UILabel>(icon.attribute, "text").text);
+		scene.pictrueBookList.shortTouchEvent(icon.gameObject);
+		Assert.True(run.PlayTo("CharacterDetail"));
+		CharacterDetailScene detail = GameObject.Find("CharacterDetail").GetComponent<CharacterDetailScene>();
+		Assert.Equal("こたこ", Field<UILabel>(detail, "displayNameLabel").text);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+}

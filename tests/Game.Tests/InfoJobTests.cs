@@ -1,0 +1,345 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+// The menu jobs: header/footer, other menu, options, help, support, terms, information, point events,
+// office kitchenette, community, debug menu.
+public class InfoJobTests
+{
+	static T Field<T>(object o, string name)
+	{
+		for (System.Type t = o.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+			if (f != null) return (T)f.GetValue(o);
+		}
+		throw new System.MissingFieldException(o.GetType().Name + "." + name);
+	}
+
+	static T Root<T>(string level) where T : Component
+	{
+		return GameObject.Find(level).GetComponent<T>();
+	}
+
+	// A button of a menu made in the inspector: an OnClickSceneChange to the scene, clicked.
+	static void Click(string level, string nextScene)
+	{
+		GameObject button = new GameObject("button_" + nextScene);
+		button.transform.parent = GameObject.Find(level).transform;
+		button.AddComponent<OnClickSceneChange>().nextScene = nextScene;
+		button.SendMessage("OnClick");
+	}
+
+	// What the server stand-in answers now (its "data"), as a second client would see it.
+	static JsonData Ask(GameRun run, string action)
+	{
+		using HttpClient http = new HttpClient();
+		string body = http.PostAsync(run.Server.BaseUrl + "/app/api/" + action, new StringContent("")).Result.Content.ReadAsStringAsync().Result;
+		return JsonMapper.ToObject(body)["data"];
+	}
+
+	static HeaderAndFooterScene HeaderFooter()
+	{
+		return SceneManager.Instance.getHeaderFooterScene();
+	}
+
+	[Fact]
+	public void HeaderShowsTheStatusAndFooterButtonsMoveBetweenHomeAndTheOtherMenu()
+	{
+		using GameRun run = new GameRun();
+		Assert.True(run.PlayTo("home"));
+		Assert.True(Program.PlayUntil(() => HeaderFooter() != null && HeaderFooter().footer.isFinished, 300));
+		Header header = HeaderFooter().header;
+		Assert.Equal("テスト工場", header.factoryName.factoryName.text);
+		Assert.Equal("25,000", header.goald.label.text);
+		Assert.Equal("150", header.electricStorn.label.text);
+		Footer footer = HeaderFooter().footer;
+		Assert.Equal("other_off_icon", footer.other.GetComponent<UISprite>().spriteName);
+
+		// The footer's icons as the scene wires them, with the Other and Home buttons' scenes.
+		footer.iconManager.IconList = new List<FooterIcon> { footer.home, footer.quest, footer.unit, footer.trade, footer.other, footer.gacha };
+		footer.other.nextSceneName = "OtherMenu";
+		footer.home.nextSceneName = "home";
+		footer.other.on();
+		Assert.True(run.PlayTo("OtherMenu"));
+		Assert.Equal("other_on_icon", footer.other.GetComponent<UISprite>().spriteName);
+		Assert.Equal("home_off_icon", footer.home.GetComponent<UISprite>().spriteName);
+		// The plain OtherMenu scene does not turn the buttons back on after the footer's press; the options screen does.
+		Click("OtherMenu", "Option");
+		Assert.True(run.PlayTo("Option"));
+		Assert.True(Program.PlayUntil(() => Scene.fButtonEnable, 300));
+		footer.home.on();
+		Assert.True(run.PlayTo("home"));
+		Assert.Equal("home_on_icon", footer.home.GetComponent<UISprite>().spriteName);
+		Assert.Equal(new[] { "OtherMenu", "Option", "home" }, run.Levels.Skip(5).Where(l => l == "OtherMenu" || l == "Option" || l == "home"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void OptionsShowTheServersPushFlagsAndSendTheChangedOnesOnLeaving()
+	{
+		// The flags are read from the server once a run; this run is a new one.
+		typeof(OptionScene).GetField("isLoadPush", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		using GameRun run = new GameRun();
+		Assert.True(run.PlayTo("home"));
+		Root<HomeScene>("home").pushOtherMenu();
+		Assert.True(run.PlayTo("OtherMenu"));
+		Click("OtherMenu", "Option");
+		Assert.True(run.PlayTo("Option"));
+		OptionScene option = Root<OptionScene>("Option");
+		GameObject[] boxes = Field<GameObject[]>(option, "checkboxPushNotificationList");
+		Assert.Equal(new[] { true, true, false }, boxes.Select(b => b.activeSelf));
+
+		option.pushCheckbox(OptionScene.PUSH_NOTIFICATION_TYPE.CAMPAIGN);
+		option.pushCheckbox(OptionScene.PUSH_NOTIFICATION_TYPE.STAMINA);
+		option.pushSkipSkillWindow(OptionScene.SKIP_SKILL_WINDOW_TYPE.ENABLE);
+		Field<UISlider>(option, "masterVolumeBGM").value = 0.25f;
+		option.onMasterVolumeBGMChange();
+		option.pushBackButton();
+		Assert.True(run.PlayTo("OtherMenu"));
+
+		OptionSettings settings = SingletonMonoBehaviour<OptionSettings>.Instance;
+		Assert.False(settings.EnablePushNotificationCampaign);
+		Assert.True(settings.EnablePushNotificationTimeLimitedEvent);
+		Assert.True(settings.EnablePushNotificationStamina);
+		Assert.True(settings.SkipSkillWindow);
+		Assert.Equal(0.25f, settings.MasterVolumeBGM);
+		JsonData kept = Ask(run, "auth/get_push_permission");
+		Assert.Equal(new[] { false, true, true }, new[] { (bool)kept["campaignFlag"], (bool)kept["eventFlag"], (bool)kept["staminaFlag"] });
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void HelpListsTheMainItemsAndOpensASubItemsText()
+	{
+		using GameRun run = new GameRun();
+		Assert.True(run.PlayTo("home"));
+		Root<HomeScene>("home").pushOtherMenu();
+		Assert.True(run.PlayTo("OtherMenu"));
+		Click("OtherMenu", "Help");
+		Assert.True(run.PlayTo("Help"));
+		HelpMenuScene help = Root<HelpMenuScene>("Help");
+		UIGrid grid = Field<UIGrid>(help, "grid");
+		Assert.Equal(WordDefine.HELP_MAIN_ITEMS.Length, grid.transform.childCount);
+
+		grid.transform.Find("Main_0000").GetComponent<HelpMainItem>().pushEvent();
+		Assert.True(Program.PlayUntil(() => !help.IsDoingTransition, 300));
+		Assert.Equal(WordDefine.HELP_MAIN_ITEMS[0].subItems.Length, grid.transform.childCount);
+		Assert.Equal("text_help_t01", Field<UISprite>(help, "titleSprite").spriteName);
+
+		grid.transform.Find("Sub_0001").GetComponent<HelpSubItem>().pushEvent();
+		Assert.True(Program.PlayUntil(() => !help.IsDoingTransition, 300));
+		HelpPopupWindow window = Field<HelpPopupWindow>(help, "window");
+		Assert.True(window.isOpen);
+		Assert.Equal("体力と体力回復", Field<UILabel>(window, "titleLabel").text);
+		Assert.Equal(WordDefine.HELP_MAIN_ITEMS[0].subItems[1].text, Field<UILabel>(window, "messageLabel").text);
+
+		// Back: popup → sub items → main items → the other menu.
+		help.pushBackButton();
+		Assert.True(Program.PlayUntil(() => !help.IsDoingTransition && !window.isOpen, 300));
+		help.pushBackButton();
+		Assert.True(Program.PlayUntil(() => !help.IsDoingTransition, 300));
+		Assert.Equal(WordDefine.HELP_MAIN_ITEMS.Length, grid.transform.childCount);
+		help.pushBackButton();
+		Assert.True(run.PlayTo("OtherMenu"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void SupportOpensTheFaqAndTheSupportPageWhoseLinksOpenTheInquiryPage()
+	{
+		using GameRun run = new GameRun();
+		Assert.True(run.PlayTo("home"));
+		Root<HomeScene>("home").pushOtherMenu();
+		Assert.True(run.PlayTo("OtherMenu"));
+		Click("OtherMenu", "SupportMenu");
+		Assert.True(run.PlayTo("SupportMenu"));
+		EngineHost.OpenedURLs.Clear();
+
+		// The menu's two buttons: FAQ, then the support page.
+		GameObject faq = new GameObject("faq");
+		SupportMenuButtonTouchBehaviour faqButton = faq.AddComponent<SupportMenuButtonTouchBehaviour>();
+		typeof(SupportMenuButtonTouchBehaviour).GetField("category", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(faqButton, SupportMenuButtonTouchBehaviour.Category.FAQ);
+		faq.SendMessage("OnStillTouch");
+		Assert.Equal(new[] { "https://api.game.example/app/faq" }, EngineHost.OpenedURLs);
+		new GameObject("support").AddComponent<SupportMenuButtonTouchBehaviour>().SendMessage("OnStillTouch");
+		Assert.True(run.PlayTo("SupportPage"));
+		UIWebView web = Root<SupportPageScene>("SupportPage").webview;
+		Assert.True(web.isShow());
+		Assert.Equal(Account.Instance.getDeviceId(), web.postData["uid"]);
+
+		// The page's links: inquiry, then back.
+		Assert.IsType<SupportPageWebView>(web);
+		typeof(SupportPageWebView).GetMethod("callBackMessage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(web, new object[] { new WebMediatorMessage("/message") });
+		Assert.Equal("https://api.game.example/app/inquiry?user_id=" + GameDataCache.InviteCode, EngineHost.OpenedURLs.Last());
+		typeof(SupportPageWebView).GetMethod("callBackMessage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(web, new object[] { new WebMediatorMessage("/back") });
+		Assert.True(run.PlayTo("OtherMenu"));
+		Assert.False(web != null && web.isShow());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void TermsHideTheHeaderAndFooterAndGoBackWhereTheyCameFrom()
+	{
+		using GameRun run = new GameRun();
+		Assert.True(run.PlayTo("home"));
+		Root<HomeScene>("home").pushOtherMenu();
+		Assert.True(run.PlayTo("OtherMenu"));
+		Click("OtherMenu", "Service");
+		Assert.True(run.PlayTo("Service"));
+		Assert.False(HeaderFooter().gameObject.activeSelf);
+		Root<ServiceScene>("Service").PushBackButton();
+		Assert.True(run.PlayTo("home"));
+		Assert.True(HeaderFooter().gameObject.activeSelf);
+
+		// The consent screen's terms button comes back to it; consent goes home.
+		SceneManager.Instance.SetNextSceneAdditive("ServiceConsent", true);
+		Assert.True(run.PlayTo("ServiceConsent"));
+		Root<ServiceConsentScene>("ServiceConsent").pushService();
+		Assert.True(run.PlayTo("Service"));
+		Root<ServiceScene>("Service").PushBackButton();
+		Assert.True(run.PlayTo("ServiceConsent"));
+		Root<ServiceConsentScene>("ServiceConsent").pushConfirm();
+		Assert.True(run.PlayTo("home"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void InformationOpensTheNewsAndSwitchesToTheWeeklyQuestsAndTheBannerOpensItsPage()
+	{
+		using GameRun run = new GameRun();
+		Assert.True(run.PlayTo("home"));
+		Root<HomeScene>("home").infoIcon.OnTouchIcon();
+		Assert.True(run.PlayTo("Information"));
+		InformationScene information = Root<InformationScene>("Information");
+		Assert.True(information.webview.isShow());
+		Assert.Equal(Account.Instance.getDeviceId(), information.webview.postData["uid"]);
+		Assert.True(HeaderFooter() == null);
+		information.pushWeekButton();
+		Assert.Equal("https://api.appserver.example/app/information/week_quest", information.webview.webViewImpl.RequestedUrl);
+		Assert.True(information.title_week.activeSelf);
+		information.pushBackButton();
+		Assert.True(run.PlayTo("home"));
+		Assert.True(HeaderFooter().footer.gameObject.activeSelf);
+
+		// A news banner opens the notices on its page over home.
+		Root<HomeScene>("home").onHomeInformationCallBack(0, "information/detail_12");
+		Assert.True(run.PlayTo("GameInformation"));
+		Assert.True(Program.PlayUntil(() => Root<GameInformationScene>("GameInformation").webview.webViewImpl != null, 300));
+		Assert.Equal("https://api.game.example/app/information/detail_12", Root<GameInformationScene>("GameInformation").webview.webViewImpl.RequestedUrl);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void PointEventShowsThePlayersRankAndPointsTheRewardsReachedAndTheRanking()
+	{
+		using GameRun run = new GameRun();
+		Assert.True(run.PlayTo("home"));
+		Root<HomeScene>("home").peventIcon.onTouchIcon();
+		Assert.True(run.PlayTo("EventLanding"));
+		EventLandingScene landing = Root<EventLandingScene>("EventLanding");
+		// Two rivals have more points than the player's 1200.
+		Assert.Equal("3 位", Field<UILabel>(landing, "rankLabel").text);
+		Assert.Equal("1200 pt", Field<UILabel>(landing, "ranking_pointLabel").text);
+		Assert.Equal("700 pt", Field<UILabel>(landing, "pointLabel").text);
+		Assert.Equal("- 位", Field<UILabel>(landing, "spotRankLabel").text);
+
+		landing.pushPointRewardButton();
+		Assert.True(Program.PlayUntil(() => landing.CurrentPhase == EventLandingScene.LANDING_PHASE.LP_POINT_REWARD && GameDataCache.PointEventReward.Count == 3, 300));
+		EngineHost.RunFrames(30);
+		// 700 real-time points reach the first reward only.
+		Assert.Equal(new[] { "達成済み", "未達成", "未達成" }, Field<PageManager>(landing, "rewardPageManager").GetComponentsInChildren<RewardItem>().Select(r => Field<UILabel>(r, "progressText").text ?? ""));
+		landing.onPushBackButton();
+		Assert.True(Program.PlayUntil(() => landing.CurrentPhase == EventLandingScene.LANDING_PHASE.LP_TOP, 300));
+
+		landing.pushRankingButton();
+		Assert.True(Program.PlayUntil(() => landing.CurrentPhase == EventLandingScene.LANDING_PHASE.LP_RANKING, 300));
+		EngineHost.RunFrames(30);
+		Assert.Equal(new[] { "ライバル工場", "となりの工場", "テスト工場", "うらの工場" }, GameDataCache.PointEventRankingTop.Select(r => r.chara_name));
+		Assert.Equal(new[] { false, false, true, false }, GameDataCache.PointEventRankingTop.Select(r => r.mine));
+		Assert.Equal(new[] { "ライバル工場", "となりの工場", "テスト工場" }, Field<PageManager>(landing, "rankingPageManager").GetComponentsInChildren<RankingItem>().Select(r => Field<UILabel>(r, "itemName_sp").text));
+
+		landing.pushEventDetailButton();
+		Assert.True(run.PlayTo("PointEventDetail"));
+		Assert.Equal("PointEventPage/detail_501", Root<PointEventDetailScene>("PointEventDetail").webview.url);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void KitchenetteCountsTheNewCardStoriesAndShowsItsGuideOnce()
+	{
+		using GameRun run = new GameRun();
+		Assert.True(run.PlayTo("home"));
+		Root<HomeScene>("home").kitchenetteIcon.OnTouchIcon();
+		// The one-time guide: the player taps through its pages.
+		int taps = 0;
+		Assert.True(Program.PlayUntil(() =>
+		{
+			TutorialSimple guide = Object.FindObjectOfType<TutorialSimple>();
+			if (guide != null && EngineHost.Frame % 10 == 0)
+			{
+				guide.SendMessage("OnClick");
+				taps++;
+			}
+			return Program.InPlay("OfficeKitchenetteTop");
+		}, 3000));
+		Assert.True(taps > 0);
+		OfficeKitchenetteTopScene top = Root<OfficeKitchenetteTopScene>("OfficeKitchenetteTop");
+		// Two of the three card stories are unread.
+		Assert.Equal("2", Field<UILabel>(top, "newCountLabel").text);
+		Assert.Equal(new[] { "ms_1_1_s", "ms_1_2_s" }, GameDataCache.mainStoryList.Select(s => s.story_id));
+
+		// Back home and in again: the guide is not shown a second time.
+		top.pushBackButton();
+		Assert.True(run.PlayTo("home"));
+		Root<HomeScene>("home").kitchenetteIcon.OnTouchIcon();
+		Assert.True(run.PlayTo("OfficeKitchenetteTop"));
+		Assert.Null(Object.FindObjectOfType<TutorialSimple>());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void CommunityListsTheServersMenuAndOpensTheOfficialCommunity()
+	{
+		using GameRun run = new GameRun();
+		Assert.True(run.PlayTo("home"));
+		Root<HomeScene>("home").pushLobiCommunity();
+		Assert.True(run.PlayTo("Community"));
+		Assert.True(Program.PlayUntil(() => Field<PageManager>(Root<CommunityScene>("Community"), "pageManager").GetComponentsInChildren<communityListItem>().Length == 3, 300));
+		communityListItem[] items = Field<PageManager>(Root<CommunityScene>("Community"), "pageManager").GetComponentsInChildren<communityListItem>();
+		items.First(i => Field<CommunityItemInfo>(i, "item").type == 1).pushButton();
+		Assert.Equal("https://lobi.example/community/official", CommunityBridge.LastOpenedUrl);
+		// The play videos item asks Lobi's recorder, which this device does not have, to show them.
+		int shown = LobiImpl.Instance.Rec.ShowPlayMovieCount;
+		items.First(i => Field<CommunityItemInfo>(i, "item").type == 2).pushButton();
+		Assert.Equal(shown + 1, LobiImpl.Instance.Rec.ShowPlayMovieCount);
+		Root<CommunityScene>("Community").onPushBackButton();
+		Assert.True(run.PlayTo("home"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void DebugMenuStartsTheGameWithoutTheDownload()
+	{
+		using GameRun run = new GameRun();
+		// A build without the account object redirects to the debug menu.
+		EngineHost.Boot("DebugTop");
+		Assert.True(run.PlayTo("DebugTop"));
+		try
+		{
+			Root<DebugTopScene>("DebugTop").pushDisableDownload();
+			Assert.True(run.PlayTo("home"));
+			Assert.False(GameDataCache.isEnablePreLoad);
+			Assert.Equal(new[] { "DebugTop", "PreStart", "PreLoad", "Start", "LoginBonus", "home" }, run.Levels.SkipWhile(l => l != "DebugTop").Take(6));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+		finally
+		{
+			GameDataCache.isEnablePreLoad = true;
+		}
+	}
+}

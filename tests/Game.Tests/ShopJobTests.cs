@@ -1,0 +1,260 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using LitJson;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class ShopJobTests
+{
+	static T Field<T>(object o, string name)
+	{
+		for (System.Type t = o.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+			if (f != null) return (T)f.GetValue(o);
+		}
+		throw new MissingFieldException(name);
+	}
+
+	// What the server kept: its answer to a request of the game's own (the data part of the envelope).
+	static JsonData Ask(GameRun run, string action, params string[] form)
+	{
+		using HttpClient http = new HttpClient();
+		Dictionary<string, string> fields = new Dictionary<string, string> { { "uid", "test" } };
+		for (int i = 0; i + 1 < form.Length; i += 2) fields[form[i]] = form[i + 1];
+		string text = http.PostAsync(run.Server.BaseUrl + "/app/api/" + action, new FormUrlEncodedContent(fields)).Result.Content.ReadAsStringAsync().Result;
+		return JsonMapper.ToObject(text)["data"];
+	}
+
+	static int Stones(GameRun run)
+	{
+		JsonData status = Ask(run, "user_status/get_user_status")["userStatus"];
+		return (int)status["fmoney"] + (int)status["pmoney"];
+	}
+
+	[Fact]
+	public void GachaDrawSpendsStonesAndAddsTheCardsTheServerDrew()
+	{
+		using GameRun run = new GameRun();
+		Assert.True(run.PlayTo("home"));
+		int stones = GameDataCache.getStoneNum();
+		int cards = GameDataCache.cardInventorySlots.Count;
+		// The footer's gacha button.
+		SceneManager.Instance.SetNextSceneAdditive("GachaShop", true);
+		Assert.True(run.PlayTo("GachaShop"));
+		GachaShopScene scene = GameObject.Find("GachaShop").GetComponent<GachaShopScene>();
+		GachaPay pay = Field<GachaPay>(scene, "gachaPay");
+		Assert.True(pay.gameObject.activeSelf);
+		GachaShopInfo five = GameDataCache.getShopInfoByType((int)GachaShopInfo.TYPE.PAY_MULTI);
+		Assert.Equal("100個", Field<UILabel>(pay, "payItemCountLabelRight").text);
+
+		pay.pushPayMulti();
+		Assert.True(Field<PayGachaConfirm>(scene, "payGachaConfirm").IsOpen);
+		scene.pushPayYes();
+		// Up to the reveal scene's load: its rarity marks are named children that the levels file cannot give.
+		Assert.True(Program.PlayUntil(() => run.Levels.Contains("GachaPayNormal"), 3000));
+
+		Assert.Equal(stones - five.price, GameDataCache.getStoneNum());
+		Assert.Equal((stones - five.price).ToString(), SceneManager.Instance.getHeaderFooterScene().header.electricStorn.label.text);
+		Assert.Equal(cards + five.buy_count, GameDataCache.cardInventorySlots.Count);
+		MenuCardParam[] shown = GachaPayNormalScene.s_MenuCardParamList;
+		Assert.Equal(five.buy_count, shown.Length);
+		// The cards shown are the ones the server added to the player (and so to the cache).
+		JsonData kept = Ask(run, "inventory/get_card_inventory_slots")["cardSlots"];
+		Assert.Equal(cards + five.buy_count, kept.Count);
+		List<ulong> added = Enumerable.Range(cards, five.buy_count).Select(i => (ulong)(int)kept[i]["instanceId"]).ToList();
+		Assert.Equal(added, shown.Select(c => c.instanceId));
+		Assert.All(added, id => Assert.True(GameDataCache.cardInventorySlots.ContainsKey(id)));
+		Assert.Equal(stones - five.price, Stones(run));
+		Assert.Empty(UnityEngine.EngineHost.Exceptions);
+	}
+
+	static ShopScene GoToShop(GameRun run)
+	{
+		// The footer's shop button; ShopParent adds the Shop scene.
+		SceneManager.Instance.SetNextSceneAdditive("ShopParent", true);
+		Assert.True(run.PlayTo("ShopParent"));
+		Assert.True(run.PlayTo("Shop"));
+		return GameObject.Find("Shop").GetComponent<ShopScene>();
+	}
+
+	// Runs through except for ShopTop.UpdateArrows, which finds its arrows' children "Left"/"Right" by name:
+	// the levels file cannot give named children yet (an engine stand-in feature).
+	// Runs through except for the shop top, which finds its arrows' children "Left"/"Right" and its trade banners'
+	// parent "Grid" by name: the levels file cannot give named children yet (an engine stand-in feature).
+	[Fact(Skip = "needs named children in the levels file (ShopTop.arrows: Left, Right; ShopTop.tradeScrollView: Grid)")]
+	public void ShopRecoversStaminaAndExtendsSlotsForStones()
+	{
+		using GameRun run = new GameRun();
+		Assert.True(run.PlayTo("home"));
+		int stones = GameDataCache.getStoneNum(), slots = GameDataCache.GUserStatus.inventoryMaxSlot;
+		ShopScene shop = GoToShop(run);
+		HeaderAndFooterScene hf = SceneManager.Instance.getHeaderFooterScene();
+		Assert.False(hf.isStaminaGaugeMax());
+
+		shop.openStaminaPopup();
+		Assert.True(Program.PlayUntil(() => Field<PopupSimple>(Field<StaminaRecoverConfirm>(shop, "staminaRecoverConfirm"), "pop").IsOpen, 300));
+		shop.staminaConfirmYes();
+		Assert.True(Program.PlayUntil(() => Field<PopupSimple>(shop, "staminaResultPopup").IsOpen, 300));
+		HeaderElectricGage gage = Field<HeaderElectricGage>(Field<Header>(hf, "header"), "electricGage");
+		Assert.Equal(gage.maxGage + "/" + gage.maxGage, gage.NumberLabel.text);
+		Assert.Equal(stones - 5, GameDataCache.getStoneNum());
+		JsonData gauge = Ask(run, "home/get_header_footer_data")["hfd"];
+		Assert.Equal((int)gauge["electricGageMax"], (int)gauge["electricGageNow"]);
+		shop.closeStaminaResultPopup();
+		Program.PlayUntil(() => false, 30);
+
+		shop.openExtensionPopup();
+		Assert.True(Program.PlayUntil(() => Field<ExtensionConfirm>(shop, "extensionConfirm").gameObject.activeSelf, 300));
+		shop.extensionConfiemYes();
+		Assert.True(Program.PlayUntil(() => GameDataCache.GUserStatus.inventoryMaxSlot == slots + 5, 300));
+		Assert.Equal("現在：" + (slots + 5) + "人/" + GameDataCache.GUserStatus.extensionMaxSlot + "人", Field<UILabel>(shop, "topInventoryCount").text);
+		Assert.Equal(stones - 10, GameDataCache.getStoneNum());
+		Assert.Equal(slots + 5, (int)Ask(run, "user_status/get_user_status")["userStatus"]["mislo"]);
+		Assert.Equal(stones - 10, Stones(run));
+		Assert.Empty(UnityEngine.EngineHost.Exceptions);
+	}
+
+	// A row of the stone list, as the player taps it.
+	static void TapStoneItem(ShopScene shop, string product)
+	{
+		List<RealShopItem> rows = Field<List<RealShopItem>>(Field<ShopSaleList>(shop, "shopSaleList"), "shopItemList");
+		rows.First(r => Field<SaleItemInfo>(r, "currentSaleItem").product == product).onPushItem();
+	}
+
+	// Runs through except for ShopTop.UpdateArrows, which finds its arrows' children "Left"/"Right" by name:
+	// the levels file cannot give named children yet (an engine stand-in feature).
+	// Runs through except for the shop top, which finds its arrows' children "Left"/"Right" and its trade banners'
+	// parent "Grid" by name: the levels file cannot give named children yet (an engine stand-in feature).
+	[Fact(Skip = "needs named children in the levels file (ShopTop.arrows: Left, Right; ShopTop.tradeScrollView: Grid)")]
+	public void StonePurchaseKeepsTheMonthlyLimitAndGrantsStonesOnlyForAPaidVerifiedReceipt()
+	{
+		using GameRun run = new GameRun();
+		Assert.True(run.PlayTo("home"));
+		int stones = GameDataCache.getStoneNum();
+		List<string> sent = new List<string>();
+		run.Server.RequestReceived += path => { lock (sent) sent.Add(path.Substring(path.LastIndexOf("/api/") + 5)); };
+		// This month the player, under 16, has already spent 4100 yen.
+		PlayerPrefs.SetInt("payment_age", 1);
+		PlayerPrefs.SetString("payment_month", DateTime.Now.ToString("yyyy-MM-01 00:00:00"));
+		PlayerPrefs.SetInt("buy_payment_count", 4100);
+		ShopScene shop = GoToShop(run);
+		shop.onChangeRealMoney();
+		Assert.True(Program.PlayUntil(() => Field<List<RealShopItem>>(Field<ShopSaleList>(shop, "shopSaleList"), "shopItemList").Count == 2, 600));
+
+		// 4100 + 1000 is over the 5000 limit: refused before any purchase starts.
+		TapStoneItem(shop, "stone_050");
+		Assert.True(Program.PlayUntil(() => OverlayUIController.checkPopupOpen(), 60));
+		Assert.DoesNotContain("shop/check_status", sent);
+		UnityEngine.Object.FindObjectsOfType<PopupSimple>().First(p => p.IsOpen).OnPushOK();
+
+		// Unpaid (the billing stand-in answers failure): the wall comes down, nothing is sent for verification.
+		TapStoneItem(shop, "stone_005");
+		Assert.True(Program.PlayUntil(() => sent.Contains("shop/check_status") && !Field<GameObject>(shop, "paymentwall").activeSelf, 300));
+		Program.PlayUntil(() => false, 30);
+		Assert.DoesNotContain("shop/buy_wallet_android", sent);
+		Assert.Equal(stones, GameDataCache.getStoneNum());
+		Assert.Equal(stones, Stones(run));
+
+		// Paid by the test's own call: the server checks the receipt and its signature, and grants the stones.
+		string receipt = "{\"productId\":\"stone_005\",\"orderId\":\"GPA.0001\"}";
+		PaymentPlugin.SetPaidForTest("stone_005", receipt, GameServerStandIn.GameServer.SignReceipt(receipt));
+		TapStoneItem(shop, "stone_005");
+		Assert.True(Program.PlayUntil(() => Field<ShopResult>(shop, "shopResult").gameObject.activeSelf, 300));
+		Assert.Equal(stones + 5, GameDataCache.getStoneNum());
+		Assert.Equal(stones + 5, Stones(run));
+		Assert.Equal(5, GameDataCache.GUserStatus.payRmoney);
+		Assert.Equal(5, (int)Ask(run, "user_status/get_user_status")["userStatus"]["pmoney"]);
+		Assert.Equal(4220, PlayerPrefs.GetInt("buy_payment_count"));
+		Assert.Empty(UnityEngine.EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void WalletShowsTheFreeAndPaidStonesTheServerCounts()
+	{
+		using GameRun run = new GameRun();
+		Assert.True(run.PlayTo("home"));
+		// Other menu, then its wallet button.
+		SceneManager.Instance.SetNextSceneAdditive("OtherMenu", true);
+		Assert.True(run.PlayTo("OtherMenu"));
+		SceneManager.Instance.SetNextSceneAdditive("Wallet", true);
+		Assert.True(run.PlayTo("Wallet"));
+		WalletScene wallet = GameObject.Find("Wallet").GetComponent<WalletScene>();
+		JsonData status = Ask(run, "user_status/get_user_status")["userStatus"];
+		Assert.Equal((int)status["fmoney"] + "個", Field<UILabel>(wallet, "freeWallet").text);
+		Assert.Equal((int)status["pmoney"] + "個", Field<UILabel>(wallet, "payWallet").text);
+		Assert.Equal(((int)status["fmoney"] + (int)status["pmoney"]) + "個", Field<UILabel>(wallet, "sumWallet").text);
+		Assert.Empty(UnityEngine.EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void LaboTradeUsesUpMaterialsAndStockAndMailsTheReward()
+	{
+		using GameRun run = new GameRun();
+		Assert.True(run.PlayTo("home"));
+		// Other menu, then its labo button.
+		SceneManager.Instance.SetNextSceneAdditive("OtherMenu", true);
+		Assert.True(run.PlayTo("OtherMenu"));
+		SceneManager.Instance.SetNextSceneAdditive("MultipleTrade", true);
+		Assert.True(run.PlayTo("MultipleTrade"));
+		MultipleTradeScene scene = GameObject.Find("MultipleTrade").GetComponent<MultipleTradeScene>();
+		LaboData labo = GameDataCache.LaboShopList.Values.Single();
+		LaboProduct product = labo.productList.First(p => p.stockType != 0);
+		int copper = GameDataCache.getMaterialCount(5001), board = GameDataCache.getMaterialCount(5002), stock = product.stockCount;
+
+		// The labo's banner, then the product's row, then the trade button of its popup.
+		scene.pushTradeShopSelect(labo);
+		Assert.True(Program.PlayUntil(() => !Field<bool>(scene, "isTransition"), 300));
+		scene.pushTradePopupOpen(product);
+		scene.pushTrade();
+		PopupSimple popup = Field<PopupSimple>(scene, "simplePopup");
+		Assert.True(Program.PlayUntil(() => popup.IsOpen, 300));
+		Assert.Contains(product.reward.DisplayName, Field<UILabel>(popup, "messageLabel").text);
+		Assert.Equal(copper - 4, GameDataCache.getMaterialCount(5001));
+		Assert.Equal(board - 1, GameDataCache.getMaterialCount(5002));
+		Assert.Equal(stock - 1, GameDataCache.getLaboShop(labo.shopId).productList.First(p => p.productId == product.productId).stockCount);
+		// The product's row shows the materials held against those needed.
+		TradeListItem row = UnityEngine.Object.FindObjectsOfType<TradeListItem>().First(r => r.gameObject.activeInHierarchy && Field<LaboProduct>(r, "product")?.productId == product.productId);
+		Assert.Equal("銅線 " + (copper - 4) + "/4\n基板 " + (board - 1) + "/1", Field<UILabel>(row, "materialLabel").text);
+
+		JsonData kept = Ask(run, "user/get_all", "req", ((1 << 27) | (1 << 29) | (1 << 13)).ToString());
+		Assert.Equal(copper - 4, (int)kept["materialItemlist"][0]["count"]);
+		Assert.Equal(stock - 1, (int)kept["lsl"][0]["pList"][0]["sc"]);
+		Assert.Contains(Enumerable.Range(0, kept["messageList"].Count), i => ((string)kept["messageList"][i]["attach_resource"]) == product.reward.Resource);
+		Assert.Empty(UnityEngine.EngineHost.Exceptions);
+	}
+
+	// The shop top puts its trade banners under the scroll view's child "Grid" and the trade screen finds its label
+	// frame "Bg", by name: the levels file cannot give named children yet.
+	[Fact(Skip = "needs named children in the levels file (ShopTop.arrows: Left, Right; ShopTop.tradeScrollView: Grid; TradeScene.labelTopObj: Bg)")]
+	public void TradeExchangesItemsForTheCardTheServerAdds()
+	{
+		using GameRun run = new GameRun();
+		Assert.True(run.PlayTo("home"));
+		ShopScene shop = GoToShop(run);
+		// The shop top's trade banner, then the trade button.
+		TradeShopObject banner = UnityEngine.Object.FindObjectsOfType<TradeShopObject>().First(b => b.gameObject.activeInHierarchy);
+		banner.onClickBtn();
+		shop.openTradeScene();
+		Assert.True(run.PlayTo("Trade"));
+		TradeScene trade = GameObject.Find("Trade").GetComponent<TradeScene>();
+		TradeShop tradeShop = GameDataCache.TradeShopList[TradeScene.shopId].Values.First();
+		TradeInfo info = tradeShop.info[0];
+		ulong medal = info.needList[0].itemList[0].manageId;
+		int medals = GameDataCache.getItemCountByItemList(medal), cards = GameDataCache.cardInventorySlots.Count;
+
+		// The product's row, then yes on its popup.
+		trade.openTradeInfoPopup(info.tradeId, info.productList[0]);
+		trade.onPushTradeInfoBtn_Yes();
+		Assert.True(Program.PlayUntil(() => GameDataCache.cardInventorySlots.Count == cards + 1, 300));
+		Assert.Equal(medals - info.needList[0].num, GameDataCache.getItemCountByItemList(medal));
+		JsonData kept = Ask(run, "user/get_all", "req", ((1 << 15) | (1 << 3)).ToString());
+		Assert.Equal(medals - info.needList[0].num, (int)kept["itemlist"][0]["count"]);
+		Assert.Equal(cards + 1, kept["cardSlots"].Count);
+		Assert.Equal((int)info.productList[0].displayId, (int)kept["cardSlots"][cards]["mid"]);
+		Assert.Empty(UnityEngine.EngineHost.Exceptions);
+	}
+}

@@ -1,0 +1,227 @@
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// The social jobs from the program's start: friends, achievements, auto missions, mail, serial codes
+// and the factory profile.
+public class SocialJobTests
+{
+	// A serialized field of the scene's wiring.
+	static T Field<T>(object o, string name)
+	{
+		for (System.Type t = o.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(o);
+		}
+		throw new System.ArgumentException(name);
+	}
+
+	// Home, with its header and footer: a player's tap reaches the menu's buttons only then.
+	static void PlayToHome(GameRun run)
+	{
+		Assert.True(Program.PlayUntil(() => Program.InPlay("home") && SceneManager.Instance.getHeaderFooterScene() != null, 5000));
+	}
+
+	// Home, then a screen as the menu's buttons open it (OnClickSceneChange: SetNextSceneAdditive).
+	static T OpenFromHome<T>(GameRun run, string level) where T : Scene
+	{
+		PlayToHome(run);
+		SceneManager.Instance.SetNextSceneAdditive(level, true);
+		Assert.True(run.PlayTo(level));
+		return GameObject.Find(level).GetComponent<T>();
+	}
+
+	[Fact]
+	public void FriendSearchFindsThePlayerAndSendsARequestTheServerKeeps()
+	{
+		using (GameRun run = new GameRun())
+		{
+			FriendSerchScene scene = OpenFromHome<FriendSerchScene>(run, "FriendSerch");
+			UILabel message = Field<UILabel>(scene, "messageLabel");
+			Field<UIInput>(scene, "codeInput").value = "1000 00002";
+			scene.pushSerchButton();
+			Assert.True(Program.PlayUntil(() => FriendSerchScene.DLData != null, 300));
+			Assert.Equal("となり工場", Field<UILabel>(scene, "nameLabel").text);
+			Assert.Equal("15", Field<UILabel>(scene, "levelLabel").text);
+			Assert.True(Field<GameObject>(scene, "requestButton").activeSelf);
+
+			scene.pushRequestButton();
+			Assert.True(Program.PlayUntil(() => message.text != "", 300));
+			Assert.Equal("フレンド申請しました。", message.text);
+
+			// A second request to the same player: the server remembers the first.
+			message.text = "";
+			scene.pushSerchButton();
+			Assert.True(Program.PlayUntil(() => FriendSerchScene.DLData != null, 300));
+			scene.pushRequestButton();
+			Assert.True(Program.PlayUntil(() => message.text != "", 300));
+			Assert.Equal("既にフレンド申請しています。", message.text);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void AchievementRewardIsAddedToTheMoneyAndTheAchievementStaysReceived()
+	{
+		using (GameRun run = new GameRun())
+		{
+			OpenFromHome<AchievementScene>(run, "Achievement");
+			int gold = GameDataCache.GUserStatus.gmoney;
+			AchievementItem cleared = Object.FindObjectsOfType(typeof(AchievementItem)).Cast<AchievementItem>()
+				.Single(i => Field<AchievementInfo>(i, "item").achievementId == 101);
+			Assert.Equal(AchievementInfo.STATUS.CLEARED, Field<AchievementInfo>(cleared, "item").status);
+			cleared.SendMessage("OnClick");
+			Assert.True(Program.PlayUntil(() => AchievementScene.Data.oneTimeList[0].status == AchievementInfo.STATUS.RECEIVED, 300));
+			Assert.Equal(gold + 2000, GameDataCache.GUserStatus.gmoney);
+
+			// Back home and in again: the list from the server has it received.
+			SceneManager.Instance.SetNextSceneAdditive("home", true);
+			Assert.True(run.PlayTo("home"));
+			AchievementScene.Data = null;
+			SceneManager.Instance.SetNextSceneAdditive("Achievement", true);
+			Assert.True(run.PlayTo("Achievement"));
+			Assert.Equal(AchievementInfo.STATUS.RECEIVED, AchievementScene.Data.oneTimeList.Single(a => a.achievementId == 101).status);
+			Assert.Equal(gold + 2000, GameDataCache.GUserStatus.gmoney);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void AutoMissionStartsWithAChosenCardAndItsEndPaysTheCardAndThePlayer()
+	{
+		using (GameRun run = new GameRun())
+		{
+			PlayToHome(run);
+			SceneManager.Instance.SetNextSceneAdditive("AutoMission", true);
+			// The first visit shows the three pages of the dispatch tutorial: the player taps through them.
+			Assert.True(Program.PlayUntil(() =>
+			{
+				TutorialSimple tutorial = (TutorialSimple)Object.FindObjectOfType(typeof(TutorialSimple));
+				if (tutorial != null && EngineHost.Frame % 10 == 0) tutorial.SendMessage("OnClick");
+				return Program.InPlay("AutoMission");
+			}, 3000));
+			AutoMissionScene scene = GameObject.Find("AutoMission").GetComponent<AutoMissionScene>();
+			AutoMissionItem item = Object.FindObjectsOfType(typeof(AutoMissionItem)).Cast<AutoMissionItem>()
+				.Single(i => i.Mission != null && i.Mission.ManageId == 1);
+			MenuCardParam card = GameDataCache.getMenuCardParamByInstanceId(4);
+			int gold = GameDataCache.GUserStatus.gmoney;
+
+			item.pushSelect();
+			Assert.True(Program.PlayUntil(() => !scene.IsTransition, 300));
+			scene.pushSelect(card);
+			Assert.True(Program.PlayUntil(() => !scene.IsTransition && item.State == AppDefine.MissionState.SETTING, 300));
+			item.pushStart();
+			// The start animation's end event (its clip is art, not in the repository).
+			GameObject startAnimation = Field<GameObject>(scene, "startAnimationObject");
+			Assert.True(Program.PlayUntil(() =>
+			{
+				if (startAnimation.activeSelf) scene.SendMessage("animationEnd");
+				return !scene.IsTransition && item.Mission.Status == AutoMissionSubState.NOT_STARTED;
+			}, 300));
+			Assert.Equal(4ul, GameDataCache.AutoMissionList[1].InstanceId);
+			Assert.True(GameDataCache.isDuringAutoMission(4));
+
+			Thread.Sleep(1100);	// the mission takes one second
+			Assert.Equal(AppDefine.MissionState.FINISH, item.State);
+			item.pushResult();
+			Assert.True(Program.PlayUntil(() => !scene.IsTransition && item.Mission.Status == 0, 300));
+			Assert.False(GameDataCache.isDuringAutoMission(4));
+			Assert.Equal(gold + 800, GameDataCache.GUserStatus.gmoney);
+			Assert.Equal(120u, GameDataCache.getMenuCardParamByInstanceId(4).exp);	// the seed's card 4 had none
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void MailPresentIsReceivedAndItsGoldBecomesThePlayers()
+	{
+		using (GameRun run = new GameRun())
+		{
+			PlayToHome(run);
+			GameObject.Find("home").GetComponent<HomeScene>().mailIcon.OnTouchIcon();
+			Assert.True(run.PlayTo("mail"));
+			Message present = GameDataCache.MailList.Single(m => m.messageId == "1");
+			Assert.Equal(2, present.status);
+
+			SceneManager.Instance.SaveRecieveMessage("1");
+			Assert.True(Program.PlayUntil(() => MailList.messageRecieveResultData != null, 300));
+			Assert.True(MailList.messageRecieveResultData.result);
+			Assert.Equal(3000, MailList.messageRecieveResultData.money);
+
+			// Back home the user status is read again: the seed's 25000 gold and the present's 3000; the mail says received.
+			GameObject.Find("mail").GetComponent<MailScene>().pushReturnButton();
+			Assert.True(run.PlayTo("home"));
+			Assert.True(Program.PlayUntil(() => GameDataCache.GUserStatus != null && GameDataCache.GUserStatus.gmoney == 28000, 300));
+			SceneManager.Instance.LoadMailList();
+			Assert.True(Program.PlayUntil(() => GameDataCache.MailList.Single(m => m.messageId == "1").status == 3, 300));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void SerialCodeShowsItsRewardsAndSendsThemToTheMail()
+	{
+		using (GameRun run = new GameRun())
+		{
+			PRcodeScene scene = OpenFromHome<PRcodeScene>(run, "PRcode");
+			UILabel comp = Field<UILabel>(scene, "compLabel");
+			Field<UIInput>(scene, "serialCode").text = "WELCOME2026";
+			scene.changeSerialCode();
+			Assert.True(Field<UISprite>(scene, "setSerialCodeButton").collider.enabled);
+			scene.pushInputButton();
+			Assert.True(Program.PlayUntil(() => scene.isInputSuccess, 300));
+			Assert.Equal("ウェルカムキャンペーンで電気石×10" + PRcodeScene.PRCODE_COMP_TEXT_MESSAGE, comp.text);
+
+			scene.pushMailButton();
+			Assert.True(run.PlayTo("mail"));
+			Message present = GameDataCache.MailList.Single(m => m.title == "ウェルカムキャンペーン");
+			Assert.Equal(2, present.status);
+			Assert.Equal("stone", present.attach_category);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void ExpiredSerialCodeShowsTheExpiryErrorAndSendsNothing()
+	{
+		using (GameRun run = new GameRun())
+		{
+			PRcodeScene scene = OpenFromHome<PRcodeScene>(run, "PRcode");
+			UILabel error = Field<UILabel>(scene, "errorLabel");
+			Field<UIInput>(scene, "serialCode").text = "OLD2020";
+			scene.changeSerialCode();
+			scene.pushInputButton();
+			Assert.True(Program.PlayUntil(() => error.text != "", 300));
+			Assert.Equal(PRcodeScene.PRCODE_ERROR_TEXT_TIME, error.text);
+			Assert.False(scene.isInputSuccess);
+
+			scene.pushMailButton();
+			Assert.True(run.PlayTo("mail"));
+			Assert.DoesNotContain(GameDataCache.MailList, m => m.title == "2020年キャンペーン");
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void FactoryProfileRenameIsShownAndKeptByTheServer()
+	{
+		using (GameRun run = new GameRun())
+		{
+			FactoryProfileScene scene = OpenFromHome<FactoryProfileScene>(run, "FactoryProfile");
+			scene.factoryProfileDisplay.text_displayName.text = "あたらしい工場";
+			scene.factoryProfileDisplay.changeName();
+			Assert.True(Program.PlayUntil(() => GameDataCache.UserName == "あたらしい工場", 300));
+			Assert.Equal("あたらしい工場", GameDataCache.GUserStatus.name);
+
+			// The user status read again from the server has the new name.
+			GameDataCache.GUserStatus = null;
+			SceneManager.Instance.multiLoad(AppDefine.MULTI_API_BIT_USER_DATA, 0);
+			Assert.True(Program.PlayUntil(() => GameDataCache.GUserStatus != null, 300));
+			Assert.Equal("あたらしい工場", GameDataCache.GUserStatus.name);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+}
