@@ -14,10 +14,10 @@ namespace GameServerStandIn
 		const int QUEST_LOCKED = 1, QUEST_NEW = 3, QUEST_CLEAR = 4;	// QuestManager.QUEST_VIEW_STATUS_*
 		const int STAGE_NEW = 2, STAGE_CLEAR = 4;						// QuestManager.QUEST_STAGE_VIEW_STATUS_*
 		const int CARD_JOB_NORMAL = 0, CARD_JOB_LEADER = 1, CARD_JOB_HELPER = 2;
-		const int ERROR_QUEST = 900;		// any code but 0, 101, 201, 301: the client's error popup
+		const int ERROR_QUEST = 900;		// a code without a handling of its own: the client's error popup
 
 		JsonData questSeed;
-		// The stage started by quest/get_stage and not ended yet: qid, sid, fr, key, time, save (encky).
+		// The stage started by quest/get_stage and not ended yet: qid, sid, key, time (the request's timestamp), save (encky).
 		JsonData battle;
 		int battleCount;
 
@@ -64,14 +64,11 @@ namespace GameServerStandIn
 			return n;
 		}
 
-		// A quest opens when every stage of the one before it (by sortNo) is cleared.
+		// A quest with "after" opens when every stage of that quest is cleared.
 		int QuestStatus(JsonData q)
 		{
 			int qid = (int)q["questId"];
-			foreach (JsonData p in QuestSeed["quests"])
-			{
-				if ((int)p["sortNo"] == (int)q["sortNo"] - 1 && ClearedCount((int)p["questId"]) < StagesOf((int)p["questId"]).Count) return QUEST_LOCKED;
-			}
+			if (q.ContainsKey("after") && ClearedCount((int)q["after"]) < StagesOf((int)q["after"]).Count) return QUEST_LOCKED;
 			return ClearedCount(qid) == StagesOf(qid).Count ? QUEST_CLEAR : QUEST_NEW;
 		}
 
@@ -168,7 +165,7 @@ namespace GameServerStandIn
 				"hitpoint", hp, "hitpointMax", hp, "attackpoint", ap, "recoverpoint", rp, "attributeId", (int)m["attribute"],
 				"cardCategory", (int)m["card_category"], "cardJob", job, "characterSkillData", m["characterSkillData"],
 				"resource_voice", (string)m["resource_voice"], "price", gold, "dropRarity", -1, "dropCategory", "", "dropSpriteName", "",
-				"display_size", 0, "slotNo", slot, "winWordData", Arr(), "waveWordData", Arr(), "failureWordData", Arr());
+				"display_size", 0, "slotNo", slot);
 		}
 
 		static ServerRefusal Refuse(string why)
@@ -185,8 +182,8 @@ namespace GameServerStandIn
 			if (s == null || StageParams(s) == null) throw Refuse("stage not open");
 			if ((int)player["stamina"] < (int)s["us"]) throw Refuse("not enough stamina");
 			player["stamina"] = (int)player["stamina"] - (int)s["us"];
+			// The units in slot order (slotNo: the unit's index), the supporter's leader last.
 			JsonData slots = Arr();
-			int slot = 0;
 			foreach (JsonData id in player["deck"])
 			{
 				foreach (JsonData c in player["cards"])
@@ -194,16 +191,15 @@ namespace GameServerStandIn
 					if ((int)c["instanceId"] != (int)id || (int)id == 0) continue;
 					JsonData m = Master((int)c["mid"]);
 					int lv = (int)c["level"];
-					slots.Add(Unit((int)c["mid"], lv, Grow(m, "hitpoint", lv), Grow(m, "attack", lv), Grow(m, "recovery", lv), slot, slot == 0 ? CARD_JOB_LEADER : CARD_JOB_NORMAL, 0));
+					slots.Add(Unit((int)c["mid"], lv, Grow(m, "hitpoint", lv), Grow(m, "attack", lv), Grow(m, "recovery", lv), slots.Count, slots.Count == 0 ? CARD_JOB_LEADER : CARD_JOB_NORMAL, 0));
 				}
-				slot++;
 			}
 			foreach (JsonData u in QuestSeed["supporters"])
 			{
 				if ((int)u["characterId"] != Int(form, "fr")) continue;
 				JsonData m = Master((int)u["leaderMid"]);
 				int lv = (int)u["leaderLevel"];
-				slots.Add(Unit((int)u["leaderMid"], lv, Grow(m, "hitpoint", lv), Grow(m, "attack", lv), Grow(m, "recovery", lv), slot, CARD_JOB_HELPER, 0));
+				slots.Add(Unit((int)u["leaderMid"], lv, Grow(m, "hitpoint", lv), Grow(m, "attack", lv), Grow(m, "recovery", lv), slots.Count, CARD_JOB_HELPER, 0));
 			}
 			JsonData waves = Arr();
 			foreach (JsonData wave in s["waves"])
@@ -218,7 +214,7 @@ namespace GameServerStandIn
 			Random random = new Random();
 			StringBuilder key = new StringBuilder();
 			for (int i = 0; i < 20; i++) key.Append((char)('A' + random.Next(26)));
-			battle = Obj("qid", qid, "sid", sid, "fr", Get(form, "fr"), "key", key.ToString(), "time", Get(form, "timestamp"),
+			battle = Obj("qid", qid, "sid", sid, "key", key.ToString(), "time", Get(form, "timestamp"),
 				"save", "q" + qid + "s" + sid + "n" + (++battleCount));
 			return Obj("chipList", appear, "enemyDeckList", waves, "playerDeck", Obj("slotList", slots), "chipDataList", QuestSeed["chips"],
 				"stageAssetBundle", (string)s["res"], "retky", Convert.ToBase64String(Encoding.UTF8.GetBytes(key.ToString())),
@@ -276,7 +272,9 @@ namespace GameServerStandIn
 			res["updateQuestStageList"] = Arr(StageParams(s));
 			foreach (JsonData q in QuestSeed["quests"])
 			{
-				if ((int)q["questId"] == qid || (QuestStatus(q) == QUEST_NEW && added.Count > 0 && (int)added[0]["qid"] == (int)q["questId"])) quests.Add(QuestParams(q));
+				bool opened = false;
+				foreach (JsonData p in added) opened |= (int)p["qid"] == (int)q["questId"];
+				if ((int)q["questId"] == qid || opened) quests.Add(QuestParams(q));
 			}
 			res["updateQuestList"] = quests;
 			res["isQuestClear"] = questBefore != QUEST_CLEAR && QuestStatus(QuestById(qid)) == QUEST_CLEAR;

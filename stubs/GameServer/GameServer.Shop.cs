@@ -13,7 +13,9 @@ namespace GameServerStandIn
 	{
 		const int TRADE_INVENTORY_OVER = 10;	// PopupTradeInfo.CHARACTER_INVEMTRY_OVER
 		const int ERROR_SHOP = 900;				// any code but 0, 101, 201, 301: the client's error popup
+		const ulong STATUS_INVENTORY = 1ul << 7;	// AppDefine.SERVER_INVENTORY_CARD_STATUS
 		JsonData shopSeed;
+		bool itemsSent;
 		readonly Random lottery = new Random();
 
 		partial void AddShop()
@@ -23,6 +25,9 @@ namespace GameServerStandIn
 			multiAnswers["gachaStepInfo"] = () => Arr();
 			multiAnswers["shopList"] = () => shopSeed["shops"];
 			actions["lottery_shop/drow_shop"] = Draw;
+			actions["lottery_shop/get_shop_list"] = form => Obj("shopList", GachaList(), "gachaStepInfo", Arr());
+			actions["shop/get_shop_list"] = form => Obj("shopList", shopSeed["shops"], "shopHash", "");
+			actions["trade/get_list"] = form => Obj("tradeShopList", shopSeed["trades"]);
 			actions["shop/buy"] = BuyWithStones;
 			actions["shop/check_status"] = form => Obj("returnCode", SaleItem(Get(form, "pid")) != null ? 1 : 0);
 			actions["shop/buy_wallet_android"] = BuyStones;
@@ -30,7 +35,7 @@ namespace GameServerStandIn
 			multiAnswers["materialItemlist"] = MaterialCounts;
 			multiAnswers["lsl"] = LaboList;
 			actions["labo/start"] = LaboStart;
-			multiAnswers["itemlist"] = Items;
+			multiAnswers["itemlist"] = () => { itemsSent = true; return Items(); };
 			multiAnswers["tradeShopList"] = () => shopSeed["trades"];
 			actions["trade/start"] = Trade;
 		}
@@ -175,8 +180,11 @@ namespace GameServerStandIn
 			return player["materials"];
 		}
 
+		// The item list is not part of the start's full load: until the client has it, the answers that carry the
+		// materials flag the inventory (status bit 7), and the client's next load of the user data asks for the items.
 		JsonData MaterialCounts()
 		{
+			if (!itemsSent) pendingStatus |= STATUS_INVENTORY;
 			JsonData list = Arr();
 			foreach (string id in Materials().Keys) list.Add(Obj("manageId", int.Parse(id), "count", (int)Materials()[id]));
 			return list;

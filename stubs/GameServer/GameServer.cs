@@ -297,7 +297,7 @@ namespace GameServerStandIn
 					"hp", hp, "bhp", hp, "lehp", 0, "ap", ap, "bap", ap, "leap", 0, "rp", rp, "brp", rp, "lerp", 0,
 					"dlm", (int)m["level_max_default"], "res", (string)m["resource"], "rare", (int)m["rare"], "cost", (int)m["cost"],
 					"p", (int)m["price"] * lv, "at", (int)m["attribute"], "ct", (int)m["card_category"], "card_no", (int)m["card_no"],
-					"pex", pex * lv, "bex", BaseExp(lv), "nex", BaseExp(lv + 1), "rsn", (int)m["rarity_sort_no"]));
+					"pex", pex * lv, "bex", NeedExp((int)m["m_growth_id"], lv), "nex", NeedExp((int)m["m_growth_id"], lv + 1), "rsn", (int)m["rarity_sort_no"]));
 			}
 			return list;
 		}

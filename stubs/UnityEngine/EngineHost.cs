@@ -56,6 +56,10 @@ namespace UnityEngine
 		static Dictionary<string, List<string>> carried;
 		// "<Class>.<field>" -> the named children ({ name, component }) its objects have.
 		static Dictionary<string, List<string[]>> named;
+		// "<Class>.<field>" -> the "<TargetClass>.<Method>" that a tween of its object calls when it finishes.
+		static Dictionary<string, List<string>> finishes;
+		// "<Class>.<field>" -> "<State>:<Method>", the events at the end of its Animator's states.
+		static Dictionary<string, List<string>> animEvents;
 		static string levelsRead;
 		internal static bool inEndOfFrame;
 
@@ -364,6 +368,8 @@ namespace UnityEngine
 			arrays = new Dictionary<string, int>();
 			carried = new Dictionary<string, List<string>>();
 			named = new Dictionary<string, List<string[]>>();
+			finishes = new Dictionary<string, List<string>>();
+			animEvents = new Dictionary<string, List<string>>();
 			templates.Clear();
 			levelsRead = LevelsFile;
 			if (!File.Exists(LevelsFile))
@@ -382,6 +388,16 @@ namespace UnityEngine
 				{
 					if (!carried.ContainsKey(f[1])) carried[f[1]] = new List<string>();
 					carried[f[1]].Add(f[2]);
+				}
+				else if (f.Length == 3 && f[0] == "finish")
+				{
+					if (!finishes.ContainsKey(f[1])) finishes[f[1]] = new List<string>();
+					finishes[f[1]].Add(f[2]);
+				}
+				else if (f.Length == 4 && f[0] == "event")
+				{
+					if (!animEvents.ContainsKey(f[1])) animEvents[f[1]] = new List<string>();
+					animEvents[f[1]].Add(f[2] + ":" + f[3]);
 				}
 				else if (f.Length == 4 && f[0] == "child")
 				{
@@ -440,7 +456,7 @@ namespace UnityEngine
 				string key = null;
 				for (Type t = c.GetType(); key == null && t != null && t != f.DeclaringType.BaseType; t = t.BaseType)
 				{
-					if (arrays.ContainsKey(t.Name + "." + f.Name) || carried.ContainsKey(t.Name + "." + f.Name) || named.ContainsKey(t.Name + "." + f.Name)) key = t.Name + "." + f.Name;
+					if (arrays.ContainsKey(t.Name + "." + f.Name) || carried.ContainsKey(t.Name + "." + f.Name) || named.ContainsKey(t.Name + "." + f.Name) || finishes.ContainsKey(t.Name + "." + f.Name) || animEvents.ContainsKey(t.Name + "." + f.Name)) key = t.Name + "." + f.Name;
 				}
 				Type et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
 				int count;
@@ -449,7 +465,7 @@ namespace UnityEngine
 					IList list = ft.IsArray ? Array.CreateInstance(et, count) : (IList)Activator.CreateInstance(ft);
 					for (int i = 0; i < count; i++)
 					{
-						object item = Blank(f.Name + i, et, f.Name, key, parent, read, chain);
+						object item = IsPlain(et) ? Plain(et) : Blank(f.Name + i, et, f.Name, key, parent, read, chain);
 						if (ft.IsArray) list[i] = item;
 						else list.Add(item);
 					}
@@ -461,6 +477,54 @@ namespace UnityEngine
 					if (item != null) f.SetValue(c, item);
 				}
 			}
+		}
+
+		// The first tween (UITweener) in the object calls each "<TargetClass>.<Method>" on the nearest such component
+		// of the object or its parents when it finishes, as an onFinished delegate set in a scene.
+		static void OnFinish(Transform obj, List<string> targets)
+		{
+			Type tweener = FindType("UITweener");
+			Component tween = tweener != null ? obj.GetComponentsInChildren(tweener, true).FirstOrDefault() : null;
+			if (tween == null)
+			{
+				Debug.LogError("Levels file: finish: no tween in " + obj.name);
+				return;
+			}
+			foreach (string target in targets)
+			{
+				int dot = target.LastIndexOf('.');
+				Type owner = FindType(target.Substring(0, dot));
+				Component on = null;
+				for (Transform p = obj; p != null && on == null && owner != null; p = p.parent) on = p.gameObject.GetComponent(owner);
+				if (on == null) Debug.LogError("Levels file: finish: no " + target + " above " + obj.name);
+				else
+				{
+					FieldInfo list = tweener.GetField("onFinished");
+					((IList)list.GetValue(tween)).Add(Activator.CreateInstance(list.FieldType.GetGenericArguments()[0], on, target.Substring(dot + 1)));
+				}
+			}
+		}
+
+		static bool IsPlain(Type t)
+		{
+			return !typeof(Object).IsAssignableFrom(t) && !t.IsPrimitive && !t.IsEnum && (t.IsValueType || t.IsSerializable);
+		}
+
+		// Plain scene data (an element of a [Serializable] struct or class): default values; its own array fields
+		// get the levels file's counts ("array <Type>.<field> <count>").
+		static object Plain(Type t)
+		{
+			object o = t.IsValueType || t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : null;
+			if (o == null) return null;
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.Instance))
+			{
+				int count;
+				if (!f.FieldType.IsArray || !arrays.TryGetValue(t.Name + "." + f.Name, out count)) continue;
+				Array a = Array.CreateInstance(f.FieldType.GetElementType(), count);
+				for (int i = 0; i < count; i++) a.SetValue(Plain(f.FieldType.GetElementType()), i);
+				f.SetValue(o, a);
+			}
+			return o;
 		}
 
 		// A blank GameObject, Transform or component for a field (or an element of it), with the components the
@@ -511,6 +575,9 @@ namespace UnityEngine
 			}
 			AddRead(child.gameObject, read, field, chain);
 			if (added != null) FillFields(added, child, chain);
+			List<string> ends;
+			if (key != null && finishes.TryGetValue(key, out ends)) OnFinish(child, ends);
+			if (key != null && animEvents.TryGetValue(key, out ends)) child.gameObject.AddComponent<AnimatorEvents>().events = ends.ToArray();
 			return ft == typeof(GameObject) ? (object)child.gameObject : ft == typeof(Transform) ? child : added;
 		}
 
@@ -637,6 +704,29 @@ namespace UnityEngine
 			else FillFields(template.AddComponent(type), template.transform, new HashSet<Type>());
 			templates[path] = template;
 			return template;
+		}
+	}
+
+	// Animation events of the clips (levels file "event" lines): when the Animator of this object has played a state
+	// to its end, the state's method is sent to this object and its parents, once each time the state is played.
+	internal sealed class AnimatorEvents : MonoBehaviour
+	{
+		public string[] events = new string[0];
+		float last = -1f;
+
+		void Update()
+		{
+			Animator animator = GetComponent<Animator>();
+			if (animator == null) return;
+			AnimatorStateInfo info = animator.GetCurrentAnimatorStateInfo(0);
+			bool ended = last >= 0f && last < 1f && info.normalizedTime >= 1f;
+			last = info.normalizedTime;
+			if (!ended) return;
+			foreach (string e in events)
+			{
+				string[] stateMethod = e.Split(':');
+				if (info.IsName(stateMethod[0])) SendMessageUpwards(stateMethod[1], SendMessageOptions.DontRequireReceiver);
+			}
 		}
 	}
 }

@@ -8,8 +8,15 @@ using Xunit;
 
 // A player turn of the battle: chips placed as the tutorial battle places them, one swap, the links
 // the board finds, the attack that the links give and the damage it does to the enemy.
-public class BattleLinkTests
+public class BattleLinkTests : IDisposable
 {
+	static readonly string GameLevels = AppContext.BaseDirectory + "Levels.txt";
+
+	public void Dispose()
+	{
+		EngineHost.LevelsFile = GameLevels;
+	}
+
 	// 0 red, 1 yellow, 2 green, 3 blue, 4 purple (the order of the appearing chips).
 	static readonly AppDefine.ChipAttribute[] Attributes = { AppDefine.ChipAttribute.RED, AppDefine.ChipAttribute.YELLOW, AppDefine.ChipAttribute.GREEN, AppDefine.ChipAttribute.BLUE, AppDefine.ChipAttribute.PURPLE };
 
@@ -31,14 +38,17 @@ public class BattleLinkTests
 		throw new MissingFieldException(obj.GetType().Name, name);
 	}
 
-	// The battle of the Stage level wired as tutorialInitialize wires it, one red player unit (attack 100) and one green
+	// The battle wired as tutorialInitialize wires it, one red player unit (attack 100) and one green
 	// enemy (HP 1000), the board from createChipMap (rows from the top, y = 5, down), the turn begun.
 	static Battle Begin(int[] board)
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		EngineHost.DataPath = dir;
-		EngineHost.Boot("Stage");
+		// The battle manager alone as the root of a level (in the Stage level, BattleScene would load a battle of its own).
+		EngineHost.LevelsFile = Path.Combine(dir, "Levels.txt");
+		File.WriteAllText(EngineHost.LevelsFile, File.ReadAllText(GameLevels) + "\nBattleLinkTest BattleManager\n");
+		EngineHost.Boot("BattleLinkTest");
 		BattleManager manager = (BattleManager)UnityEngine.Object.FindObjectOfType(typeof(BattleManager));
 		manager.tutorialInitialize();
 		// The player's option without chip delete effects (the effect list is asset data).

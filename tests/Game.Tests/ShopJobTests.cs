@@ -54,8 +54,7 @@ public class ShopJobTests
 		pay.pushPayMulti();
 		Assert.True(Field<PayGachaConfirm>(scene, "payGachaConfirm").IsOpen);
 		scene.pushPayYes();
-		// Up to the reveal scene's load: its rarity marks are named children that the levels file cannot give.
-		Assert.True(Program.PlayUntil(() => run.Levels.Contains("GachaPayNormal"), 3000));
+		Assert.True(run.PlayTo("GachaPayNormal"));
 
 		Assert.Equal(stones - five.price, GameDataCache.getStoneNum());
 		Assert.Equal((stones - five.price).ToString(), SceneManager.Instance.getHeaderFooterScene().header.electricStorn.label.text);
@@ -67,6 +66,25 @@ public class ShopJobTests
 		Assert.Equal(cards + five.buy_count, kept.Count);
 		List<ulong> added = Enumerable.Range(cards, five.buy_count).Select(i => (ulong)(int)kept[i]["instanceId"]).ToList();
 		Assert.Equal(added, shown.Select(c => c.instanceId));
+		// The reveal starts with the first of them.
+		GachaPayNormalScene reveal = GameObject.Find("GachaPayNormal").GetComponent<GachaPayNormalScene>();
+		Assert.Equal(shown[0].master.display_name, Field<UILabel>(reveal, "cardName").text);
+
+		// Skipping the reveal goes back to the gacha's result, which lists the drawn cards. The stones left are short
+		// of another five: "once more" opens the shortage popup and draws nothing.
+		List<string> sent = new List<string>();
+		run.Server.RequestReceived += path => { lock (sent) sent.Add(path); };
+		reveal.pushSkip();
+		Assert.True(run.PlayTo("GachaShop"));
+		GachaResult result = Field<GachaResult>(scene, "gachaResult");
+		Assert.True(Program.PlayUntil(() => result.gameObject.activeSelf, 300));
+		Program.PlayUntil(() => false, 30);
+		GameObject root = Field<GameObject>(result, "getCardRoot");
+		Assert.Equal(added, root.transform.Cast<Transform>().Select(t => t.GetComponent<IconCardParameter>().getMenuCardParam().instanceId));
+		result.pushOnceMoreBtn();
+		Assert.True(Field<PopupSimple>(Field<PayShortageInfo>(scene, "payShortageInfo"), "pop").IsOpen);
+		Program.PlayUntil(() => false, 30);
+		Assert.DoesNotContain(sent, p => p.EndsWith("drow_shop"));
 		Assert.All(added, id => Assert.True(GameDataCache.cardInventorySlots.ContainsKey(id)));
 		Assert.Equal(stones - five.price, Stones(run));
 		Assert.Empty(UnityEngine.EngineHost.Exceptions);
@@ -81,11 +99,7 @@ public class ShopJobTests
 		return GameObject.Find("Shop").GetComponent<ShopScene>();
 	}
 
-	// Runs through except for ShopTop.UpdateArrows, which finds its arrows' children "Left"/"Right" by name:
-	// the levels file cannot give named children yet (an engine stand-in feature).
-	// Runs through except for the shop top, which finds its arrows' children "Left"/"Right" and its trade banners'
-	// parent "Grid" by name: the levels file cannot give named children yet (an engine stand-in feature).
-	[Fact(Skip = "needs named children in the levels file (ShopTop.arrows: Left, Right; ShopTop.tradeScrollView: Grid)")]
+	[Fact]
 	public void ShopRecoversStaminaAndExtendsSlotsForStones()
 	{
 		using GameRun run = new GameRun();
@@ -125,11 +139,7 @@ public class ShopJobTests
 		rows.First(r => Field<SaleItemInfo>(r, "currentSaleItem").product == product).onPushItem();
 	}
 
-	// Runs through except for ShopTop.UpdateArrows, which finds its arrows' children "Left"/"Right" by name:
-	// the levels file cannot give named children yet (an engine stand-in feature).
-	// Runs through except for the shop top, which finds its arrows' children "Left"/"Right" and its trade banners'
-	// parent "Grid" by name: the levels file cannot give named children yet (an engine stand-in feature).
-	[Fact(Skip = "needs named children in the levels file (ShopTop.arrows: Left, Right; ShopTop.tradeScrollView: Grid)")]
+	[Fact]
 	public void StonePurchaseKeepsTheMonthlyLimitAndGrantsStonesOnlyForAPaidVerifiedReceipt()
 	{
 		using GameRun run = new GameRun();
@@ -227,9 +237,10 @@ public class ShopJobTests
 		Assert.Empty(UnityEngine.EngineHost.Exceptions);
 	}
 
-	// The shop top puts its trade banners under the scroll view's child "Grid" and the trade screen finds its label
-	// frame "Bg", by name: the levels file cannot give named children yet.
-	[Fact(Skip = "needs named children in the levels file (ShopTop.arrows: Left, Right; ShopTop.tradeScrollView: Grid; TradeScene.labelTopObj: Bg)")]
+	// Runs through (the exchange is made and kept) up to the held/needed labels: UpdateLabeTop destroys every
+	// child of labelTopBg's parent but "Bg" and "Obj", which in the scene are labelTopBg and labelTopObj under a
+	// panel of their own; the engine puts a field's object, named after the field, under the scene root.
+	[Fact(Skip = "needs field objects named and parented as in the scene (TradeScene.labelTopBg \"Bg\", labelTopObj \"Obj\", under one panel)")]
 	public void TradeExchangesItemsForTheCardTheServerAdds()
 	{
 		using GameRun run = new GameRun();
