@@ -205,7 +205,13 @@ namespace GameServerStandIn
 			foreach (JsonData wave in s["waves"])
 			{
 				JsonData enemies = Arr();
-				foreach (JsonData e in wave) enemies.Add(Unit((int)e["mid"], (int)e["level"], (int)e["hp"], (int)e["ap"], 0, enemies.Count, CARD_JOB_NORMAL, (int)e["gold"]));
+				foreach (JsonData e in wave)
+				{
+					JsonData enemy = Unit((int)e["mid"], (int)e["level"], (int)e["hp"], (int)e["ap"], 0, enemies.Count, CARD_JOB_NORMAL, (int)e["gold"]);
+					// An enemy acts by its skills only: a wave entry may give its own.
+					if (e.ContainsKey("skills")) enemy["characterSkillData"] = e["skills"];
+					enemies.Add(enemy);
+				}
 				waves.Add(Obj("slotList", enemies));
 			}
 			JsonData appear = Arr();
@@ -240,7 +246,9 @@ namespace GameServerStandIn
 			if (battle == null) throw Refuse("no quest started");
 			if (!KeyMatches(Get(form, "key"))) throw Refuse("wrong quest key");
 			int qid = (int)battle["qid"], sid = (int)battle["sid"];
+			bool tutorial = battle.ContainsKey("tutorial");
 			battle = null;
+			if (tutorial) return TutorialQuestEnd(form);
 			JsonData s = StageById(qid, sid);
 			int oldRank = (int)player["level"], oldExp = (int)player["exp"], oldGold = (int)player["gold"];
 			JsonData res = Obj("questName", (string)QuestById(qid)["name"], "stageName", (string)s["n"], "uOldRank", oldRank, "uNewRank", oldRank,

@@ -21,6 +21,8 @@ namespace GameServerStandIn
 		partial void AddShop()
 		{
 			shopSeed = Seed("shop");
+			// The trade screen's atlas bundle (status 0: raw bytes to the local cache, loaded from memory).
+			bundles.Add(shopSeed["tradeAtlasBundle"]);
 			multiAnswers["gachaShopList"] = GachaList;
 			multiAnswers["gachaStepInfo"] = () => Arr();
 			multiAnswers["shopList"] = () => shopSeed["shops"];
@@ -51,8 +53,10 @@ namespace GameServerStandIn
 			return player[kind];
 		}
 
+		// Like the materials, the list (its ticket offers) flags the inventory until the client has the items.
 		JsonData GachaList()
 		{
+			if (!itemsSent) pendingStatus |= STATUS_INVENTORY;
 			JsonData list = Arr();
 			JsonData counts = Counters("lotCounts");
 			foreach (JsonData g in shopSeed["gacha"])
@@ -76,16 +80,26 @@ namespace GameServerStandIn
 			return true;
 		}
 
-		// lo: the gacha, ml: "1" for as many draws as the stones allow up to multi_count, else one draw
-		// of buy_count cards. Each card is picked from the gacha's pool by weight and added to the player.
+		// The player's item of that manageId (null if not held).
+		JsonData HeldItem(int manageId)
+		{
+			foreach (JsonData item in Items()) if ((int)item["manageId"] == manageId) return item;
+			return null;
+		}
+
+		// lo: the gacha, ml: "1" for as many draws as the stones (a ticket gacha, type 4 or 13: its tickets, pmndid)
+		// allow up to multi_count, else one draw of buy_count cards, paid with price stones (tickets) a draw. Each card
+		// is picked from the gacha's pool by weight and added to the player.
 		JsonData Draw(Dictionary<string, string> form)
 		{
 			JsonData shop = null;
 			foreach (JsonData g in shopSeed["gacha"]) if (((int)g["lotteryshop_id"]).ToString() == Get(form, "lo")) shop = g;
 			if (shop == null || (bool)shop["is_close"]) return Obj("isClose", true);
-			int price = (int)shop["price"], draws = 1;
-			if (Get(form, "ml") == "1") draws = Math.Max(1, Math.Min((int)shop["multi_count"], ((int)player["freeMoney"] + (int)player["paidMoney"]) / Math.Max(1, price)));
-			if (!SpendStones(price * draws)) throw new ServerRefusal(ERROR_SHOP, "not enough stones for gacha " + Get(form, "lo"));
+			JsonData ticket = (int)shop["gacha_type"] == 4 || (int)shop["gacha_type"] == 13 ? HeldItem((int)shop["pmndid"]) ?? Obj("count", 0) : null;
+			int price = (int)shop["price"], draws = 1, held = ticket != null ? (int)ticket["count"] : (int)player["freeMoney"] + (int)player["paidMoney"];
+			if (Get(form, "ml") == "1") draws = Math.Max(1, Math.Min((int)shop["multi_count"], held / Math.Max(1, price)));
+			if (ticket != null && held >= price * draws) ticket["count"] = held - price * draws;
+			else if (ticket != null || !SpendStones(price * draws)) throw new ServerRefusal(ERROR_SHOP, "not enough to pay for gacha " + Get(form, "lo"));
 			JsonData counts = Counters("lotCounts");
 			string id = Get(form, "lo");
 			counts[id] = (counts.ContainsKey(id) ? (int)counts[id] : 0) + 1;
@@ -236,10 +250,13 @@ namespace GameServerStandIn
 			return Obj("ri", Obj("dn", (string)reward["dn"], "c", (int)reward["c"]), "mi", used, "sc", left, "st", (int)product["st"], "code", 0, "lList", Arr(after));
 		}
 
-		// The player's items (exchange medals and the like), seeded from playerItems on first use.
+		// The player's items (exchange medals and the like), seeded from playerItems on first use; a player whose
+		// tutorial has not reached its gacha also holds the ticket the account was made with, for that draw.
 		JsonData Items()
 		{
-			if (!player.ContainsKey("items")) player["items"] = JsonMapper.ToObject(shopSeed["playerItems"].ToJson());
+			if (player.ContainsKey("items")) return player["items"];
+			player["items"] = JsonMapper.ToObject(shopSeed["playerItems"].ToJson());
+			if (progressId < (int)shopSeed["tutorialGachaStep"]) player["items"].Add(JsonMapper.ToObject(shopSeed["tutorialTicket"].ToJson()));
 			return player["items"];
 		}
 

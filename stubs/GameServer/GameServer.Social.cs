@@ -30,6 +30,8 @@ namespace GameServerStandIn
 		partial void AddSocial()
 		{
 			social = Seed("social");
+			// The comeback animation's bundle (status 0: fetched as raw bytes to the local cache, loaded from memory).
+			bundles.Add(social["comebackBundle"]);
 			foreach (JsonData id in social["friends"]) friends.Add((string)id);
 			foreach (JsonData id in social["requests"]) requests.Add((string)id);
 

@@ -14,8 +14,8 @@ namespace GameServerStandIn
 		partial void AddTutorial()
 		{
 			actions["user_status/create_initialize_user_status"] = CreateUser;
-			actions["tutorial/start_tutorial_battle"] = form => TutorialStage();
-			actions["tutorial/get_battle_data"] = form => TutorialStage();
+			actions["tutorial/start_tutorial_battle"] = TutorialStage;
+			actions["tutorial/get_battle_data"] = TutorialStage;
 		}
 
 		// The last tutorial step the player reported, as the server keeps it.
@@ -55,14 +55,46 @@ namespace GameServerStandIn
 			return Obj("isResult", ok, "isNGWord", ng, "isOutOfRange", outOfRange, "inviteResult", invite, "name", (string)player["name"]);
 		}
 
-		// The first battle's stage (BattleManager.StageData) with keys of this battle.
-		JsonData TutorialStage()
+		// The first battle's stage (BattleManager.StageData), started as a quest is (quest/get_stage): retky, the Base64
+		// of a fresh key that quest/end_quest checks against the request's time.
+		JsonData TutorialStage(Dictionary<string, string> form)
 		{
 			JsonData stage = Seed("tutorial")["battle"];
-			string key = "tut" + Fnv((string)player["friendCode"] + DateTime.UtcNow.Ticks).ToString("x8");
-			stage["retky"] = key;
+			string key = "tut" + Fnv((string)player["friendCode"] + DateTime.UtcNow.Ticks).ToString("x8") + "tutorial";
+			battle = Obj("qid", (int)stage["questId"], "sid", (int)stage["stageId"], "key", key, "time", Get(form, "timestamp"), "tutorial", true);
+			stage["retky"] = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(key));
 			stage["encky"] = "tutorial_" + (string)player["friendCode"];
 			return stage;
+		}
+
+		// quest/end_quest of the tutorial battle: no stage of the quest list is cleared and nothing is won.
+		JsonData TutorialQuestEnd(Dictionary<string, string> form)
+		{
+			JsonData stage = Seed("tutorial")["battle"];
+			int rank = (int)player["level"], exp = (int)player["exp"], gold = (int)player["gold"];
+			return Obj("questName", (string)stage["questName"], "stageName", (string)stage["stageName"], "uOldRank", rank, "uNewRank", rank,
+				"nowRankExp", exp, "getRankExp", 0, "getGold", 0, "beforeGold", gold, "updateGold", gold, "isQuestClear", Get(form, "result") == "1",
+				"mvpIndex", Int(form, "mvpIndex"), "charaData", TutorialCharaExp(stage), "updateMenuCardParamList", Arr(), "newGachaPoint", 0);
+		}
+
+		// The exp the battle's cards get ("cardExp" of the tutorial stage), as quest/end_quest counts it.
+		JsonData TutorialCharaExp(JsonData stage)
+		{
+			JsonData charas = Arr();
+			foreach (JsonData u in stage["playerDeck"]["slotList"])
+			{
+				JsonData m = Master((int)u["manageId"]);
+				int lv0 = (int)u["level"], exp0 = (int)u["exp"], top = (int)m["level_max_default"], exp = exp0 + (int)stage["cardExp"], lv = lv0;
+				JsonData steps = Arr(new JsonData(BaseExp(lv0)));
+				while (lv < top && exp >= BaseExp(lv + 1)) steps.Add(new JsonData(BaseExp(++lv)));
+				steps.Add(new JsonData(BaseExp(Math.Min(lv + 1, top))));
+				charas.Add(Obj("resource", (string)m["resource"], "vres", (string)m["resource_voice"], "getExp", exp - exp0, "nowExp", exp0,
+					"nextLevelExp", steps, "nowLevel", lv0, "oldLv", lv0, "maxLevel", top, "getLove", 0, "nowLove", 0, "maxLove", (int)m["card_love_max"],
+					"oldAtk", (int)u["attackpoint"], "oldHp", (int)u["hitpointMax"], "oldRec", (int)u["recoverpoint"], "newAtk", (int)u["attackpoint"],
+					"newHp", (int)u["hitpointMax"], "newRec", (int)u["recoverpoint"], "openCardStory", false, "characterName", (string)m["display_name"],
+					"slotNo", (int)u["slotNo"]));
+			}
+			return charas;
 		}
 	}
 }

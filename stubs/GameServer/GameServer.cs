@@ -136,8 +136,9 @@ namespace GameServerStandIn
 			int api = path.IndexOf("/app/api/", StringComparison.Ordinal);
 			if (api < 0)
 			{
-				// Asset bundles (/<ver>/assetbundles/Android/<file>), images, pages, health check.
-				byte[] body = Encoding.UTF8.GetBytes(path.Contains("/assetbundles/") ? "assetbundle:" + path.Substring(path.LastIndexOf('/') + 1) : "OK");
+				// Asset bundles (/<ver>/assetbundles/Android/<bundle path>: a stand-in bundle file naming its path, which the
+				// engine stand-in reads), images, pages, health check.
+				byte[] body = Encoding.UTF8.GetBytes(path.Contains("/assetbundles/Android/") ? "assetbundle:" + path.Substring(path.IndexOf("/assetbundles/Android/") + 22) : "OK");
 				Reply(ctx, 200, path.Contains("/assetbundles/") ? "application/octet-stream" : "text/html", body);
 				return;
 			}
@@ -247,10 +248,12 @@ namespace GameServerStandIn
 			return Obj("progressId", progressId, "status", progressStatus);
 		}
 
-		// Nothing to download: an empty version list under a fixed key.
+		// The asset bundles the parts list ({ n: path, v: version, s: status }), under a fixed key.
+		readonly JsonData bundles = Arr();
+
 		JsonData AssetVersions()
 		{
-			return Obj("versionData", Arr(), "targetVersion", (string)seed["appinfo"]["resourceVersion"], "vKey", "v" + (string)seed["appinfo"]["resourceVersion"]);
+			return Obj("versionData", bundles, "targetVersion", (string)seed["appinfo"]["resourceVersion"], "vKey", "v" + (string)seed["appinfo"]["resourceVersion"]);
 		}
 
 		static int BaseExp(int level)

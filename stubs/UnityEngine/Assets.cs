@@ -173,9 +173,17 @@ namespace UnityEngine
 			return new AssetBundle { name = name ?? "AssetBundle" };
 		}
 
+		// A stand-in bundle file holds "assetbundle:<bundle path>" (as the server stand-in serves it); other bytes make a
+		// nameless bundle.
+		static string PathOf(byte[] binary)
+		{
+			string text = binary == null ? "" : Encoding.UTF8.GetString(binary);
+			return text.StartsWith("assetbundle:", StringComparison.Ordinal) ? text.Substring(12) : null;
+		}
+
 		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
 		{
-			AssetBundleCreateRequest request = new AssetBundleCreateRequest { bundle = Blank(null) };
+			AssetBundleCreateRequest request = new AssetBundleCreateRequest { bundle = Blank(PathOf(binary)) };
 			EngineHost.CompleteNextFrame(request);
 			return request;
 		}
@@ -190,7 +198,8 @@ namespace UnityEngine
 		public bool Contains(string name) { return true; }
 		public Object Load(string name) { return Load(name, typeof(Object)); }
 		public Object Load(string name, Type type) { return Resources.BlankAsset(type, name); }
-		public Object[] LoadAll() { return new Object[0]; }
+		// The bundle's assets: the levels file's prefabs under the bundle's path ("prefab <bundle path>/<asset> <Class>").
+		public Object[] LoadAll() { return EngineHost.BundleAssets(name); }
 		public Object[] LoadAll(Type type) { return new Object[0]; }
 
 		public AssetBundleRequest LoadAsync(string name, Type type)

@@ -60,6 +60,12 @@ namespace UnityEngine
 		static Dictionary<string, List<string>> finishes;
 		// "<Class>.<field>" -> "<State>:<Method>", the events at the end of its Animator's states.
 		static Dictionary<string, List<string>> animEvents;
+		// "<Class>.<field>" -> "<Parent>/.../<Name>", where its object sits under the object being filled ("at" lines).
+		static Dictionary<string, string> placed;
+		// "<Class>.<field>" -> "<Class2>.<field2>[.<field3>...]", the object another component's field holds ("ref" lines).
+		static Dictionary<string, string> refs;
+		// "<prefab path>" -> the names of the sprites its atlas (NGUI's UIAtlas at its root) holds ("sprite" lines).
+		static Dictionary<string, List<string>> sprites;
 		static string levelsRead;
 		internal static bool inEndOfFrame;
 
@@ -370,6 +376,9 @@ namespace UnityEngine
 			named = new Dictionary<string, List<string[]>>();
 			finishes = new Dictionary<string, List<string>>();
 			animEvents = new Dictionary<string, List<string>>();
+			placed = new Dictionary<string, string>();
+			refs = new Dictionary<string, string>();
+			sprites = new Dictionary<string, List<string>>();
 			templates.Clear();
 			levelsRead = LevelsFile;
 			if (!File.Exists(LevelsFile))
@@ -394,10 +403,18 @@ namespace UnityEngine
 					if (!finishes.ContainsKey(f[1])) finishes[f[1]] = new List<string>();
 					finishes[f[1]].Add(f[2]);
 				}
-				else if (f.Length == 4 && f[0] == "event")
+				else if ((f.Length == 4 || f.Length == 5) && f[0] == "event" || f.Length == 3 && f[0] == "play")
 				{
+					// "<State>:<Method>[:<time>]" an event; "<State>" (a "play" line) the default state.
 					if (!animEvents.ContainsKey(f[1])) animEvents[f[1]] = new List<string>();
-					animEvents[f[1]].Add(f[2] + ":" + f[3]);
+					animEvents[f[1]].Add(f[0] == "play" ? f[2] : f[2] + ":" + f[3] + (f.Length == 5 ? ":" + f[4] : ""));
+				}
+				else if (f.Length == 3 && f[0] == "at") placed[f[1]] = f[2];
+				else if (f.Length == 3 && f[0] == "ref") refs[f[1]] = f[2];
+				else if (f.Length == 3 && f[0] == "sprite")
+				{
+					if (!sprites.ContainsKey(f[1])) sprites[f[1]] = new List<string>();
+					sprites[f[1]].Add(f[2]);
 				}
 				else if (f.Length == 4 && f[0] == "child")
 				{
@@ -456,7 +473,7 @@ namespace UnityEngine
 				string key = null;
 				for (Type t = c.GetType(); key == null && t != null && t != f.DeclaringType.BaseType; t = t.BaseType)
 				{
-					if (arrays.ContainsKey(t.Name + "." + f.Name) || carried.ContainsKey(t.Name + "." + f.Name) || named.ContainsKey(t.Name + "." + f.Name) || finishes.ContainsKey(t.Name + "." + f.Name) || animEvents.ContainsKey(t.Name + "." + f.Name)) key = t.Name + "." + f.Name;
+					if (arrays.ContainsKey(t.Name + "." + f.Name) || carried.ContainsKey(t.Name + "." + f.Name) || named.ContainsKey(t.Name + "." + f.Name) || finishes.ContainsKey(t.Name + "." + f.Name) || animEvents.ContainsKey(t.Name + "." + f.Name) || placed.ContainsKey(t.Name + "." + f.Name) || refs.ContainsKey(t.Name + "." + f.Name)) key = t.Name + "." + f.Name;
 				}
 				Type et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
 				int count;
@@ -473,10 +490,29 @@ namespace UnityEngine
 				}
 				else if (f.GetValue(c) == null)
 				{
-					object item = Blank(f.Name, ft, f.Name, key, parent, read, chain);
+					object item = Referred(c.transform, key, ft) ?? Blank(f.Name, ft, f.Name, key, parent, read, chain);
 					if (item != null) f.SetValue(c, item);
 				}
 			}
+		}
+
+		// A "ref" line's object: from the nearest <Class2> on the object or above it, the chain of its fields; null if unset.
+		static object Referred(Transform at, string key, Type ft)
+		{
+			string path;
+			if (key == null || !refs.TryGetValue(key, out path)) return null;
+			string[] parts = path.Split('.');
+			Type owner = FindType(parts[0]);
+			Component o = null;
+			for (Transform p = at; p != null && o == null && owner != null; p = p.parent) o = p.gameObject.GetComponent(owner);
+			for (int i = 1; i < parts.Length && o != null; i++)
+			{
+				FieldInfo fi = null;
+				for (Type t = o.GetType(); fi == null && t != null; t = t.BaseType) fi = t.GetField(parts[i], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+				o = fi != null ? fi.GetValue(o) as Component : null;
+			}
+			if (o == null) return null;
+			return ft == typeof(GameObject) ? o.gameObject : ft == typeof(Transform) ? (object)o.transform : ft.IsInstanceOfType(o) ? o : null;
 		}
 
 		// The first tween (UITweener) in the object calls each "<TargetClass>.<Method>" on the nearest such component
@@ -546,6 +582,13 @@ namespace UnityEngine
 			bool concrete = !ft.IsAbstract || (key != null && carried.ContainsKey(key) && carried[key].Any(c => { Type t = FindType(c); return t != null && ft.IsAssignableFrom(t) && !t.IsAbstract; }));
 			if (component && (!concrete || ft.ContainsGenericParameters || chain.Contains(ft))) return null;
 			if (!component && ft != typeof(GameObject) && ft != typeof(Transform)) return null;
+			string at;
+			if (key != null && placed.TryGetValue(key, out at))
+			{
+				string[] parts = at.Split('/');
+				for (int i = 0; i < parts.Length - 1; i++) parent = parent.Find(parts[i]) ?? NewChild(parts[i], parent);
+				name = parts[parts.Length - 1];
+			}
 			Transform child = NewChild(name, parent);
 			List<string> extra = null;
 			bool carries = key != null && carried.TryGetValue(key, out extra);
@@ -577,7 +620,14 @@ namespace UnityEngine
 			if (added != null) FillFields(added, child, chain);
 			List<string> ends;
 			if (key != null && finishes.TryGetValue(key, out ends)) OnFinish(child, ends);
-			if (key != null && animEvents.TryGetValue(key, out ends)) child.gameObject.AddComponent<AnimatorEvents>().events = ends.ToArray();
+			if (key != null && animEvents.TryGetValue(key, out ends))
+			{
+				AnimatorEvents events = child.gameObject.AddComponent<AnimatorEvents>();
+				events.events = ends.Where(e => e.Contains(':')).ToArray();
+				events.defaultState = ends.FirstOrDefault(e => !e.Contains(':'));
+				// Enabled already (the scene is live): the default state starts now.
+				if (events.defaultState != null && events.onEnableCalled) child.GetComponent<Animator>().Play(events.defaultState);
+			}
 			return ft == typeof(GameObject) ? (object)child.gameObject : ft == typeof(Transform) ? child : added;
 		}
 
@@ -702,30 +752,67 @@ namespace UnityEngine
 			Type type = FindType(className);
 			if (type == null) Debug.LogError("Prefab " + path + ": class " + className + " not found");
 			else FillFields(template.AddComponent(type), template.transform, new HashSet<Type>());
+			// "play"/"event" lines naming the prefab's path: the Animator at its root, its default state and its events.
+			List<string> ends;
+			if (animEvents.TryGetValue(path, out ends))
+			{
+				if (template.GetComponent<Animator>() == null) template.AddComponent<Animator>();
+				AnimatorEvents events = template.AddComponent<AnimatorEvents>();
+				events.events = ends.Where(e => e.Contains(':')).ToArray();
+				events.defaultState = ends.FirstOrDefault(e => !e.Contains(':'));
+			}
+			List<string> names;
+			Type atlas = FindType("UIAtlas");
+			if (sprites.TryGetValue(path, out names) && atlas != null && template.GetComponent(atlas) != null)
+			{
+				// Sprites of blank art: a name and zero sizes.
+				IList list = (IList)atlas.GetProperty("spriteList").GetValue(template.GetComponent(atlas));
+				foreach (string n in names)
+				{
+					object sprite = Activator.CreateInstance(list.GetType().GetGenericArguments()[0]);
+					sprite.GetType().GetField("name").SetValue(sprite, n);
+					list.Add(sprite);
+				}
+			}
 			templates[path] = template;
 			return template;
+		}
+
+		// The assets of a bundle: the prefabs whose path is under the bundle's path.
+		internal static Object[] BundleAssets(string bundle)
+		{
+			ReadLevels();
+			return prefabs.Keys.Where(p => bundle != null && p.StartsWith(bundle + "/", StringComparison.Ordinal)).Select(p => (Object)Prefab(p)).ToArray();
 		}
 	}
 
 	// Animation events of the clips (levels file "event" lines): when the Animator of this object has played a state
-	// to its end, the state's method is sent to this object and its parents, once each time the state is played.
+	// to its end (or to the event's time in it, 0 to 1), the state's method is sent to this object and its parents,
+	// once each time the state is played. The default state (a "play" line) plays whenever the object is enabled.
 	internal sealed class AnimatorEvents : MonoBehaviour
 	{
 		public string[] events = new string[0];
+		public string defaultState;
 		float last = -1f;
+
+		void OnEnable()
+		{
+			last = -1f;
+			if (defaultState != null) GetComponent<Animator>().Play(defaultState);
+		}
 
 		void Update()
 		{
 			Animator animator = GetComponent<Animator>();
 			if (animator == null) return;
 			AnimatorStateInfo info = animator.GetCurrentAnimatorStateInfo(0);
-			bool ended = last >= 0f && last < 1f && info.normalizedTime >= 1f;
+			float before = info.normalizedTime < last ? -1f : last;	// played again from its start
 			last = info.normalizedTime;
-			if (!ended) return;
 			foreach (string e in events)
 			{
 				string[] stateMethod = e.Split(':');
-				if (info.IsName(stateMethod[0])) SendMessageUpwards(stateMethod[1], SendMessageOptions.DontRequireReceiver);
+				float at = stateMethod.Length > 2 ? float.Parse(stateMethod[2], System.Globalization.CultureInfo.InvariantCulture) : 1f;
+				if (info.IsName(stateMethod[0]) && before < at && info.normalizedTime >= at && (before >= 0f || at < 1f)) SendMessageUpwards(stateMethod[1], SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 // A player turn of the battle: chips placed as the tutorial battle places them, one swap, the links
 // the board finds, the attack that the links give and the damage it does to the enemy.
@@ -28,16 +29,6 @@ public class BattleLinkTests : IDisposable
 		public List<AppDefine.PuzzleAction> actions = new List<AppDefine.PuzzleAction>();
 	}
 
-	static object Field(object obj, string name)
-	{
-		for (Type t = obj.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-			if (f != null) return f.GetValue(obj);
-		}
-		throw new MissingFieldException(obj.GetType().Name, name);
-	}
-
 	// The battle wired as tutorialInitialize wires it, one red player unit (attack 100) and one green
 	// enemy (HP 1000), the board from createChipMap (rows from the top, y = 5, down), the turn begun.
 	static Battle Begin(int[] board)
@@ -53,9 +44,9 @@ public class BattleLinkTests : IDisposable
 		manager.tutorialInitialize();
 		// The player's option without chip delete effects (the effect list is asset data).
 		SingletonMonoBehaviour<OptionSettings>.Instance.DisableBattleEffect = true;
-		PlayerUnitManager players = (PlayerUnitManager)Field(manager, "playerManager");
-		EnemyUnitManager enemies = (EnemyUnitManager)Field(manager, "enemyManager");
-		Battle battle = new Battle { chips = (ChipManager)Field(manager, "chipManager"), players = players };
+		PlayerUnitManager players = Field<PlayerUnitManager>(manager, "playerManager");
+		EnemyUnitManager enemies = Field<EnemyUnitManager>(manager, "enemyManager");
+		Battle battle = new Battle { chips = Field<ChipManager>(manager, "chipManager"), players = players };
 		players.StartCoroutine(players.createBattleUnit(new CardData { cardName = "P", hitpoint = 500, hitpointMax = 500, attackpoint = 100, attributeId = AppDefine.ChipAttribute.RED, slotNo = 0 }));
 		enemies.StartCoroutine(enemies.createBattleUnit(battle.chips, new CardData { cardName = "E", hitpoint = 1000, hitpointMax = 1000, attackpoint = 50, attributeId = AppDefine.ChipAttribute.GREEN }, Vector3.zero));
 		Assert.True(EngineHost.RunUntil(() => players.UnitCount == 1 && enemies.UnitCount == 1, 60), string.Join("\n", EngineHost.Exceptions));
@@ -115,8 +106,8 @@ public class BattleLinkTests : IDisposable
 		Assert.Equal(ChipManager.State.STATE_EXCHANGE, chips.NextState);
 		Assert.Same(red, chips.ChipMap[2, 0]);
 		// The column pass (walking each row) holds the horizontal runs; the row pass holds the vertical ones.
-		List<OneLink> horizontal = (List<OneLink>)Field(chips, "workColumnLinkList");
-		Assert.Empty((List<OneLink>)Field(chips, "workRowLinkList"));
+		List<OneLink> horizontal = Field<List<OneLink>>(chips, "workColumnLinkList");
+		Assert.Empty(Field<List<OneLink>>(chips, "workRowLinkList"));
 		OneLink link = Assert.Single(horizontal);
 		Assert.Equal("0,0:RED 1,0:RED 2,0:RED", Cells(link));
 		Assert.Equal(1, link.LinkLevel);
@@ -142,8 +133,8 @@ public class BattleLinkTests : IDisposable
 		battle.chips.ExchangeChip(2, 1, 2, 0);
 
 		// Four in a row: the run is overridden (level 5) by a line clear of its row (level 10).
-		List<OneLink> horizontal = (List<OneLink>)Field(battle.chips, "workColumnLinkList");
-		Assert.Empty((List<OneLink>)Field(battle.chips, "workRowLinkList"));
+		List<OneLink> horizontal = Field<List<OneLink>>(battle.chips, "workColumnLinkList");
+		Assert.Empty(Field<List<OneLink>>(battle.chips, "workRowLinkList"));
 		Assert.Equal(2, horizontal.Count);
 		Assert.Equal("0,0:RED 1,0:RED 2,0:RED 3,0:RED", Cells(horizontal[0]));
 		Assert.Equal(5, horizontal[0].LinkLevel);

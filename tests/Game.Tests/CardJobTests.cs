@@ -2,6 +2,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 public class CardJobTests
 {
@@ -37,11 +38,6 @@ public class CardJobTests
 	{
 		foreach (LitJson.JsonData c in Kept(run)["cards"]) if ((int)c["instanceId"] == (int)instanceId) return c;
 		return null;
-	}
-
-	static T Field<T>(object o, string name)
-	{
-		return (T)o.GetType().GetField(name, Private | BindingFlags.Public).GetValue(o);
 	}
 
 	// Plays until the level is in play, tapping through a screen's one-time guide.

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 public class CharacterListSortTests
 {
@@ -14,11 +15,6 @@ public class CharacterListSortTests
 		p.attack = attack;
 		p.level = level;
 		return p;
-	}
-
-	static T Field<T>(object o, string name)
-	{
-		return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 	}
 
 	[Fact]

@@ -5,21 +5,12 @@ using System.Reflection;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 // The menu jobs: header/footer, other menu, options, help, support, terms, information, point events,
 // office kitchenette, community, debug menu.
 public class InfoJobTests
 {
-	static T Field<T>(object o, string name)
-	{
-		for (System.Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-			if (f != null) return (T)f.GetValue(o);
-		}
-		throw new System.MissingFieldException(o.GetType().Name + "." + name);
-	}
-
 	static T Root<T>(string level) where T : Component
 	{
 		return GameObject.Find(level).GetComponent<T>();

@@ -5,6 +5,7 @@ using System.Reflection;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 // The quest jobs from the program's start: a quest started from PreQuest (area, stage, supporter, deck,
 // stamina), the puzzle battle it leads to, won (win overlay, Result with the server's rewards and rank up)
@@ -22,11 +23,6 @@ public class QuestJobTests
 	static object ServerBattle(GameRun run)
 	{
 		return typeof(GameServerStandIn.GameServer).GetField("battle", Private).GetValue(run.Server);
-	}
-
-	static T Field<T>(object o, string name)
-	{
-		return (T)o.GetType().GetField(name, Private).GetValue(o);
 	}
 
 	static T Find<T>(Func<T, bool> match) where T : Component
@@ -48,6 +44,12 @@ public class QuestJobTests
 	// supporter → the deck's start button.
 	static void StartQuest(GameRun run, uint questId, uint stageId)
 	{
+		TapStage(run, questId, stageId);
+		ChooseSupporterAndDeck();
+	}
+
+	static void TapStage(GameRun run, uint questId, uint stageId)
+	{
 		Assert.True(run.PlayTo("home"));
 		if (run.PlayTo("GameInformation", 60))
 		{
@@ -64,6 +66,10 @@ public class QuestJobTests
 		Assert.True(Program.PlayUntil(() => (stage = Find<QuestStageListItem>(s => Field<QuestStageParams>(s, "stageParams") is QuestStageParams p && p.sid == stageId)) != null, 300), Errors());
 		stage.SendMessage("OnPress");
 		stage.SendMessage("OnClick");
+	}
+
+	static void ChooseSupporterAndDeck()
+	{
 		FriendList friends = Find<FriendList>(f => true);
 		Assert.True(Program.PlayUntil(() => friends.GetComponentsInChildren<UIButton>().Length > 0, 300), Errors());
 		friends.GetComponentsInChildren<UIButton>()[0].SendMessage("OnClick");
@@ -98,6 +104,27 @@ public class QuestJobTests
 		Assert.Equal(35, (int)Player(run)["stamina"]);
 		Assert.True(Program.PlayUntil(() => Field<PlayerUnitManager>(Battle(), "playerManager").UnitCount == 4, 600), Errors());
 		Assert.Equal(1, Field<EnemyUnitManager>(Battle(), "enemyManager").UnitCount);
+	}
+
+	[Fact]
+	public void NotEnoughStaminaOffersTheRefillForStonesAndTheQuestThenStarts()
+	{
+		using GameRun run = new GameRun();
+		// A player with 2 of 45 stamina; the stage takes 5.
+		Player(run)["stamina"] = 2;
+		TapStage(run, 1, 1);
+		PopupYesNo popup = Field<PopupYesNo>(GameObject.Find("PreQuest").GetComponent<PreQestScene>(), "yesnoPopup");
+		Assert.True(Program.PlayUntil(() => popup.IsOpen, 300), Errors());
+		// The price of the shop's stamina refill (category 2).
+		Assert.StartsWith("家電石を5個使用して", Field<UILabel>(popup, "messageLabel").text);
+		GameObject.Find("PreQuest").GetComponent<PreQestScene>().pushStaminaYesButton();
+		ChooseSupporterAndDeck();
+		Assert.True(run.PlayTo("Stage"), Errors());
+		Assert.Empty(EngineHost.Exceptions);
+		// Refilled to 45 for 5 of the 150 stones, then the stage's 5 spent.
+		Assert.Equal(40, (int)Player(run)["stamina"]);
+		Assert.Equal(145, (int)Player(run)["freeMoney"]);
+		Assert.Equal(145, GameDataCache.getStoneNum());
 	}
 
 	[Fact]
@@ -137,6 +164,29 @@ public class QuestJobTests
 		Assert.Contains("RANK 12>13", lines);
 		Assert.Contains("体力 45>46", lines);
 		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void LosingTheBattleShowsTheLoseOverlayThenGivesUpWithoutRewardAndGoesHome()
+	{
+		using GameRun run = new GameRun();
+		SingletonMonoBehaviour<OptionSettings>.Instance.DisableBattleEffect = true;
+		// Quest 4's enemy (999999 hp and attack) outlasts the party and beats it.
+		StartQuest(run, 4, 1);
+		Assert.True(run.PlayTo("Stage"), Errors());
+		BattleManager battle = Battle();
+		Assert.True(Program.PlayUntil(() => Play(battle) || battle.GamePhase == BattleManager.GAME_PHASE.PHASE_LOSE, 3000), battle.GamePhase + "\n" + Errors());
+		Assert.True(run.PlayTo("lose"), Errors());
+		// The overlay's clip ends, hides it and asks for the retry; no revival item on sale: the battle is given up.
+		Assert.True(run.PlayTo("home"), Errors());
+		Assert.Empty(EngineHost.Exceptions);
+		Assert.Null(LoseScene.s_battleScene);
+		Assert.Equal(new[] { "Stage", "lose", "home" }, run.Levels.SkipWhile(l => l != "Stage").Where(l => l == "Stage" || l == "lose" || l == "home"));
+		// The server took the loss (result 2, the key checked out): the quest is over, its stamina spent, nothing won.
+		Assert.Null(ServerBattle(run));
+		Assert.Equal(35, (int)Player(run)["stamina"]);
+		Assert.Equal(25000, (int)Player(run)["gold"]);
+		Assert.False(Player(run)["stageRecords"].ContainsKey("4_1"));
 	}
 
 	[Fact]

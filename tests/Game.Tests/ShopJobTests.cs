@@ -6,19 +6,10 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 public class ShopJobTests
 {
-	static T Field<T>(object o, string name)
-	{
-		for (System.Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-			if (f != null) return (T)f.GetValue(o);
-		}
-		throw new MissingFieldException(name);
-	}
-
 	// What the server kept: its answer to a request of the game's own (the data part of the envelope).
 	static JsonData Ask(GameRun run, string action, params string[] form)
 	{
@@ -237,10 +228,7 @@ public class ShopJobTests
 		Assert.Empty(UnityEngine.EngineHost.Exceptions);
 	}
 
-	// Runs through (the exchange is made and kept) up to the held/needed labels: UpdateLabeTop destroys every
-	// child of labelTopBg's parent but "Bg" and "Obj", which in the scene are labelTopBg and labelTopObj under a
-	// panel of their own; the engine puts a field's object, named after the field, under the scene root.
-	[Fact(Skip = "needs field objects named and parented as in the scene (TradeScene.labelTopBg \"Bg\", labelTopObj \"Obj\", under one panel)")]
+	[Fact]
 	public void TradeExchangesItemsForTheCardTheServerAdds()
 	{
 		using GameRun run = new GameRun();
@@ -256,6 +244,10 @@ public class ShopJobTests
 		TradeInfo info = tradeShop.info[0];
 		ulong medal = info.needList[0].itemList[0].manageId;
 		int medals = GameDataCache.getItemCountByItemList(medal), cards = GameDataCache.cardInventorySlots.Count;
+		// The top label shows the medals held against those needed.
+		List<GameObject> labels = Field<List<GameObject>>(trade, "labelTopList");
+		Assert.True(Program.PlayUntil(() => labels.Count == 1, 300));
+		Assert.Equal("交換メダル所持数 " + medals + "枚 : 必要数 10枚", labels[0].GetComponentInChildren<UILabel>().text);
 
 		// The product's row, then yes on its popup.
 		trade.openTradeInfoPopup(info.tradeId, info.productList[0]);
@@ -266,6 +258,7 @@ public class ShopJobTests
 		Assert.Equal(medals - info.needList[0].num, (int)kept["itemlist"][0]["count"]);
 		Assert.Equal(cards + 1, kept["cardSlots"].Count);
 		Assert.Equal((int)info.productList[0].displayId, (int)kept["cardSlots"][cards]["mid"]);
+		Assert.Equal("交換メダル所持数 " + (medals - 10) + "枚 : 必要数 10枚", labels.Single().GetComponentInChildren<UILabel>().text);
 		Assert.Empty(UnityEngine.EngineHost.Exceptions);
 	}
 }

@@ -1,24 +1,15 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 // The social jobs from the program's start: friends, achievements, auto missions, mail, serial codes
 // and the factory profile.
 public class SocialJobTests
 {
-	// A serialized field of the scene's wiring.
-	static T Field<T>(object o, string name)
-	{
-		for (System.Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) return (T)f.GetValue(o);
-		}
-		throw new System.ArgumentException(name);
-	}
-
 	// Home, with its header and footer: a player's tap reaches the menu's buttons only then.
 	static void PlayToHome(GameRun run)
 	{
@@ -221,6 +212,35 @@ public class SocialJobTests
 			SceneManager.Instance.multiLoad(AppDefine.MULTI_API_BIT_USER_DATA, 0);
 			Assert.True(Program.PlayUntil(() => GameDataCache.GUserStatus != null, 300));
 			Assert.Equal("あたらしい工場", GameDataCache.GUserStatus.name);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+	// A player away 14 days or more: after the login, home adds the comeback screen, whose animation comes from the
+	// asset bundle PreLoad downloaded; its end event opens the notice with the server's text. A second start (the same
+	// day: no notice) finds the bundle in the local cache and does not download it again.
+	[Fact]
+	public void AReturningPlayerSeesTheComebackNoticeAfterItsAnimation()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Server.DaysAway = 14;
+			List<string> bundles = new List<string>();
+			run.Server.RequestReceived += path => { if (path.EndsWith("comeback.ast")) lock (bundles) bundles.Add(path); };
+			Assert.True(Program.PlayUntil(() => Program.InPlay("Comeback"), 5000));
+			ComebackScene scene = GameObject.Find("Comeback").GetComponent<ComebackScene>();
+			PopupSimple popup = Field<GameObject>(scene, "popupComeback").GetComponent<PopupSimple>();
+			Assert.True(Program.PlayUntil(() => popup.IsOpen, 300));
+			Assert.Equal("おかえりなさい！", Field<UILabel>(popup, "titleLabel").text);
+			Assert.Equal("お久しぶりです。\nカムバックボーナスをお届けしました。", Field<UILabel>(popup, "messageLabel").text);
+			// The notice's button: the screen ends and home removes it.
+			scene.closeInfoWindow();
+			Assert.True(Program.PlayUntil(() => GameDataCache.g_comebackInfo == null && GameObject.Find("Comeback") == null, 300));
+			Assert.Single(bundles);
+
+			GameRun.ResetStatics();
+			EngineHost.Boot("PreStart");
+			PlayToHome(run);
+			Assert.Single(bundles);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}

@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
+using LitJson;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -25,7 +28,7 @@ public class TutorialJobTests
 		return scene;
 	}
 
-	// The player's taps, once a second: the navigator's page (home, gacha), the voice question (no voice
+	// The player's taps, once a second: the navigator's page (home, gacha, card detail), the voice question (no voice
 	// files), and the object a tap guide points at.
 	static bool PlayTutorialUntil(System.Func<bool> done, int maxFrames)
 	{
@@ -47,7 +50,10 @@ public class TutorialJobTests
 					foreach (string field in new[] { "tutorialTapObject1", "tutorialTapObject2" })
 						((GameObject)typeof(GachaShopScene).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene)).SendMessage("OnClick");
 				}
+				if ((scene = Root<CharacterDetailScene>("CharacterDetail")) != null) scene.SendMessage("onTutorialButton");
 			}
+			// The reveal's screen, every three seconds (the reveal a tap starts plays to its end before the next).
+			Input.touches = EngineHost.Frame % 90 == 0 && Root<GachaPayNormalScene>("GachaPayNormal") != null ? new[] { new Touch { phase = TouchPhase.Began } } : new Touch[0];
 			return done();
 		}, maxFrames);
 	}
@@ -161,9 +167,123 @@ public class TutorialJobTests
 	{
 		using (GameRun run = Start(newPlayer: false, doneStep: 9))
 		{
+			int stones = Stones(run), cards = Ask(run, "inventory/get_card_inventory_slots")["cardSlots"].Count;
 			Assert.True(PlayTutorialUntil(() => Program.InPlay("home") && GameDataCache.TutorialProgress >= 12, 4000));
-			Assert.Equal(new[] { "PreStart", "PreLoad", "GachaShop", "home", "LoginBonus", "home" }, run.Levels.Where(l => l != "background_homeBG" && l != "headerandfooter"));
+			// The draw with the player's ticket: its reveal, the card's detail, then home.
+			Assert.Equal(new[] { "PreStart", "PreLoad", "GachaShop", "GachaPayNormal", "CharacterDetail", "home", "LoginBonus", "home" }, run.Levels.Where(l => l != "background_homeBG" && l != "headerandfooter"));
 			Assert.Equal(12, run.Server.TutorialProgressId);
+			// The card shown is the one the server added to the player; the ticket is used up, stones are not.
+			MenuCardParam drawn = GachaPayNormalScene.s_MenuCardParamList.Single();
+			JsonData kept = Ask(run, "user/get_all", "req", ((1 << 15) | (1 << 3)).ToString());
+			Assert.Equal(cards + 1, kept["cardSlots"].Count);
+			Assert.Equal((int)drawn.instanceId, (int)kept["cardSlots"][cards]["instanceId"]);
+			Assert.True(GameDataCache.cardInventorySlots.ContainsKey(drawn.instanceId));
+			GachaShopInfo ticketGacha = GameDataCache.gachaShopList.Values.Single(g => g.gacha_type == 4);
+			Assert.Equal(0, GameDataCache.getItemCountByItemList(ticketGacha.pmndid));
+			Assert.Contains(Enumerable.Range(0, kept["itemlist"].Count), i => (ulong)(int)kept["itemlist"][i]["manageId"] == ticketGacha.pmndid && (int)kept["itemlist"][i]["count"] == 0);
+			Assert.Equal(stones, Stones(run));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+
+	// What the server keeps: its answer to a request of the game's own (the data part of the envelope).
+	static JsonData Ask(GameRun run, string action, params string[] form)
+	{
+		using HttpClient http = new HttpClient();
+		Dictionary<string, string> fields = new Dictionary<string, string> { { "uid", "test" } };
+		for (int i = 0; i + 1 < form.Length; i += 2) fields[form[i]] = form[i + 1];
+		string text = http.PostAsync(run.Server.BaseUrl + "/app/api/" + action, new FormUrlEncodedContent(fields)).Result.Content.ReadAsStringAsync().Result;
+		return JsonMapper.ToObject(text)["data"];
+	}
+
+	static int Stones(GameRun run)
+	{
+		JsonData status = Ask(run, "user_status/get_user_status")["userStatus"];
+		return (int)status["fmoney"] + (int)status["pmoney"];
+	}
+
+	static T Private<T>(object o, string name)
+	{
+		for (System.Type t = o.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(o);
+		}
+		throw new System.MissingFieldException(name);
+	}
+
+	// The tutorial battle's player: the navigator's pages tapped, the guided swap made as a drag makes it, the
+	// enemy the tap guide points at tapped.
+	static bool PlayTutorialBattle(System.Func<bool> done, int maxFrames)
+	{
+		return Program.PlayUntil(() =>
+		{
+			GameObject stage = GameObject.Find("Stage");
+			if (stage != null && EngineHost.Frame % 10 == 0)
+			{
+				TutorialBattleBase tutorial = stage.GetComponent<TutorialBattleBase>();
+				BattleManager battle = Private<BattleManager>(stage.GetComponent<BattleScene>(), "battleManager");
+				ChipManager chips = Private<ChipManager>(battle, "chipManager");
+				tutorial.tapNavigationEvent();
+				GameObject target = Private<GameObject>(Private<TutorialTapGuide>(tutorial, "tapGuide"), "target");
+				BattleUnit unit = target != null ? target.GetComponentInParent<BattleUnit>() : null;
+				if (unit != null)
+				{
+					unit.OnPress();
+					unit.OnClick();
+					unit.OnRelease();
+				}
+				else if (target != null && target.GetComponent<ChipObject>() != null)
+				{
+					target.SendMessage("OnPress", true);
+					target.SendMessage("OnPress", false);
+					target.SendMessage("OnClick");
+				}
+				if (chips.IsMovementRestriction && !chips.IsDontMovementChip && chips.CurrentState == ChipManager.State.STATE_USER)
+				{
+					ChipObject a = chips.getChipPoisition((int)chips.TargetPosition.x, (int)chips.TargetPosition.y).GetComponent<ChipObject>();
+					Vector2 to = chips.TargetPosition + chips.DirectionRestriction;
+					ChipObject b = chips.getChipPoisition((int)to.x, (int)to.y).GetComponent<ChipObject>();
+					chips.CheckMoveChip(a, a.transform.localPosition - b.transform.localPosition, true);
+				}
+				else if (!chips.IsDontMovementChip && battle.GamePhase == BattleManager.GAME_PHASE.PHASE_PLAYER_TURN && chips.CurrentState == ChipManager.State.STATE_USER && chips.IsGuide())
+				{
+					// Set free (the last wave): the move the board's guide shows.
+					ChipObject a = chips.GuideChipList[0], b = chips.GuideChipList[1];
+					chips.CheckMoveChip(a, a.transform.localPosition - b.transform.localPosition, true);
+				}
+			}
+			return done();
+		}, maxFrames);
+	}
+
+	[Fact]
+	public void TheFirstBattleIsPlayedAsGuidedToTheResultAndReportsSix()
+	{
+		using (GameRun run = Start(newPlayer: true, doneStep: 4))
+		{
+			// The player's display option LITE: no chip delete effects (their prefabs are art, not in the repository).
+			SingletonMonoBehaviour<OptionSettings>.Instance.DisableBattleEffect = true;
+			Assert.True(run.PlayTo("Stage"), string.Join(",", run.Levels));
+			TutorialBattleBase tutorial = GameObject.Find("Stage").GetComponent<TutorialBattleBase>();
+			Assert.True(PlayTutorialBattle(() => Program.InPlay("win"), 9000), "wave " + tutorial.WaveCount + " " + tutorial.GamePhase + "\n" + string.Join("\n", EngineHost.Exceptions));
+			Assert.Equal(3, tutorial.WaveCount);
+			// The win overlay's touch panel; the server takes the result with the tutorial's key.
+			GameObject.Find("win").GetComponent<WinScene>().end();
+			Assert.True(run.PlayTo("Result"));
+			Assert.Null(typeof(GameServerStandIn.GameServer).GetField("battle", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(run.Server));
+			// The player taps each panel's touch area once it shows.
+			Assert.True(Program.PlayUntil(() =>
+			{
+				if (EngineHost.Frame % 30 == 0 && GameObject.Find("Result") != null)
+					foreach (ResultParts part in GameObject.Find("Result").GetComponentsInChildren<ResultParts>())
+						if (Private<object>(part, "callbackMsg") != null && Private<GameObject>(part, "TouchObject") != null && Private<GameObject>(part, "TouchObject").activeInHierarchy) part.NotifyEnd();
+				return run.Server.TutorialProgressId == 6;
+			}, 3000), string.Join("\n", EngineHost.Exceptions));
+			// Then the first home.
+			Assert.True(run.PlayTo("home"));
+			Assert.Equal(6, GameDataCache.TutorialProgress);
+			Assert.Equal(new[] { "Stage", "win", "Result", "home" }, run.Levels.SkipWhile(l => l != "Stage").Where(l => l != "background_homeBG" && l != "headerandfooter"));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}
