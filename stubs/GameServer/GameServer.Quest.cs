@@ -240,7 +240,7 @@ namespace GameServerStandIn
 		}
 
 		// Ends the started stage. A win (result 1) clears it: best record, stars, the next stage or quest,
-		// gold from the enemies, rank exp (rank ups), card exp for the deck.
+		// gold from the enemies, the stage's drop, rank exp (rank ups), card exp for the deck.
 		JsonData EndQuest(Dictionary<string, string> form)
 		{
 			if (battle == null) throw Refuse("no quest started");
@@ -268,9 +268,10 @@ namespace GameServerStandIn
 			res["oldScore"] = firstClear ? Obj("retry", -1, "combo", 0, "turn", 0) : old;
 			res["updateScore"] = updated;
 			int rs = retry == 0 ? 1 : 0, ms = combo >= (int)s["mtun"] ? 1 : 0, hs = turn <= (int)s["htun"] ? 1 : 0;
-			res["rscore"] = rs;
-			res["mscore"] = ms;
-			res["hscore"] = hs;
+			// The stage's goals, as the stage clear panel shows them: no continue, mtun combos, htun turns.
+			res["rscore"] = 0;
+			res["mscore"] = (int)s["mtun"];
+			res["hscore"] = (int)s["htun"];
 			res["star"] = rs + ms + hs;
 
 			// Newly opened stages and quests, and the quest of this stage.
@@ -292,6 +293,17 @@ namespace GameServerStandIn
 			player["gold"] = oldGold + gold;
 			res["getGold"] = gold;
 			res["updateGold"] = oldGold + gold;
+
+			// The stage's drop (seed "drop": manageId, count, master) goes to the player's items.
+			if (s.ContainsKey("drop"))
+			{
+				JsonData drop = s["drop"], held = HeldItem((int)drop["manageId"]);
+				if (held == null) Items().Add(held = Obj("manageId", (int)drop["manageId"], "count", 0, "master", drop["master"]));
+				held["count"] = (int)held["count"] + (int)drop["count"];
+				res["stageRewardItem"] = Arr(Obj("resource", (string)drop["master"]["resource"], "master_category", "item", "isNew", false,
+					"rare", (int)drop["master"]["rare"], "manageId", (int)drop["manageId"]));
+				res["addItemlist"] = Arr(Obj("manageId", (int)drop["manageId"], "count", (int)drop["count"], "master", drop["master"]));
+			}
 
 			// Rank: each level up raises the stamina gauge by one and fills it.
 			int rankExp = (int)s["rankExp"], rank = oldRank;

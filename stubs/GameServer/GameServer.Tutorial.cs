@@ -77,10 +77,12 @@ namespace GameServerStandIn
 				"mvpIndex", Int(form, "mvpIndex"), "charaData", TutorialCharaExp(stage), "updateMenuCardParamList", Arr(), "newGachaPoint", 0);
 		}
 
-		// The exp the battle's cards get ("cardExp" of the tutorial stage), as quest/end_quest counts it.
+		// The exp the battle's cards get ("cardExp" of the tutorial stage), as quest/end_quest counts it. A new
+		// player (no cards yet) keeps them, with that exp, as the first cards and deck.
 		JsonData TutorialCharaExp(JsonData stage)
 		{
 			JsonData charas = Arr();
+			bool first = player["cards"].Count == 0;
 			foreach (JsonData u in stage["playerDeck"]["slotList"])
 			{
 				JsonData m = Master((int)u["manageId"]);
@@ -88,6 +90,11 @@ namespace GameServerStandIn
 				JsonData steps = Arr(new JsonData(BaseExp(lv0)));
 				while (lv < top && exp >= BaseExp(lv + 1)) steps.Add(new JsonData(BaseExp(++lv)));
 				steps.Add(new JsonData(BaseExp(Math.Min(lv + 1, top))));
+				if (first)
+				{
+					player["cards"].Add(Obj("instanceId", player["cards"].Count + 1, "mid", (int)u["manageId"], "level", lv, "exp", exp, "love", 0));
+					player["deck"][(int)u["slotNo"]] = player["cards"].Count;
+				}
 				charas.Add(Obj("resource", (string)m["resource"], "vres", (string)m["resource_voice"], "getExp", exp - exp0, "nowExp", exp0,
 					"nextLevelExp", steps, "nowLevel", lv0, "oldLv", lv0, "maxLevel", top, "getLove", 0, "nowLove", 0, "maxLove", (int)m["card_love_max"],
 					"oldAtk", (int)u["attackpoint"], "oldHp", (int)u["hitpointMax"], "oldRec", (int)u["recoverpoint"], "newAtk", (int)u["attackpoint"],

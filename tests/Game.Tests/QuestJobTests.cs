@@ -8,8 +8,8 @@ using Xunit;
 using static GameRun;
 
 // The quest jobs from the program's start: a quest started from PreQuest (area, stage, supporter, deck,
-// stamina), the puzzle battle it leads to, won (win overlay, Result with the server's rewards and rank up)
-// or given up, the result key the server checks, and the story of a stage that has one.
+// stamina), the puzzle battle it leads to, won (win overlay, Result's panels with the server's rewards and rank up)
+// or lost (retried for stones, or given up), the result key the server checks, and the story of a stage that has one.
 public class QuestJobTests
 {
 	const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
@@ -163,21 +163,61 @@ public class QuestJobTests
 			.Select(p => Field<UILabel>(p, "nameLabel").text + " " + Field<UILabel>(p, "oldLabel").text + ">" + Field<UILabel>(p, "newLabel").text).ToArray();
 		Assert.Contains("RANK 12>13", lines);
 		Assert.Contains("体力 45>46", lines);
+
+		// Closing the rank-up window ends the rank panel; the party panel counts each deck card's 60 exp (no level up),
+		// the stage clear panel shows the stage's goals (no goal reward: it ends at once), the reward panel the drop.
+		rank.OnRankUpClosed();
+		CharacterParts party = (CharacterParts)Field<ResultParts>(result, "characterRankParts");
+		RewardParts reward = (RewardParts)Field<ResultParts>(result, "rewardParts");
+		Assert.True(Program.PlayUntil(() => reward.gameObject.activeSelf && Field<bool>(reward, "isGachaAnimationFinished"), 900), Errors());
+		Assert.Equal(new[] { "60 10/40", "60 8/30", "60 5/20" }, Field<List<ResultCharacter>>(party, "characterList").Take(3)
+			.Select(c => Field<UILabel>(c, "getExpLabel").text + " " + Field<UILabel>(c, "nowLevelLabel").text));
+		StageClearParts clear = (StageClearParts)Field<ResultParts>(result, "stageClearParts");
+		Assert.Equal("中級\n3コンボを達成する", Field<UILabel>(clear, "messageLabel2").text);
+		Assert.Equal("上級\n15ターン以内にクリア", Field<UILabel>(clear, "messageLabel3").text);
+		// The stage's drop, one exchange medal: its icon on the reward panel, one more medal held on the server.
+		Assert.Equal("item_medal", Field<UISprite>(reward.cardObjList.Single().GetComponent<GachaResultItem>(), "iconSprite").spriteName);
+		Assert.False(Field<GameObject>(reward, "noGetCharacter").activeSelf);
+		Assert.Equal(13, (int)Player(run)["items"][0]["count"]);
+		// A tap opens the window of the supporter (a friend); a tap on it ends the panel; no quest clear (the quest's
+		// second stage is left): Result ends and goes back to the quest list.
+		reward.pushEvent();
+		FriendWindow friend = Field<FriendWindow>(reward, "friendWindow");
+		Assert.True(friend.isOpen);
+		Assert.Equal("となりの工場", Field<UILabel>(friend, "UserNameText").text);
+		Assert.Equal("駆けつけてくれたフレンド", Field<UILabel>(friend, "friendTitle").text);
+		reward.NotifyEnd();
+		Assert.True(run.PlayTo("PreQuest"), Errors());
+		Assert.Equal(new[] { "Result", "PreQuest" }, run.Levels.SkipWhile(l => l != "Result").Where(l => l == "Result" || l == "PreQuest" || l == "home"));
 		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// Quest 4's enemy (999999 hp and attack) outlasts the party and beats it; the lose overlay's clip ends,
+	// hides it and opens the retry window with the price of the shop's revival item (category 4).
+	static RetryWindow LoseUntilTheRetryWindow(GameRun run, out BattleManager battle)
+	{
+		SingletonMonoBehaviour<OptionSettings>.Instance.DisableBattleEffect = true;
+		StartQuest(run, 4, 1);
+		Assert.True(run.PlayTo("Stage"), Errors());
+		BattleManager b = battle = Battle();
+		Assert.True(Program.PlayUntil(() => Play(b) || b.GamePhase == BattleManager.GAME_PHASE.PHASE_LOSE, 3000), b.GamePhase + "\n" + Errors());
+		Assert.True(run.PlayTo("lose"), Errors());
+		RetryWindow retry = Field<RetryWindow>(battle, "retryWindow");
+		Assert.True(Program.PlayUntil(() => retry.gameObject.activeSelf, 600), Errors());
+		Assert.Equal("家電石を5個消費してコンティニューしますか？", Field<UILabel>(retry, "UseMoneyItemLabel").text);
+		Assert.Equal("家電石所持数：150個", Field<UILabel>(retry, "OwnMoneyItemLabel").text);
+		return retry;
 	}
 
 	[Fact]
 	public void LosingTheBattleShowsTheLoseOverlayThenGivesUpWithoutRewardAndGoesHome()
 	{
 		using GameRun run = new GameRun();
-		SingletonMonoBehaviour<OptionSettings>.Instance.DisableBattleEffect = true;
-		// Quest 4's enemy (999999 hp and attack) outlasts the party and beats it.
-		StartQuest(run, 4, 1);
-		Assert.True(run.PlayTo("Stage"), Errors());
-		BattleManager battle = Battle();
-		Assert.True(Program.PlayUntil(() => Play(battle) || battle.GamePhase == BattleManager.GAME_PHASE.PHASE_LOSE, 3000), battle.GamePhase + "\n" + Errors());
-		Assert.True(run.PlayTo("lose"), Errors());
-		// The overlay's clip ends, hides it and asks for the retry; no revival item on sale: the battle is given up.
+		BattleManager battle;
+		// The retry window's give up, confirmed.
+		LoseUntilTheRetryWindow(run, out battle).OnGiveup();
+		Assert.True(Field<GameObject>(battle, "giveupWarning").activeSelf);
+		battle.pushGiveupButtonYes();
 		Assert.True(run.PlayTo("home"), Errors());
 		Assert.Empty(EngineHost.Exceptions);
 		Assert.Null(LoseScene.s_battleScene);
@@ -186,7 +226,27 @@ public class QuestJobTests
 		Assert.Null(ServerBattle(run));
 		Assert.Equal(35, (int)Player(run)["stamina"]);
 		Assert.Equal(25000, (int)Player(run)["gold"]);
+		Assert.Equal(150, (int)Player(run)["freeMoney"]);
 		Assert.False(Player(run)["stageRecords"].ContainsKey("4_1"));
+	}
+
+	[Fact]
+	public void RetryingAfterALossBuysTheContinueForStonesRevivesThePartyAndTheBattleGoesOn()
+	{
+		using GameRun run = new GameRun();
+		BattleManager battle;
+		LoseUntilTheRetryWindow(run, out battle).OnRetry();
+		PlayerUnitManager party = Field<PlayerUnitManager>(battle, "playerManager");
+		Assert.True(Program.PlayUntil(() => battle.GamePhase == BattleManager.GAME_PHASE.PHASE_PLAYER_TURN, 600), battle.GamePhase + "\n" + Errors());
+		Assert.Empty(EngineHost.Exceptions);
+		// The server sold the revival item for its 5 stones; the client took them off its count.
+		Assert.Equal(145, (int)Player(run)["freeMoney"]);
+		Assert.Equal(145, GameDataCache.getStoneNum());
+		// The party is back on its feet with full hit points, the quest still open on the server.
+		Assert.Equal(party.HitPointMax, party.HitPoint);
+		Assert.True(Enumerable.Range(0, party.UnitCount).All(party.isUnitAliveByIndex));
+		Assert.False(Field<RetryWindow>(battle, "retryWindow").gameObject.activeSelf);
+		Assert.NotNull(ServerBattle(run));
 	}
 
 	[Fact]

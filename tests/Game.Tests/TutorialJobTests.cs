@@ -280,10 +280,11 @@ public class TutorialJobTests
 						if (Private<object>(part, "callbackMsg") != null && Private<GameObject>(part, "TouchObject") != null && Private<GameObject>(part, "TouchObject").activeInHierarchy) part.NotifyEnd();
 				return run.Server.TutorialProgressId == 6;
 			}, 3000), string.Join("\n", EngineHost.Exceptions));
-			// Then the first home.
-			Assert.True(run.PlayTo("home"));
-			Assert.Equal(6, GameDataCache.TutorialProgress);
-			Assert.Equal(new[] { "Stage", "win", "Result", "home" }, run.Levels.SkipWhile(l => l != "Stage").Where(l => l != "background_homeBG" && l != "headerandfooter"));
+			// Then the first home (with the battle's cards, now the player's): its first step reports 7 and goes to the download.
+			Assert.True(PlayTutorialUntil(() => EngineHost.CurrentLevel == "PreLoad", 3000), string.Join(",", run.Levels));
+			Assert.Equal(new[] { "Stage", "win", "Result", "home", "PreLoad" }, run.Levels.SkipWhile(l => l != "Stage").Where(l => l != "background_homeBG" && l != "headerandfooter"));
+			Assert.Equal(7, run.Server.TutorialProgressId);
+			Assert.Equal(7, GameDataCache.TutorialProgress);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}
