@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// Sort kind and order picker for a SortRunnable. old* hold the applied sort, the others the
@@ -66,6 +67,11 @@ public class SortPopupWindow : IPopupBase
 		orderType = (SummarySortAlgorithm.OrderType)id;
 	}
 
+	protected virtual IEnumerator sort(int sortType, SummarySortAlgorithm.OrderType orderType)
+	{
+		return runnable.sort( sortType, orderType );
+	}
+
 	/// <summary>
 	/// Re-sorts only when the kind or the order changed.
 	/// </summary>
@@ -73,7 +79,7 @@ public class SortPopupWindow : IPopupBase
 	{
 		if( oldSelectId != selectId || orderType != oldOrderType )
 		{
-			StartCoroutine( runnable.sort( selectId, orderType ) );
+			StartCoroutine( sort( selectId, orderType ) );
 		}
 
 		oldSelectId = selectId;
