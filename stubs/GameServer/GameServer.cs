@@ -39,6 +39,9 @@ namespace GameServerStandIn
 		public int Port { get; private set; }
 		public string BaseUrl { get { return "http://127.0.0.1:" + Port; } }
 		public bool NewPlayer { get; set; }
+		// Test hook: while set, API requests that carry an access id are not served and answer with this error_code (a
+		// dropped session); a request without one starts a new session and clears it.
+		public int SessionErrorCode { get; set; }
 		public event Action<string> RequestReceived;
 
 		// The endpoints and multiLoad fields that the other files of the server answer (GameServer.<part>.cs).
@@ -148,10 +151,12 @@ namespace GameServerStandIn
 			lock (sync)
 			{
 				string access = Get(form, "access");
-				if (access == "") access = "acc" + Fnv(Get(form, "uid")).ToString("x8");
+				int refusal = access == "" ? 0 : SessionErrorCode;
+				if (access == "") { SessionErrorCode = 0; access = "acc" + Fnv(Get(form, "uid")).ToString("x8"); }
 				JsonData data;
 				int code = 0;
-				try { data = Answer(action, form); }
+				if (refusal != 0) { data = Obj(); code = refusal; }
+				else try { data = Answer(action, form); }
 				catch (ServerRefusal r) { data = Obj(); code = r.Code; Console.WriteLine("[GameServer] " + action + " refused: " + r.Message); }
 				ulong st = pendingStatus;
 				pendingStatus = 0;

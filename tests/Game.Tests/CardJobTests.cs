@@ -212,6 +212,49 @@ public class CardJobTests
 	}
 
 	[Fact]
+	public void PowerUpShortOfGoldShowsTheShortagePopupAndSendsNothing()
+	{
+		using GameRun run = new GameRun();
+		// A player with 400 gold: the power-up below costs 500.
+		Kept(run)["gold"] = 400;
+		Assert.True(run.PlayTo("home"));
+		SceneManager.Instance.SetNextSceneAdditive("CharacterMenu", true);
+		Assert.True(run.PlayTo("CharacterMenu"));
+		OnLoad("Composition", root =>
+		{
+			CompositionScene s = root.GetComponent<CompositionScene>();
+			Share(s, s.baseSelect, s.stanby, s.materialsSelect, s.result, s.switcher);
+		});
+		Tap(CharMenu_ButtonTouchBehaviour.Category.TRAIN);
+		Assert.True(PlayThroughGuide("Composition"));
+		CompositionScene scene = GameObject.Find("Composition").GetComponent<CompositionScene>();
+		scene.baseSelect.shortTouchEvent(Scroll(scene.baseSelect.pageManager, c => c.instanceId == 3).gameObject);
+		Assert.True(Program.PlayUntil(() => scene.stanby.gameObject.activeSelf && CompositionStanby.s_RankMasterList != null, 300));
+		scene.stanby.pushMaterialSelect();
+		Assert.True(Program.PlayUntil(() => scene.materialsSelect.gameObject.activeSelf && !scene.stanby.gameObject.activeSelf, 300));
+		scene.materialsSelect.shortTouchEvent(Scroll(scene.materialsSelect.pageManager, c => c.instanceId == 4).gameObject);
+		scene.switcher.stanbyInitializeAndActive();
+		Assert.True(Program.PlayUntil(() => scene.stanby.gameObject.activeSelf, 300));
+		Assert.Equal("500", scene.stanby.materialsWindow.moneyLabel.text);
+		Assert.Equal(Color.red, scene.stanby.materialsWindow.moneyLabel.color);
+		int sent = 0;
+		System.Action<string> count = url => sent++;
+		EngineHost.RequestSent += count;
+		scene.stanby.pushCompositionButton();
+		EngineHost.RunFrames(60);
+		EngineHost.RequestSent -= count;
+		Assert.True(scene.stanby.warningPopupWindow.IsOpen);
+		Assert.Equal("ゴールドが不足しています。", Field<UILabel>(scene.stanby.warningPopupWindow, "messageLabel").text);
+		Assert.Equal(0, sent);
+		Assert.True(Program.InPlay("Composition"));
+		Assert.True(GameDataCache.cardInventorySlots.ContainsKey(4));
+		Assert.Equal(5, (int)KeptCard(run, 3)["level"]);
+		Assert.NotNull(KeptCard(run, 4));
+		Assert.Equal(400, (int)Kept(run)["gold"]);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void SaleSellsTheChosenCardsForTheirPrice()
 	{
 		using GameRun run = ToCharacterMenu();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
@@ -24,6 +25,43 @@ public class StartPathTests
 		{
 			Assert.True(run.PlayTo("Policy"));
 			Assert.DoesNotContain("home", run.Levels);
+			Assert.Empty(UnityEngine.EngineHost.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void ASessionRefusedAtHomeClearsTheAccessIdAndStartGetsANewOne()
+	{
+		using (GameRun run = new GameRun())
+		{
+			Assert.True(run.PlayTo("home"));
+			Assert.True(Program.PlayUntil(() => SceneManager.Instance.getHeaderFooterScene() != null && SceneManager.Instance.getHeaderFooterScene().footer.isFinished, 300));
+			Assert.NotEqual("", Account.Instance.AccessId);
+			// The footer's quest button as the scene wires it; the server refuses its request's session.
+			Footer footer = SceneManager.Instance.getHeaderFooterScene().footer;
+			footer.iconManager.IconList = new List<FooterIcon> { footer.quest };
+			footer.quest.nextSceneName = "PreQuest";
+			run.Server.SessionErrorCode = 301;
+			footer.quest.on();
+			Assert.True(Program.PlayUntil(() => OverlayUIController.checkPopupOpen(), 600));
+			PopupSimple popup = UnityEngine.Object.FindObjectsOfType<PopupSimple>().First(p => p.IsOpen);
+			Assert.Equal("通信エラー", GameRun.Field<UILabel>(popup, "titleLabel").text);
+			Assert.Equal("", Account.Instance.AccessId);
+			// The access id each later request goes out with (VoltConnect.start sets it just before sending).
+			List<string> sent = new List<string>();
+			System.Action<string> record = url => { if (url.Contains("/app/api/")) sent.Add(Account.Instance.AccessId); };
+			UnityEngine.EngineHost.RequestSent += record;
+			try
+			{
+				popup.OnPushOK();
+				Assert.True(Program.PlayUntil(() => Program.InPlay("Start") && Account.Instance.AccessId != "", 3000));
+			}
+			finally
+			{
+				UnityEngine.EngineHost.RequestSent -= record;
+			}
+			Assert.Equal("Start", run.Levels.Last(l => l == "Start" || l == "PreQuest"));
+			Assert.Equal("", sent[0]);
 			Assert.Empty(UnityEngine.EngineHost.Exceptions);
 		}
 	}
