@@ -9,9 +9,10 @@ public class CardJobTests
 	const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
 
 	// Home's footer icon "CharacterMenu" (FooterIcon.on: an additive scene change).
-	static GameRun ToCharacterMenu()
+	static GameRun ToCharacterMenu(System.Action<GameRun> before = null)
 	{
 		GameRun run = new GameRun();
+		if (before != null) before(run);
 		Assert.True(run.PlayTo("home"));
 		SceneManager.Instance.SetNextSceneAdditive("CharacterMenu", true);
 		Assert.True(run.PlayTo("CharacterMenu"));
@@ -167,10 +168,10 @@ public class CardJobTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	[Fact]
-	public void PowerUpGivesTheBaseTheMaterialsExpAndTakesTheGold()
+	// From the character menu, the power-up screen with the washing machine (card 3, Lv 5, exp 200) as base and the
+	// level-1 TV (card 4, power-up exp 100, another attribute) as material.
+	static CompositionScene ToPowerUpOfCard3WithCard4()
 	{
-		using GameRun run = ToCharacterMenu();
 		OnLoad("Composition", root =>
 		{
 			CompositionScene s = root.GetComponent<CompositionScene>();
@@ -179,12 +180,19 @@ public class CardJobTests
 		Tap(CharMenu_ButtonTouchBehaviour.Category.TRAIN);
 		Assert.True(PlayThroughGuide("Composition"));
 		CompositionScene scene = GameObject.Find("Composition").GetComponent<CompositionScene>();
-		// Base: the washing machine (card 3, Lv 5, exp 200); material: the level-1 TV (card 4, power-up exp 100, another attribute).
 		scene.baseSelect.shortTouchEvent(Scroll(scene.baseSelect.pageManager, c => c.instanceId == 3).gameObject);
 		Assert.True(Program.PlayUntil(() => scene.stanby.gameObject.activeSelf && CompositionStanby.s_RankMasterList != null, 300));
 		scene.stanby.pushMaterialSelect();
 		Assert.True(Program.PlayUntil(() => scene.materialsSelect.gameObject.activeSelf && !scene.stanby.gameObject.activeSelf, 300));
 		scene.materialsSelect.shortTouchEvent(Scroll(scene.materialsSelect.pageManager, c => c.instanceId == 4).gameObject);
+		return scene;
+	}
+
+	[Fact]
+	public void PowerUpGivesTheBaseTheMaterialsExpAndTakesTheGold()
+	{
+		using GameRun run = ToCharacterMenu();
+		CompositionScene scene = ToPowerUpOfCard3WithCard4();
 		Assert.Equal(100, CompositionData.s_CompositionSumExp);
 		Assert.Equal(500, CompositionData.s_CompositionPrice);
 		Assert.Equal("6", Field<UILabel>(scene.materialsSelect.paramWindow, "afterLevelLabel").text);
@@ -214,25 +222,9 @@ public class CardJobTests
 	[Fact]
 	public void PowerUpShortOfGoldShowsTheShortagePopupAndSendsNothing()
 	{
-		using GameRun run = new GameRun();
 		// A player with 400 gold: the power-up below costs 500.
-		Kept(run)["gold"] = 400;
-		Assert.True(run.PlayTo("home"));
-		SceneManager.Instance.SetNextSceneAdditive("CharacterMenu", true);
-		Assert.True(run.PlayTo("CharacterMenu"));
-		OnLoad("Composition", root =>
-		{
-			CompositionScene s = root.GetComponent<CompositionScene>();
-			Share(s, s.baseSelect, s.stanby, s.materialsSelect, s.result, s.switcher);
-		});
-		Tap(CharMenu_ButtonTouchBehaviour.Category.TRAIN);
-		Assert.True(PlayThroughGuide("Composition"));
-		CompositionScene scene = GameObject.Find("Composition").GetComponent<CompositionScene>();
-		scene.baseSelect.shortTouchEvent(Scroll(scene.baseSelect.pageManager, c => c.instanceId == 3).gameObject);
-		Assert.True(Program.PlayUntil(() => scene.stanby.gameObject.activeSelf && CompositionStanby.s_RankMasterList != null, 300));
-		scene.stanby.pushMaterialSelect();
-		Assert.True(Program.PlayUntil(() => scene.materialsSelect.gameObject.activeSelf && !scene.stanby.gameObject.activeSelf, 300));
-		scene.materialsSelect.shortTouchEvent(Scroll(scene.materialsSelect.pageManager, c => c.instanceId == 4).gameObject);
+		using GameRun run = ToCharacterMenu(r => Kept(r)["gold"] = 400);
+		CompositionScene scene = ToPowerUpOfCard3WithCard4();
 		scene.switcher.stanbyInitializeAndActive();
 		Assert.True(Program.PlayUntil(() => scene.stanby.gameObject.activeSelf, 300));
 		Assert.Equal("500", scene.stanby.materialsWindow.moneyLabel.text);

@@ -25,14 +25,6 @@ public class InfoJobTests
 		button.SendMessage("OnClick");
 	}
 
-	// What the server stand-in answers now (its "data"), as a second client would see it.
-	static JsonData Ask(GameRun run, string action)
-	{
-		using HttpClient http = new HttpClient();
-		string body = http.PostAsync(run.Server.BaseUrl + "/app/api/" + action, new StringContent("")).Result.Content.ReadAsStringAsync().Result;
-		return JsonMapper.ToObject(body)["data"];
-	}
-
 	static HeaderAndFooterScene HeaderFooter()
 	{
 		return SceneManager.Instance.getHeaderFooterScene();

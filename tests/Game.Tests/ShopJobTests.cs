@@ -10,22 +10,6 @@ using static GameRun;
 
 public class ShopJobTests
 {
-	// What the server kept: its answer to a request of the game's own (the data part of the envelope).
-	static JsonData Ask(GameRun run, string action, params string[] form)
-	{
-		using HttpClient http = new HttpClient();
-		Dictionary<string, string> fields = new Dictionary<string, string> { { "uid", "test" } };
-		for (int i = 0; i + 1 < form.Length; i += 2) fields[form[i]] = form[i + 1];
-		string text = http.PostAsync(run.Server.BaseUrl + "/app/api/" + action, new FormUrlEncodedContent(fields)).Result.Content.ReadAsStringAsync().Result;
-		return JsonMapper.ToObject(text)["data"];
-	}
-
-	static int Stones(GameRun run)
-	{
-		JsonData status = Ask(run, "user_status/get_user_status")["userStatus"];
-		return (int)status["fmoney"] + (int)status["pmoney"];
-	}
-
 	[Fact]
 	public void GachaDrawSpendsStonesAndAddsTheCardsTheServerDrew()
 	{
