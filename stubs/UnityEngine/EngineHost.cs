@@ -62,8 +62,14 @@ namespace UnityEngine
 		static Dictionary<string, List<string>> animEvents;
 		// "<Class>.<field>" -> "<Parent>/.../<Name>", where its object sits under the object being filled ("at" lines).
 		static Dictionary<string, string> placed;
-		// "<Class>.<field>" -> "<Class2>.<field2>[.<field3>...]", the object another component's field holds ("ref" lines).
-		static Dictionary<string, string> refs;
+		// "<Class>.<field>" -> "<Class2>[.<field2>[.<field3>...]]", the object another component (or its field) holds
+		// ("ref" lines); several, for the elements of an array or List.
+		static Dictionary<string, string[]> refs;
+		// "<Class>.<field>" -> the value of a string, number, bool or enum field ("value" lines).
+		static Dictionary<string, string> values;
+		// Ref fields of the fill under way, set once the whole level or prefab is filled (a field may refer to an
+		// object that is filled after it): { component, field, key, parent, read, chain }.
+		static readonly List<object[]> pendingRefs = new List<object[]>();
 		// "<prefab path>" -> the names of the sprites its atlas (NGUI's UIAtlas at its root) holds ("sprite" lines).
 		static Dictionary<string, List<string>> sprites;
 		static string levelsRead;
@@ -377,7 +383,8 @@ namespace UnityEngine
 			finishes = new Dictionary<string, List<string>>();
 			animEvents = new Dictionary<string, List<string>>();
 			placed = new Dictionary<string, string>();
-			refs = new Dictionary<string, string>();
+			refs = new Dictionary<string, string[]>();
+			values = new Dictionary<string, string>();
 			sprites = new Dictionary<string, List<string>>();
 			templates.Clear();
 			levelsRead = LevelsFile;
@@ -410,7 +417,8 @@ namespace UnityEngine
 					animEvents[f[1]].Add(f[0] == "play" ? f[2] : f[2] + ":" + f[3] + (f.Length == 5 ? ":" + f[4] : ""));
 				}
 				else if (f.Length == 3 && f[0] == "at") placed[f[1]] = f[2];
-				else if (f.Length == 3 && f[0] == "ref") refs[f[1]] = f[2];
+				else if (f.Length >= 3 && f[0] == "ref") refs[f[1]] = f.Skip(2).ToArray();
+				else if (f.Length >= 3 && f[0] == "value") values[f[1]] = string.Join(" ", f.Skip(2));
 				else if (f.Length == 3 && f[0] == "sprite")
 				{
 					if (!sprites.ContainsKey(f[1])) sprites[f[1]] = new List<string>();
@@ -448,7 +456,7 @@ namespace UnityEngine
 			{
 				Type type = FindType(className);
 				if (type == null) Debug.LogError("Level " + name + ": class " + className + " not found");
-				else FillFields(root.AddComponent(type), root.transform, new HashSet<Type>());
+				else Fill(root.AddComponent(type), root.transform);
 			}
 			else
 			{
@@ -457,6 +465,22 @@ namespace UnityEngine
 			uiRoot.SetActive(true);
 			Action<string> handler = LevelLoaded;
 			if (handler != null) handler(name);
+		}
+
+		// A level's or prefab's root filled, then the objects that its ref fields refer to (or blank ones where none is).
+		static void Fill(Component c, Transform parent)
+		{
+			FillFields(c, parent, new HashSet<Type>());
+			while (pendingRefs.Count > 0)
+			{
+				object[] p = pendingRefs[0];
+				pendingRefs.RemoveAt(0);
+				Component owner = (Component)p[0];
+				FieldInfo f = (FieldInfo)p[1];
+				if (f.GetValue(owner) != null) continue;
+				object item = Referred(owner.transform, (string)p[2], f.FieldType) ?? Blank(f.Name, f.FieldType, f.Name, (string)p[2], (Transform)p[3], (Dictionary<string, HashSet<Type>>)p[4], (HashSet<Type>)p[5]);
+				if (item != null) f.SetValue(owner, item);
+			}
 		}
 
 		// Serialized reference fields get blank objects under parent, as in a scene whose references are all set;
@@ -473,11 +497,20 @@ namespace UnityEngine
 				string key = null;
 				for (Type t = c.GetType(); key == null && t != null && t != f.DeclaringType.BaseType; t = t.BaseType)
 				{
-					if (arrays.ContainsKey(t.Name + "." + f.Name) || carried.ContainsKey(t.Name + "." + f.Name) || named.ContainsKey(t.Name + "." + f.Name) || finishes.ContainsKey(t.Name + "." + f.Name) || animEvents.ContainsKey(t.Name + "." + f.Name) || placed.ContainsKey(t.Name + "." + f.Name) || refs.ContainsKey(t.Name + "." + f.Name)) key = t.Name + "." + f.Name;
+					if (arrays.ContainsKey(t.Name + "." + f.Name) || carried.ContainsKey(t.Name + "." + f.Name) || named.ContainsKey(t.Name + "." + f.Name) || finishes.ContainsKey(t.Name + "." + f.Name) || animEvents.ContainsKey(t.Name + "." + f.Name) || placed.ContainsKey(t.Name + "." + f.Name) || refs.ContainsKey(t.Name + "." + f.Name) || values.ContainsKey(t.Name + "." + f.Name)) key = t.Name + "." + f.Name;
 				}
 				Type et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
 				int count;
-				if (et != null && key != null && arrays.TryGetValue(key, out count))
+				string value;
+				if (key != null && values.TryGetValue(key, out value))
+				{
+					f.SetValue(c, ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture));
+				}
+				else if (key != null && refs.ContainsKey(key) && f.GetValue(c) == null)
+				{
+					pendingRefs.Add(new object[] { c, f, key, parent, read, chain });
+				}
+				else if (et != null && key != null && arrays.TryGetValue(key, out count))
 				{
 					IList list = ft.IsArray ? Array.CreateInstance(et, count) : (IList)Activator.CreateInstance(ft);
 					for (int i = 0; i < count; i++)
@@ -490,17 +523,33 @@ namespace UnityEngine
 				}
 				else if (f.GetValue(c) == null)
 				{
-					object item = Referred(c.transform, key, ft) ?? Blank(f.Name, ft, f.Name, key, parent, read, chain);
+					object item = Blank(f.Name, ft, f.Name, key, parent, read, chain);
 					if (item != null) f.SetValue(c, item);
 				}
 			}
 		}
 
 		// A "ref" line's object: from the nearest <Class2> on the object or above it, the chain of its fields; null if unset.
+		// An array or List field gets the objects of the line's several paths.
 		static object Referred(Transform at, string key, Type ft)
 		{
-			string path;
-			if (key == null || !refs.TryGetValue(key, out path)) return null;
+			string[] paths;
+			if (key == null || !refs.TryGetValue(key, out paths)) return null;
+			Type et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+			if (et == null) return ReferredOne(at, paths[0], ft);
+			IList list = ft.IsArray ? Array.CreateInstance(et, paths.Length) : (IList)Activator.CreateInstance(ft);
+			for (int i = 0; i < paths.Length; i++)
+			{
+				object item = ReferredOne(at, paths[i], et);
+				if (item == null) return null;
+				if (ft.IsArray) list[i] = item;
+				else list.Add(item);
+			}
+			return list;
+		}
+
+		static object ReferredOne(Transform at, string path, Type ft)
+		{
 			string[] parts = path.Split('.');
 			Type owner = FindType(parts[0]);
 			Component o = null;
@@ -509,10 +558,11 @@ namespace UnityEngine
 			{
 				FieldInfo fi = null;
 				for (Type t = o.GetType(); fi == null && t != null; t = t.BaseType) fi = t.GetField(parts[i], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-				o = fi != null ? fi.GetValue(o) as Component : null;
+				object v = fi != null ? fi.GetValue(o) : null;
+				o = v is GameObject ? ((GameObject)v).transform : v as Component;
 			}
 			if (o == null) return null;
-			return ft == typeof(GameObject) ? o.gameObject : ft == typeof(Transform) ? (object)o.transform : ft.IsInstanceOfType(o) ? o : null;
+			return ft == typeof(GameObject) ? o.gameObject : ft == typeof(Transform) ? (object)o.transform : ft.IsInstanceOfType(o) ? o : o.GetComponent(ft);
 		}
 
 		// The first tween (UITweener) in the object calls each "<TargetClass>.<Method>" on the nearest such component
@@ -585,9 +635,9 @@ namespace UnityEngine
 			string at;
 			if (key != null && placed.TryGetValue(key, out at))
 			{
-				string[] parts = at.Split('/');
-				for (int i = 0; i < parts.Length - 1; i++) parent = parent.Find(parts[i]) ?? NewChild(parts[i], parent);
-				name = parts[parts.Length - 1];
+				int slash = at.LastIndexOf('/');
+				if (slash >= 0) parent = Under(parent, at.Substring(0, slash));
+				name = at.Substring(slash + 1);
 			}
 			Transform child = NewChild(name, parent);
 			List<string> extra = null;
@@ -611,7 +661,7 @@ namespace UnityEngine
 				foreach (string[] kid in kids)
 				{
 					Type type = FindType(kid[1]);
-					Transform sub = child.Find(kid[0]) ?? NewChild(kid[0], child);
+					Transform sub = Under(child, kid[0]);
 					if (type == null) Debug.LogError("Levels file: " + key + ": class " + kid[1] + " not found");
 					else if (sub.gameObject.GetComponent(type) == null) FillFields(sub.gameObject.AddComponent(type), sub, chain);
 				}
@@ -733,6 +783,13 @@ namespace UnityEngine
 			}
 		}
 
+		// The object at a path of names below parent, found or made.
+		static Transform Under(Transform parent, string path)
+		{
+			foreach (string part in path.Split('/')) parent = parent.Find(part) ?? NewChild(part, parent);
+			return parent;
+		}
+
 		static Transform NewChild(string name, Transform parent)
 		{
 			GameObject go = new GameObject(name, parent.gameObject.inScene);
@@ -751,7 +808,7 @@ namespace UnityEngine
 			template = new GameObject(path.Substring(path.LastIndexOf('/') + 1), false);
 			Type type = FindType(className);
 			if (type == null) Debug.LogError("Prefab " + path + ": class " + className + " not found");
-			else FillFields(template.AddComponent(type), template.transform, new HashSet<Type>());
+			else Fill(template.AddComponent(type), template.transform);
 			// "play"/"event" lines naming the prefab's path: the Animator at its root, its default state and its events.
 			List<string> ends;
 			if (animEvents.TryGetValue(path, out ends))
