@@ -65,7 +65,7 @@ namespace UnityEngine
 		// "<Class>.<field>" -> "<Class2>[.<field2>[.<field3>...]]", the object another component (or its field) holds
 		// ("ref" lines); several, for the elements of an array or List.
 		static Dictionary<string, string[]> refs;
-		// "<Class>.<field>" -> the value of a string, number, bool or enum field ("value" lines).
+		// "[<level>/<path>/]<Class>.<field>" -> the value of a string, number, bool or enum field ("value" lines).
 		static Dictionary<string, string> values;
 		// Ref fields of the fill under way, set once the whole level or prefab is filled (a field may refer to an
 		// object that is filled after it): { component, field, key, parent, read, chain }.
@@ -457,6 +457,21 @@ namespace UnityEngine
 				Type type = FindType(className);
 				if (type == null) Debug.LogError("Level " + name + ": class " + className + " not found");
 				else Fill(root.AddComponent(type), root.transform);
+				// "child <level> <Name> <Class2>": objects of the level that no field refers to (its buttons).
+				List<string[]> kids;
+				if (named.TryGetValue(name, out kids))
+				{
+					foreach (string[] kid in kids)
+					{
+						Type kidType = FindType(kid[1]);
+						if (kidType == null) Debug.LogError("Levels file: " + name + ": class " + kid[1] + " not found");
+						else
+						{
+							Transform sub = Under(root.transform, kid[0]);
+							Fill(sub.gameObject.AddComponent(kidType), sub);
+						}
+					}
+				}
 			}
 			else
 			{
@@ -477,10 +492,16 @@ namespace UnityEngine
 				pendingRefs.RemoveAt(0);
 				Component owner = (Component)p[0];
 				FieldInfo f = (FieldInfo)p[1];
-				if (f.GetValue(owner) != null) continue;
+				if (!Unset(f.GetValue(owner))) continue;
 				object item = Referred(owner.transform, (string)p[2], f.FieldType) ?? Blank(f.Name, f.FieldType, f.Name, (string)p[2], (Transform)p[3], (Dictionary<string, HashSet<Type>>)p[4], (HashSet<Type>)p[5]);
 				if (item != null) f.SetValue(owner, item);
 			}
+		}
+
+		// A field as a scene leaves it when nothing is set: null, or an empty array or List.
+		static bool Unset(object value)
+		{
+			return value == null || value is ICollection && ((ICollection)value).Count == 0;
 		}
 
 		// Serialized reference fields get blank objects under parent, as in a scene whose references are all set;
@@ -490,6 +511,9 @@ namespace UnityEngine
 			chain = new HashSet<Type>(chain) { c.GetType() };
 			Dictionary<string, HashSet<Type>> read = Reads(c.GetType());
 			AddRead(c.gameObject, read, "", chain);
+			// The object's path from its level's root (or prefab's), for the values of that object only.
+			string at = "";
+			for (Transform t = c.transform; t != null && t.gameObject.name != "UI Root"; t = t.parent) at = t.gameObject.name + "/" + at;
 			foreach (FieldInfo f in Object.SerializedFields(c.GetType()))
 			{
 				Type ft = f.FieldType;
@@ -497,16 +521,20 @@ namespace UnityEngine
 				string key = null;
 				for (Type t = c.GetType(); key == null && t != null && t != f.DeclaringType.BaseType; t = t.BaseType)
 				{
-					if (arrays.ContainsKey(t.Name + "." + f.Name) || carried.ContainsKey(t.Name + "." + f.Name) || named.ContainsKey(t.Name + "." + f.Name) || finishes.ContainsKey(t.Name + "." + f.Name) || animEvents.ContainsKey(t.Name + "." + f.Name) || placed.ContainsKey(t.Name + "." + f.Name) || refs.ContainsKey(t.Name + "." + f.Name) || values.ContainsKey(t.Name + "." + f.Name)) key = t.Name + "." + f.Name;
+					if (arrays.ContainsKey(t.Name + "." + f.Name) || carried.ContainsKey(t.Name + "." + f.Name) || named.ContainsKey(t.Name + "." + f.Name) || finishes.ContainsKey(t.Name + "." + f.Name) || animEvents.ContainsKey(t.Name + "." + f.Name) || placed.ContainsKey(t.Name + "." + f.Name) || refs.ContainsKey(t.Name + "." + f.Name)) key = t.Name + "." + f.Name;
 				}
 				Type et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
 				int count;
-				string value;
-				if (key != null && values.TryGetValue(key, out value))
+				string value = null;
+				for (Type t = c.GetType(); value == null && t != null && t != f.DeclaringType.BaseType; t = t.BaseType)
+				{
+					if (!values.TryGetValue(at + t.Name + "." + f.Name, out value)) values.TryGetValue(t.Name + "." + f.Name, out value);
+				}
+				if (value != null)
 				{
 					f.SetValue(c, ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture));
 				}
-				else if (key != null && refs.ContainsKey(key) && f.GetValue(c) == null)
+				else if (key != null && refs.ContainsKey(key) && Unset(f.GetValue(c)))
 				{
 					pendingRefs.Add(new object[] { c, f, key, parent, read, chain });
 				}

@@ -8,25 +8,29 @@ public class CardJobTests
 {
 	const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
 
-	// Home's footer icon "CharacterMenu" (FooterIcon.on: an additive scene change).
+	// Home's footer icon "unit": the character menu.
 	static GameRun ToCharacterMenu(System.Action<GameRun> before = null)
 	{
 		GameRun run = new GameRun();
 		if (before != null) before(run);
 		Assert.True(run.PlayTo("home"));
-		SceneManager.Instance.SetNextSceneAdditive("CharacterMenu", true);
+		Assert.True(Program.PlayUntil(() => SceneManager.Instance.getHeaderFooterScene() != null && SceneManager.Instance.getHeaderFooterScene().footer.isFinished, 300));
+		SceneManager.Instance.getHeaderFooterScene().footer.unit.on();
 		Assert.True(run.PlayTo("CharacterMenu"));
 		return run;
 	}
 
-	// A button of the character menu scene, wired with its category, touched.
+	// A button of the character menu scene touched.
 	static void Tap(CharMenu_ButtonTouchBehaviour.Category category)
 	{
-		GameObject button = new GameObject(category.ToString());
-		button.transform.parent = GameObject.Find("CharacterMenu").transform;
-		CharMenu_ButtonTouchBehaviour touch = button.AddComponent<CharMenu_ButtonTouchBehaviour>();
-		typeof(CharMenu_ButtonTouchBehaviour).GetField("category", Private).SetValue(touch, category);
-		button.SendMessage("OnStillTouch");
+		GameObject.Find("CharacterMenu").transform.Find(category.ToString()).SendMessage("OnStillTouch");
+	}
+
+	// The player's touch on a card icon: its collider's short press, or a long one.
+	static void Touch(IconBase icon, bool hold = false)
+	{
+		if (hold) icon.iconCollider.OnPressLong();
+		else icon.iconCollider.OnPressShort();
 	}
 
 	// The server's player state (its cards, deck, gold).
@@ -50,49 +54,6 @@ public class CardJobTests
 			if (guide != null && EngineHost.Frame % 10 == 0) guide.SendMessage("OnClick");
 			return Program.InPlay(level);
 		}, 5000);
-	}
-
-	// Scene wiring the levels file cannot say: the screen's panels refer to one another (one object each),
-	// where the levels file gives every reference field an object of its own.
-	static void Share(Component root, params Component[] panels)
-	{
-		foreach (MonoBehaviour b in root.GetComponentsInChildren<MonoBehaviour>(true))
-		{
-			for (System.Type t = b.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-			{
-				foreach (FieldInfo f in t.GetFields(Private | BindingFlags.Public | BindingFlags.DeclaredOnly))
-				{
-					Component panel = panels.FirstOrDefault(p => f.FieldType == p.GetType());
-					if (panel != null && b != panel) f.SetValue(b, panel);
-				}
-			}
-		}
-	}
-
-	// Runs wire on the level's root as soon as the level is loaded, before its scene starts loading data.
-	static void OnLoad(string level, System.Action<GameObject> wire)
-	{
-		System.Action<string> handler = null;
-		handler = name =>
-		{
-			if (name != level) return;
-			EngineHost.LevelLoaded -= handler;
-			wire(GameObject.Find(level));
-		};
-		EngineHost.LevelLoaded += handler;
-	}
-
-	// An icon's card parameter is the one on the icon's own object, and a recipe row's base card is its base icon's.
-	static void WireIcons(GameObject root)
-	{
-		foreach (IconBase icon in root.GetComponentsInChildren<IconBase>(true))
-		{
-			if (icon.GetComponent<IconCardParameter>() != null) icon.parameter = icon.GetComponent<IconCardParameter>();
-		}
-		foreach (EvolutionSummaryItem item in root.GetComponentsInChildren<EvolutionSummaryItem>(true))
-		{
-			typeof(EvolutionSummaryItem).GetField("baseCardParam", Private).SetValue(item, item.baseIcon.GetComponent<IconCardParameter>());
-		}
 	}
 
 	// The player scrolls a paged card list until an icon shows a card that matches.
@@ -135,7 +96,7 @@ public class CardJobTests
 		// The first card of the list, touched.
 		IconBase icon = Object.FindObjectsOfType<IconBase>().First(i => i.GetComponent<IconCardParameter>() != null && i.GetComponent<IconCardParameter>().getMenuCardParam() != null);
 		ulong id = icon.GetComponent<IconCardParameter>().getMenuCardParam().instanceId;
-		GameObject.Find("CharacterList").SendMessage("longTouchEvent", icon.gameObject);
+		Touch(icon, hold: true);
 		Assert.True(run.PlayTo("CharacterDetail"));
 		CharacterDetailScene detail = GameObject.Find("CharacterDetail").GetComponent<CharacterDetailScene>();
 		detail.PushRockIcon();
@@ -160,7 +121,7 @@ public class CardJobTests
 		// A card of the list that is in no deck, touched: it goes into the first empty slot (the fourth).
 		IconBase icon = Scroll(select.together.pageManager, c => !GameDataCache.isDeckSet(c.instanceId));
 		ulong id = icon.GetComponent<IconCardParameter>().getMenuCardParam().instanceId;
-		select.together.shortTouchEvent(icon.gameObject);
+		Touch(icon);
 		select.together.panal.pushOKButton();
 		Assert.True(run.PlayTo("DeckEdit"));
 		Assert.Equal(new ulong[] { 1, 2, 3, id, 0 }, GameDataCache.getDeckData(GameDataCache.CurrentDeckType).slots.Select(s => s.instance_id));
@@ -172,19 +133,14 @@ public class CardJobTests
 	// level-1 TV (card 4, power-up exp 100, another attribute) as material.
 	static CompositionScene ToPowerUpOfCard3WithCard4()
 	{
-		OnLoad("Composition", root =>
-		{
-			CompositionScene s = root.GetComponent<CompositionScene>();
-			Share(s, s.baseSelect, s.stanby, s.materialsSelect, s.result, s.switcher);
-		});
 		Tap(CharMenu_ButtonTouchBehaviour.Category.TRAIN);
 		Assert.True(PlayThroughGuide("Composition"));
 		CompositionScene scene = GameObject.Find("Composition").GetComponent<CompositionScene>();
-		scene.baseSelect.shortTouchEvent(Scroll(scene.baseSelect.pageManager, c => c.instanceId == 3).gameObject);
+		Touch(Scroll(scene.baseSelect.pageManager, c => c.instanceId == 3));
 		Assert.True(Program.PlayUntil(() => scene.stanby.gameObject.activeSelf && CompositionStanby.s_RankMasterList != null, 300));
 		scene.stanby.pushMaterialSelect();
 		Assert.True(Program.PlayUntil(() => scene.materialsSelect.gameObject.activeSelf && !scene.stanby.gameObject.activeSelf, 300));
-		scene.materialsSelect.shortTouchEvent(Scroll(scene.materialsSelect.pageManager, c => c.instanceId == 4).gameObject);
+		Touch(Scroll(scene.materialsSelect.pageManager, c => c.instanceId == 4));
 		return scene;
 	}
 
@@ -256,8 +212,8 @@ public class CardJobTests
 		// Cards in the deck are not for sale.
 		Assert.Null(Scroll(scene.pageManager, c => GameDataCache.isDeckSet(c.instanceId)));
 		// The two TVs, out of any deck: Lv 1 (price 200) and Lv 20 (price 4000).
-		scene.shortTouchEvent(Scroll(scene.pageManager, c => c.instanceId == 4).gameObject);
-		scene.shortTouchEvent(Scroll(scene.pageManager, c => c.instanceId == 5).gameObject);
+		Touch(Scroll(scene.pageManager, c => c.instanceId == 4));
+		Touch(Scroll(scene.pageManager, c => c.instanceId == 5));
 		Assert.Equal("4200", scene.parameterPanal.moneyLabel.text);
 		scene.pushSaleButton();
 		// The confirmation's Yes.
@@ -277,7 +233,6 @@ public class CardJobTests
 	public void EvolutionTurnsTheBaseAndTheMaterialIntoTheRecipesCard()
 	{
 		using GameRun run = ToCharacterMenu();
-		OnLoad("Evolution", WireIcons);
 		Tap(CharMenu_ButtonTouchBehaviour.Category.EVOLVE);
 		Assert.True(PlayThroughGuide("Evolution"));
 		EvolutionScene scene = GameObject.Find("Evolution").GetComponent<EvolutionScene>();
@@ -289,14 +244,13 @@ public class CardJobTests
 		Assert.Equal("必要なゴールド: 2000", item.gold.text);
 		// The Lv 1 TV has the same recipe but is below its level cap.
 		Assert.Equal(AppDefine.EvolutionType.LEVEL_SHORTAGE, rows.First(i => i.getBasecardParam().instanceId == 4).State);
-		scene.pushBaseSelectToStandby(item);
+		Touch(item.baseIcon.GetComponent<IconBase>());
 		// Each window change runs to its end before the next touch is taken.
 		System.Func<bool> idle = () => !Field<bool>(scene, "isLock");
 		Assert.True(Program.PlayUntil(() => idle() && scene.standbyWindow.gameObject.activeSelf, 300));
 		scene.standbyWindow.pushMaterialSelect();
 		Assert.True(Program.PlayUntil(() => idle() && scene.materialSelectWindow.gameObject.activeSelf, 300));
-		GameObject material = Scroll(scene.materialSelectWindow.pageManager, c => c.instanceId == 4).gameObject;
-		scene.materialSelectWindow.SendMessage("shortTapEventAdd", material);
+		Touch(Scroll(scene.materialSelectWindow.pageManager, c => c.instanceId == 4));
 		scene.materialSelectWindow.pushOK();
 		Assert.True(Program.PlayUntil(() => idle() && scene.standbyWindow.gameObject.activeSelf, 300));
 		Assert.Equal(new ulong[] { 4 }, scene.standbyWindow.SelectMaterialList);
@@ -326,7 +280,7 @@ public class CardJobTests
 		PictrueBookScene scene = GameObject.Find("PictrueBook").GetComponent<PictrueBookScene>();
 		IconBase icon = scene.pictrueBookList.pageManager.GetComponentsInChildren<IconBase>().First(i => i.gameObject.activeInHierarchy);
 		Assert.Equal("NO.1    ", Field<UILabel>(icon.attribute, "text").text);
-		scene.pictrueBookList.shortTouchEvent(icon.gameObject);
+		Touch(icon);
 		Assert.True(run.PlayTo("CharacterDetail"));
 		CharacterDetailScene detail = GameObject.Find("CharacterDetail").GetComponent<CharacterDetailScene>();
 		Assert.Equal("こたこ", Field<UILabel>(detail, "displayNameLabel").text);

@@ -16,13 +16,10 @@ public class InfoJobTests
 		return GameObject.Find(level).GetComponent<T>();
 	}
 
-	// A button of a menu made in the inspector: an OnClickSceneChange to the scene, clicked.
-	static void Click(string level, string nextScene)
+	// A button of a menu scene, clicked.
+	static void Click(string level, string button)
 	{
-		GameObject button = new GameObject("button_" + nextScene);
-		button.transform.parent = GameObject.Find(level).transform;
-		button.AddComponent<OnClickSceneChange>().nextScene = nextScene;
-		button.SendMessage("OnClick");
+		GameObject.Find(level).transform.Find(button).SendMessage("OnClick");
 	}
 
 	static HeaderAndFooterScene HeaderFooter()
@@ -43,11 +40,13 @@ public class InfoJobTests
 		Footer footer = HeaderFooter().footer;
 		Assert.Equal("other_off_icon", footer.other.GetComponent<UISprite>().spriteName);
 
-		// The footer's icons as the scene wires them, with the Other and Home buttons' scenes.
-		footer.iconManager.IconList = new List<FooterIcon> { footer.home, footer.quest, footer.unit, footer.trade, footer.other, footer.gacha };
-		footer.other.nextSceneName = "OtherMenu";
-		footer.home.nextSceneName = "home";
-		footer.other.on();
+		// Each icon leads to its level, once the screen takes taps again.
+		foreach ((FooterIcon icon, string level) in new (FooterIcon, string)[] { (footer.quest, "PreQuest"), (footer.unit, "CharacterMenu"), (footer.gacha, "GachaShop"), (footer.trade, "ShopParent"), (footer.other, "OtherMenu") })
+		{
+			Assert.True(Program.PlayUntil(() => Scene.fButtonEnable, 600));
+			icon.on();
+			Assert.True(run.PlayTo(level));
+		}
 		Assert.True(run.PlayTo("OtherMenu"));
 		Assert.Equal("other_on_icon", footer.other.GetComponent<UISprite>().spriteName);
 		Assert.Equal("home_off_icon", footer.home.GetComponent<UISprite>().spriteName);
@@ -58,7 +57,7 @@ public class InfoJobTests
 		footer.home.on();
 		Assert.True(run.PlayTo("home"));
 		Assert.Equal("home_on_icon", footer.home.GetComponent<UISprite>().spriteName);
-		Assert.Equal(new[] { "OtherMenu", "Option", "home" }, run.Levels.Skip(5).Where(l => l == "OtherMenu" || l == "Option" || l == "home"));
+		Assert.Equal(new[] { "PreQuest", "CharacterMenu", "GachaShop", "ShopParent", "OtherMenu", "Option", "home" }, run.Levels.SkipWhile(l => l != "PreQuest").Where(l => l != "headerandfooter" && !l.StartsWith("background_") && l != "Shop"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -144,12 +143,9 @@ public class InfoJobTests
 		EngineHost.OpenedURLs.Clear();
 
 		// The menu's two buttons: FAQ, then the support page.
-		GameObject faq = new GameObject("faq");
-		SupportMenuButtonTouchBehaviour faqButton = faq.AddComponent<SupportMenuButtonTouchBehaviour>();
-		typeof(SupportMenuButtonTouchBehaviour).GetField("category", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(faqButton, SupportMenuButtonTouchBehaviour.Category.FAQ);
-		faq.SendMessage("OnStillTouch");
+		GameObject.Find("SupportMenu").transform.Find("FAQ").SendMessage("OnStillTouch");
 		Assert.Equal(new[] { "https://api.game.example/app/faq" }, EngineHost.OpenedURLs);
-		new GameObject("support").AddComponent<SupportMenuButtonTouchBehaviour>().SendMessage("OnStillTouch");
+		GameObject.Find("SupportMenu").transform.Find("SupportPage").SendMessage("OnStillTouch");
 		Assert.True(run.PlayTo("SupportPage"));
 		UIWebView web = Root<SupportPageScene>("SupportPage").webview;
 		Assert.True(web.isShow());

@@ -37,12 +37,9 @@ public class StartPathTests
 			Assert.True(run.PlayTo("home"));
 			Assert.True(Program.PlayUntil(() => SceneManager.Instance.getHeaderFooterScene() != null && SceneManager.Instance.getHeaderFooterScene().footer.isFinished, 300));
 			Assert.NotEqual("", Account.Instance.AccessId);
-			// The footer's quest button as the scene wires it; the server refuses its request's session.
-			Footer footer = SceneManager.Instance.getHeaderFooterScene().footer;
-			footer.iconManager.IconList = new List<FooterIcon> { footer.quest };
-			footer.quest.nextSceneName = "PreQuest";
+			// The footer's quest button; the server refuses its request's session.
 			run.Server.SessionErrorCode = 301;
-			footer.quest.on();
+			SceneManager.Instance.getHeaderFooterScene().footer.quest.on();
 			Assert.True(Program.PlayUntil(() => OverlayUIController.checkPopupOpen(), 600));
 			PopupSimple popup = UnityEngine.Object.FindObjectsOfType<PopupSimple>().First(p => p.IsOpen);
 			Assert.Equal("通信エラー", GameRun.Field<UILabel>(popup, "titleLabel").text);
