@@ -14,6 +14,7 @@ public class MailScene : Scene
 
 	[SerializeField] private FriendRequestList friendRequestList;
 	[SerializeField] private UILabel friendCountLabel;
+	[SerializeField] private MailList mailList;
 
 	private static ReturnScene returnScene = ReturnScene.Home;
 
@@ -33,6 +34,7 @@ public class MailScene : Scene
 		yield return StartCoroutine(GameDataCache.getCacheConnector.getMailList(IsReset));
 		DownloadFriendRequest[] requests = GameDataCache.FriendRequestList != null ? GameDataCache.FriendRequestList.ToArray() : new DownloadFriendRequest[0];
 		yield return StartCoroutine(friendRequestList.CreateListItems(requests));
+		yield return StartCoroutine(mailList.CreateListItems(GameDataCache.MailList != null ? GameDataCache.MailList : new Message[0]));
 		OverlayUIController.FadeIn();
 		yield return StartCoroutine(OverlayUIController.Instance.waitFade());
 		fButtonEnable = true;

@@ -53,7 +53,7 @@ namespace GameServerStandIn
 
 			actions["message/list"] = form => Obj("messageList", MailList(), "requestList", RequestList());
 			actions["message/receive"] = form => ReceiveMail(new[]{ Get(form, "msg_id") }, false);
-			actions["message/receive_all"] = form => ReceiveMail(Get(form, "ids").Split(','), true);
+			actions["message/receive_all"] = form => ReceiveMail(Get(form, "ids").Split(new[]{ ',' }, StringSplitOptions.RemoveEmptyEntries), true);
 			actions["message/delete"] = form => Obj("result", DeleteMail(Get(form, "msg_id")));
 			actions["message/delete_all"] = form =>
 			{
@@ -210,12 +210,12 @@ namespace GameServerStandIn
 			return false;
 		}
 
-		// Presents are received once; a mail without one is marked opened. money, charge and gpoint are the amounts added;
-		// the client reads its user status again (the client adds the rewards of missions and achievements itself).
+		// Presents are received once; a mail without one is marked opened. ids are the mails done, attaches those whose
+		// present was received; money, charge and gpoint are the amounts added.
 		JsonData ReceiveMail(string[] ids, bool all)
 		{
 			int[] totals = new int[3];
-			JsonData received = Arr(), failed = Arr();
+			JsonData received = Arr(), attaches = Arr(), failed = Arr();
 			foreach (string id in ids)
 			{
 				JsonData m = Mail(id);
@@ -224,6 +224,7 @@ namespace GameServerStandIn
 				{
 					if (!Give((string)m["attach_category"], (int)m["count"], totals)) { failed.Add(id); continue; }
 					m["status"] = MAIL_PRESENT_RECEIVED;
+					attaches.Add(id);
 					pendingStatus |= STATUS_USER;
 				}
 				else if ((int)m["status"] == 0)
@@ -232,7 +233,7 @@ namespace GameServerStandIn
 				}
 				received.Add(id);
 			}
-			JsonData res = Obj("attaches", received, "money", totals[0], "charge", totals[1], "gpoint", totals[2], "card", Arr(), "addItemlist", Arr());
+			JsonData res = Obj("attaches", attaches, "money", totals[0], "charge", totals[1], "gpoint", totals[2], "card", Arr(), "addItemlist", Arr());
 			if (all)
 			{
 				res["ids"] = received;

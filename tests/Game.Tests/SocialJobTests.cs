@@ -127,29 +127,44 @@ public class SocialJobTests
 	}
 
 	[Fact]
-	public void MailPresentIsReceivedAndItsGoldBecomesThePlayers()
+	public void MailPresentsAreReceivedOneAndAllIntoTheHeaderAndTheServer()
 	{
 		using (GameRun run = new GameRun())
 		{
 			PlayToHome(run);
 			GameObject.Find("home").GetComponent<HomeScene>().mailIcon.OnTouchIcon();
 			Assert.True(run.PlayTo("mail"));
-			Message present = GameDataCache.MailList.Single(m => m.messageId == "1");
-			Assert.Equal(2, present.status);
+			MailList list = GameObject.Find("mail").GetComponentInChildren<MailList>();
+			Header header = SceneManager.Instance.getHeaderFooterScene().header;
+			int gold = Gold(run), stones = Stones(run);
 
-			SceneManager.Instance.SaveRecieveMessage("1");
-			Assert.True(Program.PlayUntil(() => MailList.messageRecieveResultData != null, 300));
-			Assert.True(MailList.messageRecieveResultData.result);
-			Assert.Equal(3000, MailList.messageRecieveResultData.money);
+			// The gold present's row: its 3000 shows in the header and the server keeps it.
+			list.GetComponentsInChildren<MailItem>().Single(i => i.Message != null && i.Message.messageId == "1").SendRecieve();
+			Assert.True(Program.PlayUntil(() => header.getMoney() == gold + 3000, 300));
+			Assert.Equal(gold + 3000, Gold(run));
+			Assert.Equal(3, GameDataCache.MailList.Single(m => m.messageId == "1").status);
 
-			// Back home the user status is read again: the seed's 25000 gold and the present's 3000; the mail says received.
-			GameObject.Find("mail").GetComponent<MailScene>().pushReturnButton();
-			Assert.True(run.PlayTo("home"));
-			Assert.True(Program.PlayUntil(() => GameDataCache.GUserStatus != null && GameDataCache.GUserStatus.gmoney == 28000, 300));
-			SceneManager.Instance.LoadMailList();
-			Assert.True(Program.PlayUntil(() => GameDataCache.MailList.Single(m => m.messageId == "1").status == 3, 300));
+			// The news mail is deleted elsewhere: receive-all takes the stone present, and the id the server does not
+			// know fails and stays unread.
+			Ask(run, "message/delete", "msg_id", "2");
+			list.RecieveAll();
+			Assert.True(Program.PlayUntil(() => header.electricStorn.label.text != stones.ToString(), 300));
+			MessageRecieveAllResult all = MailList.messageRecieveAllResult;
+			Assert.Equal(new[] { "2" }, all.failed);
+			Assert.True(all.charge >= 5);
+			Assert.Equal(stones + all.charge, Stones(run));
+			Assert.Equal((stones + all.charge).ToString(), header.electricStorn.label.text);
+			Assert.Equal(gold + 3000 + all.money, Gold(run));
+			Assert.Equal(gold + 3000 + all.money, header.getMoney());
+			Assert.Equal(3, GameDataCache.MailList.Single(m => m.messageId == "3").status);
+			Assert.Equal(0, GameDataCache.MailList.Single(m => m.messageId == "2").status);
 			Assert.Empty(EngineHost.Exceptions);
 		}
+	}
+
+	static int Gold(GameRun run)
+	{
+		return (int)Ask(run, "user_status/get_user_status")["userStatus"]["gmoney"];
 	}
 
 	[Fact]
