@@ -580,7 +580,7 @@ namespace UnityEngine
 		{
 			string[] parts = path.Split('.');
 			Type owner = FindType(parts[0]);
-			Component o = null;
+			Component o = path.Contains('/') && Prefab(path) != null ? Prefab(path).transform : null;
 			for (Transform p = at; p != null && o == null && owner != null; p = p.parent) o = p.gameObject.GetComponent(owner);
 			for (int i = 1; i < parts.Length && o != null; i++)
 			{

@@ -36,14 +36,13 @@ public class BattleLinkTests : IDisposable
 		string dir = Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		EngineHost.DataPath = dir;
-		// The battle manager alone as the root of a level (in the Stage level, BattleScene would load a battle of its own).
+		// The battle manager alone as the root of a level (in the Stage level, BattleScene would load a battle of its own),
+		// with the Stage level's effect manager.
 		EngineHost.LevelsFile = Path.Combine(dir, "Levels.txt");
-		File.WriteAllText(EngineHost.LevelsFile, File.ReadAllText(GameLevels) + "\nBattleLinkTest BattleManager\n");
+		File.WriteAllText(EngineHost.LevelsFile, File.ReadAllText(GameLevels).Replace("child Stage ", "child BattleLinkTest ") + "\nBattleLinkTest BattleManager\n");
 		EngineHost.Boot("BattleLinkTest");
 		BattleManager manager = (BattleManager)UnityEngine.Object.FindObjectOfType(typeof(BattleManager));
 		manager.tutorialInitialize();
-		// The player's option without chip delete effects (the effect list is asset data).
-		SingletonMonoBehaviour<OptionSettings>.Instance.DisableBattleEffect = true;
 		PlayerUnitManager players = Field<PlayerUnitManager>(manager, "playerManager");
 		EnemyUnitManager enemies = Field<EnemyUnitManager>(manager, "enemyManager");
 		Battle battle = new Battle { chips = Field<ChipManager>(manager, "chipManager"), players = players };
@@ -54,7 +53,7 @@ public class BattleLinkTests : IDisposable
 		battle.player = players.getUnitByIndex(0);
 		battle.enemy = enemies.getUnitByIndex(0);
 
-		battle.chips.SetChipDataList(Attributes.Select((a, i) => new ChipData { id = i + 1, attribute = a }).ToArray());
+		battle.chips.SetChipDataList(Attributes.Select((a, i) => new ChipData { id = i + 1, attribute = a, deleteEffectName = "chip_delete" }).ToArray());
 		// Refills are never red, so only the swap's links feed the red unit.
 		for (int i = 0; i < Attributes.Length; i++) battle.chips.AddAppearChip(new ChipManager.AppearChip { manageId = i + 1, weight = i == 0 ? 0 : 1 });
 		battle.chips.Initialize(battle.chips.createChipMap(board));

@@ -131,8 +131,6 @@ public class QuestJobTests
 	public void WinningTheBattleEndsTheQuestWithTheServersRewardsAndRankUpOnResult()
 	{
 		using GameRun run = new GameRun();
-		// The player's display option LITE: no chip delete effects (their prefabs are art, not in the repository).
-		SingletonMonoBehaviour<OptionSettings>.Instance.DisableBattleEffect = true;
 		StartQuest(run, 1, 1);
 		Assert.True(run.PlayTo("Stage"), Errors());
 		BattleManager battle = Battle();
@@ -196,7 +194,6 @@ public class QuestJobTests
 	// hides it and opens the retry window with the price of the shop's revival item (category 4).
 	static RetryWindow LoseUntilTheRetryWindow(GameRun run, out BattleManager battle)
 	{
-		SingletonMonoBehaviour<OptionSettings>.Instance.DisableBattleEffect = true;
 		StartQuest(run, 4, 1);
 		Assert.True(run.PlayTo("Stage"), Errors());
 		BattleManager b = battle = Battle();

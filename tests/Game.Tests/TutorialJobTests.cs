@@ -248,8 +248,6 @@ public class TutorialJobTests
 	{
 		using (GameRun run = Start(newPlayer: true, doneStep: 4))
 		{
-			// The player's display option LITE: no chip delete effects (their prefabs are art, not in the repository).
-			SingletonMonoBehaviour<OptionSettings>.Instance.DisableBattleEffect = true;
 			Assert.True(run.PlayTo("Stage"), string.Join(",", run.Levels));
 			TutorialBattleBase tutorial = GameObject.Find("Stage").GetComponent<TutorialBattleBase>();
 			Assert.True(PlayTutorialBattle(() => Program.InPlay("win"), 9000), "wave " + tutorial.WaveCount + " " + tutorial.GamePhase + "\n" + string.Join("\n", EngineHost.Exceptions));
