@@ -10,6 +10,14 @@ using static GameRun;
 
 public class ShopJobTests
 {
+	// The player's finger on the screen for one frame.
+	static void TouchScreen()
+	{
+		Input.touches = new[] { new Touch { phase = TouchPhase.Began } };
+		EngineHost.RunFrames(1);
+		Input.touches = new Touch[0];
+	}
+
 	[Fact]
 	public void GachaDrawSpendsStonesAndAddsTheCardsTheServerDrew()
 	{
@@ -44,6 +52,11 @@ public class ShopJobTests
 		// The reveal starts with the first of them.
 		GachaPayNormalScene reveal = GameObject.Find("GachaPayNormal").GetComponent<GachaPayNormalScene>();
 		Assert.Equal(shown[0].master.display_name, Field<UILabel>(reveal, "cardName").text);
+		// A touch plays the card's reveal to its end; the next touch goes on to the second card.
+		TouchScreen();
+		Assert.True(Program.PlayUntil(() => GachaMovieEvent.s_EndFlag, 300));
+		TouchScreen();
+		Assert.True(Program.PlayUntil(() => Field<UILabel>(reveal, "cardName").text == shown[1].master.display_name, 300));
 
 		// Skipping the reveal goes back to the gacha's result, which lists the drawn cards. The stones left are short
 		// of another five: "once more" opens the shortage popup and draws nothing.
