@@ -67,6 +67,8 @@ public class SocialJobTests
 			cleared.SendMessage("OnClick");
 			Assert.True(Program.PlayUntil(() => AchievementScene.Data.oneTimeList[0].status == AchievementInfo.STATUS.RECEIVED, 300));
 			Assert.Equal(gold + 2000, GameDataCache.GUserStatus.gmoney);
+			// The shown row is refreshed: no longer cleared.
+			Assert.True(Program.PlayUntil(() => !Field<GameObject>(Object.FindObjectsOfType(typeof(AchievementItem)).Cast<AchievementItem>().Single(i => Field<AchievementInfo>(i, "item").achievementId == 101), "clearImage").activeSelf, 300));
 
 			// Back home and in again: the list from the server has it received.
 			SceneManager.Instance.SetNextSceneAdditive("home", true);
