@@ -72,6 +72,8 @@ namespace UnityEngine
 		static readonly List<object[]> pendingRefs = new List<object[]>();
 		// "<prefab path>" -> the names of the sprites its atlas (NGUI's UIAtlas at its root) holds ("sprite" lines).
 		static Dictionary<string, List<string>> sprites;
+		// "<Class>.<field>" whose object starts inactive in the scene ("inactive" lines).
+		static HashSet<string> inactive;
 		static string levelsRead;
 		internal static bool inEndOfFrame;
 
@@ -385,6 +387,7 @@ namespace UnityEngine
 			placed = new Dictionary<string, string>();
 			refs = new Dictionary<string, string[]>();
 			values = new Dictionary<string, string>();
+			inactive = new HashSet<string>();
 			sprites = new Dictionary<string, List<string>>();
 			templates.Clear();
 			levelsRead = LevelsFile;
@@ -417,6 +420,7 @@ namespace UnityEngine
 					animEvents[f[1]].Add(f[0] == "play" ? f[2] : f[2] + ":" + f[3] + (f.Length == 5 ? ":" + f[4] : ""));
 				}
 				else if (f.Length == 3 && f[0] == "at") placed[f[1]] = f[2];
+				else if (f.Length == 2 && f[0] == "inactive") inactive.Add(f[1]);
 				else if (f.Length >= 3 && f[0] == "ref") refs[f[1]] = f.Skip(2).ToArray();
 				else if (f.Length >= 3 && f[0] == "value") values[f[1]] = string.Join(" ", f.Skip(2));
 				else if (f.Length == 3 && f[0] == "sprite")
@@ -521,7 +525,7 @@ namespace UnityEngine
 				string key = null;
 				for (Type t = c.GetType(); key == null && t != null && t != f.DeclaringType.BaseType; t = t.BaseType)
 				{
-					if (arrays.ContainsKey(t.Name + "." + f.Name) || carried.ContainsKey(t.Name + "." + f.Name) || named.ContainsKey(t.Name + "." + f.Name) || finishes.ContainsKey(t.Name + "." + f.Name) || animEvents.ContainsKey(t.Name + "." + f.Name) || placed.ContainsKey(t.Name + "." + f.Name) || refs.ContainsKey(t.Name + "." + f.Name)) key = t.Name + "." + f.Name;
+					if (arrays.ContainsKey(t.Name + "." + f.Name) || carried.ContainsKey(t.Name + "." + f.Name) || named.ContainsKey(t.Name + "." + f.Name) || finishes.ContainsKey(t.Name + "." + f.Name) || animEvents.ContainsKey(t.Name + "." + f.Name) || placed.ContainsKey(t.Name + "." + f.Name) || refs.ContainsKey(t.Name + "." + f.Name) || inactive.Contains(t.Name + "." + f.Name)) key = t.Name + "." + f.Name;
 				}
 				Type et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
 				int count;
@@ -696,6 +700,7 @@ namespace UnityEngine
 			}
 			AddRead(child.gameObject, read, field, chain);
 			if (added != null) FillFields(added, child, chain);
+			if (key != null && inactive.Contains(key)) child.gameObject.SetActive(false);
 			List<string> ends;
 			if (key != null && finishes.TryGetValue(key, out ends)) OnFinish(child, ends);
 			if (key != null && animEvents.TryGetValue(key, out ends))

@@ -107,13 +107,7 @@ public class SocialJobTests
 			scene.pushSelect(card);
 			Assert.True(Program.PlayUntil(() => !scene.IsTransition && item.State == AppDefine.MissionState.SETTING, 300));
 			item.pushStart();
-			// The start animation's end event (its clip is art, not in the repository).
-			GameObject startAnimation = Field<GameObject>(scene, "startAnimationObject");
-			Assert.True(Program.PlayUntil(() =>
-			{
-				if (startAnimation.activeSelf) scene.SendMessage("animationEnd");
-				return !scene.IsTransition && item.Mission.Status == AutoMissionSubState.NOT_STARTED;
-			}, 300));
+			Assert.True(Program.PlayUntil(() => !scene.IsTransition && item.Mission.Status == AutoMissionSubState.NOT_STARTED, 300));
 			Assert.Equal(4ul, GameDataCache.AutoMissionList[1].InstanceId);
 			Assert.True(GameDataCache.isDuringAutoMission(4));
 
