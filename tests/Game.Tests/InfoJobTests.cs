@@ -37,6 +37,7 @@ public class InfoJobTests
 		Assert.Equal("テスト工場", header.factoryName.factoryName.text);
 		Assert.Equal("25,000", header.goald.label.text);
 		Assert.Equal("150", header.electricStorn.label.text);
+		Assert.Equal(new[] { "num_2", "num_1" }, header.rank.digits.Where(d => d.gameObject.activeSelf).Select(d => d.spriteName));
 		Footer footer = HeaderFooter().footer;
 		Assert.Equal("other_off_icon", footer.other.GetComponent<UISprite>().spriteName);
 
