@@ -95,6 +95,7 @@ public class AutoMissionItem : MonoBehaviour
 		startButton.SetActive(state == AppDefine.MissionState.SETTING);
 		skipButton.SetActive(state == AppDefine.MissionState.START);
 		resultButton.SetActive(state == AppDefine.MissionState.FINISH);
+		scene.notifyModelChanged();
 	}
 
 	/// <summary>

@@ -70,7 +70,6 @@ public class IPopupBase : MonoBehaviour
 	public virtual void Close()
 	{
 		if (!opened || closing) return;
-		opened = false;
 		closing = true;
 		MultiTweenerController tween = GetComponent<MultiTweenerController>();
 		if (tween != null && gameObject.activeInHierarchy)
@@ -93,9 +92,11 @@ public class IPopupBase : MonoBehaviour
 	}
 
 	// The end of Close is found by name, as a tween's finish event reaches it, so a subclass's own
-	// OnClosed runs even where it does not override (src/SkillWindow.cs).
+	// OnClosed runs even where it does not override (src/SkillWindow.cs). The window reads as open
+	// until then, so a caller that waits for it to close finds what OnClosed sent.
 	private void Closed()
 	{
+		opened = false;
 		GetType().GetMethod("OnClosed", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(this, null);
 	}
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using LitJson;
 using UnityEngine;
 using Xunit;
 using static GameRun;
@@ -97,23 +98,43 @@ public class SocialJobTests
 			AutoMissionScene scene = GameObject.Find("AutoMission").GetComponent<AutoMissionScene>();
 			AutoMissionItem item = Object.FindObjectsOfType(typeof(AutoMissionItem)).Cast<AutoMissionItem>()
 				.Single(i => i.Mission != null && i.Mission.ManageId == 1);
-			MenuCardParam card = GameDataCache.getMenuCardParamByInstanceId(4);
 			int gold = GameDataCache.GUserStatus.gmoney;
 
-			item.pushSelect();
-			Assert.True(Program.PlayUntil(() => !scene.IsTransition, 300));
-			scene.pushSelect(card);
-			Assert.True(Program.PlayUntil(() => !scene.IsTransition && item.State == AppDefine.MissionState.SETTING, 300));
-			item.pushStart();
-			// The start animation's end event (its clip is art, not in the repository).
+			AutoMissionItem bulk = Field<AutoMissionItem>(scene, "buttonItem");
+			Assert.False(Field<GameObject>(bulk, "allStartButton").activeSelf);
 			GameObject startAnimation = Field<GameObject>(scene, "startAnimationObject");
-			Assert.True(Program.PlayUntil(() =>
+			// A card chosen for a mission, and the mission started (the start animation's end event: its clip is art).
+			System.Action<AutoMissionItem, ulong> start = (row, instanceId) =>
 			{
-				if (startAnimation.activeSelf) scene.SendMessage("animationEnd");
-				return !scene.IsTransition && item.Mission.Status == AutoMissionSubState.NOT_STARTED;
-			}, 300));
+				row.pushSelect();
+				Assert.True(Program.PlayUntil(() => !scene.IsTransition, 300));
+				scene.pushSelect(GameDataCache.getMenuCardParamByInstanceId(instanceId));
+				Assert.True(Program.PlayUntil(() => !scene.IsTransition && row.State == AppDefine.MissionState.SETTING, 300));
+				Assert.True(Field<GameObject>(bulk, "allStartButton").activeSelf);
+				row.pushStart();
+				Assert.True(Program.PlayUntil(() =>
+				{
+					if (startAnimation.activeSelf) scene.SendMessage("animationEnd");
+					return !scene.IsTransition && row.Mission.Status == AutoMissionSubState.NOT_STARTED;
+				}, 300));
+			};
+			start(item, 4);
 			Assert.Equal(4ul, GameDataCache.AutoMissionList[1].InstanceId);
 			Assert.True(GameDataCache.isDuringAutoMission(4));
+
+			// The hour-long mission skipped with Yes: six stamina points (one a 600 s), and the server has it back.
+			AutoMissionItem hour = Object.FindObjectsOfType(typeof(AutoMissionItem)).Cast<AutoMissionItem>()
+				.Single(i => i.Mission != null && i.Mission.ManageId == 2);
+			start(hour, 5);
+			hour.pushSkip();
+			PopupYesNo yesNo = Field<PopupYesNo>(scene, "popupYesNo");
+			Assert.True(Program.PlayUntil(() => yesNo.IsOpen, 300));
+			yesNo.OnPushYes();
+			Assert.True(Program.PlayUntil(() => !scene.IsTransition, 300));
+			Assert.Equal(40 - 6, (int)Ask(run, "home/get_header_footer_data")["hfd"]["electricGageNow"]);
+			JsonData missions = Ask(run, "user/get_all", "req", (1ul << 25).ToString())["missionList"];
+			Assert.Equal(AutoMissionSubState.COMPLETED, (int)missions.Cast<JsonData>().Single(m => (int)m["mid"] == 2)["ss"]);
+			Assert.Equal(AppDefine.MissionState.FINISH, hour.State);
 
 			Thread.Sleep(1100);	// the mission takes one second
 			Assert.Equal(AppDefine.MissionState.FINISH, item.State);
