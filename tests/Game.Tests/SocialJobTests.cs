@@ -82,7 +82,7 @@ public class SocialJobTests
 	}
 
 	[Fact]
-	public void AutoMissionStartsWithAChosenCardAndItsEndPaysTheCardAndThePlayer()
+	public void AutoMissionStartsWithAChosenCardASkipWithYesTakesStaminaAndItsEndPaysTheCard()
 	{
 		using (GameRun run = new GameRun())
 		{
