@@ -228,6 +228,16 @@ public class GachaResult : MonoBehaviour
 						flag = true;
 					}
 					component.setAttribute(IconAttribute.AttributeType.NEW, flag);
+					// The card's reveal: its index among the drawn (cards, then items), the NEW animation of a card
+					// new to the player, and the scene's call when it ends.
+					GachaResultItem reveal = gameObject.GetComponent<GachaResultItem>();
+					if (reveal != null)
+					{
+						reveal.IsNewAnimation = newInsList.ContainsKey(menuCardParam.instanceId);
+						reveal.Index = index;
+						reveal.OnAnimationFinishedCallFunc = onAnimationFinishedCallFunc;
+						cardObjList.Add(gameObject);
+					}
 					GameObject gameObject2 = component.transform.FindChild("Collider").gameObject;
 					gameObject2.GetComponent<IconCollider>().playTouchSE = false;
 					gameObject2.GetComponent<IconCollider>().playLongPressSE = true;
@@ -274,6 +284,8 @@ public class GachaResult : MonoBehaviour
 							component3.loadIcon(itemInfo.master.resource, 0);
 						}
 						component3.loadIcon(itemInfo.master.resource, 0);
+						component3.Index = charaNum + index;
+						component3.OnAnimationFinishedCallFunc = onAnimationFinishedCallFunc;
 					}
 					TweenPosition component4 = gameObject3.GetComponent<TweenPosition>();
 					// Stagger is 0.01 s per item plus 0.1 s per column. Item 5 with iconRange 4
@@ -285,9 +297,8 @@ public class GachaResult : MonoBehaviour
 					component4.delay = delay;
 					component4.duration = duration;
 					index++;
-					// Only items go into cardObjList, so reveal stepping, WaitTween and
-					// removeObject act on items. Card icons are cleared from getCardRoot at the
-					// next Initialize.
+					// Cards, then items, go into cardObjList, so reveal stepping, WaitTween and
+					// removeObject act on both.
 					cardObjList.Add(gameObject3);
 				}
 			}

@@ -254,6 +254,7 @@ public class GachaShopScene : Scene
         gachaBeginner.GachaConfirmFunc = gachaConfirm;
         gachaResult.GachaConfirmFunc = pushGachaRetry;
         gachaResult.GachaBackFunc = finishGachaResult;
+        gachaResult.OnAnimationFinishedCallFunc = onFinishedItemAnimation;
         gachaPay.OfferFunc = showGachaOffer;
         gachaPoint.OfferFunc = showGachaOffer;
         gachaBeginner.OfferFunc = showGachaOffer;

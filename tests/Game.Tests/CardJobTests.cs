@@ -321,8 +321,9 @@ public class CardJobTests
 		// The factory profile's picture book button.
 		SceneManager.Instance.SetNextSceneAdditive("PictrueBook");
 		Assert.True(run.PlayTo("PictrueBook"));
-		Assert.Equal(new ulong[] { 1001, 1002, 1003, 1004 }, GameDataCache.PictureBook.Keys.OrderBy(k => k));
-		Assert.All(GameDataCache.PictureBook.Values, p => Assert.Equal(0, p.display_status));
+		Assert.Equal(new ulong[] { 1001, 1002, 1003, 1004, 1005, 1006 }, GameDataCache.PictureBook.Keys.OrderBy(k => k));
+		// The rare gacha's two cards are not met yet.
+		Assert.All(GameDataCache.PictureBook.Values, p => Assert.Equal(p.manage_id < 1005 ? 0 : 2, p.display_status));
 		PictrueBookScene scene = GameObject.Find("PictrueBook").GetComponent<PictrueBookScene>();
 		IconBase icon = scene.pictrueBookList.pageManager.GetComponentsInChildren<IconBase>().First(i => i.gameObject.activeInHierarchy);
 		Assert.Equal("NO.1    ", Field<UILabel>(icon.attribute, "text").text);

@@ -11,7 +11,7 @@ using static GameRun;
 public class ShopJobTests
 {
 	[Fact]
-	public void GachaDrawSpendsStonesAndAddsTheCardsTheServerDrew()
+	public void GachaDrawSpendsStonesAddsTheCardsTheServerDrewAndPlaysTheNewOnes()
 	{
 		using GameRun run = new GameRun();
 		Assert.True(run.PlayTo("home"));
@@ -43,7 +43,10 @@ public class ShopJobTests
 		Assert.Equal(added, shown.Select(c => c.instanceId));
 		// The reveal starts with the first of them.
 		GachaPayNormalScene reveal = GameObject.Find("GachaPayNormal").GetComponent<GachaPayNormalScene>();
-		Assert.Equal(shown[0].master.display_name, Field<UILabel>(reveal, "cardName").text);
+		Assert.True(Program.PlayUntil(() => Field<UILabel>(reveal, "cardName").text == shown[0].master.display_name, 300));
+		// The rare gacha's cards are new to the player: the first of each kind is new.
+		List<ulong> fresh = Enumerable.Range(cards, five.buy_count).GroupBy(i => (int)kept[i]["mid"]).Select(g => (ulong)(int)kept[g.First()]["instanceId"]).ToList();
+		Assert.Equal(fresh, Field<Dictionary<ulong, bool>>(scene, "newInsList").Keys);
 
 		// Skipping the reveal goes back to the gacha's result, which lists the drawn cards. The stones left are short
 		// of another five: "once more" opens the shortage popup and draws nothing.
@@ -53,13 +56,32 @@ public class ShopJobTests
 		Assert.True(run.PlayTo("GachaShop"));
 		GachaResult result = Field<GachaResult>(scene, "gachaResult");
 		Assert.True(Program.PlayUntil(() => result.gameObject.activeSelf, 300));
-		Program.PlayUntil(() => false, 30);
+		// It reveals them in turn; a tap skips the first (a new card's) reveal, and the rest run at once.
+		GachaResultItem first = null;
+		Assert.True(Program.PlayUntil(() => (first = result.cardObjList.FirstOrDefault()?.GetComponent<GachaResultItem>()) != null && first.IsAnimationSkipEnamble, 600));
 		GameObject root = Field<GameObject>(result, "getCardRoot");
 		Assert.Equal(added, root.transform.Cast<Transform>().Select(t => t.GetComponent<IconCardParameter>().getMenuCardParam().instanceId));
+		scene.pushGachaNext();
+		Assert.True(Program.PlayUntil(() => Field<bool>(scene, "isGachaAnimationFinished"), 300));
 		result.pushOnceMoreBtn();
 		Assert.True(Field<PopupSimple>(Field<PayShortageInfo>(scene, "payShortageInfo"), "pop").IsOpen);
 		Program.PlayUntil(() => false, 30);
 		Assert.DoesNotContain(sent, p => p.EndsWith("drow_shop"));
+		scene.closeShortageInfo();
+
+		// A tap: CharacterGet plays each new card's CharacterGetProduction (a tap: its detail, then back), then GachaShop.
+		scene.pushGachaNext();
+		Assert.True(run.PlayTo("CharacterGet"));
+		foreach (ulong id in fresh)
+		{
+			Assert.True(run.PlayTo("CharacterGetProduction"));
+			Assert.Equal(id, CharacterGetProductionScene.s_MenuCardParam.instanceId);
+			GameObject.Find("CharacterGetProduction").GetComponent<CharacterGetProductionScene>().touchEvent();
+			Assert.True(run.PlayTo("CharacterDetail"));
+			Assert.Equal(id, CharacterDetailScene.s_MenuCardParam.instanceId);
+			GameObject.Find("CharacterDetail").GetComponent<CharacterDetailScene>().PushBackButton();
+		}
+		Assert.True(run.PlayTo("GachaShop"));
 		Assert.All(added, id => Assert.True(GameDataCache.cardInventorySlots.ContainsKey(id)));
 		Assert.Equal(stones - five.price, Stones(run));
 		Assert.Empty(UnityEngine.EngineHost.Exceptions);
