@@ -19,7 +19,7 @@ public class ShopJobTests
 	}
 
 	[Fact]
-	public void GachaDrawSpendsStonesAndAddsTheCardsTheServerDrew()
+	public void GachaDrawSpendsStonesAddsTheCardsTheServerDrewAndPlaysTheNewOnes()
 	{
 		using GameRun run = new GameRun();
 		Assert.True(run.PlayTo("home"));
@@ -51,7 +51,10 @@ public class ShopJobTests
 		Assert.Equal(added, shown.Select(c => c.instanceId));
 		// The reveal starts with the first of them.
 		GachaPayNormalScene reveal = GameObject.Find("GachaPayNormal").GetComponent<GachaPayNormalScene>();
-		Assert.Equal(shown[0].master.display_name, Field<UILabel>(reveal, "cardName").text);
+		Assert.True(Program.PlayUntil(() => Field<UILabel>(reveal, "cardName").text == shown[0].master.display_name, 300));
+		// The rare gacha's cards are new to the player: the first of each kind is new.
+		List<ulong> fresh = Enumerable.Range(cards, five.buy_count).GroupBy(i => (int)kept[i]["mid"]).Select(g => (ulong)(int)kept[g.First()]["instanceId"]).ToList();
+		Assert.Equal(fresh, Field<Dictionary<ulong, bool>>(scene, "newInsList").Keys);
 		// A touch plays the card's reveal to its end; the next touch goes on to the second card.
 		TouchScreen();
 		Assert.True(Program.PlayUntil(() => GachaMovieEvent.s_EndFlag, 300));
@@ -66,13 +69,32 @@ public class ShopJobTests
 		Assert.True(run.PlayTo("GachaShop"));
 		GachaResult result = Field<GachaResult>(scene, "gachaResult");
 		Assert.True(Program.PlayUntil(() => result.gameObject.activeSelf, 300));
-		Program.PlayUntil(() => false, 30);
+		// It reveals them in turn; a tap skips the first (a new card's) reveal, and the rest run at once.
+		GachaResultItem first = null;
+		Assert.True(Program.PlayUntil(() => (first = result.cardObjList.FirstOrDefault()?.GetComponent<GachaResultItem>()) != null && first.IsAnimationSkipEnamble, 600));
 		GameObject root = Field<GameObject>(result, "getCardRoot");
 		Assert.Equal(added, root.transform.Cast<Transform>().Select(t => t.GetComponent<IconCardParameter>().getMenuCardParam().instanceId));
+		scene.pushGachaNext();
+		Assert.True(Program.PlayUntil(() => Field<bool>(scene, "isGachaAnimationFinished"), 300));
 		result.pushOnceMoreBtn();
 		Assert.True(Field<PopupSimple>(Field<PayShortageInfo>(scene, "payShortageInfo"), "pop").IsOpen);
 		Program.PlayUntil(() => false, 30);
 		Assert.DoesNotContain(sent, p => p.EndsWith("drow_shop"));
+		scene.closeShortageInfo();
+
+		// A tap: CharacterGet plays each new card's CharacterGetProduction (a tap: its detail, then back), then GachaShop.
+		scene.pushGachaNext();
+		Assert.True(run.PlayTo("CharacterGet"));
+		foreach (ulong id in fresh)
+		{
+			Assert.True(run.PlayTo("CharacterGetProduction"));
+			Assert.Equal(id, CharacterGetProductionScene.s_MenuCardParam.instanceId);
+			GameObject.Find("CharacterGetProduction").GetComponent<CharacterGetProductionScene>().touchEvent();
+			Assert.True(run.PlayTo("CharacterDetail"));
+			Assert.Equal(id, CharacterDetailScene.s_MenuCardParam.instanceId);
+			GameObject.Find("CharacterDetail").GetComponent<CharacterDetailScene>().PushBackButton();
+		}
+		Assert.True(run.PlayTo("GachaShop"));
 		Assert.All(added, id => Assert.True(GameDataCache.cardInventorySlots.ContainsKey(id)));
 		Assert.Equal(stones - five.price, Stones(run));
 		Assert.Empty(UnityEngine.EngineHost.Exceptions);
