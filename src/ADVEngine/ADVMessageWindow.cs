@@ -35,26 +35,6 @@ namespace ADVEngine
 
 		public void initialize(EventDelegate.Callback skipEvent)
 		{
-			if (frame == null)
-			{
-				frame = createChild("Frame").AddComponent<UISprite>();
-			}
-			if (messageLabel == null)
-			{
-				messageLabel = createChild("Message").AddComponent<UILabel>();
-			}
-			if (nameWindow == null)
-			{
-				nameWindow = createChild("NameWindow");
-			}
-			if (nameLabel == null)
-			{
-				nameLabel = nameWindow.AddComponent<UILabel>();
-			}
-			if (skipButton == null)
-			{
-				skipButton = createChild("SkipButton").AddComponent<UIButton>();
-			}
 			if (skipCallBack == null)
 			{
 				skipButton.onClick.Add(new EventDelegate(onSkip));
@@ -248,15 +228,6 @@ namespace ADVEngine
 			frame.alpha = alpha;
 			messageLabel.alpha = alpha;
 			nameLabel.alpha = alpha;
-		}
-
-		private GameObject createChild(string objectName)
-		{
-			GameObject obj = new GameObject(objectName);
-			obj.transform.parent = transform;
-			obj.transform.localPosition = Vector3.zero;
-			obj.transform.localScale = Vector3.one;
-			return obj;
 		}
 	}
 }

@@ -1,5 +1,6 @@
 // Stand-in for the game's server (continued): options (push permissions), point events and their rankings,
-// the Lobi community menu and the office kitchenette's card and main stories, from seed.info.json.
+// the Lobi community menu and the office kitchenette's card and main stories, from seed.info.json; the story scripts,
+// from seed.story.json.
 using System;
 using System.Collections.Generic;
 using LitJson;
@@ -9,10 +10,20 @@ namespace GameServerStandIn
 	public sealed partial class GameServer
 	{
 		JsonData info;
+		// The story scripts by bundle path: each an ADVScriptableObject's fields (JSON).
+		readonly Dictionary<string, string> scripts = new Dictionary<string, string>();
 
 		partial void AddInfo()
 		{
 			info = Seed("info");
+			// The scripts of seed.story.json, a bundle each (status 0: raw bytes to the local cache, loaded from memory).
+			JsonData stories = Seed("story");
+			foreach (string name in stories.Keys)
+			{
+				string path = "Story/Scripts/" + name + ".ast";
+				bundles.Add(Obj("n", path, "v", 1, "s", 0));
+				scripts[path] = stories[name].ToJson();
+			}
 			actions["auth/get_push_permission"] = form => Obj("campaignFlag", (bool)info["push"]["campaign"], "eventFlag", (bool)info["push"]["event"], "staminaFlag", (bool)info["push"]["stamina"]);
 			// Only the flags that changed are sent, as "1" or "0".
 			actions["auth/push_permission"] = form =>
@@ -52,6 +63,13 @@ namespace GameServerStandIn
 				info["mainStories"].Add(Obj("story_id", id, "status", status));
 				return Obj("result", true);
 			};
+		}
+
+		// A bundle's file: its path, then, for a story script, a line break and the script.
+		string BundleFile(string path)
+		{
+			string script;
+			return "assetbundle:" + path + (scripts.TryGetValue(path, out script) ? "\n" + script : "");
 		}
 
 		// Card stories by card unique id, then story id (MultiResponse.cardstory, CardStoryList.data).

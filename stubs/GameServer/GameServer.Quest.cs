@@ -116,9 +116,6 @@ namespace GameServerStandIn
 				"mtun", (int)s["mtun"], "htun", (int)s["htun"], "wc", s["waves"].Count, "sstr", (string)s["sstr"], "estr", (string)s["estr"],
 				"hrl", Arr(), "mrl", Arr(), "rrl", Arr(), "r", rec != null ? (int)rec["retry"] : -1, "c", rec != null ? (int)rec["combo"] : 0,
 				"t", rec != null ? (int)rec["turn"] : 0, "tct", (int)s["tct"], "tcv", (int)s["tcv"], "smt", (string)s["smt"]);
-			// No story is null (the client tests the end story against null).
-			if ((string)s["sstr"] == "") p["sstr"] = null;
-			if ((string)s["estr"] == "") p["estr"] = null;
 			return p;
 		}
 

@@ -141,7 +141,7 @@ namespace GameServerStandIn
 			{
 				// Asset bundles (/<ver>/assetbundles/Android/<bundle path>: a stand-in bundle file naming its path, which the
 				// engine stand-in reads), images, pages, health check.
-				byte[] body = Encoding.UTF8.GetBytes(path.Contains("/assetbundles/Android/") ? "assetbundle:" + path.Substring(path.IndexOf("/assetbundles/Android/") + 22) : "OK");
+				byte[] body = Encoding.UTF8.GetBytes(path.Contains("/assetbundles/Android/") ? BundleFile(path.Substring(path.IndexOf("/assetbundles/Android/") + 22)) : "OK");
 				Reply(ctx, 200, path.Contains("/assetbundles/") ? "application/octet-stream" : "text/html", body);
 				return;
 			}

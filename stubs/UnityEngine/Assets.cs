@@ -168,22 +168,29 @@ namespace UnityEngine
 
 	public class AssetBundle : Object
 	{
+		// The serialized object that the bundle holds (a story script): its fields as JSON; null for a bundle of blanks.
+		string serialized;
+
 		internal static AssetBundle Blank(string name)
 		{
 			return new AssetBundle { name = name ?? "AssetBundle" };
 		}
 
-		// A stand-in bundle file holds "assetbundle:<bundle path>" (as the server stand-in serves it); other bytes make a
-		// nameless bundle.
-		static string PathOf(byte[] binary)
+		// A stand-in bundle file holds "assetbundle:<bundle path>" (as the server stand-in serves it), then, for a bundle
+		// of one serialized object, a line break and that object's fields; other bytes make a nameless bundle.
+		static AssetBundle FromFile(byte[] binary)
 		{
 			string text = binary == null ? "" : Encoding.UTF8.GetString(binary);
-			return text.StartsWith("assetbundle:", StringComparison.Ordinal) ? text.Substring(12) : null;
+			if (!text.StartsWith("assetbundle:", StringComparison.Ordinal)) return Blank(null);
+			int end = text.IndexOf('\n');
+			AssetBundle bundle = Blank(end < 0 ? text.Substring(12) : text.Substring(12, end - 12));
+			if (end >= 0) bundle.serialized = text.Substring(end + 1);
+			return bundle;
 		}
 
 		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
 		{
-			AssetBundleCreateRequest request = new AssetBundleCreateRequest { bundle = Blank(PathOf(binary)) };
+			AssetBundleCreateRequest request = new AssetBundleCreateRequest { bundle = FromFile(binary) };
 			EngineHost.CompleteNextFrame(request);
 			return request;
 		}
@@ -193,11 +200,19 @@ namespace UnityEngine
 			return Blank(null);
 		}
 
-		// The bundle's data cannot be read here: every name it is asked for is a blank asset of the type asked.
+		// Art cannot be read here: every name it is asked for is a blank asset of the type asked, but a ScriptableObject
+		// of a bundle that holds one, which is read from its fields.
 		public Object mainAsset { get { return Resources.BlankAsset(typeof(Object), name); } }
 		public bool Contains(string name) { return true; }
 		public Object Load(string name) { return Load(name, typeof(Object)); }
-		public Object Load(string name, Type type) { return Resources.BlankAsset(type, name); }
+
+		public Object Load(string name, Type type)
+		{
+			if (serialized == null || !typeof(ScriptableObject).IsAssignableFrom(type)) return Resources.BlankAsset(type, name);
+			Object asset = (Object)LitJson.JsonMapper.ToObject(serialized, type);
+			asset.name = name;
+			return asset;
+		}
 		// The bundle's assets: the levels file's prefabs under the bundle's path ("prefab <bundle path>/<asset> <Class>").
 		public Object[] LoadAll() { return EngineHost.BundleAssets(name); }
 		public Object[] LoadAll(Type type) { return new Object[0]; }

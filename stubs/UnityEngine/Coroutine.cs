@@ -53,7 +53,8 @@ namespace UnityEngine
 	public class AssetBundleRequest : AsyncOperation
 	{
 		internal Object result;
-		public Object asset { get { return done ? result : null; } }
+		// Read before the load is done, the asset is loaded at once (Unity stalls until it is).
+		public Object asset { get { done = true; return result; } }
 		public Object[] allAssets { get { return done && result != null ? new[] { result } : new Object[0]; } }
 	}
 

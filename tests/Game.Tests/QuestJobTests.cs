@@ -9,7 +9,7 @@ using static GameRun;
 
 // The quest jobs from the program's start: a quest started from PreQuest (area, stage, supporter, deck,
 // stamina), the puzzle battle it leads to, won (win overlay, Result's panels with the server's rewards and rank up)
-// or lost (retried for stones, or given up), the result key the server checks, and the story of a stage that has one.
+// or lost (retried for stones, or given up), the result key the server checks, and the story of the stage a win opened.
 public class QuestJobTests
 {
 	const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
@@ -59,6 +59,12 @@ public class QuestJobTests
 		SceneManager.Instance.multiLoad((ulong)ModelManagerStandard.SelectModels.MODEL_QUEST_MAP);
 		SceneManager.Instance.SetNextSceneAdditive("PreQuest", true);
 		Assert.True(run.PlayTo("PreQuest"));
+		TapStage(questId, stageId);
+	}
+
+	// On the quest list: the area of the quest, then its stage.
+	static void TapStage(uint questId, uint stageId)
+	{
 		AreaSelect area = null;
 		Assert.True(Program.PlayUntil(() => (area = Find<AreaSelect>(a => a.questData != null && a.questData.questId == questId)) != null, 300), Errors());
 		area.SendMessage("OnClick");
@@ -128,7 +134,7 @@ public class QuestJobTests
 	}
 
 	[Fact]
-	public void WinningTheBattleEndsTheQuestWithTheServersRewardsAndRankUpOnResult()
+	public void WinningTheBattleEndsTheQuestWithTheServersRewardsAndRankUpOnResultAndTheOpenedStageStartsWithItsStory()
 	{
 		using GameRun run = new GameRun();
 		// The player's display option LITE: no chip delete effects (their prefabs are art, not in the repository).
@@ -189,6 +195,20 @@ public class QuestJobTests
 		reward.NotifyEnd();
 		Assert.True(run.PlayTo("PreQuest"), Errors());
 		Assert.Equal(new[] { "Result", "PreQuest" }, run.Levels.SkipWhile(l => l != "Result").Where(l => l == "Result" || l == "PreQuest" || l == "home"));
+
+		// The stage it opened has a story: the server's script, its name and first message in the window; the skip ends
+		// the story there, and the battle follows.
+		TapStage(1, 2);
+		ChooseSupporterAndDeck();
+		Assert.True(run.PlayTo("ADVStory"), Errors());
+		Assert.Equal("q1s2_start", QuestManager.Instance.getCurrentStoryParams());
+		ADVEngine.ADVMessageWindow window = UnityEngine.Object.FindObjectOfType<ADVEngine.ADVMessageWindow>();
+		UILabel message = Field<UILabel>(window, "messageLabel");
+		Assert.True(Program.PlayUntil(() => message.text.Length > 0, 600), Errors());
+		Assert.Equal("せんたく", Field<UILabel>(window, "nameLabel").text);
+		Field<UIButton>(window, "skipButton").SendMessage("OnClick");
+		Assert.True(run.PlayTo("Stage"), Errors());
+		Assert.Equal("駅前で洗濯物が飛ばされちゃった！", message.text);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -284,18 +304,5 @@ public class QuestJobTests
 		Assert.NotNull(ServerBattle(run));
 		UnityEngine.Object.FindObjectsOfType<PopupSimple>().First(p => p.IsOpen).OnPushOK();
 		Assert.True(run.PlayTo("Start"), Errors());
-	}
-
-	[Fact]
-	public void AStageWithAStoryGoesThroughTheStoryToTheBattle()
-	{
-		using GameRun run = new GameRun();
-		StartQuest(run, 3, 1);
-		Assert.True(run.PlayTo("ADVStory"), Errors());
-		Assert.Equal("q3s1_start", QuestManager.Instance.getCurrentStoryParams());
-		// The story's script is a bundle the server does not have: the story ends at once, and the battle follows.
-		Assert.True(run.PlayTo("Stage"), Errors());
-		Assert.Equal(new[] { "PreQuest", "ADVStory", "Stage" }, run.Levels.SkipWhile(l => l != "PreQuest").Where(l => l == "PreQuest" || l == "ADVStory" || l == "Stage"));
-		Assert.Empty(EngineHost.Exceptions);
 	}
 }

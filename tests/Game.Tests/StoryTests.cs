@@ -1,99 +1,74 @@
-using System;
-using System.IO;
+using System.Linq;
 using ADVEngine;
-using GameServerStandIn;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
+// The story engine from the program's start: a kitchenette story, a script the server serves (a character shown and
+// hidden, a name, two messages, the window closed), played by the player's taps; the side story's button.
 public class StoryTests
 {
-	// Hands the script to ADVManager as ADVScene does (run as a coroutine) and runs frames until
-	// the story is playing.
-	static ADVManager Play(GameServer server, string[] script, Action finished)
+	static string Errors()
 	{
-		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "story-" + Guid.NewGuid().ToString("N"));
-		EngineHost.HostRedirect = server.BaseUrl;
-		EngineHost.Boot("StoryTest");
-		ADVScriptableObject story = ScriptableObject.CreateInstance<ADVScriptableObject>();
-		story.commandList = script;
-		story.characterResourceList = new[] { "1,c0001" };
-		story.graphicsResourceList = new[] { "1,default" };
-		ADVManager manager = new GameObject("ADVManager").AddComponent<ADVManager>();
-		manager.StartCoroutine(manager.run(story, () => finished()));
-		Assert.True(EngineHost.RunUntil(() => manager.NowState == ADVManager.State.RUN, 600), string.Join("\n", EngineHost.Exceptions));
-		return manager;
-	}
-
-	static UILabel Label(ADVMessageWindow window, string child)
-	{
-		return window.transform.Find(child).GetComponent<UILabel>();
+		return string.Join("\n", EngineHost.Exceptions);
 	}
 
 	[Fact]
-	public void StoryShowsNameCharacterAndMessageAndEndsOnTap()
+	public void AKitchenetteStoryShowsItsNameAndMessagesTapByTapAndGoesBackToTheKitchenette()
 	{
-		using (GameServer server = new GameServer())
+		using GameRun run = new GameRun();
+		Assert.True(run.PlayTo("home"));
+		GameObject.Find("home").GetComponent<HomeScene>().kitchenetteIcon.OnTouchIcon();
+		Assert.True(Program.PlayUntil(() =>
 		{
-			server.Start();
-			bool finished = false;
-			ADVManager manager = Play(server, new[] {
-				"MessageNameDraw,Aoi",
-				"NoSuchCommand,1",
-				"CharacterDraw,2,1,0,0.5,true",
-				"Wait,0.5",
-				"MessageDraw,0.05,24,0,true,false,Good morning",
-			}, () => finished = true);
-			ADVObjectManager objects = manager.GetComponent<ADVObjectManager>();
-			ADVMessageWindow window = objects.MessageWindow;
-			int start = EngineHost.Frame;
-			Assert.True(EngineHost.RunUntil(() => Label(window, "Message").text.Length > 0, 600));
-			// The message waits for the character's fade (0.5 s) and the Wait (0.5 s): 30 frames at 30 fps.
-			Assert.True(EngineHost.Frame - start >= 30);
+			TutorialSimple guide = Object.FindObjectOfType<TutorialSimple>();
+			if (guide != null && EngineHost.Frame % 10 == 0)
+			{
+				guide.SendMessage("OnClick");
+			}
+			return Program.InPlay("OfficeKitchenetteTop") && Scene.fButtonEnable;
+		}, 3000), Errors());
+		OfficeKitchenetteTopScene top = GameObject.Find("OfficeKitchenetteTop").GetComponent<OfficeKitchenetteTopScene>();
 
-			// The first tap shows the whole text at once, the second ends the tap wait and the story.
-			window.gameObject.SendMessage("OnClick");
-			Assert.Equal("Good morning", Label(window, "Message").text);
-			EngineHost.RunFrames(30);
-			Assert.False(finished);
-			window.gameObject.SendMessage("OnClick");
-			Assert.True(EngineHost.RunUntil(() => finished, 60));
+		// The main stories: the areas with a cleared stage that has a story, then the area's rows.
+		top.pushMainStoryButton();
+		PageManager areas = Field<PageManager>(Field<OfficeKitchenetteAreaList>(top, "areaList"), "pageManager");
+		Assert.True(Program.PlayUntil(() => areas.GetComponentsInChildren<UIButton>().Length > 0, 600), Errors());
+		Assert.Equal("思い出の川辺", areas.GetComponentInChildren<UILabel>().text);
+		areas.GetComponentInChildren<UIButton>().SendMessage("OnClick");
+		PageManager rows = Field<PageManager>(Field<OfficeKitchenetteStoryList>(top, "storyList"), "pageMager");
+		Assert.True(Program.PlayUntil(() => rows.GetComponentsInChildren<OfficeKitchenetteStoryItem>().Length > 0, 600), Errors());
+		// The stage has an opening and no ending: one row.
+		OfficeKitchenetteStoryItem row = rows.GetComponentsInChildren<OfficeKitchenetteStoryItem>().Single();
+		Assert.Equal("オープニング", Field<UILabel>(row, "storyLabel").text);
+		row.OnClick();
+		Assert.True(run.PlayTo("ADVStory"), Errors());
 
-			Assert.Equal(ADVManager.State.END, manager.NowState);
-			Assert.Equal("Good morning", Label(window, "Message").text);
-			Assert.Equal(24, Label(window, "Message").fontSize);
-			Assert.Equal("Aoi", Label(window, "NameWindow").text);
-			Assert.True(window.transform.Find("NameWindow").gameObject.activeSelf);
-			UITexture character = objects.CharacterManager.GetComponentInChildren<UITexture>();
-			Assert.Equal(1f, character.alpha);
-			Assert.Equal(5, character.depth);
-			Assert.Equal(ADVCharacterManager.positionX(2), character.transform.parent.localPosition.x);
-			Assert.Empty(EngineHost.Exceptions);
-		}
-	}
+		ADVMessageWindow window = Object.FindObjectOfType<ADVMessageWindow>();
+		UILabel message = Field<UILabel>(window, "messageLabel");
+		Assert.True(Program.PlayUntil(() => message.text.Length > 0, 600), Errors());
+		Assert.Equal("れいぞう", Field<UILabel>(window, "nameLabel").text);
+		Assert.True(Field<GameObject>(window, "nameWindow").activeSelf);
+		UITexture character = Object.FindObjectOfType<ADVCharacterManager>().GetComponentInChildren<UITexture>();
+		Assert.Equal(1f, character.alpha);
+		// The first tap shows the whole text at once, the second goes on to the next message.
+		window.SendMessage("OnClick");
+		Assert.Equal("川辺で冷たい風に吹かれています。", message.text);
+		EngineHost.RunFrames(30);
+		Assert.Equal("川辺で冷たい風に吹かれています。", message.text);
+		window.SendMessage("OnClick");
+		Assert.True(Program.PlayUntil(() => message.text.StartsWith("あなた"), 60), Errors());
+		window.SendMessage("OnClick");
+		window.SendMessage("OnClick");
+		// The end: the character fades out, the name goes, the window closes, and the kitchenette is back.
+		Assert.True(Program.PlayUntil(() => character.alpha == 0f && !Field<GameObject>(window, "nameWindow").activeSelf, 60), Errors());
+		Assert.True(run.PlayTo("OfficeKitchenetteTop"), Errors());
+		Assert.Equal(1, (int)Ask(run, "mainstory/get_main_story_list")["mainStoryList"].Cast<LitJson.JsonData>().Single(s => (string)s["story_id"] == "q3s1_start")["status"]);
 
-	[Fact]
-	public void SkipButtonEndsTheStoryAtTheCurrentMessage()
-	{
-		using (GameServer server = new GameServer())
-		{
-			server.Start();
-			bool finished = false;
-			ADVManager manager = Play(server, new[] {
-				"OnSkip",
-				"MessageDraw,0,0,0,true,false,First",
-				"MessageDraw,0,0,0,true,false,Second",
-			}, () => finished = true);
-			ADVMessageWindow window = manager.GetComponent<ADVObjectManager>().MessageWindow;
-			Assert.True(EngineHost.RunUntil(() => Label(window, "Message").text == "First", 60));
-			GameObject skip = window.transform.Find("SkipButton").gameObject;
-			Assert.True(skip.activeSelf);
-
-			skip.SendMessage("OnClick");
-			Assert.True(EngineHost.RunUntil(() => finished, 60));
-			Assert.Equal(ADVManager.State.END, manager.NowState);
-			Assert.Equal("First", Label(window, "Message").text);
-			Assert.False(skip.activeSelf);
-			Assert.Empty(EngineHost.Exceptions);
-		}
+		// The side stories' level plays no story: it opens and stays.
+		Assert.True(Program.PlayUntil(() => Scene.fButtonEnable, 600), Errors());
+		top.pushSideStoryButton();
+		Assert.True(run.PlayTo("OfficeKitchenette"), Errors());
+		Assert.Empty(EngineHost.Exceptions);
 	}
 }

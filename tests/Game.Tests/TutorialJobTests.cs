@@ -29,6 +29,24 @@ public class TutorialJobTests
 		return scene;
 	}
 
+	// A story of the server's scripts: its name and first message in the window, then the skip button.
+	static void SkipTheStory(string name, string message)
+	{
+		ADVEngine.ADVMessageWindow window = null;
+		Assert.True(Program.PlayUntil(() => (window = Object.FindObjectOfType<ADVEngine.ADVMessageWindow>()) != null && Field<UILabel>(window, "messageLabel").text == message, 600));
+		Assert.Equal(name, Field<UILabel>(window, "nameLabel").text);
+		Field<UIButton>(window, "skipButton").SendMessage("OnClick");
+	}
+
+	// Consent, then the first story to the name input.
+	static void ConsentToNameInput(GameRun run)
+	{
+		Assert.True(run.PlayTo("Policy"));
+		GameObject.Find("Policy").SendMessage("onButtonYes");
+		SkipTheStory("こたこ", "ようこそ、新しい工場へ！");
+		Assert.True(run.PlayTo("NameInput"));
+	}
+
 	// The player's taps, once a second: the navigator's page (home, gacha, card detail), the voice question (no voice
 	// files), and the object a tap guide points at.
 	static bool PlayTutorialUntil(System.Func<bool> done, int maxFrames)
@@ -70,10 +88,7 @@ public class TutorialJobTests
 	{
 		using (GameRun run = Start(newPlayer: true))
 		{
-			Assert.True(run.PlayTo("Policy"));
-			GameObject.Find("Policy").SendMessage("onButtonYes");
-			Assert.True(run.PlayTo("NameInput"));
-			// The story's script is not here: the story ends at once, as ADVManager does without one.
+			ConsentToNameInput(run);
 			Assert.Equal(new[] { "Policy", "TutorialStory", "NameInput" }, run.Levels.SkipWhile(l => l != "Policy").Take(3));
 			Assert.Equal(2, run.Server.TutorialProgressId);
 			Assert.Equal(2, GameDataCache.TutorialProgress);
@@ -100,15 +115,14 @@ public class TutorialJobTests
 	{
 		using (GameRun run = Start(newPlayer: true))
 		{
-			Assert.True(run.PlayTo("Policy"));
-			GameObject.Find("Policy").SendMessage("onButtonYes");
-			Assert.True(run.PlayTo("NameInput"));
+			ConsentToNameInput(run);
 			NameInputScene scene = TypeName("ユウキ");
 			Assert.True(Program.PlayUntil(() => run.Levels.Last() == "TutorialStory", 3000));
 			Assert.False(scene.popup.isOpen);
 			Assert.Equal(3, run.Server.TutorialProgressId);
 			Assert.Equal("ユウキ", GameDataCache.UserName);
-			// The second story reports step 4 and asks for the battle.
+			// The second story, with the player's name in it, reports step 4 and asks for the battle.
+			SkipTheStory("こたこ", "ユウキさん、よろしくお願いします！");
 			Assert.True(Program.PlayUntil(() => GameDataCache.TutorialProgress == 4, 3000));
 			Assert.Equal(4, run.Server.TutorialProgressId);
 			Assert.Empty(EngineHost.Exceptions);
@@ -121,9 +135,7 @@ public class TutorialJobTests
 	{
 		using (GameRun run = Start(newPlayer: true))
 		{
-			Assert.True(run.PlayTo("Policy"));
-			GameObject.Find("Policy").SendMessage("onButtonYes");
-			Assert.True(run.PlayTo("NameInput"));
+			ConsentToNameInput(run);
 			NameInputScene scene = TypeName("ばかもの");
 			Assert.True(Program.PlayUntil(() => scene.popup.isOpen, 600));
 			Assert.Equal("使用できない文字列が含まれています。", Message(scene.popup));
