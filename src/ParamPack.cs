@@ -24,11 +24,12 @@ public static class ParamPack
 	public static class General
 	{
 		/// <summary>
-		/// Server status bits that make the client fetch data again (see VoltAPI.multiLoad).
+		/// Server status bits that make the client fetch data again (see VoltAPI.multiLoad). The client status is the
+		/// header's (its stamina after a refill): the next load fetches it again.
 		/// </summary>
 		public enum ReturnHashList : ulong
 		{
-			REFRESH_CLIENT_STATUS = AppDefine.SERVER_CHECK_STATUS,
+			REFRESH_CLIENT_STATUS = AppDefine.SERVER_HOME_CHECK_STATUS,
 			REFRESH_SHOP_LIST = AppDefine.SERVER_SHOP_STATUS
 		}
 	}

@@ -97,7 +97,6 @@ namespace GameServerStandIn
 			}
 			player["cards"] = kept;
 			for (int i = 0; i < player["deck"].Count; i++) if (ids.Contains((int)player["deck"][i])) player["deck"][i] = 0;
-			pendingStatus |= STATUS_USER;
 		}
 
 		// Power-up, as the client's preview computes it (CompositionMaterialsSelect): each material gives its

@@ -129,7 +129,6 @@ namespace GameServerStandIn
 			}
 			JsonData cards = Arr();
 			foreach (JsonData slot in CardSlots()) if (added.Contains((int)slot["instanceId"])) cards.Add(slot);
-			pendingStatus |= STATUS_USER;
 			return Obj("cardList", cards, "itemList", Arr(), "newInsList", fresh, "payCount", price * draws, "isRareAnimation", false, "isClose", false, "stepInfo", Arr());
 		}
 
@@ -156,7 +155,6 @@ namespace GameServerStandIn
 					if (!SpendStones((int)item["p"])) throw new ServerRefusal(ERROR_SHOP, "not enough stones for shop item " + Get(form, "si"));
 					if (category == 2) player["stamina"] = (int)player["staminaMax"];
 					if (category == 3) player["slots"] = (int)player["slots"] + count;
-					pendingStatus |= STATUS_USER;
 					return Obj("count", count, "price", (int)item["p"]);
 				}
 			}

@@ -62,6 +62,12 @@ public class ShopJobTests
 		Assert.DoesNotContain(sent, p => p.EndsWith("drow_shop"));
 		Assert.All(added, id => Assert.True(GameDataCache.cardInventorySlots.ContainsKey(id)));
 		Assert.Equal(stones - five.price, Stones(run));
+		// The popup's shop button, then the footer's home button: home has the data it needs (no error popup).
+		scene.pushPayShop();
+		Assert.True(run.PlayTo("Shop"));
+		SceneManager.Instance.getHeaderFooterScene().footer.home.on();
+		Assert.True(run.PlayTo("home"));
+		Assert.False(OverlayUIController.checkPopupOpen());
 		Assert.Empty(UnityEngine.EngineHost.Exceptions);
 	}
 
@@ -104,6 +110,12 @@ public class ShopJobTests
 		Assert.Equal(stones - 10, GameDataCache.getStoneNum());
 		Assert.Equal(slots + 5, (int)Ask(run, "user_status/get_user_status")["userStatus"]["mislo"]);
 		Assert.Equal(stones - 10, Stones(run));
+		// The footer's other button, then the wallet: the stones left.
+		hf.footer.other.on();
+		Assert.True(run.PlayTo("OtherMenu"));
+		SceneManager.Instance.SetNextSceneAdditive("Wallet", true);
+		Assert.True(run.PlayTo("Wallet"));
+		Assert.Equal((stones - 10) + "個", Field<UILabel>(GameObject.Find("Wallet").GetComponent<WalletScene>(), "sumWallet").text);
 		Assert.Empty(UnityEngine.EngineHost.Exceptions);
 	}
 
