@@ -139,10 +139,11 @@ namespace GameServerStandIn
 		{
 			JsonData m = Master(mid);
 			int hp = Grow(m, "hitpoint", level), ap = Grow(m, "attack", level), rp = Grow(m, "recovery", level);
-			return Obj("mid", mid, "instanceId", instanceId, "slotId", instanceId, "level", level, "love", 0, "exp", BaseExp(level),
+			int growth = (int)m["m_growth_id"];
+			return Obj("mid", mid, "instanceId", instanceId, "slotId", instanceId, "level", level, "love", 0, "exp", NeedExp(growth, level),
 				"hp", hp, "bhp", hp, "ap", ap, "bap", ap, "rp", rp, "brp", rp, "dlm", (int)m["level_max_default"], "res", (string)m["resource"],
 				"rare", (int)m["rare"], "cost", (int)m["cost"], "at", (int)m["attribute"], "ct", (int)m["card_category"], "card_no", (int)m["card_no"],
-				"bex", BaseExp(level), "nex", BaseExp(level + 1), "rsn", (int)m["rarity_sort_no"], "master", m);
+				"bex", NeedExp(growth, level), "nex", NeedExp(growth, level + 1), "rsn", (int)m["rarity_sort_no"], "master", m);
 		}
 
 		JsonData Supporters()
@@ -313,7 +314,7 @@ namespace GameServerStandIn
 			{
 				int ms0 = (int)player["staminaMax"];
 				ups.Add(Obj("rtext", "", "orank", rank, "nrank", rank + 1, "ocost", 20 + rank, "ncost", 21 + rank, "ostamina", ms0, "nstamina", ms0 + 1,
-					"ofriend", 20 + rank / 2, "nfriend", 20 + (rank + 1) / 2));
+					"ofriend", FriendMax(rank), "nfriend", FriendMax(rank + 1)));
 				rank++;
 				rankSteps.Add(new JsonData(BaseExp(rank)));
 				player["staminaMax"] = ms0 + 1;
@@ -335,11 +336,11 @@ namespace GameServerStandIn
 				{
 					if ((int)c["instanceId"] != (int)id || (int)id == 0) continue;
 					JsonData m = Master((int)c["mid"]);
-					int lv0 = (int)c["level"], exp0 = (int)c["exp"], lv = lv0, top = (int)m["level_max_default"];
-					JsonData steps = Arr(new JsonData(BaseExp(lv0)));
-					c["exp"] = Math.Min(exp0 + cardExp, BaseExp(top));
-					while (lv < top && (int)c["exp"] >= BaseExp(lv + 1)) steps.Add(new JsonData(BaseExp(++lv)));
-					steps.Add(new JsonData(BaseExp(Math.Min(lv + 1, top))));
+					int lv0 = (int)c["level"], exp0 = (int)c["exp"], lv = lv0, top = (int)m["level_max_default"], growth = (int)m["m_growth_id"];
+					JsonData steps = Arr(new JsonData(NeedExp(growth, lv0)));
+					c["exp"] = Math.Min(exp0 + cardExp, NeedExp(growth, top));
+					while (lv < top && (int)c["exp"] >= NeedExp(growth, lv + 1)) steps.Add(new JsonData(NeedExp(growth, ++lv)));
+					steps.Add(new JsonData(NeedExp(growth, Math.Min(lv + 1, top))));
 					c["level"] = lv;
 					charas.Add(Obj("resource", (string)m["resource"], "vres", (string)m["resource_voice"], "getExp", (int)c["exp"] - exp0, "nowExp", exp0,
 						"nextLevelExp", steps, "nowLevel", lv0, "oldLv", lv0, "maxLevel", top, "getLove", 0, "nowLove", (int)c["love"],
@@ -355,7 +356,7 @@ namespace GameServerStandIn
 			}
 			res["charaData"] = charas;
 			res["updateMenuCardParamList"] = cards;
-			res["newGachaPoint"] = 0;
+			res["newGachaPoint"] = (int)player["gachaPoint"];
 			return res;
 		}
 	}

@@ -35,14 +35,14 @@ namespace GameServerStandIn
 			foreach (JsonData id in social["friends"]) friends.Add((string)id);
 			foreach (JsonData id in social["requests"]) requests.Add((string)id);
 
-			actions["friend/list"] = form => Obj("friendList", FriendList(), "friendMax", (int)social["friendMax"]);
+			actions["friend/list"] = form => Obj("friendList", FriendList(), "friendMax", FriendMax((int)player["level"]));
 			actions["friend/serch"] = form => FriendSearch(Get(form, "code"));
 			actions["friend/request"] = form => Obj("status", FriendRequest(Get(form, "target")));
 			actions["friend/remove"] = form => Obj("result", friends.Remove(Get(form, "target")));
 			actions["friend/favorite"] = form =>
 			{
 				bool known = friends.Contains(Get(form, "target"));
-				if (known) favorites[Get(form, "target")] = Get(form, "flag") == "1";
+				if (known) favorites[Get(form, "target")] = Get(form, "flg") == "1";
 				return Obj("result", known);
 			};
 			actions["message/permit"] = form => Obj("returnCode", Permit(Get(form, "target")));
@@ -134,7 +134,7 @@ namespace GameServerStandIn
 			if (Other(target) == null) return REQUEST_NOT_FOUND;
 			if (friends.Contains(target)) return REQUEST_ALREADY_FRIEND;
 			if (sentRequests.Contains(target)) return REQUEST_ALREADY_REQUESTED;
-			if (friends.Count >= (int)social["friendMax"]) return REQUEST_FRIEND_MAX;
+			if (friends.Count >= FriendMax((int)player["level"])) return REQUEST_FRIEND_MAX;
 			sentRequests.Add(target);
 			return REQUEST_SUCCESS;
 		}
@@ -205,7 +205,7 @@ namespace GameServerStandIn
 			{
 			case "gold":		player["gold"] = (int)player["gold"] + count; totals[0] += count; return true;
 			case "stone":		player["freeMoney"] = (int)player["freeMoney"] + count; totals[1] += count; return true;
-			case "gachapoint":	totals[2] += count; return true;
+			case "gachapoint":	player["gachaPoint"] = (int)player["gachaPoint"] + count; totals[2] += count; return true;
 			}
 			return false;
 		}

@@ -40,19 +40,22 @@ namespace GameServerStandIn
 		{
 			JsonData tutorial = Seed("tutorial");
 			string name = Get(form, "display_name").Trim(), code = Get(form, "invite_code").Trim();
-			bool outOfRange = name.Length == 0 || name.Length > 10, ng = false;
-			foreach (JsonData w in tutorial["ngWords"]) ng |= name.IndexOf((string)w, StringComparison.OrdinalIgnoreCase) >= 0;
+			bool outOfRange = name.Length == 0 || name.Length > 10, ng = IsNGName(name);
 			int invite = INVITE_UNKNOWN;
 			if (code == "") invite = INVITE_NONE;
 			else if (code == (string)seed["inviteCode"]) invite = INVITE_OWN;
 			else foreach (JsonData c in tutorial["inviteCodes"]) if ((string)c == code) invite = INVITE_OK;
 			bool ok = !outOfRange && !ng && (invite == INVITE_NONE || invite == INVITE_OK);
-			if (ok)
-			{
-				player["name"] = name;
-				pendingStatus |= STATUS_USER;
-			}
+			if (ok) player["name"] = name;
 			return Obj("isResult", ok, "isNGWord", ng, "isOutOfRange", outOfRange, "inviteResult", invite, "name", (string)player["name"]);
+		}
+
+		// A name with one of the NG words of seed.tutorial.json in it.
+		static bool IsNGName(string name)
+		{
+			bool ng = false;
+			foreach (JsonData w in Seed("tutorial")["ngWords"]) ng |= name.IndexOf((string)w, StringComparison.OrdinalIgnoreCase) >= 0;
+			return ng;
 		}
 
 		// The first battle's stage (BattleManager.StageData), started as a quest is (quest/get_stage): retky, the Base64
@@ -74,7 +77,7 @@ namespace GameServerStandIn
 			int rank = (int)player["level"], exp = (int)player["exp"], gold = (int)player["gold"];
 			return Obj("questName", (string)stage["questName"], "stageName", (string)stage["stageName"], "uOldRank", rank, "uNewRank", rank,
 				"nowRankExp", exp, "getRankExp", 0, "getGold", 0, "beforeGold", gold, "updateGold", gold, "isQuestClear", Get(form, "result") == "1",
-				"mvpIndex", Int(form, "mvpIndex"), "charaData", TutorialCharaExp(stage), "updateMenuCardParamList", Arr(), "newGachaPoint", 0);
+				"mvpIndex", Int(form, "mvpIndex"), "charaData", TutorialCharaExp(stage), "updateMenuCardParamList", Arr(), "newGachaPoint", (int)player["gachaPoint"]);
 		}
 
 		// The exp the battle's cards get ("cardExp" of the tutorial stage), as quest/end_quest counts it. A new
@@ -87,9 +90,10 @@ namespace GameServerStandIn
 			{
 				JsonData m = Master((int)u["manageId"]);
 				int lv0 = (int)u["level"], exp0 = (int)u["exp"], top = (int)m["level_max_default"], exp = exp0 + (int)stage["cardExp"], lv = lv0;
-				JsonData steps = Arr(new JsonData(BaseExp(lv0)));
-				while (lv < top && exp >= BaseExp(lv + 1)) steps.Add(new JsonData(BaseExp(++lv)));
-				steps.Add(new JsonData(BaseExp(Math.Min(lv + 1, top))));
+				int growth = (int)m["m_growth_id"];
+				JsonData steps = Arr(new JsonData(NeedExp(growth, lv0)));
+				while (lv < top && exp >= NeedExp(growth, lv + 1)) steps.Add(new JsonData(NeedExp(growth, ++lv)));
+				steps.Add(new JsonData(NeedExp(growth, Math.Min(lv + 1, top))));
 				if (first)
 				{
 					player["cards"].Add(Obj("instanceId", player["cards"].Count + 1, "mid", (int)u["manageId"], "level", lv, "exp", exp, "love", 0));

@@ -26,7 +26,10 @@ namespace GameServerStandIn
 			new[]{ "mml" }, new[]{ "lsl" },
 		};
 		const int DECK_TYPE_DEFAULT = 10;
-		const ulong STATUS_USER = 1ul << 0;	// AppDefine.SERVER_CHECK_STATUS
+		// AppDefine.SERVER_CHECK_STATUS: the client drops its user status and reads it again; set only for a change that
+		// the client does not apply itself from the answer (a received present).
+		const ulong STATUS_USER = 1ul << 0;
+		const int STAMINA_SECONDS = 180;	// one stamina point
 
 		HttpListener listener;
 		Thread thread;
@@ -195,15 +198,11 @@ namespace GameServerStandIn
 			case "inventory/deck_edit":
 				return Obj("isResult", EditDeck(Get(form, "deckData")));
 			case "user_status/update_user_name":
+				// The name as the profile checks it (1 to 10 characters) and free of the NG words; checkword is the name kept.
 				string name = Get(form, "display_name").Trim();
-				bool outOfRange = name.Length == 0 || name.Length > 10;
-				if (!outOfRange)
-				{
-					player["name"] = name;
-					pendingStatus |= STATUS_USER;
-				}
-				if (action.EndsWith("update_user_name", StringComparison.Ordinal)) return Obj("checkword", name, "isNGWord", false);
-				return Obj("isResult", !outOfRange, "isNGWord", false, "isOutOfRange", outOfRange, "inviteResult", 0, "name", (string)player["name"]);
+				bool ng = IsNGName(name);
+				if (name.Length > 0 && name.Length <= 10 && !ng) player["name"] = name;
+				return Obj("checkword", (string)player["name"], "isNGWord", ng);
 			}
 			Func<Dictionary<string, string>, JsonData> handler;
 			if (actions.TryGetValue(action, out handler)) return handler(form);
@@ -275,8 +274,14 @@ namespace GameServerStandIn
 				"nexp", BaseExp(lv + 1), "bexp", BaseExp(lv), "snexp", BaseExp(lv + 1) - exp, "profile", "",
 				"mdc", 20 + lv, "mislo", (int)player["slots"], "mexslo", 400, "ms", (int)player["staminaMax"],
 				"fmoney", (int)player["freeMoney"], "pmoney", (int)player["paidMoney"], "gmoney", (int)player["gold"],
-				"flen", 0, "mflen", 20 + lv / 2, "picmax", seed["cardMaster"].Count, "piccount", owned.Count,
-				"star", 0, "gpoint", 0, "combo", 0);
+				"flen", friends.Count, "mflen", FriendMax(lv), "picmax", seed["cardMaster"].Count, "piccount", owned.Count,
+				"star", 0, "gpoint", (int)player["gachaPoint"], "combo", 0);
+		}
+
+		// The friends a player of this rank may have.
+		static int FriendMax(int rank)
+		{
+			return 20 + rank / 2;
 		}
 
 		JsonData Master(int mid)
@@ -350,8 +355,14 @@ namespace GameServerStandIn
 		JsonData HomeData()
 		{
 			JsonData m = LeaderMaster();
-			return Obj("icode", (string)seed["inviteCode"], "infoCount", 0, "mailCount", 0, "reqCount", 0, "tutoCount", 0,
-				"kitchenetteCount", 0, "achievementStatus", 0, "eventIconName", "",
+			// Unread mails and presents not received, cleared achievements (their rewards wait), unread card stories.
+			int mails = 0, cleared = 0, stories = 0;
+			foreach (JsonData mail in social["mail"]) if ((int)mail["status"] == 0 || (int)mail["status"] == MAIL_PRESENT) mails++;
+			foreach (string list in social["achievements"].Keys) foreach (JsonData a in social["achievements"][list]) if ((int)a["status"] == ACHIEVEMENT_CLEARED) cleared++;
+			foreach (JsonData s in info["cardStories"]) if ((int)s["status"] == 0) stories++;
+			// infoCount: the news are web pages, of which the stand-in keeps nothing.
+			return Obj("icode", (string)seed["inviteCode"], "infoCount", 0, "mailCount", mails, "reqCount", requests.Count, "tutoCount", cleared,
+				"kitchenetteCount", stories, "achievementStatus", cleared > 0 ? 1 : 0, "eventIconName", (string)info["pointEvent"]["home_icon"],
 				"cardIdentifier", m != null ? (string)m["resource"] : "", "resource_voice", m != null ? (string)m["resource_voice"] : "",
 				"displayName", m != null ? (string)m["display_name"] : "", "wordDatas", Arr(), "bannerList", seed["banners"]);
 		}
@@ -364,17 +375,17 @@ namespace GameServerStandIn
 			int missing = (int)player["staminaMax"] - (int)player["stamina"];
 			JsonData icons = Arr();
 			foreach (JsonData name in seed["footerIcons"]) icons.Add(Obj("iconName", (string)name, "count", 0, "type", 0));
-			// One stamina point every 3 minutes.
 			return Obj("exp", (int)player["exp"], "expMax", BaseExp(lv + 1), "expBase", BaseExp(lv),
 				"electricGageNow", (int)player["stamina"], "electricGageMax", (int)player["staminaMax"], "rank", lv,
 				"electricStorn", (int)player["freeMoney"] + (int)player["paidMoney"], "goald", (int)player["gold"],
-				"updateTime", unix, "nowTime", unix, "maxStaminaTime", now.AddMinutes(3 * missing).ToString("yyyy-MM-dd HH:mm:ss"),
+				"updateTime", STAMINA_SECONDS, "nowTime", unix, "maxStaminaTime", now.AddSeconds(STAMINA_SECONDS * missing).ToString("yyyy-MM-dd HH:mm:ss"),
 				"serverNowTime", now.ToString("yyyy-MM-dd HH:mm:ss"), "factoryName", (string)player["name"],
 				"friendCode", (string)player["friendCode"], "iconData", icons);
 		}
 
 		// Total login bonus (type 2), once a game day (days turn at 04:00, as the client's checkLoginTime): the player's
-		// login days go up by one; day n (1-based) gets the n-th reward of the seed's cycle, and the next one is announced.
+		// login days go up by one; day n (1-based) gets the n-th reward of the seed's cycle, as a present in the mail,
+		// and the next one is announced.
 		JsonData LoginBonus()
 		{
 			string today = DateTime.Now.AddHours(-4).ToString("yyyy-MM-dd");
@@ -385,8 +396,10 @@ namespace GameServerStandIn
 			JsonData table = seed["loginBonus"];
 			JsonData rows = Arr();
 			foreach (JsonData r in table) rows.Add(Arr(r));
+			JsonData reward = table[(day - 1) % table.Count];
+			AddMail("ログインボーナス", day + "日目のログインボーナスです。", reward);
 			JsonData info = Obj("type", 2, "position", day, "nextPosition", day + 1,
-				"rewardList", Arr(table[(day - 1) % table.Count]), "nextRewardList", Arr(table[day % table.Count]), "rewardTable", rows);
+				"rewardList", Arr(reward), "nextRewardList", Arr(table[day % table.Count]), "rewardTable", rows);
 			JsonData answer = Obj("rewards", Arr(info));
 			AddComeback(answer);
 			return answer;

@@ -40,6 +40,8 @@ public class InfoJobTests
 		Assert.Equal("テスト工場", header.factoryName.factoryName.text);
 		Assert.Equal("25,000", header.goald.label.text);
 		Assert.Equal("150", header.electricStorn.label.text);
+		// The stamina gauge's charge time: at most the 3 minutes one point takes.
+		Assert.Matches(@"^あと 0([0-2]:\d\d|3:00)$", Field<HeaderElectricGage>(header, "electricGage").chargeTime.label.text);
 		Footer footer = HeaderFooter().footer;
 		Assert.Equal("other_off_icon", footer.other.GetComponent<UISprite>().spriteName);
 
@@ -222,6 +224,8 @@ public class InfoJobTests
 	{
 		using GameRun run = new GameRun();
 		Assert.True(run.PlayTo("home"));
+		// The running event's icon is on home.
+		Assert.True(Root<HomeScene>("home").peventIcon.gameObject.activeSelf);
 		Root<HomeScene>("home").peventIcon.onTouchIcon();
 		Assert.True(run.PlayTo("EventLanding"));
 		EventLandingScene landing = Root<EventLandingScene>("EventLanding");
@@ -257,6 +261,8 @@ public class InfoJobTests
 	{
 		using GameRun run = new GameRun();
 		Assert.True(run.PlayTo("home"));
+		// Home's badge counts the unread card stories as the screen does.
+		Assert.Equal("2", Root<HomeScene>("home").kitchenetteIcon.numObj.label.text);
 		Root<HomeScene>("home").kitchenetteIcon.OnTouchIcon();
 		// The one-time guide: the player taps through its pages.
 		int taps = 0;

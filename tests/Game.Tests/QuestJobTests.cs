@@ -164,14 +164,16 @@ public class QuestJobTests
 		Assert.Contains("RANK 12>13", lines);
 		Assert.Contains("体力 45>46", lines);
 
-		// Closing the rank-up window ends the rank panel; the party panel counts each deck card's 60 exp (no level up),
-		// the stage clear panel shows the stage's goals (no goal reward: it ends at once), the reward panel the drop.
+		// Closing the rank-up window ends the rank panel; the party panel counts each deck card's 60 exp (by the cards'
+		// growth table: 600 and 200 exp reach levels 9 and 6), the stage clear panel shows the stage's goals (no goal
+		// reward: it ends at once), the reward panel the drop.
 		rank.OnRankUpClosed();
 		CharacterParts party = (CharacterParts)Field<ResultParts>(result, "characterRankParts");
 		RewardParts reward = (RewardParts)Field<ResultParts>(result, "rewardParts");
 		Assert.True(Program.PlayUntil(() => reward.gameObject.activeSelf && Field<bool>(reward, "isGachaAnimationFinished"), 900), Errors());
-		Assert.Equal(new[] { "60 10/40", "60 8/30", "60 5/20" }, Field<List<ResultCharacter>>(party, "characterList").Take(3)
+		Assert.Equal(new[] { "60 10/40", "60 9/30", "60 6/20" }, Field<List<ResultCharacter>>(party, "characterList").Take(3)
 			.Select(c => Field<UILabel>(c, "getExpLabel").text + " " + Field<UILabel>(c, "nowLevelLabel").text));
+		Assert.Equal(9u, GameDataCache.getMenuCardParamByInstanceId(2).level);
 		StageClearParts clear = (StageClearParts)Field<ResultParts>(result, "stageClearParts");
 		Assert.Equal("中級\n3コンボを達成する", Field<UILabel>(clear, "messageLabel2").text);
 		Assert.Equal("上級\n15ターン以内にクリア", Field<UILabel>(clear, "messageLabel3").text);

@@ -55,11 +55,35 @@ public class SocialJobTests
 	}
 
 	[Fact]
+	public void FriendListShowsTheCountAgainstTheRanksCapAndTheServerKeepsAFavorite()
+	{
+		using (GameRun run = new GameRun())
+		{
+			FriendListScene scene = OpenFromHome<FriendListScene>(run, "FriendList");
+			Assert.Equal("1/26", Field<UILabel>(scene, "friendCountLabel").text);
+			// The friend's row, then the favourite button of its popup.
+			FriendContent friend = Object.FindObjectsOfType<FriendContent>().Single(c => c.gameObject.activeInHierarchy && c.Friend != null);
+			friend.OnPush();
+			Assert.True(Program.PlayUntil(() => Scene.fButtonEnable, 300));
+			Field<FriendDetailPopup>(scene, "detailPopup").OnPushFavorite();
+			Assert.True(Program.PlayUntil(() => friend.Friend.favorite, 300));
+			Assert.True((bool)Ask(run, "friend/list")["friendList"][0]["favorite"]);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void AchievementRewardIsAddedToTheMoneyAndTheAchievementStaysReceived()
 	{
 		using (GameRun run = new GameRun())
 		{
-			OpenFromHome<AchievementScene>(run, "Achievement");
+			PlayToHome(run);
+			// Home's achievement icon shows the one cleared achievement; its tap opens the screen.
+			TutorialIcon icon = GameObject.Find("home").GetComponent<HomeScene>().tutoIcon;
+			Assert.True(icon.gameObject.activeSelf);
+			Assert.Equal("1", icon.numObj.label.text);
+			icon.OnTouchIcon();
+			Assert.True(run.PlayTo("Achievement"));
 			int gold = GameDataCache.GUserStatus.gmoney;
 			AchievementItem cleared = Object.FindObjectsOfType(typeof(AchievementItem)).Cast<AchievementItem>()
 				.Single(i => Field<AchievementInfo>(i, "item").achievementId == 101);
@@ -67,6 +91,8 @@ public class SocialJobTests
 			cleared.SendMessage("OnClick");
 			Assert.True(Program.PlayUntil(() => AchievementScene.Data.oneTimeList[0].status == AchievementInfo.STATUS.RECEIVED, 300));
 			Assert.Equal(gold + 2000, GameDataCache.GUserStatus.gmoney);
+			Assert.Equal(10, GameDataCache.GUserStatus.gpoint);
+			Assert.Equal(10, (int)Ask(run, "user_status/get_user_status")["userStatus"]["gpoint"]);
 
 			// Back home and in again: the list from the server has it received.
 			SceneManager.Instance.SetNextSceneAdditive("home", true);
@@ -132,10 +158,15 @@ public class SocialJobTests
 		using (GameRun run = new GameRun())
 		{
 			PlayToHome(run);
-			GameObject.Find("home").GetComponent<HomeScene>().mailIcon.OnTouchIcon();
+			// Home's mail badge: the seed's unread mail and present, today's login bonus and the friend request.
+			MailIcon icon = GameObject.Find("home").GetComponent<HomeScene>().mailIcon;
+			Assert.Equal("4", icon.numObj.label.text);
+			icon.OnTouchIcon();
 			Assert.True(run.PlayTo("mail"));
 			Message present = GameDataCache.MailList.Single(m => m.messageId == "1");
 			Assert.Equal(2, present.status);
+			// The login bonus of the start (day 31: the cycle's 5 stones) waits as a present.
+			Assert.Contains(GameDataCache.MailList, m => m.title == "ログインボーナス" && m.attach_category == "stone" && m.status == 2);
 
 			SceneManager.Instance.SaveRecieveMessage("1");
 			Assert.True(Program.PlayUntil(() => MailList.messageRecieveResultData != null, 300));
@@ -147,7 +178,7 @@ public class SocialJobTests
 			Assert.True(run.PlayTo("home"));
 			Assert.True(Program.PlayUntil(() => GameDataCache.GUserStatus != null && GameDataCache.GUserStatus.gmoney == 28000, 300));
 			SceneManager.Instance.LoadMailList();
-			Assert.True(Program.PlayUntil(() => GameDataCache.MailList.Single(m => m.messageId == "1").status == 3, 300));
+			Assert.True(Program.PlayUntil(() => GameDataCache.MailList != null && GameDataCache.MailList.Single(m => m.messageId == "1").status == 3, 300));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}
@@ -202,6 +233,15 @@ public class SocialJobTests
 		using (GameRun run = new GameRun())
 		{
 			FactoryProfileScene scene = OpenFromHome<FactoryProfileScene>(run, "FactoryProfile");
+			// One friend of the 26 that rank 12 allows.
+			Assert.Equal("1/26", scene.factoryProfileDisplay.text_friendCount.text);
+			// A name with an NG word: the server refuses it and keeps the old one.
+			scene.factoryProfileDisplay.text_displayName.text = "ばかもの";
+			scene.factoryProfileDisplay.changeName();
+			Assert.True(Program.PlayUntil(() => scene.popupWorningWindow.text_Message.text == FactoryProfileScene.WORNING_NGWORD, 300));
+			Assert.Equal("テスト工場", GameDataCache.GUserStatus.name);
+			Assert.Equal("テスト工場", (string)Ask(run, "user_status/get_user_status")["userStatus"]["n"]);
+
 			scene.factoryProfileDisplay.text_displayName.text = "あたらしい工場";
 			scene.factoryProfileDisplay.changeName();
 			Assert.True(Program.PlayUntil(() => GameDataCache.UserName == "あたらしい工場", 300));

@@ -173,6 +173,8 @@ public class TutorialJobTests
 			// The draw with the player's ticket: its reveal, the card's detail, then home.
 			Assert.Equal(new[] { "PreStart", "PreLoad", "GachaShop", "GachaPayNormal", "CharacterDetail", "home", "LoginBonus", "home" }, run.Levels.Where(l => l != "background_homeBG" && l != "headerandfooter"));
 			Assert.Equal(12, run.Server.TutorialProgressId);
+			// The first home after the tutorial has the data it needs: no error popup.
+			Assert.False(OverlayUIController.checkPopupOpen());
 			// The card shown is the one the server added to the player; the ticket is used up, stones are not.
 			MenuCardParam drawn = GachaPayNormalScene.s_MenuCardParamList.Single();
 			JsonData kept = Ask(run, "user/get_all", "req", ((1 << 15) | (1 << 3)).ToString());
