@@ -225,7 +225,6 @@ namespace GameServerStandIn
 					if (!Give((string)m["attach_category"], (int)m["count"], totals)) { failed.Add(id); continue; }
 					m["status"] = MAIL_PRESENT_RECEIVED;
 					attaches.Add(id);
-					pendingStatus |= STATUS_USER;
 				}
 				else if ((int)m["status"] == 0)
 				{

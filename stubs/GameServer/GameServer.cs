@@ -26,9 +26,6 @@ namespace GameServerStandIn
 			new[]{ "mml" }, new[]{ "lsl" },
 		};
 		const int DECK_TYPE_DEFAULT = 10;
-		// AppDefine.SERVER_CHECK_STATUS: the client drops its user status and reads it again; set only for a change that
-		// the client does not apply itself from the answer (a received present).
-		const ulong STATUS_USER = 1ul << 0;
 		const int STAMINA_SECONDS = 180;	// one stamina point
 
 		HttpListener listener;

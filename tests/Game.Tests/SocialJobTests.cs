@@ -209,6 +209,17 @@ public class SocialJobTests
 			Assert.Equal(gold + 3000 + all.money, header.getMoney());
 			Assert.Equal(3, GameDataCache.MailList.Single(m => m.messageId == "3").status);
 			Assert.Equal(0, GameDataCache.MailList.Single(m => m.messageId == "2").status);
+			PopupSimple failed = Object.FindObjectsOfType<PopupSimple>().Single(p => p.IsOpen);
+			Assert.Equal("受け取れなかったメールがあります", Field<UILabel>(failed, "messageLabel").text);
+			failed.OnPushOK();
+			// The footer's shop, then home: home has the data it needs (no error popup).
+			Footer footer = SceneManager.Instance.getHeaderFooterScene().footer;
+			footer.trade.on();
+			Assert.True(run.PlayTo("ShopParent"));
+			Assert.True(Program.PlayUntil(() => Scene.fButtonEnable, 600));
+			footer.home.on();
+			Assert.True(run.PlayTo("home"));
+			Assert.False(OverlayUIController.checkPopupOpen());
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}
