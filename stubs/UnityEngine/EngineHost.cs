@@ -65,7 +65,8 @@ namespace UnityEngine
 		// "<Class>.<field>" -> "<Class2>[.<field2>[.<field3>...]]", the object another component (or its field) holds
 		// ("ref" lines); several, for the elements of an array or List.
 		static Dictionary<string, string[]> refs;
-		// "[<level>/<path>/]<Class>.<field>" -> the value of a string, number, bool or enum field ("value" lines).
+		// "<Class>.<field>" -> the value of a string, number, bool or enum field ("value" lines). A key of any kind may be
+		// "<level>/<path>/<Class>.<field>", for the object at that path only.
 		static Dictionary<string, string> values;
 		// Ref fields of the fill under way, set once the whole level or prefab is filled (a field may refer to an
 		// object that is filled after it): { component, field, key, parent, read, chain }.
@@ -515,26 +516,26 @@ namespace UnityEngine
 			chain = new HashSet<Type>(chain) { c.GetType() };
 			Dictionary<string, HashSet<Type>> read = Reads(c.GetType());
 			AddRead(c.gameObject, read, "", chain);
-			// The object's path from its level's root (or prefab's), for the values of that object only.
+			// The object's path from its level's root (or prefab's), for the lines of that object only.
 			string at = "";
 			for (Transform t = c.transform; t != null && t.gameObject.name != "UI Root"; t = t.parent) at = t.gameObject.name + "/" + at;
 			foreach (FieldInfo f in Object.SerializedFields(c.GetType()))
 			{
 				Type ft = f.FieldType;
 				if (f.DeclaringType.Namespace == "UnityEngine") continue;
+				// The object's own lines first ("<level>/<path>/<Class>.<field>"), then its class's.
 				string key = null;
 				for (Type t = c.GetType(); key == null && t != null && t != f.DeclaringType.BaseType; t = t.BaseType)
 				{
-					if (arrays.ContainsKey(t.Name + "." + f.Name) || carried.ContainsKey(t.Name + "." + f.Name) || named.ContainsKey(t.Name + "." + f.Name) || finishes.ContainsKey(t.Name + "." + f.Name) || animEvents.ContainsKey(t.Name + "." + f.Name) || placed.ContainsKey(t.Name + "." + f.Name) || refs.ContainsKey(t.Name + "." + f.Name) || inactive.Contains(t.Name + "." + f.Name)) key = t.Name + "." + f.Name;
+					foreach (string k in new[] { at + t.Name + "." + f.Name, t.Name + "." + f.Name })
+					{
+						if (key == null && (arrays.ContainsKey(k) || carried.ContainsKey(k) || named.ContainsKey(k) || finishes.ContainsKey(k) || animEvents.ContainsKey(k) || placed.ContainsKey(k) || refs.ContainsKey(k) || inactive.Contains(k) || values.ContainsKey(k))) key = k;
+					}
 				}
 				Type et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
 				int count;
-				string value = null;
-				for (Type t = c.GetType(); value == null && t != null && t != f.DeclaringType.BaseType; t = t.BaseType)
-				{
-					if (!values.TryGetValue(at + t.Name + "." + f.Name, out value)) values.TryGetValue(t.Name + "." + f.Name, out value);
-				}
-				if (value != null)
+				string value;
+				if (key != null && values.TryGetValue(key, out value))
 				{
 					f.SetValue(c, ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture));
 				}

@@ -15,6 +15,12 @@ public class StartPathTests
 			Assert.Equal("テスト工場", GameDataCache.GUserStatus.name);
 			Assert.Equal(new ulong[] { 1, 2, 3, 0, 0 }, GameDataCache.getDeckData(GameDataCache.CurrentDeckType).slots.Select(s => s.instance_id));
 			Assert.Equal(3, GameDataCache.getDeckSlotMenuCardParamList(GameDataCache.CurrentDeckType, false).Count);
+			// A tap on the home character: its word frame hides, shows one of the character's words and shows again.
+			HomeCharacter character = UnityEngine.GameObject.Find("home").GetComponent<HomeScene>().character;
+			character.OnTouchSelectRandomWord();
+			Assert.True(Program.PlayUntil(() => !GameRun.Field<bool>(character, "isRandomWordTransitionNow"), 300));
+			Assert.Contains(GameRun.Field<UILabel>(character.wordFrame, "wordLabel").text, GameRun.Field<CardMasterParams>(character, "master").wordList.Select(w => w.word));
+			Assert.Empty(UnityEngine.EngineHost.Exceptions);
 		}
 	}
 
