@@ -199,6 +199,7 @@ public class InfoJobTests
 		Assert.True(run.PlayTo("Information"));
 		InformationScene information = Root<InformationScene>("Information");
 		Assert.True(information.webview.isShow());
+		Assert.Equal("https://api.game.example/app/information", information.webview.webViewImpl.RequestedUrl);
 		Assert.Equal(Account.Instance.getDeviceId(), information.webview.postData["uid"]);
 		Assert.True(HeaderFooter() == null);
 		information.pushWeekButton();
