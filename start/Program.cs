@@ -10,6 +10,8 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		bool newPlayer = Array.IndexOf(args, "--new-player") >= 0;
+		// A debug build's first level redirects to the debug menu.
+		bool debug = Array.IndexOf(args, "--debug") >= 0;
 		int maxFrames = 30000;
 		string data = Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? Path.Combine(Directory.GetCurrentDirectory(), ".data");
 		if (newPlayer && Directory.Exists(data))
@@ -25,8 +27,8 @@ public static class Program
 			EngineHost.LevelLoaded += name => Console.WriteLine("[level] " + name);
 			EngineHost.RequestSent += url => Console.WriteLine("[request] " + url);
 			Console.WriteLine("[start] server " + server.BaseUrl + ", data " + data + (newPlayer ? ", new player" : ""));
-			EngineHost.Boot("PreStart");
-			string goal = newPlayer ? "Policy" : "home";
+			EngineHost.Boot(debug ? "DebugStart" : "PreStart");
+			string goal = debug ? "DebugTop" : newPlayer ? "Policy" : "home";
 			bool reached = PlayUntil(() => EngineHost.CurrentLevel == goal && InPlay(goal), maxFrames);
 			Console.WriteLine(reached
 				? "[start] " + EngineHost.CurrentLevel + " is in play after " + EngineHost.Frame + " frames, " + EngineHost.Exceptions.Count + " exceptions"

@@ -312,21 +312,13 @@ public class InfoJobTests
 	[Fact]
 	public void DebugMenuStartsTheGameWithoutTheDownload()
 	{
-		using GameRun run = new GameRun();
-		// A build without the account object redirects to the debug menu.
-		EngineHost.Boot("DebugTop");
+		// A debug build's first level redirects to the debug menu.
+		using GameRun run = new GameRun(firstLevel: "DebugStart");
 		Assert.True(run.PlayTo("DebugTop"));
-		try
-		{
-			Root<DebugTopScene>("DebugTop").pushDisableDownload();
-			Assert.True(run.PlayTo("home"));
-			Assert.False(GameDataCache.isEnablePreLoad);
-			Assert.Equal(new[] { "DebugTop", "PreStart", "PreLoad", "Start", "LoginBonus", "home" }, run.Levels.SkipWhile(l => l != "DebugTop").Take(6));
-			Assert.Empty(EngineHost.Exceptions);
-		}
-		finally
-		{
-			GameDataCache.isEnablePreLoad = true;
-		}
+		Root<DebugTopScene>("DebugTop").pushDisableDownload();
+		Assert.True(run.PlayTo("home"));
+		Assert.False(GameDataCache.isEnablePreLoad);
+		Assert.Equal(new[] { "DebugStart", "DebugTop", "PreStart", "PreLoad", "Start", "LoginBonus", "home" }, run.Levels.Take(7));
+		Assert.Empty(EngineHost.Exceptions);
 	}
 }
