@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -178,26 +179,25 @@ public class ConnectorManager : MonoBehaviour
 	/// <summary>
 	/// Drops the API connections whose replies nobody read. Running ones go on: a request made just
 	/// before a scene change (the footer's and the icons' pre-fetches) is read by its own coroutine and
-	/// waited for by the next scene (OfficeKitchenetteTopScene.LoadCoroutine).
+	/// waited for by the next scene (OfficeKitchenetteTopScene.LoadCoroutine). One whose error popup
+	/// still waits for the player is kept until a later change, so that the popup's close reaches it.
 	/// </summary>
 	public void destroyConnection()
 	{
-		foreach (CONNECTION_DATA data in this.connections)
+		List<VoltConnect> waiting = new List<VoltConnect>();
+		foreach (VoltConnect connect in this.connections.Where(d => d.c != null && d.c.IsFinished).Select(d => d.c).Concat(this.released))
 		{
-			if (data.c != null && data.c.IsFinished)
+			if (connect != null && connect.IsPopUpDisp)
 			{
-				UnityEngine.Object.Destroy(data.c.gameObject);
+				waiting.Add(connect);
 			}
-		}
-		foreach (VoltConnect connect in this.released)
-		{
-			if (connect != null)
+			else if (connect != null)
 			{
 				UnityEngine.Object.Destroy(connect.gameObject);
 			}
 		}
 		this.connections.RemoveAll(d => d.c == null || d.c.IsFinished);
-		this.released.Clear();
+		this.released = waiting;
 	}
 
 	/// <summary>

@@ -29,7 +29,6 @@ public class CountAnimationLabel : MonoBehaviour
 	void Awake()
 	{
 		label = GetComponent<UILabel>();
-		if (label == null) label = gameObject.AddComponent<UILabel>();
 		basePosition = transform.localPosition;
 		label.alpha = 0f;
 	}

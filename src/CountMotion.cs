@@ -29,8 +29,6 @@ public class CountMotion : MonoBehaviour
 	{
 		get
 		{
-			if (label == null) label = GetComponent<UILabel>();
-			if (label == null) label = gameObject.AddComponent<UILabel>();
 			return label;
 		}
 	}

@@ -56,9 +56,9 @@ public class FriendList : MonoBehaviour
 			obj.transform.parent = grid.transform;
 			obj.transform.localScale = Vector3.one;
 			obj.SetActive(true);
-			(obj.GetComponentInChildren<UILabel>() ?? obj.AddComponent<UILabel>()).text = user.name + " Lv." + user.level;
+			obj.GetComponentInChildren<UILabel>().text = user.name + " Lv." + user.level;
 			ulong characterId = user.characterId;
-			UIButton button = obj.GetComponentInChildren<UIButton>() ?? obj.AddComponent<UIButton>();
+			UIButton button = obj.GetComponentInChildren<UIButton>();
 			button.onClick.Clear();
 			button.onClick.Add(new EventDelegate(() => onPush(characterId)));
 		}

@@ -43,7 +43,7 @@ public class GachaInfo : MonoBehaviour
 				row.transform.parent = grid.transform;
 				row.transform.localScale = Vector3.one;
 				row.SetActive(true);
-				(row.GetComponentInChildren<UILabel>() ?? row.AddComponent<UILabel>()).text = AppDefine.getRarityString(card.rare) + " " + card.name;
+				row.GetComponentInChildren<UILabel>().text = AppDefine.getRarityString(card.rare) + " " + card.name;
 				rows.Add(row);
 			}
 		}

@@ -10,7 +10,6 @@ public class NGUISpriteSwitcher : MonoBehaviour
 
 	public void SetSprite(string spriteName)
 	{
-		if (sprite == null) sprite = GetComponent<UISprite>();
-		if (sprite != null) sprite.spriteName = spriteName;
+		sprite.spriteName = spriteName;
 	}
 }

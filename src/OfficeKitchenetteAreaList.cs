@@ -43,8 +43,8 @@ public class OfficeKitchenetteAreaList : MonoBehaviour
 			return;
 		}
 		QuestParams quest = areaList[pos];
-		(obj.GetComponentInChildren<UILabel>() ?? obj.AddComponent<UILabel>()).text = quest.name;
-		UIButton button = obj.GetComponentInChildren<UIButton>() ?? obj.AddComponent<UIButton>();
+		obj.GetComponentInChildren<UILabel>().text = quest.name;
+		UIButton button = obj.GetComponentInChildren<UIButton>();
 		button.onClick.Clear();
 		button.onClick.Add(new EventDelegate(() => scene.pushAreaItem(quest)));
 	}

@@ -15,6 +15,7 @@ public class OverlayUIController : SingletonMonoBehaviour<OverlayUIController>
 	private const int DEPTH_FADE_SMALL = 10;
 	private const int DEPTH_LOADING = 1100;
 	private const int DEPTH_CONNECTION = 1200;
+	private const string POPUP_PREFAB_PATH = "Common/Prefabs/PopupSimple";
 
 	private UISprite fadeSprite;
 	private UISprite loadingSprite;
@@ -206,9 +207,9 @@ public class OverlayUIController : SingletonMonoBehaviour<OverlayUIController>
 		{
 			if (popup != null && !popup.IsOpen && !popup.gameObject.activeSelf) return popup;
 		}
-		GameObject obj = new GameObject("PopupSimple");
+		GameObject obj = (GameObject)Instantiate(Resources.Load(POPUP_PREFAB_PATH));
 		obj.transform.parent = transform;
-		PopupSimple added = obj.AddComponent<PopupSimple>();
+		PopupSimple added = obj.GetComponent<PopupSimple>();
 		popups.Add(added);
 		return added;
 	}

@@ -14,22 +14,6 @@ public class PopupSimple : IPopupBase
 		get { return isOpen; }
 	}
 
-	/// <summary>A popup made without its prefab gets its own labels.</summary>
-	protected override void OnAwake()
-	{
-		if (titleLabel == null) titleLabel = AddLabel("Title");
-		if (messageLabel == null) messageLabel = AddLabel("Message");
-		base.OnAwake();
-	}
-
-	private UILabel AddLabel(string name)
-	{
-		GameObject obj = new GameObject(name);
-		obj.transform.parent = transform;
-		obj.layer = gameObject.layer;
-		return obj.AddComponent<UILabel>();
-	}
-
 	public void Open(string title, string message, GameObject notifyObj, string notifyMsg)
 	{
 		notifyObject = notifyObj;

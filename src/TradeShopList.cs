@@ -57,8 +57,8 @@ public class TradeShopList : MonoBehaviour
 			return;
 		}
 		LaboData data = dataList[index];
-		StartCoroutine((obj.GetComponentInChildren<TextureLoader>() ?? obj.AddComponent<TextureLoader>()).WWWPNGTexture("bn/" + data.resource, false));
-		UIButton button = obj.GetComponentInChildren<UIButton>() ?? obj.AddComponent<UIButton>();
+		StartCoroutine(obj.GetComponentInChildren<TextureLoader>().WWWPNGTexture("bn/" + data.resource, false));
+		UIButton button = obj.GetComponentInChildren<UIButton>();
 		button.onClick.Clear();
 		button.onClick.Add(new EventDelegate(() => scene.pushTradeShopSelect(data)));
 	}

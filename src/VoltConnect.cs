@@ -294,6 +294,17 @@ public class VoltConnect : Connect
 	}
 
 	/// <summary>
+	/// True while the error popup waits for the player.
+	/// </summary>
+	public bool IsPopUpDisp
+	{
+		get
+		{
+			return this.isPopUpDisp;
+		}
+	}
+
+	/// <summary>
 	/// Compared with getErrCode in Wait.
 	/// </summary>
 	public const int ERROR_CODE_MAINTE = 101;

@@ -56,6 +56,8 @@ public class StartPathTests
 			UnityEngine.EngineHost.RequestSent += record;
 			try
 			{
+				// The player reads the popup a moment (the footer's scene change goes on meanwhile), then closes it.
+				UnityEngine.EngineHost.RunFrames(30);
 				popup.OnPushOK();
 				Assert.True(Program.PlayUntil(() => Program.InPlay("Start") && Account.Instance.AccessId != "", 3000));
 			}
