@@ -9,7 +9,8 @@ using static GameRun;
 
 // The quest jobs from the program's start: a quest started from PreQuest (area, stage, supporter, deck,
 // stamina), the puzzle battle it leads to, won (win overlay, Result's panels with the server's rewards and rank up)
-// or lost (retried for stones, or given up), the result key the server checks, and the story of the stage a win opened.
+// or lost (retried for stones, or given up), the result key the server checks, the story of the stage a win opened,
+// and a unit's skill used from its skill window.
 public class QuestJobTests
 {
 	const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
@@ -209,6 +210,47 @@ public class QuestJobTests
 		Field<UIButton>(window, "skipButton").SendMessage("OnClick");
 		Assert.True(run.PlayTo("Stage"), Errors());
 		Assert.Equal("駅前で洗濯物が飛ばされちゃった！", message.text);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// Quest 5's enemy (99999 hp, attack 1) outlasts many turns. The leader, こたこ, has its card master's skill
+	// (ぬくぬくアタック: an attack on every enemy for 10 points of power), charged by the red chips the moves link.
+	[Fact]
+	public void ATapOnAUnitWithAFullGaugeOpensItsSkillWindowAndItsUseButtonHitsTheEnemyWithTheSkill()
+	{
+		using GameRun run = new GameRun();
+		StartQuest(run, 5, 1);
+		Assert.True(run.PlayTo("Stage"), Errors());
+		BattleManager battle = Battle();
+		PlayerUnitManager party = Field<PlayerUnitManager>(battle, "playerManager");
+		Assert.True(Program.PlayUntil(() => party.UnitCount == 4, 600), Errors());
+		BattleUnit leader = party.getUnitByIndex(0);
+		BattleUnit enemy = Field<EnemyUnitManager>(battle, "enemyManager").getUnitByIndex(0);
+		ChipManager chips = Field<ChipManager>(battle, "chipManager");
+		// Moves until the gauge is full at the start of a turn (the first move starts the control timer, which
+		// shuts the window out).
+		Assert.True(Program.PlayUntil(() => battle.GamePhase == BattleManager.GAME_PHASE.PHASE_PLAYER_TURN && chips.CurrentState == ChipManager.State.STATE_USER
+			&& !ControlTimeManager.Instance.IsStart && leader.enableSkill() || Play(battle), 20000), battle.GamePhase + " " + leader.SkillPoint + "\n" + Errors());
+
+		// A tap on the unit (press, click) opens its window; the battle's particles are hidden meanwhile.
+		leader.SendMessage("OnPress");
+		leader.SendMessage("OnClick");
+		SkillWindow window = Field<SkillWindow>(battle, "skillWindow");
+		Camera particles = EffectManager.Instance.GetComponent<Camera>();
+		Assert.True(window.isOpen, Errors());
+		Assert.False(particles.enabled);
+		Assert.Equal(new[] { "ぬくぬくアタック", "敵全体に攻撃", "消費電力10/10", "電力のチャージが完了しています。" },
+			new[] { "SkillNameLabel", "SkillExplanationLabel", "SkillInfoLabel", "SkillNeedLabel" }.Select(l => Field<UILabel>(window, l).text));
+
+		// Its use button: the window closes and the skill spends the gauge. こたこ's attack at level 10 is 438 (300 to 900
+		// over 40 levels); an attack on every enemy does half of it, and red on yellow is even.
+		int before = enemy.Hitpoint;
+		window.SendMessage("UseSkill");
+		Assert.True(Program.PlayUntil(() => enemy.Hitpoint < before, 600), Errors());
+		Assert.Equal(219, before - enemy.Hitpoint);
+		Assert.Equal(0, leader.SkillPoint);
+		Assert.False(window.isOpen);
+		Assert.True(particles.enabled);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
