@@ -694,15 +694,14 @@ public class AssetBundleManager : MonoBehaviour {
             this.loadedAssetBundleSingleLog(path, type);
         }
 
-		// LoadUpdate always writes this key, with null on failure, so the wait ends; another waiter for
-		// the same key may have removed that null already, so the wait also ends once the loader is idle.
-		while( !this.loadedResources.ContainsKey(resource_name) && (this.isRunning || this.requestQueue.Count > 0) )
+		// LoadUpdate always writes this key, with null on failure, so the wait ends.
+		while( !this.loadedResources.ContainsKey(resource_name) )
 		{
 			yield return null;
 		}
 
 		// ロード出来ていなかった場合丸ごと削除
-		if( this.loadedResources.ContainsKey(resource_name) && loadedResources[resource_name] == null )
+		if( loadedResources[resource_name] == null )
 			this.loadedResources.Remove(resource_name);
 
 	}
