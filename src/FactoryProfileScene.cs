@@ -34,8 +34,8 @@ public class FactoryProfileScene : Scene
 		this.Vconnect = this.gameObject.AddComponent<VoltConnect> ();
 		Vconnect.dispose ();
 		
-		SceneManager.Instance.SetBackGroundScene("homeBG");
-		SceneManager.Instance.SetAdditiveScene("headerandfooter");
+		SceneManager.Instance.SetBackGroundScene(SceneManager.SceneName.homeBG.ToString());
+		SceneManager.Instance.SetAdditiveScene(SceneManager.SceneName.headerandfooter.ToString());
 	}
 
 	bool isSend = false;

@@ -11,6 +11,13 @@ public class SceneManager : MonoBehaviour
 
 	public const string HEADERANDFOOTER_SCENE_NAME = "headerandfooter";
 
+	// Scene names read by their ToString (a background's name without its "background_" prefix).
+	public enum SceneName
+	{
+		homeBG,
+		headerandfooter,
+	}
+
 	public delegate void onCreateHeaderAndFooter();
 	private Dictionary<string, Scene> sceneMap = new Dictionary<string, Scene>();
 	private Dictionary<string, SceneMapData> addSceneMap = new Dictionary<string, SceneMapData>();
