@@ -8,8 +8,14 @@ using System;
 [Serializable]
 public class MenuCardParam{
 	// Default sort of the deck edit lists, stored as the card select's sort and order values.
-	public enum SortType { BY_CREATE_TIME = (int)CharSelect_Individual.CardSortType.GET }
-	public enum SortOrder { ZA_OR_HIGHER_VALUE_LAST = (int)SummarySortAlgorithm.OrderType.Descending }
+	public enum SortType
+	{
+		BY_CREATE_TIME = (int)CharSelect_Individual.CardSortType.GET,
+	}
+	public enum SortOrder
+	{
+		ZA_OR_HIGHER_VALUE_LAST = (int)SummarySortAlgorithm.OrderType.Descending,
+	}
 
 	public MenuCardParam()
     {

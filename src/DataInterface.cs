@@ -702,7 +702,12 @@ public class NewGetFlagData
 public class GachaShopInfo
 {
 	// gacha_type values of the paid draws (4 is paid with a ticket item).
-	public enum TYPE { PAY_ONCE = 1, PAY_MULTI = 2, TICKET = 4 }
+	public enum TYPE
+	{
+		PAY_ONCE = 1,
+		PAY_MULTI = 2,
+		TICKET = 4,
+	}
 
 	public uint lotteryshop_id;
 	public int category;               //	ショップカテゴリ

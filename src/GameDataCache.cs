@@ -218,7 +218,10 @@ public class GameDataCache
 	}
 
 	// Server status bits that a screen clears once it has acted on them (bit 30 is set on login).
-	public static class SERVER_ACTION_TYPE { public const ulong LOGIN_BONUS_ACTION = 1ul << 30; }
+	public static class SERVER_ACTION_TYPE
+	{
+		public const ulong LOGIN_BONUS_ACTION = 1ul << 30;
+	}
 
 	public static void unsetServerStatus(ulong unsetFlag)
 	{

@@ -219,7 +219,11 @@ public class HeaderAndFooterScene : Scene
 	
 	//--------------------------統合GUIシーン---------------------------
 	// Footer icon situation types (FooterIconData.IconData.type); DEFAULT is the plain icon.
-	public static class HFButtonSituation { public const int DEFAULT = 1; public const int SITUATION4 = 4; }
+	public static class HFButtonSituation
+	{
+		public const int DEFAULT = 1;
+		public const int SITUATION4 = 4;
+	}
 
 	// 状況によるボタンの画像の切り替え
 	public void setFooterButtonChangeSituation(string name, int type = 1)
