@@ -6,7 +6,7 @@ using System.Reflection;
 /// <summary>
 /// Base of the popup windows (a class despite the I). Open shows the window and plays the open
 /// tween of its MultiTweenerController, if it has one; Close plays it back, then OnClosed hides
-/// the window. Subclasses hook OnAwake, OnOpen and OnClosed and call the base.
+/// the window. Subclasses hook OnAwake and OnClosed and call the base.
 /// </summary>
 public class IPopupBase : MonoBehaviour
 {
@@ -37,10 +37,6 @@ public class IPopupBase : MonoBehaviour
 		}
 	}
 
-	protected virtual void OnOpen()
-	{
-	}
-
 	protected virtual void OnClosed()
 	{
 		gameObject.SetActive(false);
@@ -57,7 +53,6 @@ public class IPopupBase : MonoBehaviour
 			tween.ResetToBeginning();
 			tween.Play(true);
 		}
-		OnOpen();
 	}
 
 	public virtual void Open(string title, string message)

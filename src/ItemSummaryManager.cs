@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// Scrolled grid of item entries.
@@ -9,13 +8,10 @@ public class ItemSummaryManager : MonoBehaviour
 	[SerializeField] private UIGrid grid;
 	[SerializeField] private UIScrollView scrollView;
 
-	private List<GameObject> items = new List<GameObject>();
-
 	public void add(GameObject item)
 	{
 		item.transform.parent = grid.transform;
 		item.transform.localScale = Vector3.one;
-		items.Add(item);
 	}
 
 	public void gridReposition()

@@ -1,16 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// A group of buttons of which one is selected: the selected one is shown disabled. Pressing a
-/// button (OnSelectButton with its object) selects it and sends notifyMessage with its id to
-/// notifyTarget.
+/// A group of buttons of which one is selected: the selected one is shown disabled.
 /// </summary>
 public class SwitchButtonGroup : MonoBehaviour
 {
 	public int selectButtonId = 0;
 	public UIButton[] buttons = new UIButton[0];
-	public GameObject notifyTarget;
-	public string notifyMessage = "SelectButton";
 
 	public int SelectButtonId
 	{
@@ -23,18 +19,6 @@ public class SwitchButtonGroup : MonoBehaviour
 		for (int i = 0; i < buttons.Length; i++)
 		{
 			if (buttons[i] != null) buttons[i].isEnabled = (i != selectButtonId);
-		}
-	}
-
-	public void OnSelectButton(GameObject button)
-	{
-		for (int i = 0; i < buttons.Length; i++)
-		{
-			if (buttons[i] == null || buttons[i].gameObject != button) continue;
-			selectButtonId = i;
-			Reset();
-			if (notifyTarget != null) notifyTarget.SendMessage(notifyMessage, i);
-			return;
 		}
 	}
 }
