@@ -99,41 +99,49 @@ public class AchievementAquireConnector : SingletonMonoBehaviour<AchievementAqui
 			yield return base.StartCoroutine(this.updateCache(result));
 			yield return base.StartCoroutine(this.setData(item, itemAtlas));
 			AchievementScene.Data = result;
-			AchievementInfo[] targetList = new AchievementInfo[0];
-			switch (AchievementScene.State)
-			{
-			case AchievementScene.LAST_SELECTED.ONE_TIME:
-				targetList = ((result.oneTimeList == null) ? new AchievementInfo[0] : result.oneTimeList);
-				break;
-			case AchievementScene.LAST_SELECTED.SHORT_TERM:
-				targetList = ((result.dailyList == null) ? new AchievementInfo[0] : result.dailyList);
-				break;
-			// Weekly entries come first, then monthly. With 3 weekly and 2 monthly, slots 0–2 are
-			// weekly and 3–4 are monthly[0] and monthly[1].
-			case AchievementScene.LAST_SELECTED.LONG_TERM:
-			{
-				int weeklyCount = (result.weeklyList != null) ? result.weeklyList.Length : 0;
-				int monthlyCount = (result.monthlyList != null) ? result.monthlyList.Length : 0;
-				targetList = new AchievementInfo[weeklyCount + monthlyCount];
-				int i = 0;
-				while (i < weeklyCount)
-				{
-					targetList[i] = result.weeklyList[i];
-					i++;
-				}
-				while (i < weeklyCount + monthlyCount)
-				{
-					targetList[i] = result.monthlyList[i - weeklyCount];
-					i++;
-				}
-				break;
-			}
-			}
-			yield return base.StartCoroutine(this.achievementList.refresh(targetList));
+			yield return base.StartCoroutine(this.achievementList.refresh(selectedList(result)));
 		}
 		// Reached on both paths, so a failed claim does not block later ones.
 		this.isSettingData = false;
 		yield break;
+	}
+
+	/// <summary>
+	/// The list of the selected tab (AchievementScene.State).
+	/// </summary>
+	public static AchievementInfo[] selectedList(AchievementData result)
+	{
+		AchievementInfo[] targetList = new AchievementInfo[0];
+		switch (AchievementScene.State)
+		{
+		case AchievementScene.LAST_SELECTED.ONE_TIME:
+			targetList = ((result.oneTimeList == null) ? new AchievementInfo[0] : result.oneTimeList);
+			break;
+		case AchievementScene.LAST_SELECTED.SHORT_TERM:
+			targetList = ((result.dailyList == null) ? new AchievementInfo[0] : result.dailyList);
+			break;
+		// Weekly entries come first, then monthly. With 3 weekly and 2 monthly, slots 0–2 are
+		// weekly and 3–4 are monthly[0] and monthly[1].
+		case AchievementScene.LAST_SELECTED.LONG_TERM:
+		{
+			int weeklyCount = (result.weeklyList != null) ? result.weeklyList.Length : 0;
+			int monthlyCount = (result.monthlyList != null) ? result.monthlyList.Length : 0;
+			targetList = new AchievementInfo[weeklyCount + monthlyCount];
+			int i = 0;
+			while (i < weeklyCount)
+			{
+				targetList[i] = result.weeklyList[i];
+				i++;
+			}
+			while (i < weeklyCount + monthlyCount)
+			{
+				targetList[i] = result.monthlyList[i - weeklyCount];
+				i++;
+			}
+			break;
+		}
+		}
+		return targetList;
 	}
 
 	public void acquireRewards(AchievementInfo item, UIAtlas itemAtlas)

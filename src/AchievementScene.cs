@@ -18,9 +18,6 @@ public class AchievementScene : Scene
 	public static AchievementData Data;
 	public static LAST_SELECTED State = LAST_SELECTED.ONE_TIME;
 
-	// Connection type id of the list request.
-	private const int CONNECT_ACHIEVEMENT_LIST = 300;
-
 	[SerializeField] private AchievementList achievementList;
 	[SerializeField] private ItemAtlasLoader itemAtlasLoader;
 
@@ -37,9 +34,9 @@ public class AchievementScene : Scene
 		yield return StartCoroutine(itemAtlasLoader.LoadAtlas("ItemAtlas"));
 		itemAtlas = itemAtlasLoader.getAtlas("ItemAtlas");
 
-		ConnectorManager.getInstance.createConnectInstance<AchievementData>(CONNECT_ACHIEVEMENT_LIST, "achievement/get_list", new List<P_GET>(), true);
-		yield return StartCoroutine(ConnectorManager.getInstance.waitConnectionByType(CONNECT_ACHIEVEMENT_LIST));
-		foreach (CONNECTION_DATA cd in ConnectorManager.getInstance.getFinishedConnection(CONNECT_ACHIEVEMENT_LIST))
+		ConnectorManager.getInstance.createConnectInstance<AchievementData>(CONNECT_TYPE.GET_ACHIEVEMENT_LIST, "achievement/get_list", new List<P_GET>(), true);
+		yield return StartCoroutine(ConnectorManager.getInstance.waitConnectionByType(CONNECT_TYPE.GET_ACHIEVEMENT_LIST));
+		foreach (CONNECTION_DATA cd in ConnectorManager.getInstance.getFinishedConnection(CONNECT_TYPE.GET_ACHIEVEMENT_LIST))
 		{
 			AchievementData res = cd.c.getResult<AchievementData>();
 			if (res != null)
@@ -54,27 +51,9 @@ public class AchievementScene : Scene
 		fButtonEnable = true;
 	}
 
-	/// <summary>
-	/// The long-term tab lists the weekly missions, then the monthly ones.
-	/// </summary>
 	private AchievementInfo[] selectedList()
 	{
-		if (Data == null)
-		{
-			return new AchievementInfo[0];
-		}
-		switch (State)
-		{
-		case LAST_SELECTED.SHORT_TERM:
-			return Data.dailyList;
-		case LAST_SELECTED.LONG_TERM:
-			List<AchievementInfo> list = new List<AchievementInfo>();
-			if (Data.weeklyList != null) list.AddRange(Data.weeklyList);
-			if (Data.monthlyList != null) list.AddRange(Data.monthlyList);
-			return list.ToArray();
-		default:
-			return Data.oneTimeList;
-		}
+		return Data == null ? new AchievementInfo[0] : AchievementAquireConnector.selectedList(Data);
 	}
 
 	private void selectTab(LAST_SELECTED state)

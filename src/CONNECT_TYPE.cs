@@ -32,4 +32,5 @@ public static class CONNECT_TYPE
 	public const int SAVE_COMPOSITION_POWER_UP = 122;
 	public const int GET_MAIN_STORY_LIST = 123;
 	public const int UPDATE_MAIN_STORY_PROGRESS = 124;
+	public const int GET_ACHIEVEMENT_LIST = 125;
 }
