@@ -1,0 +1,42 @@
+using UnityEngine;
+
+/// <summary>
+/// Base of the draw panels of one offer for a limited period (GachaBeginner, GachaEventTicket): its banner and
+/// period, its pay button checked against what the player holds, and its info and offer buttons.
+/// </summary>
+public class GachaLimitedUIBase : GachaUIBase
+{
+	[SerializeField] private TextureLoader tLoader;
+	[SerializeField] private UILabel limitTimeLabel;
+
+	protected GachaShopInfo info;
+
+	protected void setUp(GachaShopInfo info, ulong startTime, ulong endTime)
+	{
+		this.info = info;
+		StartCoroutine(tLoader.WWWPNGTexture("bn/" + info.resource, false));
+		limitTimeLabel.text = beginnerTimeValueForString(startTime, endTime);
+	}
+
+	protected void pay(int heldCount)
+	{
+		if (heldCount < info.price)
+		{
+			onShortageInfo(info);
+		}
+		else
+		{
+			gachaConfirmFunc(info, info.buy_count > 1, false);
+		}
+	}
+
+	public void onPushGachaInfo()
+	{
+		pushGachaInfo(info);
+	}
+
+	public void onPushGachaOffer()
+	{
+		pushGachaOffer(info);
+	}
+}
