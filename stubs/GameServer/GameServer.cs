@@ -42,6 +42,12 @@ namespace GameServerStandIn
 		// Test hook: while set, API requests that carry an access id are not served and answer with this error_code (a
 		// dropped session); a request without one starts a new session and clears it.
 		public int SessionErrorCode { get; set; }
+
+		// Test hook: a value of the started player's kept state set (a player short of stamina or gold).
+		public void SetPlayerValue(string key, int value)
+		{
+			player[key] = value;
+		}
 		public event Action<string> RequestReceived;
 
 		// The endpoints and multiLoad fields that the other files of the server answer (GameServer.<part>.cs).

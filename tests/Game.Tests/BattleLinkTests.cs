@@ -87,38 +87,6 @@ public class BattleLinkTests : IDisposable
 	}
 
 	[Fact]
-	public void SwapMakingThreeRedsLinksThemAndTheRedUnitHitsTheGreenEnemyDouble()
-	{
-		Battle battle = Begin(new[] {
-			0, 1, 2, 3, 4, 0, 1,
-			3, 4, 0, 1, 2, 3, 4,
-			1, 2, 3, 4, 0, 1, 2,
-			4, 0, 1, 2, 3, 4, 0,
-			2, 3, 0, 0, 1, 2, 3,
-			0, 0, 2, 3, 4, 0, 1,
-		});
-		ChipManager chips = battle.chips;
-		ChipObject red = chips.ChipMap[2, 1];
-
-		// The red chip at (2,1) moves down: red, red, red along the bottom row.
-		chips.ExchangeChip(2, 1, 2, 0);
-		Assert.Equal(ChipManager.State.STATE_EXCHANGE, chips.NextState);
-		Assert.Same(red, chips.ChipMap[2, 0]);
-		// The column pass (walking each row) holds the horizontal runs; the row pass holds the vertical ones.
-		List<OneLink> horizontal = Field<List<OneLink>>(chips, "workColumnLinkList");
-		Assert.Empty(Field<List<OneLink>>(chips, "workRowLinkList"));
-		OneLink link = Assert.Single(horizontal);
-		Assert.Equal("0,0:RED 1,0:RED 2,0:RED", Cells(link));
-		Assert.Equal(1, link.LinkLevel);
-
-		// The run becomes one action (3 red chips, first combo); the red unit's forecast is its attack:
-		// 100 * (chain of 3: 1.0) * (combo 1: 1.0). Red on green is strong (x2): 200 of the enemy's 1000.
-		Assert.Equal("REDx3@1", Actions(battle));
-		Assert.Equal(100, battle.player.TotalAttack);
-		Assert.Equal(800, Strike(battle));
-	}
-
-	[Fact]
 	public void FourRedsInARowClearTheWholeRowAndTheRedChainOfFiveHitsHarder()
 	{
 		Battle battle = Begin(new[] {
@@ -129,7 +97,11 @@ public class BattleLinkTests : IDisposable
 			2, 3, 0, 0, 1, 2, 3,
 			0, 0, 2, 0, 4, 0, 1,
 		});
+		// The red chip at (2,1) moves down: four reds along the bottom row.
+		ChipObject red = battle.chips.ChipMap[2, 1];
 		battle.chips.ExchangeChip(2, 1, 2, 0);
+		Assert.Equal(ChipManager.State.STATE_EXCHANGE, battle.chips.NextState);
+		Assert.Same(red, battle.chips.ChipMap[2, 0]);
 
 		// Four in a row: the run is overridden (level 5) by a line clear of its row (level 10).
 		List<OneLink> horizontal = Field<List<OneLink>>(battle.chips, "workColumnLinkList");

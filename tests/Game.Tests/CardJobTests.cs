@@ -1,13 +1,10 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static GameRun;
 
 public class CardJobTests
 {
-	const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
-
 	// Home's footer icon "unit": the character menu.
 	static GameRun ToCharacterMenu(System.Action<GameRun> before = null)
 	{
@@ -31,18 +28,6 @@ public class CardJobTests
 	{
 		if (hold) icon.iconCollider.OnPressLong();
 		else icon.iconCollider.OnPressShort();
-	}
-
-	// The server's player state (its cards, deck, gold).
-	static LitJson.JsonData Kept(GameRun run)
-	{
-		return (LitJson.JsonData)typeof(GameServerStandIn.GameServer).GetField("player", Private).GetValue(run.Server);
-	}
-
-	static LitJson.JsonData KeptCard(GameRun run, ulong instanceId)
-	{
-		foreach (LitJson.JsonData c in Kept(run)["cards"]) if ((int)c["instanceId"] == (int)instanceId) return c;
-		return null;
 	}
 
 	// Plays until the level is in play, tapping through a screen's one-time guide.
@@ -80,7 +65,7 @@ public class CardJobTests
 		Assert.True(Program.InPlay("CharacterMenu"));
 		Tap(CharMenu_ButtonTouchBehaviour.Category.LIST);
 		Assert.True(run.PlayTo("CharacterList"));
-		foreach (LitJson.JsonData c in Kept(run)["cards"])
+		foreach (LitJson.JsonData c in Ask(run, "inventory/get_card_inventory_slots")["cardSlots"])
 		{
 			Assert.Equal((uint)(int)c["level"], GameDataCache.cardInventorySlots[(ulong)(int)c["instanceId"]].level);
 		}
@@ -104,7 +89,7 @@ public class CardJobTests
 		MenuCardParam card = GameDataCache.cardInventorySlots[id];
 		Assert.Equal(card.master.display_name, Field<UILabel>(detail, "displayNameLabel").text);
 		Assert.Equal("ico_lock", Field<UIButton>(detail, "lockButton").normalSprite);
-		Assert.Equal(1, (int)KeptCard(run, id)["lock"]);
+		Assert.Equal(1, (int)Card(run, id)["ls"]);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -125,7 +110,7 @@ public class CardJobTests
 		select.together.panal.pushOKButton();
 		Assert.True(run.PlayTo("DeckEdit"));
 		Assert.Equal(new ulong[] { 1, 2, 3, id, 0 }, GameDataCache.getDeckData(GameDataCache.CurrentDeckType).slots.Select(s => s.instance_id));
-		Assert.Equal(new[] { 1, 2, 3, (int)id, 0 }, Kept(run)["deck"].Cast<LitJson.JsonData>().Select(d => (int)d));
+		Assert.Equal(new[] { 1, 2, 3, (int)id, 0 }, Ask(run, "inventory/get_deck_list")["deckList"][0]["slots"].Cast<LitJson.JsonData>().Select(d => (int)d["instance_id"]));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -160,9 +145,9 @@ public class CardJobTests
 		Assert.Equal(300u, CompositionData.s_CompositionResultData.afterParam.exp);
 		Assert.Equal(24500, CompositionData.s_CompositionResultData.afterGameMoney);
 		Assert.False(GameDataCache.cardInventorySlots.ContainsKey(4));
-		Assert.Equal(6, (int)KeptCard(run, 3)["level"]);
-		Assert.Null(KeptCard(run, 4));
-		Assert.Equal(24500, (int)Kept(run)["gold"]);
+		Assert.Equal(6, (int)Card(run, 3)["level"]);
+		Assert.Null(Card(run, 4));
+		Assert.Equal(24500, Gold(run));
 		// The end of the production's result animation (an animation event) opens the result popup.
 		CompositionProductionScene production = GameObject.Find("CompositionProduction").GetComponent<CompositionProductionScene>();
 		production.OnEndResultAnimation();
@@ -179,7 +164,7 @@ public class CardJobTests
 	public void PowerUpShortOfGoldShowsTheShortagePopupAndSendsNothing()
 	{
 		// A player with 400 gold: the power-up below costs 500.
-		using GameRun run = ToCharacterMenu(r => Kept(r)["gold"] = 400);
+		using GameRun run = ToCharacterMenu(r => r.Server.SetPlayerValue("gold", 400));
 		CompositionScene scene = ToPowerUpOfCard3WithCard4();
 		scene.switcher.stanbyInitializeAndActive();
 		Assert.True(Program.PlayUntil(() => scene.stanby.gameObject.activeSelf, 300));
@@ -196,9 +181,9 @@ public class CardJobTests
 		Assert.Equal(0, sent);
 		Assert.True(Program.InPlay("Composition"));
 		Assert.True(GameDataCache.cardInventorySlots.ContainsKey(4));
-		Assert.Equal(5, (int)KeptCard(run, 3)["level"]);
-		Assert.NotNull(KeptCard(run, 4));
-		Assert.Equal(400, (int)Kept(run)["gold"]);
+		Assert.Equal(5, (int)Card(run, 3)["level"]);
+		Assert.NotNull(Card(run, 4));
+		Assert.Equal(400, Gold(run));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -223,9 +208,9 @@ public class CardJobTests
 		Assert.False(GameDataCache.cardInventorySlots.ContainsKey(4));
 		Assert.Equal(29200, SceneManager.Instance.getHeaderFooterScene().getMoney());
 		Assert.Equal("0", scene.parameterPanal.moneyLabel.text);
-		Assert.Null(KeptCard(run, 4));
-		Assert.Null(KeptCard(run, 5));
-		Assert.Equal(29200, (int)Kept(run)["gold"]);
+		Assert.Null(Card(run, 4));
+		Assert.Null(Card(run, 5));
+		Assert.Equal(29200, Gold(run));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -261,9 +246,9 @@ public class CardJobTests
 		Assert.False(GameDataCache.cardInventorySlots.ContainsKey(5));
 		Assert.Equal(1u, evolved.level);
 		Assert.Equal("chara_1002", EvolutionProductionScene.s_afterCardResourceName);
-		Assert.Equal(1002, (int)KeptCard(run, evolved.instanceId)["mid"]);
-		Assert.Null(KeptCard(run, 5));
-		Assert.Equal(23000, (int)Kept(run)["gold"]);
+		Assert.Equal(1002, (int)Card(run, evolved.instanceId)["mid"]);
+		Assert.Null(Card(run, 5));
+		Assert.Equal(23000, Gold(run));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -67,8 +67,6 @@ public class InfoJobTests
 	[Fact]
 	public void OptionsShowTheServersPushFlagsAndSendTheChangedOnesOnLeaving()
 	{
-		// The flags are read from the server once a run; this run is a new one.
-		typeof(OptionScene).GetField("isLoadPush", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		using GameRun run = new GameRun();
 		Assert.True(run.PlayTo("home"));
 		Root<HomeScene>("home").pushOtherMenu();

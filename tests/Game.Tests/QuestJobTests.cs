@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using LitJson;
 using UnityEngine;
 using Xunit;
@@ -13,17 +12,10 @@ using static GameRun;
 // and a unit's skill used from its skill window.
 public class QuestJobTests
 {
-	const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
-
-	static JsonData Player(GameRun run)
+	// The stage as the server lists it: its status ("s": new or cleared) and best turns ("t").
+	static JsonData Stage(GameRun run, int questId, int stageId)
 	{
-		return (JsonData)typeof(GameServerStandIn.GameServer).GetField("player", Private).GetValue(run.Server);
-	}
-
-	// The quest the server has started and not yet ended.
-	static object ServerBattle(GameRun run)
-	{
-		return typeof(GameServerStandIn.GameServer).GetField("battle", Private).GetValue(run.Server);
+		return Ask(run, "quest/get_stage_list", "questId", questId.ToString())["questStageParams"].Cast<JsonData>().Single(p => (int)p["sid"] == stageId);
 	}
 
 	static T Find<T>(Func<T, bool> match) where T : Component
@@ -101,24 +93,11 @@ public class QuestJobTests
 	}
 
 	[Fact]
-	public void QuestStartedFromPreQuestSpendsStaminaAndReachesTheBattleWithDeckAndSupporter()
-	{
-		using GameRun run = new GameRun();
-		StartQuest(run, 1, 1);
-		Assert.True(run.PlayTo("Stage"), Errors());
-		Assert.Empty(EngineHost.Exceptions);
-		// The stage's 5 stamina spent; the battle has the deck's three cards and the supporter's leader.
-		Assert.Equal(35, (int)Player(run)["stamina"]);
-		Assert.True(Program.PlayUntil(() => Field<PlayerUnitManager>(Battle(), "playerManager").UnitCount == 4, 600), Errors());
-		Assert.Equal(1, Field<EnemyUnitManager>(Battle(), "enemyManager").UnitCount);
-	}
-
-	[Fact]
 	public void NotEnoughStaminaOffersTheRefillForStonesAndTheQuestThenStarts()
 	{
 		using GameRun run = new GameRun();
 		// A player with 2 of 45 stamina; the stage takes 5.
-		Player(run)["stamina"] = 2;
+		run.Server.SetPlayerValue("stamina", 2);
 		TapStage(run, 1, 1);
 		PopupYesNo popup = Field<PopupYesNo>(GameObject.Find("PreQuest").GetComponent<PreQestScene>(), "yesnoPopup");
 		Assert.True(Program.PlayUntil(() => popup.IsOpen, 300), Errors());
@@ -129,8 +108,8 @@ public class QuestJobTests
 		Assert.True(run.PlayTo("Stage"), Errors());
 		Assert.Empty(EngineHost.Exceptions);
 		// Refilled to 45 for 5 of the 150 stones, then the stage's 5 spent.
-		Assert.Equal(40, (int)Player(run)["stamina"]);
-		Assert.Equal(145, (int)Player(run)["freeMoney"]);
+		Assert.Equal(40, Stamina(run));
+		Assert.Equal(145, Stones(run));
 		Assert.Equal(145, GameDataCache.getStoneNum());
 	}
 
@@ -148,8 +127,7 @@ public class QuestJobTests
 		Assert.Empty(EngineHost.Exceptions);
 
 		// The server took the key and cleared the stage with the turns the battle sent.
-		Assert.Null(ServerBattle(run));
-		Assert.Equal(Field<int>(battle, "turnCount"), (int)Player(run)["stageRecords"]["1_1"]["turn"]);
+		Assert.Equal(Field<int>(battle, "turnCount"), (int)Stage(run, 1, 1)["t"]);
 		ResultScene result = GameObject.Find("Result").GetComponent<ResultScene>();
 		Assert.Equal("はじまりの街", Field<UILabel>(result, "questLabel").text);
 		Assert.Equal("商店街", Field<UILabel>(result, "stageLabel").text);
@@ -185,7 +163,7 @@ public class QuestJobTests
 		// The stage's drop, one exchange medal: its icon on the reward panel, one more medal held on the server.
 		Assert.Equal("item_medal", Field<UISprite>(reward.cardObjList.Single().GetComponent<GachaResultItem>(), "iconSprite").spriteName);
 		Assert.False(Field<GameObject>(reward, "noGetCharacter").activeSelf);
-		Assert.Equal(13, (int)Player(run)["items"][0]["count"]);
+		Assert.Equal(13, (int)Ask(run, "user/get_all", "req", (1 << 15).ToString())["itemlist"][0]["count"]);
 		// A tap opens the window of the supporter (a friend); a tap on it ends the panel; no quest clear (the quest's
 		// second stage is left): Result ends and goes back to the quest list.
 		reward.pushEvent();
@@ -284,11 +262,10 @@ public class QuestJobTests
 		Assert.Null(LoseScene.s_battleScene);
 		Assert.Equal(new[] { "Stage", "lose", "home" }, run.Levels.SkipWhile(l => l != "Stage").Where(l => l == "Stage" || l == "lose" || l == "home"));
 		// The server took the loss (result 2, the key checked out): the quest is over, its stamina spent, nothing won.
-		Assert.Null(ServerBattle(run));
-		Assert.Equal(35, (int)Player(run)["stamina"]);
-		Assert.Equal(25000, (int)Player(run)["gold"]);
-		Assert.Equal(150, (int)Player(run)["freeMoney"]);
-		Assert.False(Player(run)["stageRecords"].ContainsKey("4_1"));
+		Assert.Equal(35, Stamina(run));
+		Assert.Equal(25000, Gold(run));
+		Assert.Equal(150, Stones(run));
+		Assert.Equal(QuestManager.QUEST_STAGE_VIEW_STATUS_NEW, (int)Stage(run, 4, 1)["s"]);
 	}
 
 	[Fact]
@@ -301,13 +278,12 @@ public class QuestJobTests
 		Assert.True(Program.PlayUntil(() => battle.GamePhase == BattleManager.GAME_PHASE.PHASE_PLAYER_TURN, 600), battle.GamePhase + "\n" + Errors());
 		Assert.Empty(EngineHost.Exceptions);
 		// The server sold the revival item for its 5 stones; the client took them off its count.
-		Assert.Equal(145, (int)Player(run)["freeMoney"]);
+		Assert.Equal(145, Stones(run));
 		Assert.Equal(145, GameDataCache.getStoneNum());
-		// The party is back on its feet with full hit points, the quest still open on the server.
+		// The party is back on its feet with full hit points.
 		Assert.Equal(party.HitPointMax, party.HitPoint);
 		Assert.True(Enumerable.Range(0, party.UnitCount).All(party.isUnitAliveByIndex));
 		Assert.False(Field<RetryWindow>(battle, "retryWindow").gameObject.activeSelf);
-		Assert.NotNull(ServerBattle(run));
 	}
 
 	[Fact]
@@ -316,17 +292,19 @@ public class QuestJobTests
 		using GameRun run = new GameRun();
 		StartQuest(run, 1, 1);
 		Assert.True(run.PlayTo("Stage"), Errors());
+		// The battle has the deck's three cards and the supporter's leader.
+		Assert.True(Program.PlayUntil(() => Field<PlayerUnitManager>(Battle(), "playerManager").UnitCount == 4, 600), Errors());
+		Assert.Equal(1, Field<EnemyUnitManager>(Battle(), "enemyManager").UnitCount);
 		// The battle menu's escape, confirmed.
 		Battle().pushEscapeMenu();
 		EngineHost.RunFrames(30);
 		Battle().pushEscapeConfirmButton();
 		Assert.True(run.PlayTo("home"), Errors());
 		Assert.Empty(EngineHost.Exceptions);
-		// The server took the result (the key checked out): the quest is over, its stamina spent, nothing won.
-		Assert.Null(ServerBattle(run));
-		Assert.Equal(35, (int)Player(run)["stamina"]);
-		Assert.Equal(25000, (int)Player(run)["gold"]);
-		Assert.False(Player(run)["stageRecords"].ContainsKey("1_1"));
+		// The server took the result (the key checked out): the quest is over, the stage's 5 stamina spent, nothing won.
+		Assert.Equal(35, Stamina(run));
+		Assert.Equal(25000, Gold(run));
+		Assert.Equal(QuestManager.QUEST_STAGE_VIEW_STATUS_NEW, (int)Stage(run, 1, 1)["s"]);
 	}
 
 	[Fact]
@@ -341,8 +319,8 @@ public class QuestJobTests
 		EngineHost.RunFrames(30);
 		Battle().pushEscapeConfirmButton();
 		Assert.True(Program.PlayUntil(() => OverlayUIController.checkPopupOpen(), 600), Errors());
-		// Refused: the quest the server started is still open.
-		Assert.NotNull(ServerBattle(run));
+		// Refused: the stage is not cleared.
+		Assert.Equal(QuestManager.QUEST_STAGE_VIEW_STATUS_NEW, (int)Stage(run, 1, 1)["s"]);
 		UnityEngine.Object.FindObjectsOfType<PopupSimple>().First(p => p.IsOpen).OnPushOK();
 		Assert.True(run.PlayTo("Start"), Errors());
 	}

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using LitJson;
 using UnityEngine;
 using Xunit;
@@ -159,8 +158,8 @@ public class SocialJobTests
 			Assert.Equal(AutoMissionSubState.COMPLETED, (int)missions.Cast<JsonData>().Single(m => (int)m["mid"] == 2)["ss"]);
 			Assert.Equal(AppDefine.MissionState.FINISH, hour.State);
 
-			Thread.Sleep(1100);	// the mission takes one second
-			Assert.Equal(AppDefine.MissionState.FINISH, item.State);
+			// The game plays on while the mission's one second passes.
+			Assert.True(Program.PlayUntil(() => item.State == AppDefine.MissionState.FINISH, 100000));
 			item.pushResult();
 			Assert.True(Program.PlayUntil(() => !scene.IsTransition && item.Mission.Status == 0, 300));
 			Assert.False(GameDataCache.isDuringAutoMission(4));
@@ -222,11 +221,6 @@ public class SocialJobTests
 			Assert.False(OverlayUIController.checkPopupOpen());
 			Assert.Empty(EngineHost.Exceptions);
 		}
-	}
-
-	static int Gold(GameRun run)
-	{
-		return (int)Ask(run, "user_status/get_user_status")["userStatus"]["gmoney"];
 	}
 
 	[Fact]

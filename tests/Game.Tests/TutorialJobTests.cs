@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using LitJson;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static GameRun;
@@ -67,7 +66,7 @@ public class TutorialJobTests
 				{
 					scene.SendMessage("onTutorialButton");
 					foreach (string field in new[] { "tutorialTapObject1", "tutorialTapObject2" })
-						((GameObject)typeof(GachaShopScene).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene)).SendMessage("OnClick");
+						Field<GameObject>(scene, field).SendMessage("OnClick");
 				}
 				if ((scene = Root<CharacterDetailScene>("CharacterDetail")) != null) scene.SendMessage("onTutorialButton");
 			}
@@ -138,23 +137,10 @@ public class TutorialJobTests
 			ConsentToNameInput(run);
 			NameInputScene scene = TypeName("ばかもの");
 			Assert.True(Program.PlayUntil(() => scene.popup.isOpen, 600));
-			Assert.Equal("使用できない文字列が含まれています。", Message(scene.popup));
+			Assert.Equal("使用できない文字列が含まれています。", Field<UILabel>(scene.popup, "messageLabel").text);
 			EngineHost.RunFrames(60);
 			Assert.Equal("NameInput", EngineHost.CurrentLevel);
 			Assert.Equal(2, run.Server.TutorialProgressId);
-			Assert.Empty(EngineHost.Exceptions);
-		}
-	}
-
-	[Fact]
-	public void AfterTheBattleTheFirstHomeStepReportsSevenAndGoesToTheDownload()
-	{
-		using (GameRun run = Start(newPlayer: false, doneStep: 6))
-		{
-			Assert.True(PlayTutorialUntil(() => EngineHost.CurrentLevel == "PreLoad" && run.Levels.Contains("home"), 3000));
-			Assert.Equal(new[] { "PreStart", "PreLoad", "home" }, run.Levels.Take(3));
-			Assert.Equal(7, run.Server.TutorialProgressId);
-			Assert.Equal(7, GameDataCache.TutorialProgress);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}
@@ -202,16 +188,6 @@ public class TutorialJobTests
 	}
 
 
-	static T Private<T>(object o, string name)
-	{
-		for (System.Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
-			if (f != null) return (T)f.GetValue(o);
-		}
-		throw new System.MissingFieldException(name);
-	}
-
 	// The tutorial battle's player: the navigator's pages tapped, the guided swap made as a drag makes it, the
 	// enemy the tap guide points at tapped.
 	static bool PlayTutorialBattle(System.Func<bool> done, int maxFrames)
@@ -222,10 +198,10 @@ public class TutorialJobTests
 			if (stage != null && EngineHost.Frame % 10 == 0)
 			{
 				TutorialBattleBase tutorial = stage.GetComponent<TutorialBattleBase>();
-				BattleManager battle = Private<BattleManager>(stage.GetComponent<BattleScene>(), "battleManager");
-				ChipManager chips = Private<ChipManager>(battle, "chipManager");
+				BattleManager battle = Field<BattleManager>(stage.GetComponent<BattleScene>(), "battleManager");
+				ChipManager chips = Field<ChipManager>(battle, "chipManager");
 				tutorial.tapNavigationEvent();
-				GameObject target = Private<GameObject>(Private<TutorialTapGuide>(tutorial, "tapGuide"), "target");
+				GameObject target = Field<GameObject>(Field<TutorialTapGuide>(tutorial, "tapGuide"), "target");
 				BattleUnit unit = target != null ? target.GetComponentInParent<BattleUnit>() : null;
 				if (unit != null)
 				{
@@ -269,13 +245,12 @@ public class TutorialJobTests
 			// The win overlay's touch panel; the server takes the result with the tutorial's key.
 			GameObject.Find("win").GetComponent<WinScene>().end();
 			Assert.True(run.PlayTo("Result"));
-			Assert.Null(typeof(GameServerStandIn.GameServer).GetField("battle", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(run.Server));
 			// The player taps each panel's touch area once it shows.
 			Assert.True(Program.PlayUntil(() =>
 			{
 				if (EngineHost.Frame % 30 == 0 && GameObject.Find("Result") != null)
 					foreach (ResultParts part in GameObject.Find("Result").GetComponentsInChildren<ResultParts>())
-						if (Private<object>(part, "callbackMsg") != null && Private<GameObject>(part, "TouchObject") != null && Private<GameObject>(part, "TouchObject").activeInHierarchy) part.NotifyEnd();
+						if (Field<object>(part, "callbackMsg") != null && Field<GameObject>(part, "TouchObject") != null && Field<GameObject>(part, "TouchObject").activeInHierarchy) part.NotifyEnd();
 				return run.Server.TutorialProgressId == 6;
 			}, 3000), string.Join("\n", EngineHost.Exceptions));
 			// Then the first home (with the battle's cards, now the player's): its first step reports 7 and goes to the download.
@@ -285,10 +260,5 @@ public class TutorialJobTests
 			Assert.Equal(7, GameDataCache.TutorialProgress);
 			Assert.Empty(EngineHost.Exceptions);
 		}
-	}
-
-	static string Message(IPopupBase popup)
-	{
-		return ((UILabel)typeof(IPopupBase).GetField("messageLabel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(popup)).text;
 	}
 }
