@@ -11,8 +11,7 @@ public class CardJobTests
 		GameRun run = new GameRun();
 		if (before != null) before(run);
 		Assert.True(run.PlayTo("home"));
-		Assert.True(Program.PlayUntil(() => SceneManager.Instance.getHeaderFooterScene() != null && SceneManager.Instance.getHeaderFooterScene().footer.isFinished, 300));
-		SceneManager.Instance.getHeaderFooterScene().footer.unit.on();
+		TapFooter(f => f.unit);
 		Assert.True(run.PlayTo("CharacterMenu"));
 		return run;
 	}
@@ -257,8 +256,12 @@ public class CardJobTests
 	{
 		using GameRun run = new GameRun();
 		Assert.True(run.PlayTo("home"));
-		// The factory profile's picture book button.
-		SceneManager.Instance.SetNextSceneAdditive("PictrueBook");
+		// The other menu's factory profile, then its picture book button.
+		TapFooter(f => f.other);
+		Assert.True(run.PlayTo("OtherMenu"));
+		Click("OtherMenu", "FactoryProfile");
+		Assert.True(run.PlayTo("FactoryProfile"));
+		GameObject.Find("FactoryProfile").GetComponent<FactoryProfileScene>().factoryProfileDisplay.PushChangePictureBookScene();
 		Assert.True(run.PlayTo("PictrueBook"));
 		Assert.Equal(new ulong[] { 1001, 1002, 1003, 1004, 1005, 1006 }, GameDataCache.PictureBook.Keys.OrderBy(k => k));
 		// The rare gacha's two cards are not met yet.

@@ -16,12 +16,6 @@ public class InfoJobTests
 		return GameObject.Find(level).GetComponent<T>();
 	}
 
-	// A button of a menu scene, clicked.
-	static void Click(string level, string button)
-	{
-		GameObject.Find(level).transform.Find(button).SendMessage("OnClick");
-	}
-
 	static HeaderAndFooterScene HeaderFooter()
 	{
 		return SceneManager.Instance.getHeaderFooterScene();
@@ -43,11 +37,10 @@ public class InfoJobTests
 		Footer footer = HeaderFooter().footer;
 		Assert.Equal("other_off_icon", footer.other.GetComponent<UISprite>().spriteName);
 
-		// Each icon leads to its level, once the screen takes taps again.
-		foreach ((FooterIcon icon, string level) in new (FooterIcon, string)[] { (footer.quest, "PreQuest"), (footer.unit, "CharacterMenu"), (footer.gacha, "GachaShop"), (footer.trade, "ShopParent"), (footer.other, "OtherMenu") })
+		// Each icon leads to its level.
+		foreach ((System.Func<Footer, FooterIcon> icon, string level) in new (System.Func<Footer, FooterIcon>, string)[] { (f => f.quest, "PreQuest"), (f => f.unit, "CharacterMenu"), (f => f.gacha, "GachaShop"), (f => f.trade, "ShopParent"), (f => f.other, "OtherMenu") })
 		{
-			Assert.True(Program.PlayUntil(() => Scene.fButtonEnable, 600));
-			icon.on();
+			TapFooter(icon);
 			Assert.True(run.PlayTo(level));
 		}
 		Assert.True(run.PlayTo("OtherMenu"));

@@ -49,8 +49,7 @@ public class QuestJobTests
 			GameObject.Find("GameInformation").SendMessage("onCloseButton");
 			Assert.True(Program.PlayUntil(() => GameObject.Find("GameInformation") == null, 300));
 		}
-		SceneManager.Instance.multiLoad((ulong)ModelManagerStandard.SelectModels.MODEL_QUEST_MAP);
-		SceneManager.Instance.SetNextSceneAdditive("PreQuest", true);
+		TapFooter(f => f.quest);
 		Assert.True(run.PlayTo("PreQuest"));
 		TapStage(questId, stageId);
 	}

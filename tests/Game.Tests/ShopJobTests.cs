@@ -26,7 +26,7 @@ public class ShopJobTests
 		int stones = GameDataCache.getStoneNum();
 		int cards = GameDataCache.cardInventorySlots.Count;
 		// The footer's gacha button.
-		SceneManager.Instance.SetNextSceneAdditive("GachaShop", true);
+		TapFooter(f => f.gacha);
 		Assert.True(run.PlayTo("GachaShop"));
 		GachaShopScene scene = GameObject.Find("GachaShop").GetComponent<GachaShopScene>();
 		GachaPay pay = Field<GachaPay>(scene, "gachaPay");
@@ -109,7 +109,7 @@ public class ShopJobTests
 	static ShopScene GoToShop(GameRun run)
 	{
 		// The footer's shop button; ShopParent adds the Shop scene.
-		SceneManager.Instance.SetNextSceneAdditive("ShopParent", true);
+		TapFooter(f => f.trade);
 		Assert.True(run.PlayTo("ShopParent"));
 		Assert.True(run.PlayTo("Shop"));
 		return GameObject.Find("Shop").GetComponent<ShopScene>();
@@ -148,7 +148,7 @@ public class ShopJobTests
 		// The footer's other button, then the wallet: the stones left.
 		hf.footer.other.on();
 		Assert.True(run.PlayTo("OtherMenu"));
-		SceneManager.Instance.SetNextSceneAdditive("Wallet", true);
+		Click("OtherMenu", "Wallet");
 		Assert.True(run.PlayTo("Wallet"));
 		Assert.Equal((stones - 10) + "個", Field<UILabel>(GameObject.Find("Wallet").GetComponent<WalletScene>(), "sumWallet").text);
 		Assert.Empty(UnityEngine.EngineHost.Exceptions);
@@ -210,9 +210,9 @@ public class ShopJobTests
 		using GameRun run = new GameRun();
 		Assert.True(run.PlayTo("home"));
 		// Other menu, then its wallet button.
-		SceneManager.Instance.SetNextSceneAdditive("OtherMenu", true);
+		TapFooter(f => f.other);
 		Assert.True(run.PlayTo("OtherMenu"));
-		SceneManager.Instance.SetNextSceneAdditive("Wallet", true);
+		Click("OtherMenu", "Wallet");
 		Assert.True(run.PlayTo("Wallet"));
 		WalletScene wallet = GameObject.Find("Wallet").GetComponent<WalletScene>();
 		JsonData status = Ask(run, "user_status/get_user_status")["userStatus"];
@@ -228,9 +228,9 @@ public class ShopJobTests
 		using GameRun run = new GameRun();
 		Assert.True(run.PlayTo("home"));
 		// Other menu, then its labo button.
-		SceneManager.Instance.SetNextSceneAdditive("OtherMenu", true);
+		TapFooter(f => f.other);
 		Assert.True(run.PlayTo("OtherMenu"));
-		SceneManager.Instance.SetNextSceneAdditive("MultipleTrade", true);
+		Click("OtherMenu", "MultipleTrade");
 		Assert.True(run.PlayTo("MultipleTrade"));
 		MultipleTradeScene scene = GameObject.Find("MultipleTrade").GetComponent<MultipleTradeScene>();
 		LaboData labo = GameDataCache.LaboShopList.Values.Single();

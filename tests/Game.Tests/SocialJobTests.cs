@@ -16,11 +16,13 @@ public class SocialJobTests
 		Assert.True(Program.PlayUntil(() => Program.InPlay("home") && SceneManager.Instance.getHeaderFooterScene() != null, 5000));
 	}
 
-	// Home, then a screen as the menu's buttons open it (OnClickSceneChange: SetNextSceneAdditive).
+	// Home, then a screen of the other menu, by the footer's icon and the menu's button.
 	static T OpenFromHome<T>(GameRun run, string level) where T : Scene
 	{
 		PlayToHome(run);
-		SceneManager.Instance.SetNextSceneAdditive(level, true);
+		TapFooter(f => f.other);
+		Assert.True(run.PlayTo("OtherMenu"));
+		Click("OtherMenu", level);
 		Assert.True(run.PlayTo(level));
 		return GameObject.Find(level).GetComponent<T>();
 	}
@@ -96,11 +98,11 @@ public class SocialJobTests
 			Assert.Equal(10, GameDataCache.GUserStatus.gpoint);
 			Assert.Equal(10, (int)Ask(run, "user_status/get_user_status")["userStatus"]["gpoint"]);
 
-			// Back home and in again: the list from the server has it received.
-			SceneManager.Instance.SetNextSceneAdditive("home", true);
-			Assert.True(run.PlayTo("home"));
+			// In again from the other menu: the list from the server has it received.
 			AchievementScene.Data = null;
-			SceneManager.Instance.SetNextSceneAdditive("Achievement", true);
+			TapFooter(f => f.other);
+			Assert.True(run.PlayTo("OtherMenu"));
+			Click("OtherMenu", "Achievement");
 			Assert.True(run.PlayTo("Achievement"));
 			Assert.Equal(AchievementInfo.STATUS.RECEIVED, AchievementScene.Data.oneTimeList.Single(a => a.achievementId == 101).status);
 			Assert.Equal(gold + 2000, GameDataCache.GUserStatus.gmoney);
@@ -114,7 +116,9 @@ public class SocialJobTests
 		using (GameRun run = new GameRun())
 		{
 			PlayToHome(run);
-			SceneManager.Instance.SetNextSceneAdditive("AutoMission", true);
+			TapFooter(f => f.other);
+			Assert.True(run.PlayTo("OtherMenu"));
+			Click("OtherMenu", "AutoMission");
 			// The first visit shows the three pages of the dispatch tutorial: the player taps through them.
 			Assert.True(Program.PlayUntil(() =>
 			{
@@ -287,11 +291,8 @@ public class SocialJobTests
 			Assert.True(Program.PlayUntil(() => GameDataCache.UserName == "あたらしい工場", 300));
 			Assert.Equal("あたらしい工場", GameDataCache.GUserStatus.name);
 
-			// The user status read again from the server has the new name.
-			GameDataCache.GUserStatus = null;
-			SceneManager.Instance.multiLoad(AppDefine.MULTI_API_BIT_USER_DATA, 0);
-			Assert.True(Program.PlayUntil(() => GameDataCache.GUserStatus != null, 300));
-			Assert.Equal("あたらしい工場", GameDataCache.GUserStatus.name);
+			// The server keeps the new name.
+			Assert.Equal("あたらしい工場", (string)Ask(run, "user_status/get_user_status")["userStatus"]["n"]);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}
