@@ -257,9 +257,7 @@ public class CardJobTests
 		using GameRun run = new GameRun();
 		Assert.True(run.PlayTo("home"));
 		// The other menu's factory profile, then its picture book button.
-		TapFooter(f => f.other);
-		Assert.True(run.PlayTo("OtherMenu"));
-		Click("OtherMenu", "FactoryProfile");
+		run.TapOtherMenu("FactoryProfile");
 		Assert.True(run.PlayTo("FactoryProfile"));
 		GameObject.Find("FactoryProfile").GetComponent<FactoryProfileScene>().factoryProfileDisplay.PushChangePictureBookScene();
 		Assert.True(run.PlayTo("PictrueBook"));

@@ -146,9 +146,7 @@ public class ShopJobTests
 		Assert.Equal(slots + 5, (int)Ask(run, "user_status/get_user_status")["userStatus"]["mislo"]);
 		Assert.Equal(stones - 10, Stones(run));
 		// The footer's other button, then the wallet: the stones left.
-		hf.footer.other.on();
-		Assert.True(run.PlayTo("OtherMenu"));
-		Click("OtherMenu", "Wallet");
+		run.TapOtherMenu("Wallet");
 		Assert.True(run.PlayTo("Wallet"));
 		Assert.Equal((stones - 10) + "個", Field<UILabel>(GameObject.Find("Wallet").GetComponent<WalletScene>(), "sumWallet").text);
 		Assert.Empty(UnityEngine.EngineHost.Exceptions);
@@ -210,9 +208,7 @@ public class ShopJobTests
 		using GameRun run = new GameRun();
 		Assert.True(run.PlayTo("home"));
 		// Other menu, then its wallet button.
-		TapFooter(f => f.other);
-		Assert.True(run.PlayTo("OtherMenu"));
-		Click("OtherMenu", "Wallet");
+		run.TapOtherMenu("Wallet");
 		Assert.True(run.PlayTo("Wallet"));
 		WalletScene wallet = GameObject.Find("Wallet").GetComponent<WalletScene>();
 		JsonData status = Ask(run, "user_status/get_user_status")["userStatus"];
@@ -228,9 +224,7 @@ public class ShopJobTests
 		using GameRun run = new GameRun();
 		Assert.True(run.PlayTo("home"));
 		// Other menu, then its labo button.
-		TapFooter(f => f.other);
-		Assert.True(run.PlayTo("OtherMenu"));
-		Click("OtherMenu", "MultipleTrade");
+		run.TapOtherMenu("MultipleTrade");
 		Assert.True(run.PlayTo("MultipleTrade"));
 		MultipleTradeScene scene = GameObject.Find("MultipleTrade").GetComponent<MultipleTradeScene>();
 		LaboData labo = GameDataCache.LaboShopList.Values.Single();

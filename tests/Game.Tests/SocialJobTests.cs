@@ -20,9 +20,7 @@ public class SocialJobTests
 	static T OpenFromHome<T>(GameRun run, string level) where T : Scene
 	{
 		PlayToHome(run);
-		TapFooter(f => f.other);
-		Assert.True(run.PlayTo("OtherMenu"));
-		Click("OtherMenu", level);
+		run.TapOtherMenu(level);
 		Assert.True(run.PlayTo(level));
 		return GameObject.Find(level).GetComponent<T>();
 	}
@@ -100,9 +98,7 @@ public class SocialJobTests
 
 			// In again from the other menu: the list from the server has it received.
 			AchievementScene.Data = null;
-			TapFooter(f => f.other);
-			Assert.True(run.PlayTo("OtherMenu"));
-			Click("OtherMenu", "Achievement");
+			run.TapOtherMenu("Achievement");
 			Assert.True(run.PlayTo("Achievement"));
 			Assert.Equal(AchievementInfo.STATUS.RECEIVED, AchievementScene.Data.oneTimeList.Single(a => a.achievementId == 101).status);
 			Assert.Equal(gold + 2000, GameDataCache.GUserStatus.gmoney);
@@ -116,9 +112,7 @@ public class SocialJobTests
 		using (GameRun run = new GameRun())
 		{
 			PlayToHome(run);
-			TapFooter(f => f.other);
-			Assert.True(run.PlayTo("OtherMenu"));
-			Click("OtherMenu", "AutoMission");
+			run.TapOtherMenu("AutoMission");
 			// The first visit shows the three pages of the dispatch tutorial: the player taps through them.
 			Assert.True(Program.PlayUntil(() =>
 			{
