@@ -20,6 +20,7 @@ public class AutoMissionItem : MonoBehaviour
 	private AutoMissionScene scene;
 	private AutoMissionData mission;
 	private long completeTime;
+	private AppDefine.MissionState shownState;
 
 	public AutoMissionData Mission
 	{
@@ -75,6 +76,15 @@ public class AutoMissionItem : MonoBehaviour
 		}
 	}
 
+	// A running mission's row turns to its result when its time is up.
+	void Update()
+	{
+		if (shownState == AppDefine.MissionState.START && State == AppDefine.MissionState.FINISH)
+		{
+			changeModel();
+		}
+	}
+
 	private void updateCompleteTime()
 	{
 		completeTime = mission != null ? UnixTime.getUnixTime(DateTime.Now) + mission.FinishDistance : 0;
@@ -85,7 +95,7 @@ public class AutoMissionItem : MonoBehaviour
 	/// </summary>
 	public void changeModel()
 	{
-		AppDefine.MissionState state = State;
+		AppDefine.MissionState state = shownState = State;
 		allStartButton.SetActive(false);
 		allSkipButton.SetActive(false);
 		allResultButton.SetActive(false);

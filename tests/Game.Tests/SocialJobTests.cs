@@ -156,8 +156,9 @@ public class SocialJobTests
 			Assert.Equal(AutoMissionSubState.COMPLETED, (int)missions.Cast<JsonData>().Single(m => (int)m["mid"] == 2)["ss"]);
 			Assert.Equal(AppDefine.MissionState.FINISH, hour.State);
 
-			// The game plays on while the mission's one second passes.
-			Assert.True(Program.PlayUntil(() => item.State == AppDefine.MissionState.FINISH, 100000));
+			// The game plays on while the mission's one second passes: its row turns to its result on the screen.
+			Assert.True(Program.PlayUntil(() => Field<GameObject>(item, "resultButton").activeSelf, 100000));
+			Assert.False(Field<GameObject>(item, "skipButton").activeSelf);
 			item.pushResult();
 			Assert.True(Program.PlayUntil(() => !scene.IsTransition && item.Mission.Status == 0, 300));
 			Assert.False(GameDataCache.isDuringAutoMission(4));
