@@ -515,7 +515,10 @@ public class GachaShopScene : Scene
             case GachaShopScene.GACHA_PHASE.GACHA_RESULT:
                 SceneManager.Instance.getHeaderFooterScene().gameObject.SetActive(value: false);
                 StartCoroutine(fadeIn());
-                gachaResult.Initialize(resultCardList, newInsList, resultItemList, currentShopInfo);
+                if (!isGachaNew)
+                {
+                    gachaResult.Initialize(resultCardList, newInsList, resultItemList, currentShopInfo);
+                }
                 break;
         }
     }
@@ -1575,6 +1578,7 @@ public class GachaShopScene : Scene
                         }
                     }
                     resultCardList = res.cardList;
+                    isGachaNew = false;
                     resultItemList = res.itemList;
                     currentShopInfo = info;
                     // Either way the next scene is GachaPayNormal. A multi-card draw comes back to

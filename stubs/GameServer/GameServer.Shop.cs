@@ -16,7 +16,7 @@ namespace GameServerStandIn
 		const ulong STATUS_INVENTORY = 1ul << 7;	// AppDefine.SERVER_INVENTORY_CARD_STATUS
 		JsonData shopSeed;
 		bool itemsSent;
-		readonly Random lottery = new Random();
+		readonly Random lottery = new Random(1);	// a fixed seed: each run draws the same cards
 
 		partial void AddShop()
 		{

@@ -286,4 +286,52 @@ public class ShopJobTests
 		Assert.Equal("交換メダル所持数 " + (medals - 10) + "枚 : 必要数 10枚", labels.Single().GetComponentInChildren<UILabel>().text);
 		Assert.Empty(UnityEngine.EngineHost.Exceptions);
 	}
+
+	[Fact]
+	public void GachaResultPlaysEachNewCardsProductionOnceAndRevealsAllFiveOfEachDraw()
+	{
+		using GameRun run = new GameRun();
+		run.Server.SetPlayerValue("freeMoney", 200);
+		Assert.True(run.PlayTo("home"));
+		TapFooter(f => f.gacha);
+		Assert.True(run.PlayTo("GachaShop"));
+		GachaShopScene scene = GameObject.Find("GachaShop").GetComponent<GachaShopScene>();
+		Field<GachaPay>(scene, "gachaPay").pushPayMulti();
+		scene.pushPayYes();
+		Assert.True(run.PlayTo("GachaPayNormal"));
+		// The server's draw (its lottery's fixed seed): the first and the fourth of the five are new.
+		MenuCardParam[] drawn = GachaPayNormalScene.s_MenuCardParamList;
+		List<ulong> fresh = Field<Dictionary<ulong, bool>>(scene, "newInsList").Keys.ToList();
+		Assert.Equal(new[] { drawn[0].instanceId, drawn[3].instanceId }, fresh);
+		GameObject.Find("GachaPayNormal").GetComponent<GachaPayNormalScene>().pushSkip();
+
+		// The result reveals the cards in turn, and each new card's production once (a tap: its detail, then back).
+		foreach (ulong id in fresh)
+		{
+			Assert.True(run.PlayTo("CharacterGetProduction"));
+			Assert.Equal(id, CharacterGetProductionScene.s_MenuCardParam.instanceId);
+			GameObject.Find("CharacterGetProduction").GetComponent<CharacterGetProductionScene>().touchEvent();
+			Assert.True(run.PlayTo("CharacterDetail"));
+			GameObject.Find("CharacterDetail").GetComponent<CharacterDetailScene>().PushBackButton();
+			Assert.True(run.PlayTo("GachaShop"));
+		}
+		GachaResult result = Field<GachaResult>(scene, "gachaResult");
+		Assert.True(Program.PlayUntil(() => Field<bool>(scene, "isGachaAnimationFinished"), 600));
+		Assert.True(result.isFinishdAnimation());
+		Assert.Equal(drawn.Select(c => c.instanceId), result.cardObjList.Select(o => o.GetComponent<IconCardParameter>().getMenuCardParam().instanceId));
+		Assert.False(Program.PlayUntil(() => !Program.InPlay("GachaShop"), 300));
+		// Once more: the next five (none new) are laid out afresh and revealed.
+		result.pushOnceMoreBtn();
+		scene.pushPayYes();
+		Assert.True(run.PlayTo("GachaPayNormal"));
+		drawn = GachaPayNormalScene.s_MenuCardParamList;
+		GameObject.Find("GachaPayNormal").GetComponent<GachaPayNormalScene>().pushSkip();
+		Assert.True(run.PlayTo("GachaShop"));
+		Assert.True(Program.PlayUntil(() => result.isFinishdAnimation(), 600));
+		Assert.Equal(drawn.Select(c => c.instanceId), result.cardObjList.Select(o => o.GetComponent<IconCardParameter>().getMenuCardParam().instanceId));
+		// The back button: the gacha list.
+		result.pushBackBtn();
+		Assert.True(Program.PlayUntil(() => Field<GameObject>(scene, "gachaListView").activeSelf && !result.gameObject.activeSelf, 300));
+		Assert.Empty(UnityEngine.EngineHost.Exceptions);
+	}
 }
