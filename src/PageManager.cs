@@ -6,7 +6,8 @@ using System.Collections.Generic;
 /// <summary>
 /// A paged list: a few Page objects (children with a UIGrid) are refilled through DataSetter as
 /// the position moves, so a long list needs only PAGE_COUNT pages of items. The position is in
-/// pages; setPage moves to it over time, setPageImmediate at once.
+/// pages; setPage moves to it over time, setPageImmediate at once. A list in a scroll view (on
+/// its object or above) follows the scroll view's drag instead.
 /// </summary>
 public class PageManager : MonoBehaviour
 {
@@ -35,6 +36,7 @@ public class PageManager : MonoBehaviour
 	private float moveElapsed = 0f;
 	private bool isMoving = false;
 	private int notifiedPage = -1;
+	private UIScrollView scrollView;
 
 	/// <summary>
 	/// Builds the pages for listSize items. pageChanged gets (page, page count) when the current
@@ -62,6 +64,8 @@ public class PageManager : MonoBehaviour
 		}
 		firstPage = 0;
 		notifiedPage = -1;
+		scrollView = GetComponentInParent<UIScrollView>();
+		if (scrollView != null) scrollView.panel.onClipMove = OnClipMove;
 		setPageImmediate(0f);
 	}
 
@@ -138,11 +142,22 @@ public class PageManager : MonoBehaviour
 		ApplyPosition();
 	}
 
-	// Moves the list to the position and gives the pages around it their page numbers.
+	// The scroll view has moved: the position is the page at the centre of its view, as Page.updatePage places pages.
+	private void OnClipMove(UIPanel panel)
+	{
+		Vector4 clip = panel.finalClipRegion;
+		Vector3 centre = transform.InverseTransformPoint(panel.transform.TransformPoint(new Vector3(clip.x, clip.y, 0f)));
+		float pageWidth = CELL_WIDTH * PAGE_ITEM_COLUMN, pageHeight = CELL_HEIGHT * PAGE_ITEM_ROW;
+		float pos = scrollView.canMoveVertically && pageHeight > 0f ? (PAGE_ITEM_YOFFSET - centre.y) / pageHeight : pageWidth > 0f ? (centre.x - PAGE_ITEM_XOFFSET) / pageWidth : 0f;
+		currentPos = targetPos = Mathf.Clamp(pos, 0f, Mathf.Max(maxPage - 1, 0));
+		ApplyPosition();
+	}
+
+	// Moves the list to the position (a scroll view moves it itself) and gives the pages around it their page numbers.
 	private void ApplyPosition()
 	{
 		int column = PAGE_ITEM_COLUMN > 0 ? PAGE_ITEM_COLUMN : Mathf.Max(PAGE_ITEM_SIZE / Mathf.Max(PAGE_ITEM_ROW, 1), 1);
-		transform.localPosition = new Vector3(-CELL_WIDTH * column * currentPos, CELL_HEIGHT * PAGE_ITEM_ROW * currentPos, transform.localPosition.z);
+		if (scrollView == null) transform.localPosition = new Vector3(-CELL_WIDTH * column * currentPos, CELL_HEIGHT * PAGE_ITEM_ROW * currentPos, transform.localPosition.z);
 		int current = Mathf.FloorToInt(currentPos + 0.5f);
 		int first = Mathf.Clamp(current - pages.Count / 2, 0, Mathf.Max(maxPage - pages.Count, 0));
 		if (first != firstPage && DataSetter != null)

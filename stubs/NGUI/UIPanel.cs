@@ -6,6 +6,11 @@ public class UIPanel : UIRect
 {
 	public enum Clipping { None, TextureMask, SoftClip, ConstrainButDontClip }
 
+	public delegate void OnClippingMoved(UIPanel panel);
+
+	// Called when the clip offset moves (a scroll view's drag or spring).
+	public OnClippingMoved onClipMove;
+
 	[SerializeField] float mAlpha = 1f;
 	[SerializeField] int mDepth;
 	[SerializeField] Clipping mClipping = Clipping.None;
@@ -18,7 +23,16 @@ public class UIPanel : UIRect
 
 	public Clipping clipping { get { return mClipping; } set { mClipping = value; } }
 
-	public Vector2 clipOffset { get { return mClipOffset; } set { mClipOffset = value; } }
+	public Vector2 clipOffset
+	{
+		get { return mClipOffset; }
+		set
+		{
+			if (mClipOffset == value) return;
+			mClipOffset = value;
+			if (onClipMove != null) onClipMove(this);
+		}
+	}
 
 	public Vector4 baseClipRegion { get { return mClipRange; } set { mClipRange = value; } }
 

@@ -222,6 +222,32 @@ public class SocialJobTests
 	}
 
 	[Fact]
+	public void MailListDraggedToItsLastRowReceivesThatPresent()
+	{
+		using (GameRun run = new GameRun())
+		{
+			PlayToHome(run);
+			GameObject.Find("home").GetComponent<HomeScene>().mailIcon.OnTouchIcon();
+			Assert.True(run.PlayTo("mail"));
+			// Four mails in three one-row pages: the last, today's login bonus, has no row until the list is dragged.
+			MailList list = GameObject.Find("mail").GetComponentInChildren<MailList>();
+			Message last = GameDataCache.MailList.Last();
+			Assert.DoesNotContain(list.GetComponentsInChildren<MailItem>(), i => i.Message == last);
+			// A player's drag up past the end: the list springs back onto its last rows.
+			GameObject row = list.GetComponentsInChildren<MailItem>().First(i => i.Message != null).gameObject;
+			row.SendMessage("OnPress", true);
+			row.SendMessage("OnDrag", new Vector2(0f, 400f));
+			row.SendMessage("OnPress", false);
+			Program.PlayUntil(() => false, 60);
+
+			list.GetComponentsInChildren<MailItem>().Single(i => i.Message == last).SendRecieve();
+			Assert.True(Program.PlayUntil(() => last.status == 3, 300));
+			Assert.Equal(3, (int)Ask(run, "message/list")["messageList"].Cast<JsonData>().Single(m => (string)m["messageId"] == last.messageId)["status"]);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void SerialCodeShowsItsRewardsAndSendsThemToTheMail()
 	{
 		using (GameRun run = new GameRun())
