@@ -92,14 +92,24 @@ public class CardJobTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	// The level labels of a deck panel's five characters.
+	static string[] DeckLevels(DeckEditDeckPanel panel)
+	{
+		return panel.characterList.Select(c => Field<UILabel>(c, "LEVELLabel").text).ToArray();
+	}
+
 	[Fact]
-	public void DeckEditPutsAFreeCardIntoTheDeck()
+	public void DeckEditShowsTheDeckPutsAFreeCardIntoItAndSwapsOneSlot()
 	{
 		using GameRun run = ToCharacterMenu();
 		Tap(CharMenu_ButtonTouchBehaviour.Category.EDIT);
 		Assert.True(run.PlayTo("DeckEdit"));
 		DeckEditScene edit = GameObject.Find("DeckEdit").GetComponent<DeckEditScene>();
-		edit.deckPanalList[0].pushAllOrganize();
+		// The first deck: three cards (costs 8, 6 and 4) and two empty slots.
+		DeckEditDeckPanel panel = edit.deckPanalList[0];
+		Assert.Equal("18", panel.deckNowCostLabel.text);
+		Assert.Equal(new[] { "10", "8", "5", "0", "0" }, DeckLevels(panel));
+		panel.pushAllOrganize();
 		Assert.True(run.PlayTo("DeckEdit_CharacterSelect"));
 		DeckEdit_CharSelectScene select = GameObject.Find("DeckEdit_CharacterSelect").GetComponent<DeckEdit_CharSelectScene>();
 		// A card of the list that is in no deck, touched: it goes into the first empty slot (the fourth).
@@ -110,6 +120,24 @@ public class CardJobTests
 		Assert.True(run.PlayTo("DeckEdit"));
 		Assert.Equal(new ulong[] { 1, 2, 3, id, 0 }, GameDataCache.getDeckData(GameDataCache.CurrentDeckType).slots.Select(s => s.instance_id));
 		Assert.Equal(new[] { 1, 2, 3, (int)id, 0 }, Ask(run, "inventory/get_deck_list")["deckList"][0]["slots"].Cast<LitJson.JsonData>().Select(d => (int)d["instance_id"]));
+		Assert.Equal("22", panel.deckNowCostLabel.text);
+
+		// The fourth character tapped, once the screen takes taps: its slot alone, where the other copy of the card takes
+		// its place.
+		Assert.True(Program.PlayUntil(() => Scene.fButtonEnable, 300));
+		GameObject fourth = Field<GameObject>(panel.characterList[3], "CharacterObject");
+		fourth.SendMessage("OnPress", true);
+		fourth.SendMessage("OnPress", false);
+		Assert.True(run.PlayTo("DeckEdit_CharacterSelect"));
+		icon = Scroll(select.individual.pageManager, c => !GameDataCache.isDeckSet(c.instanceId));
+		ulong other = icon.GetComponent<IconCardParameter>().getMenuCardParam().instanceId;
+		Touch(icon);
+		CharSelect_ChangeWindow window = Field<CharSelect_ChangeWindow>(select.individual, "changeWindow");
+		window.OnTouchChangeButton();
+		Assert.True(run.PlayTo("DeckEdit"));
+		Assert.False(window.gameObject.activeSelf);
+		Assert.Equal(new[] { 1, 2, 3, (int)other, 0 }, Ask(run, "inventory/get_deck_list")["deckList"][0]["slots"].Cast<LitJson.JsonData>().Select(d => (int)d["instance_id"]));
+		Assert.Equal(new[] { "10", "8", "5", GameDataCache.cardInventorySlots[other].level.ToString(), "0" }, DeckLevels(panel));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -143,6 +143,7 @@ public class InfoJobTests
 		Assert.True(run.PlayTo("SupportPage"));
 		UIWebView web = Root<SupportPageScene>("SupportPage").webview;
 		Assert.True(web.isShow());
+		Assert.Equal("https://api.game.example/app/support", web.webViewImpl.RequestedUrl);
 		Assert.Equal(Account.Instance.getDeviceId(), web.postData["uid"]);
 
 		// The page's links: inquiry, then back.
@@ -269,7 +270,7 @@ public class InfoJobTests
 		OfficeKitchenetteTopScene top = Root<OfficeKitchenetteTopScene>("OfficeKitchenetteTop");
 		// Two of the three card stories are unread.
 		Assert.Equal("2", Field<UILabel>(top, "newCountLabel").text);
-		Assert.Equal(new[] { "ms_1_1_s", "ms_1_2_s" }, GameDataCache.mainStoryList.Select(s => s.story_id));
+		Assert.Equal(new[] { "q1s2_start", "q3s1_start" }, GameDataCache.mainStoryList.Select(s => s.story_id));
 
 		// Back home and in again: the guide is not shown a second time.
 		top.pushBackButton();

@@ -59,6 +59,8 @@ public class QuestJobTests
 	{
 		AreaSelect area = null;
 		Assert.True(Program.PlayUntil(() => (area = Find<AreaSelect>(a => a.questData != null && a.questData.questId == questId)) != null, 300), Errors());
+		// The areas shown are the list's pages (the page template is hidden).
+		Assert.All(UnityEngine.Object.FindObjectsOfType<AreaManager>(), m => Assert.NotNull(m.transform.parent.GetComponent<Page>()));
 		area.SendMessage("OnClick");
 		QuestStageListItem stage = null;
 		Assert.True(Program.PlayUntil(() => (stage = Find<QuestStageListItem>(s => Field<QuestStageParams>(s, "stageParams") is QuestStageParams p && p.sid == stageId)) != null, 300), Errors());

@@ -73,6 +73,30 @@ public class SocialJobTests
 	}
 
 	[Fact]
+	public void InviteFromHomesBannerShowsThePlayersCodeAndTheServerTakesAnotherPlayersCode()
+	{
+		using (GameRun run = new GameRun())
+		{
+			PlayToHome(run);
+			// Home's banners turn by themselves: the invite banner, tapped once it is there.
+			HomeBanner banner = null;
+			Assert.True(Program.PlayUntil(() => (banner = Object.FindObjectsOfType<HomeBanner>().FirstOrDefault(b => Field<BannerInfo>(b, "bannerInfo")?.type == AppDefine.HOME_BANNER_TYPE.INVITE_FRIEND)) != null, 3000));
+			banner.SendMessage("OnClick");
+			Assert.True(run.PlayTo("Invite"));
+			InviteScene scene = GameObject.Find("Invite").GetComponent<InviteScene>();
+			Assert.Equal("INV12345", Field<UILabel>(scene, "inviteCodeLabel").text);
+			Assert.Equal("2", Field<UILabel>(scene, "inviteCountLabel").text);
+			Field<UIInput>(scene, "codeInput").value = "INV99999";
+			scene.pushSendButton();
+			UILabel message = Field<UILabel>(scene, "messageLabel");
+			Assert.True(Program.PlayUntil(() => message.text != "", 300));
+			Assert.Equal("招待コードを送信しました。", message.text);
+			Assert.Equal(1, (int)Ask(run, "invite/get_invite_data")["inviteData"]["invitedCount"]);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void AchievementRewardIsAddedToTheMoneyAndTheAchievementStaysReceived()
 	{
 		using (GameRun run = new GameRun())

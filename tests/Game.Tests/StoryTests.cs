@@ -38,9 +38,10 @@ public class StoryTests
 		areas.GetComponentInChildren<UIButton>().SendMessage("OnClick");
 		PageManager rows = Field<PageManager>(Field<OfficeKitchenetteStoryList>(top, "storyList"), "pageMager");
 		Assert.True(Program.PlayUntil(() => rows.GetComponentsInChildren<OfficeKitchenetteStoryItem>().Length > 0, 600), Errors());
-		// The stage has an opening and no ending: one row.
-		OfficeKitchenetteStoryItem row = rows.GetComponentsInChildren<OfficeKitchenetteStoryItem>().Single();
+		// The stage has an opening and no ending: one row shown (the row template is not), new.
+		OfficeKitchenetteStoryItem row = Object.FindObjectsOfType<OfficeKitchenetteStoryItem>().Single();
 		Assert.Equal("オープニング", Field<UILabel>(row, "storyLabel").text);
+		Assert.True(Field<GameObject>(row, "newIcon").activeSelf);
 		row.OnClick();
 		Assert.True(run.PlayTo("ADVStory"), Errors());
 
@@ -65,8 +66,13 @@ public class StoryTests
 		Assert.True(run.PlayTo("OfficeKitchenetteTop"), Errors());
 		Assert.Equal(1, (int)Ask(run, "mainstory/get_main_story_list")["mainStoryList"].Cast<LitJson.JsonData>().Single(s => (string)s["story_id"] == "q3s1_start")["status"]);
 
-		// The side stories' level plays no story: it opens and stays.
+		// The area's stories again: the story read is no longer new.
 		Assert.True(Program.PlayUntil(() => Scene.fButtonEnable, 600), Errors());
+		top.pushMainStoryButton();
+		areas.GetComponentInChildren<UIButton>().SendMessage("OnClick");
+		Assert.True(Program.PlayUntil(() => !Field<GameObject>(row, "newIcon").activeSelf, 600), Errors());
+
+		// The side stories' level plays no story: it opens and stays.
 		top.pushSideStoryButton();
 		Assert.True(run.PlayTo("OfficeKitchenette"), Errors());
 		Assert.Empty(EngineHost.Exceptions);
