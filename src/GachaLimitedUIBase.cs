@@ -8,8 +8,14 @@ public class GachaLimitedUIBase : GachaUIBase
 {
 	[SerializeField] private TextureLoader tLoader;
 	[SerializeField] private UILabel limitTimeLabel;
+	[SerializeField] private UIWidget table;
 
 	protected GachaShopInfo info;
+
+	/// <summary>
+	/// The table's height plus a 30-unit margin, as the other panels.
+	/// </summary>
+	public override int Height { get { return table.height + 30; } }
 
 	protected void setUp(GachaShopInfo info, ulong startTime, ulong endTime)
 	{

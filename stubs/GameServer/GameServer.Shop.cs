@@ -24,10 +24,10 @@ namespace GameServerStandIn
 			// The trade screen's atlas bundle (status 0: raw bytes to the local cache, loaded from memory).
 			bundles.Add(shopSeed["tradeAtlasBundle"]);
 			multiAnswers["gachaShopList"] = GachaList;
-			multiAnswers["gachaStepInfo"] = () => Arr();
+			multiAnswers["gachaStepInfo"] = StepInfo;
 			multiAnswers["shopList"] = () => shopSeed["shops"];
 			actions["lottery_shop/drow_shop"] = Draw;
-			actions["lottery_shop/get_shop_list"] = form => Obj("shopList", GachaList(), "gachaStepInfo", Arr());
+			actions["lottery_shop/get_shop_list"] = form => Obj("shopList", GachaList(), "gachaStepInfo", StepInfo());
 			actions["shop/get_shop_list"] = form => Obj("shopList", shopSeed["shops"], "shopHash", "");
 			actions["trade/get_list"] = form => Obj("tradeShopList", shopSeed["trades"]);
 			actions["shop/buy"] = BuyWithStones;
@@ -57,14 +57,45 @@ namespace GameServerStandIn
 		JsonData GachaList()
 		{
 			if (!itemsSent) pendingStatus |= STATUS_INVENTORY;
+			return Offered();
+		}
+
+		// The gachas offered to the player, with the player's draws of each: the beginner's (type 3) only to a player of
+		// at most beginnerDays login days; one whose draws reached its limit_count (if not 0) is closed.
+		JsonData Offered()
+		{
 			JsonData list = Arr();
 			JsonData counts = Counters("lotCounts");
 			foreach (JsonData g in shopSeed["gacha"])
 			{
+				if ((int)g["gacha_type"] == 3 && (int)player["loginDays"] > (int)shopSeed["beginnerDays"]) continue;
 				JsonData info = JsonMapper.ToObject(g.ToJson());
 				string id = ((int)g["lotteryshop_id"]).ToString();
-				info["lot_count"] = counts.ContainsKey(id) ? (int)counts[id] : 0;
+				int count = counts.ContainsKey(id) ? (int)counts[id] : 0, limit = (int)g["limit_count"];
+				info["lot_count"] = count;
+				info["is_close"] = (bool)g["is_close"] || limit != 0 && count >= limit;
 				list.Add(info);
+			}
+			return list;
+		}
+
+		// Each step-up group's current step: its gachas (type 9) in the seed's order, from the first again after the
+		// last; stepNum of stepMax, in the setNum-th round.
+		JsonData StepInfo()
+		{
+			SortedDictionary<int, List<int>> groups = new SortedDictionary<int, List<int>>();
+			foreach (JsonData g in shopSeed["gacha"])
+			{
+				if ((int)g["gacha_type"] != 9) continue;
+				if (!groups.ContainsKey((int)g["gacha_group"])) groups[(int)g["gacha_group"]] = new List<int>();
+				groups[(int)g["gacha_group"]].Add((int)g["lotteryshop_id"]);
+			}
+			JsonData list = Arr(), done = Counters("steps");
+			foreach (KeyValuePair<int, List<int>> group in groups)
+			{
+				string key = group.Key.ToString();
+				int n = done.ContainsKey(key) ? (int)done[key] : 0, steps = group.Value.Count;
+				list.Add(Obj("gachaGroup", group.Key, "stepId", group.Value[n % steps], "stepNum", n % steps + 1, "stepMax", steps, "setNum", n / steps + 1));
 			}
 			return list;
 		}
@@ -87,22 +118,31 @@ namespace GameServerStandIn
 			return null;
 		}
 
-		// lo: the gacha, ml: "1" for as many draws as the stones (a ticket gacha, type 4 or 13: its tickets, pmndid)
-		// allow up to multi_count, else one draw of buy_count cards, paid with price stones (tickets) a draw. Each card
-		// is picked from the gacha's pool by weight and added to the player.
+		// lo: the gacha offered, ml: "1" for as many draws as the stones (a ticket gacha, type 4 or 13: its tickets,
+		// pmndid; the point gacha, type 5: the gacha points) allow up to multi_count, else one draw of buy_count cards,
+		// paid with price stones (tickets, points) a draw; a step-up gacha (type 9) only at its group's current step,
+		// which the draw moves on. Each card is picked from the gacha's pool by weight and added to the player.
 		JsonData Draw(Dictionary<string, string> form)
 		{
 			JsonData shop = null;
-			foreach (JsonData g in shopSeed["gacha"]) if (((int)g["lotteryshop_id"]).ToString() == Get(form, "lo")) shop = g;
+			foreach (JsonData g in Offered()) if (((int)g["lotteryshop_id"]).ToString() == Get(form, "lo")) shop = g;
 			if (shop == null || (bool)shop["is_close"]) return Obj("isClose", true);
-			JsonData ticket = (int)shop["gacha_type"] == 4 || (int)shop["gacha_type"] == 13 ? HeldItem((int)shop["pmndid"]) ?? Obj("count", 0) : null;
-			int price = (int)shop["price"], draws = 1, held = ticket != null ? (int)ticket["count"] : (int)player["freeMoney"] + (int)player["paidMoney"];
+			int type = (int)shop["gacha_type"];
+			string id = Get(form, "lo"), group = ((int)shop["gacha_group"]).ToString();
+			if (type == 9) foreach (JsonData step in StepInfo())
+			{
+				if ((int)step["gachaGroup"] == (int)shop["gacha_group"] && (int)step["stepId"] != (int)shop["lotteryshop_id"]) throw new ServerRefusal(ERROR_SHOP, "gacha " + id + " is not its group's step");
+			}
+			JsonData ticket = type == 4 || type == 13 ? HeldItem((int)shop["pmndid"]) ?? Obj("count", 0) : null;
+			int price = (int)shop["price"], draws = 1, held = ticket != null ? (int)ticket["count"] : type == 5 ? (int)player["gachaPoint"] : (int)player["freeMoney"] + (int)player["paidMoney"];
 			if (Get(form, "ml") == "1") draws = Math.Max(1, Math.Min((int)shop["multi_count"], held / Math.Max(1, price)));
-			if (ticket != null && held >= price * draws) ticket["count"] = held - price * draws;
-			else if (ticket != null || !SpendStones(price * draws)) throw new ServerRefusal(ERROR_SHOP, "not enough to pay for gacha " + Get(form, "lo"));
-			JsonData counts = Counters("lotCounts");
-			string id = Get(form, "lo");
+			if (held < price * draws) throw new ServerRefusal(ERROR_SHOP, "not enough to pay for gacha " + id);
+			if (ticket != null) ticket["count"] = held - price * draws;
+			else if (type == 5) player["gachaPoint"] = held - price * draws;
+			else SpendStones(price * draws);
+			JsonData counts = Counters("lotCounts"), steps = Counters("steps");
 			counts[id] = (counts.ContainsKey(id) ? (int)counts[id] : 0) + 1;
+			if (type == 9) steps[group] = (steps.ContainsKey(group) ? (int)steps[group] : 0) + 1;
 			HashSet<int> owned = new HashSet<int>();
 			int next = 0;
 			foreach (JsonData c in player["cards"])
@@ -129,7 +169,7 @@ namespace GameServerStandIn
 			}
 			JsonData cards = Arr();
 			foreach (JsonData slot in CardSlots()) if (added.Contains((int)slot["instanceId"])) cards.Add(slot);
-			return Obj("cardList", cards, "itemList", Arr(), "newInsList", fresh, "payCount", price * draws, "isRareAnimation", false, "isClose", false, "stepInfo", Arr());
+			return Obj("cardList", cards, "itemList", Arr(), "newInsList", fresh, "payCount", price * draws, "isRareAnimation", false, "isClose", false, "stepInfo", StepInfo());
 		}
 
 		JsonData SaleItem(string product)
@@ -248,14 +288,18 @@ namespace GameServerStandIn
 			return Obj("ri", Obj("dn", (string)reward["dn"], "c", (int)reward["c"]), "mi", used, "sc", left, "st", (int)product["st"], "code", 0, "lList", Arr(after));
 		}
 
-		// The player's items (exchange medals and the like), seeded from playerItems on first use; a player whose
-		// tutorial has not reached its gacha also holds the ticket the account was made with, for that draw.
+		// The player's items (exchange medals, the gacha tickets: the tutorial's draw uses the one the account was made
+		// with), seeded from playerItems on first use.
 		JsonData Items()
 		{
-			if (player.ContainsKey("items")) return player["items"];
-			player["items"] = JsonMapper.ToObject(shopSeed["playerItems"].ToJson());
-			if (progressId < (int)shopSeed["tutorialGachaStep"]) player["items"].Add(JsonMapper.ToObject(shopSeed["tutorialTicket"].ToJson()));
+			if (!player.ContainsKey("items")) player["items"] = JsonMapper.ToObject(shopSeed["playerItems"].ToJson());
 			return player["items"];
+		}
+
+		// Test hook: the count of one of the player's items set (a player who holds no gacha ticket).
+		public void SetItemCount(int manageId, int count)
+		{
+			HeldItem(manageId)["count"] = count;
 		}
 
 		// tshopid, tradeid, pgid, pid and item_<needGroupId>_<itemId> for each item given: every need of the trade

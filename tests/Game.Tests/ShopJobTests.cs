@@ -22,6 +22,8 @@ public class ShopJobTests
 	public void GachaDrawSpendsStonesAddsTheCardsTheServerDrewAndPlaysTheNewOnes()
 	{
 		using GameRun run = new GameRun();
+		// A player who holds no gacha ticket: the pay panel offers the stone draws.
+		run.Server.SetItemCount(7101, 0);
 		Assert.True(run.PlayTo("home"));
 		int stones = GameDataCache.getStoneNum();
 		int cards = GameDataCache.cardInventorySlots.Count;
@@ -284,6 +286,179 @@ public class ShopJobTests
 		Assert.Equal(cards + 1, kept["cardSlots"].Count);
 		Assert.Equal((int)info.productList[0].displayId, (int)kept["cardSlots"][cards]["mid"]);
 		Assert.Equal("交換メダル所持数 " + (medals - 10) + "枚 : 必要数 10枚", labels.Single().GetComponentInChildren<UILabel>().text);
+		Assert.Empty(UnityEngine.EngineHost.Exceptions);
+	}
+
+	// The footer's gacha icon: the gacha shop with the panels of the gachas offered.
+	static GachaShopScene GoToGacha(GameRun run)
+	{
+		Assert.True(run.PlayTo("home"));
+		TapFooter(f => f.gacha);
+		Assert.True(run.PlayTo("GachaShop"));
+		Assert.True(Program.PlayUntil(() => Scene.fButtonEnable, 300));
+		return GameObject.Find("GachaShop").GetComponent<GachaShopScene>();
+	}
+
+	// Yes on the draw's confirmation: the reveal shows the cards that the server added last to the player's.
+	static MenuCardParam[] ConfirmDraw(GameRun run, GachaShopScene scene, int cards)
+	{
+		Assert.True(Field<PayGachaConfirm>(scene, "payGachaConfirm").IsOpen);
+		scene.pushPayYes();
+		Assert.True(run.PlayTo("GachaPayNormal"));
+		JsonData kept = Ask(run, "inventory/get_card_inventory_slots")["cardSlots"];
+		Assert.Equal(Enumerable.Range(cards, kept.Count - cards).Select(i => (ulong)(int)kept[i]["instanceId"]), GachaPayNormalScene.s_MenuCardParamList.Select(c => c.instanceId));
+		return GachaPayNormalScene.s_MenuCardParamList;
+	}
+
+	// A single card's reveal (a tap plays it, the next opens the card's detail), then the detail's back button.
+	static void BackFromReveal(GameRun run)
+	{
+		GachaPayNormalScene reveal = GameObject.Find("GachaPayNormal").GetComponent<GachaPayNormalScene>();
+		Assert.True(Program.PlayUntil(() => Field<UILabel>(reveal, "cardName").text != "", 300));
+		TouchScreen();
+		Assert.True(Program.PlayUntil(() => GachaMovieEvent.s_EndFlag, 300));
+		TouchScreen();
+		Assert.True(run.PlayTo("CharacterDetail"));
+		GameObject.Find("CharacterDetail").GetComponent<CharacterDetailScene>().PushBackButton();
+		Assert.True(run.PlayTo("GachaShop"));
+	}
+
+	// The count of the player's item that the server keeps.
+	static int ItemCount(GameRun run, int manageId)
+	{
+		JsonData items = Ask(run, "user/get_all", "req", (1 << 15).ToString())["itemlist"];
+		return Enumerable.Range(0, items.Count).Where(i => (int)items[i]["manageId"] == manageId).Sum(i => (int)items[i]["count"]);
+	}
+
+	[Fact]
+	public void TicketDrawUsesTheTicketTheSeededPlayerHolds()
+	{
+		using GameRun run = new GameRun();
+		GachaShopScene scene = GoToGacha(run);
+		int stones = Stones(run), cards = GameDataCache.cardInventorySlots.Count;
+		// The pay panel offers the ticket draw in place of the stone draws.
+		GachaPay pay = Field<GachaPay>(scene, "gachaPay");
+		Assert.True(Field<GameObject>(pay, "ticketButton").activeSelf);
+		Assert.Equal("1個所持", Field<UILabel>(pay, "payItemCountLabelTicket").text);
+		pay.pushPayTicket();
+		Assert.Single(ConfirmDraw(run, scene, cards));
+		Assert.Equal(0, GameDataCache.getItemCountByItemList(7101));
+		Assert.Equal(0, ItemCount(run, 7101));
+		Assert.Equal(stones, Stones(run));
+		Assert.Empty(UnityEngine.EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void PointPanelDrawsTheFreeNormalOnceThenForGachaPointsUntilTheyAreShort()
+	{
+		using GameRun run = new GameRun();
+		GachaShopScene scene = GoToGacha(run);
+		int stones = Stones(run), cards = GameDataCache.cardInventorySlots.Count;
+		GachaPoint point = Field<GachaPoint>(scene, "gachaPoint");
+		Assert.Equal("所持ガチャポイント：150pt", Field<UILabel>(point, "myPointCountLabel").text);
+		// The free normal draw, offered once, goes without a confirmation.
+		Assert.True(point.NormalButton.activeSelf);
+		point.pushNormal();
+		Assert.True(run.PlayTo("GachaPayNormal"));
+		Assert.Equal(cards + 1, Ask(run, "inventory/get_card_inventory_slots")["cardSlots"].Count);
+		BackFromReveal(run);
+		// Then the point draws: 100 of the 150 points.
+		Assert.True(Program.PlayUntil(() => Field<GameObject>(point, "pointButton").activeSelf, 300));
+		Assert.False(point.NormalButton.activeSelf);
+		point.pushPointSingle();
+		Assert.Single(ConfirmDraw(run, scene, cards + 1));
+		Assert.Equal(50, GameDataCache.GUserStatus.gpoint);
+		Assert.Equal(50, (int)Ask(run, "user_status/get_user_status")["userStatus"]["gpoint"]);
+		Assert.Equal(stones, Stones(run));
+		// 50 points are short of another draw: the shortage popup, and no draw is sent.
+		BackFromReveal(run);
+		List<string> sent = new List<string>();
+		run.Server.RequestReceived += path => { lock (sent) sent.Add(path); };
+		point.pushPointSingle();
+		PayShortageInfo shortage = Field<PayShortageInfo>(scene, "payShortageInfo");
+		Assert.True(Field<PopupSimple>(shortage, "pop").IsOpen);
+		Assert.Equal("所持ガチャポイント：50ポイント\n1回開発：100ポイント", Field<UILabel>(shortage, "countMessage").text);
+		Program.PlayUntil(() => false, 30);
+		Assert.DoesNotContain(sent, p => p.EndsWith("drow_shop"));
+		Assert.Empty(UnityEngine.EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void BeginnerPanelTakesThePayPanelsPlaceForOneDrawOfFive()
+	{
+		using GameRun run = new GameRun();
+		// A player in the first days, who holds no gacha ticket.
+		run.Server.SetPlayerValue("loginDays", 0);
+		run.Server.SetItemCount(7101, 0);
+		GachaShopScene scene = GoToGacha(run);
+		int stones = Stones(run), cards = GameDataCache.cardInventorySlots.Count;
+		GachaBeginner beginner = Field<GachaBeginner>(scene, "gachaBeginner");
+		Assert.True(beginner.gameObject.activeSelf);
+		Assert.False(Field<GachaPay>(scene, "gachaPay").gameObject.activeSelf);
+		Assert.Equal("50個", Field<UILabel>(beginner, "priceLabel").text);
+		string Day(long t) => DateTimeOffset.FromUnixTimeSeconds(t).LocalDateTime.ToString("yyyy/MM/dd HH:mm");
+		Assert.Equal("提供期間：" + Day(1704067200) + "～" + Day(2145916800), Field<UILabel>(beginner, "limitTimeLabel").text);
+		beginner.pushPay();
+		Assert.Equal(5, ConfirmDraw(run, scene, cards).Length);
+		Assert.Equal(stones - 50, GameDataCache.getStoneNum());
+		Assert.Equal(stones - 50, Stones(run));
+		// Drawn once, it is closed.
+		JsonData offered = Ask(run, "lottery_shop/get_shop_list")["shopList"];
+		Assert.True((bool)offered[Enumerable.Range(0, offered.Count).Single(i => (int)offered[i]["lotteryshop_id"] == 103)]["is_close"]);
+		Assert.Empty(UnityEngine.EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void EventPanelDrawsItsSingleForStones()
+	{
+		using GameRun run = new GameRun();
+		GachaShopScene scene = GoToGacha(run);
+		int stones = Stones(run), cards = GameDataCache.cardInventorySlots.Count;
+		GachaEvent ev = UnityEngine.Object.FindObjectsOfType<GachaEvent>().Single();
+		Assert.Equal("25個", Field<UILabel>(ev, "singlePriceLabel").text);
+		Assert.Equal("100個", Field<UILabel>(ev, "multiPriceLabel").text);
+		ev.pushPaySingle();
+		Assert.Single(ConfirmDraw(run, scene, cards));
+		Assert.Equal(stones - 25, GameDataCache.getStoneNum());
+		Assert.Equal(stones - 25, Stones(run));
+		Assert.Empty(UnityEngine.EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void StepUpPanelDrawsItsStepAndMovesOnToTheNext()
+	{
+		using GameRun run = new GameRun();
+		GachaShopScene scene = GoToGacha(run);
+		int stones = Stones(run), cards = GameDataCache.cardInventorySlots.Count;
+		GachaStepup step = UnityEngine.Object.FindObjectsOfType<GachaStepup>().Single();
+		Assert.Equal("現在のステップ：1週目 1/3", Field<UILabel>(step, "stepInfoLabel").text);
+		Assert.Equal("10個", Field<UILabel>(step, "priceLabel").text);
+		step.onPushGachaDraw();
+		Assert.Single(ConfirmDraw(run, scene, cards));
+		Assert.Equal(stones - 10, Stones(run));
+		Assert.Equal(110, (int)Ask(run, "lottery_shop/get_shop_list")["gachaStepInfo"][0]["stepId"]);
+		// Back in the shop, the panel shows the second step: two cards for 25.
+		BackFromReveal(run);
+		Assert.True(Program.PlayUntil(() => (step = UnityEngine.Object.FindObjectsOfType<GachaStepup>().SingleOrDefault()) != null && Field<UILabel>(step, "stepInfoLabel").text == "現在のステップ：1週目 2/3", 300));
+		Assert.Equal("25個", Field<UILabel>(step, "priceLabel").text);
+		Assert.Empty(UnityEngine.EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void EventTicketPanelDrawsWithTheEventTicket()
+	{
+		using GameRun run = new GameRun();
+		GachaShopScene scene = GoToGacha(run);
+		int stones = Stones(run), cards = GameDataCache.cardInventorySlots.Count;
+		GachaEventTicket ticket = UnityEngine.Object.FindObjectsOfType<GachaEventTicket>().Single(t => Field<GachaShopInfo>(t, "info") != null);
+		Assert.Equal("1個所持", Field<UILabel>(ticket, "ticketCountLabel").text);
+		// The point panel, last, sits below it.
+		Assert.True(Field<GachaPoint>(scene, "gachaPoint").transform.localPosition.y < ticket.transform.localPosition.y);
+		ticket.pushPayTicket();
+		Assert.Single(ConfirmDraw(run, scene, cards));
+		Assert.Equal(0, GameDataCache.getItemCountByItemList(7102));
+		Assert.Equal(0, ItemCount(run, 7102));
+		Assert.Equal(stones, Stones(run));
 		Assert.Empty(UnityEngine.EngineHost.Exceptions);
 	}
 }

@@ -84,7 +84,7 @@ public class SocialJobTests
 			Assert.Equal("1", icon.numObj.label.text);
 			icon.OnTouchIcon();
 			Assert.True(run.PlayTo("Achievement"));
-			int gold = GameDataCache.GUserStatus.gmoney;
+			int gold = GameDataCache.GUserStatus.gmoney, points = GameDataCache.GUserStatus.gpoint;
 			AchievementItem cleared = Object.FindObjectsOfType(typeof(AchievementItem)).Cast<AchievementItem>()
 				.Single(i => Field<AchievementInfo>(i, "item").achievementId == 101);
 			Assert.Equal(AchievementInfo.STATUS.CLEARED, Field<AchievementInfo>(cleared, "item").status);
@@ -93,8 +93,8 @@ public class SocialJobTests
 			Assert.Equal(gold + 2000, GameDataCache.GUserStatus.gmoney);
 			// The shown row is refreshed: no longer cleared.
 			Assert.True(Program.PlayUntil(() => !Field<GameObject>(Object.FindObjectsOfType(typeof(AchievementItem)).Cast<AchievementItem>().Single(i => Field<AchievementInfo>(i, "item").achievementId == 101), "clearImage").activeSelf, 300));
-			Assert.Equal(10, GameDataCache.GUserStatus.gpoint);
-			Assert.Equal(10, (int)Ask(run, "user_status/get_user_status")["userStatus"]["gpoint"]);
+			Assert.Equal(points + 10, GameDataCache.GUserStatus.gpoint);
+			Assert.Equal(points + 10, (int)Ask(run, "user_status/get_user_status")["userStatus"]["gpoint"]);
 
 			// In again from the other menu: the list from the server has it received.
 			AchievementScene.Data = null;
