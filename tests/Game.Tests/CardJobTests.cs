@@ -40,17 +40,18 @@ public class CardJobTests
 		}, 5000);
 	}
 
-	// The player scrolls a paged card list until an icon shows a card that matches.
+	// The player drags a paged card list up, a page at a time, until an icon shows a card that matches.
 	static IconBase Scroll(PageManager pages, System.Func<MenuCardParam, bool> match)
 	{
 		for (int page = 0; page < 20; page++)
 		{
-			pages.setPageImmediate(page);
-			foreach (IconBase icon in pages.GetComponentsInChildren<IconBase>())
+			IconBase[] icons = pages.GetComponentsInChildren<IconBase>().Where(i => i.gameObject.activeInHierarchy).ToArray();
+			foreach (IconBase icon in icons)
 			{
 				IconCardParameter p = icon.GetComponent<IconCardParameter>();
-				if (icon.gameObject.activeInHierarchy && p != null && p.getMenuCardParam() != null && p.getMenuCardParam().instanceId != 0 && match(p.getMenuCardParam())) return icon;
+				if (p != null && p.getMenuCardParam() != null && p.getMenuCardParam().instanceId != 0 && match(p.getMenuCardParam())) return icon;
 			}
+			Drag(icons[0].gameObject, new Vector2(0f, pages.CELL_HEIGHT * pages.PAGE_ITEM_ROW));
 		}
 		return null;
 	}
@@ -211,6 +212,38 @@ public class CardJobTests
 		Assert.Equal(5, (int)Card(run, 3)["level"]);
 		Assert.NotNull(Card(run, 4));
 		Assert.Equal(400, Gold(run));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void PowerUpBaseListIsSortedByItsSortWindow()
+	{
+		using GameRun run = ToCharacterMenu();
+		Tap(CharMenu_ButtonTouchBehaviour.Category.TRAIN);
+		Assert.True(PlayThroughGuide("Composition"));
+		CompositionBaseSelect list = GameObject.Find("Composition").GetComponent<CompositionScene>().baseSelect;
+		SortPopupWindow window = Field<SortPopupWindow>(list, "sortWindow");
+		list.pushSort();
+		// Its saved kind, the level from the highest down, turned to the lowest first.
+		window.SelectOrderButton((int)SummarySortAlgorithm.OrderType.Ascending);
+		window.closeButton();
+		EngineHost.RunFrames(10);
+		// The icons shown, top row first, left to right.
+		uint[] shown = list.pageManager.GetComponentsInChildren<IconCardParameter>().Where(p => p.gameObject.activeInHierarchy && p.getMenuCardParam() != null && p.getMenuCardParam().instanceId != 0)
+			.OrderByDescending(p => p.transform.position.y).ThenBy(p => p.transform.position.x).Select(p => p.getMenuCardParam().level).ToArray();
+		Assert.True(shown.Distinct().Count() > 1);
+		Assert.Equal(shown.OrderBy(l => l), shown);
+		Assert.Equal((int)SummarySortAlgorithm.OrderType.Ascending, PlayerPrefs.GetInt(AppDefine.PLAYERPREFS_KEYS.SORT_COMPOSITION_BASE_ORDER.ToString(), -1));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void PowerUpClosesFromTheFooterWithItsMaterialsListOpen()
+	{
+		using GameRun run = ToCharacterMenu();
+		ToPowerUpOfCard3WithCard4();
+		TapFooter(f => f.home);
+		Assert.True(run.PlayTo("home"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -259,11 +259,7 @@ public class SocialJobTests
 			Message last = GameDataCache.MailList.Last();
 			Assert.DoesNotContain(list.GetComponentsInChildren<MailItem>(), i => i.Message == last);
 			// A player's drag up past the end: the list springs back onto its last rows.
-			GameObject row = list.GetComponentsInChildren<MailItem>().First(i => i.Message != null).gameObject;
-			row.SendMessage("OnPress", true);
-			row.SendMessage("OnDrag", new Vector2(0f, 400f));
-			row.SendMessage("OnPress", false);
-			Program.PlayUntil(() => false, 60);
+			Drag(list.GetComponentsInChildren<MailItem>().First(i => i.Message != null).gameObject, new Vector2(0f, 400f));
 
 			list.GetComponentsInChildren<MailItem>().Single(i => i.Message == last).SendRecieve();
 			Assert.True(Program.PlayUntil(() => last.status == 3, 300));
