@@ -93,7 +93,15 @@ namespace GameServerStandIn
 				"landing_bg_resource", e["landing_bg_resource"], "player_rank", PlayerRank() + 1, "player_point", e["playerPoint"],
 				"player_point_rt", e["playerPointRt"], "all_player_num", info["pointEventRivals"].Count + 1, "ranking_status", 0, "spot_rank", e["spot_rank"]);
 			foreach (string key in new[]{ "event_id", "event_quest_id", "event_point_type", "event_labo_shop_id" }) o[key] = e[key];
+			// A material event's materials (its landing shows what the player holds of each).
+			if (e.ContainsKey("materialList")) o["materialList"] = e["materialList"];
 			return o;
+		}
+
+		// Test hook: the point event over, the seed's material event runs (the client lands on a point event while one runs).
+		public void RunMaterialEvent()
+		{
+			info["pointEvent"] = info["materialEvent"];
 		}
 
 		JsonData PointEventRewards(string eventId)

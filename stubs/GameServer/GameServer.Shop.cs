@@ -242,10 +242,11 @@ namespace GameServerStandIn
 			return list;
 		}
 
-		// The labos with the player's remaining stock of each product (stock type 0: unlimited).
+		// The labos, and the running material event's own, with the player's remaining stock of each product (stock type 0: unlimited).
 		JsonData LaboList()
 		{
 			JsonData list = JsonMapper.ToObject(shopSeed["labos"].ToJson()), stock = Counters("laboStock");
+			if (info["pointEvent"].ContainsKey("labo")) list.Add(JsonMapper.ToObject(info["pointEvent"]["labo"].ToJson()));
 			foreach (JsonData labo in list)
 			{
 				foreach (JsonData product in labo["pList"])

@@ -256,6 +256,39 @@ public class ShopJobTests
 	}
 
 	[Fact]
+	public void MaterialEventLandingTradesInTheEventsLaboForItsMaterials()
+	{
+		using GameRun run = new GameRun();
+		run.Server.RunMaterialEvent();
+		Assert.True(run.PlayTo("home"));
+		// The running event's icon on home, then the landing's labo button.
+		GameObject.Find("home").GetComponent<HomeScene>().peventIcon.onTouchIcon();
+		Assert.True(run.PlayTo("EventLanding"));
+		MaterialEventLanding landing = Field<MaterialEventLanding>(GameObject.Find("EventLanding").GetComponent<EventLandingScene>(), "materialEventLanding");
+		landing.pushLaboOpen();
+		Assert.True(Program.PlayUntil(() => Field<PopupSimple>(landing, "tradePopup").IsOpen, 300));
+		int part = GameDataCache.getMaterialCount(5003), copper = GameDataCache.getMaterialCount(5001);
+
+		// The event labo's product row, then the trade button of its popup.
+		TradeListItem row = Field<TradeList>(landing, "tradeList").GetComponentsInChildren<TradeListItem>().Single(r => Field<LaboProduct>(r, "product")?.productId == 21);
+		row.OnClick();
+		Assert.True(Field<GameObject>(Field<SimpleDetailPopup>(landing, "itemDetailPopup"), "tradeObject").activeSelf);
+		landing.pushTrade();
+		PopupSimple popup = Field<PopupSimple>(landing, "simplePopup");
+		Assert.True(Program.PlayUntil(() => popup.IsOpen, 300));
+		Assert.Contains("家電石×10", Field<UILabel>(popup, "messageLabel").text);
+		Assert.Equal(part - 5, GameDataCache.getMaterialCount(5003));
+		Assert.Equal(copper - 2, GameDataCache.getMaterialCount(5001));
+		Assert.Equal(0, GameDataCache.getLaboShop(2).productList.Single().stockCount);
+
+		JsonData kept = Ask(run, "user/get_all", "req", ((1 << 27) | (1 << 29) | (1 << 13)).ToString());
+		Assert.Equal(part - 5, (int)kept["materialItemlist"][2]["count"]);
+		Assert.Equal(0, (int)kept["lsl"][1]["pList"][0]["sc"]);
+		Assert.Contains(Enumerable.Range(0, kept["messageList"].Count), i => (string)kept["messageList"][i]["body"] == "家電石×10を獲得しました。");
+		Assert.Empty(UnityEngine.EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void TradeExchangesItemsForTheCardTheServerAdds()
 	{
 		using GameRun run = new GameRun();
