@@ -195,7 +195,18 @@ namespace GameServerStandIn
 		{
 			social["mail"].Add(Obj("messageId", (nextMailId++).ToString(), "title", title, "body", body, "sendTime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
 				"senderName", "運営", "senderIcon", "", "status", MAIL_PRESENT, "attach_resource", (string)reward["resource"],
-				"attach_category", (string)reward["category"], "count", (int)reward["count"]));
+				"attach_category", (string)reward["category"], "count", (int)reward["count"], "reward", reward));
+		}
+
+		// An item present (the reward's manageId, name, resource and unit) added to the player's items; its addItemlist entry.
+		JsonData GiveItem(JsonData reward)
+		{
+			int id = (int)reward["manageId"], count = (int)reward["count"];
+			JsonData held = HeldItem(id);
+			if (held == null) Items().Add(held = Obj("manageId", id, "count", 0, "master", Obj("display_name", (string)reward["name"],
+				"resource", (string)reward["resource"], "master_category", "item", "countstr", (string)reward["item_unit"])));
+			held["count"] = (int)held["count"] + count;
+			return Obj("manageId", id, "count", count, "master", held["master"]);
 		}
 
 		// Adds a reward of category gold, stone or gachapoint to the player; false for another category.
@@ -211,18 +222,19 @@ namespace GameServerStandIn
 		}
 
 		// Presents are received once; a mail without one is marked opened. ids are the mails done, attaches those whose
-		// present was received; money, charge and gpoint are the amounts added.
+		// present was received; money, charge and gpoint are the amounts added, addItemlist the items.
 		JsonData ReceiveMail(string[] ids, bool all)
 		{
 			int[] totals = new int[3];
-			JsonData received = Arr(), attaches = Arr(), failed = Arr();
+			JsonData received = Arr(), attaches = Arr(), failed = Arr(), items = Arr();
 			foreach (string id in ids)
 			{
 				JsonData m = Mail(id);
 				if (m == null) { failed.Add(id); continue; }
 				if ((int)m["status"] == MAIL_PRESENT)
 				{
-					if (!Give((string)m["attach_category"], (int)m["count"], totals)) { failed.Add(id); continue; }
+					if ((string)m["attach_category"] == "item") items.Add(GiveItem(m["reward"]));
+					else if (!Give((string)m["attach_category"], (int)m["count"], totals)) { failed.Add(id); continue; }
 					m["status"] = MAIL_PRESENT_RECEIVED;
 					attaches.Add(id);
 				}
@@ -232,7 +244,7 @@ namespace GameServerStandIn
 				}
 				received.Add(id);
 			}
-			JsonData res = Obj("attaches", attaches, "money", totals[0], "charge", totals[1], "gpoint", totals[2], "card", Arr(), "addItemlist", Arr());
+			JsonData res = Obj("attaches", attaches, "money", totals[0], "charge", totals[1], "gpoint", totals[2], "card", Arr(), "addItemlist", items);
 			if (all)
 			{
 				res["ids"] = received;
