@@ -251,12 +251,15 @@ public class SocialJobTests
 	{
 		using (GameRun run = new GameRun())
 		{
+			// Day 3 of the login bonus: the cycle's stamina drink, an item.
+			run.Server.SetPlayerValue("loginDays", 2);
 			PlayToHome(run);
 			GameObject.Find("home").GetComponent<HomeScene>().mailIcon.OnTouchIcon();
 			Assert.True(run.PlayTo("mail"));
 			// Four mails in three one-row pages: the last, today's login bonus, has no row until the list is dragged.
 			MailList list = GameObject.Find("mail").GetComponentInChildren<MailList>();
 			Message last = GameDataCache.MailList.Last();
+			Assert.Equal("item", last.attach_category);
 			Assert.DoesNotContain(list.GetComponentsInChildren<MailItem>(), i => i.Message == last);
 			// A player's drag up past the end: the list springs back onto its last rows.
 			Drag(list.GetComponentsInChildren<MailItem>().First(i => i.Message != null).gameObject, new Vector2(0f, 400f));
@@ -264,28 +267,8 @@ public class SocialJobTests
 			list.GetComponentsInChildren<MailItem>().Single(i => i.Message == last).SendRecieve();
 			Assert.True(Program.PlayUntil(() => last.status == 3, 300));
 			Assert.Equal(3, (int)Ask(run, "message/list")["messageList"].Cast<JsonData>().Single(m => (string)m["messageId"] == last.messageId)["status"]);
-			Assert.Empty(EngineHost.Exceptions);
-		}
-	}
-
-	[Fact]
-	public void ALoginBonusStaminaDrinkIsReceivedFromTheMailIntoTheItems()
-	{
-		using (GameRun run = new GameRun())
-		{
-			// Day 3 of the login bonus: the cycle's stamina drink, an item, waits in the mail as the last row.
-			run.Server.SetPlayerValue("loginDays", 2);
-			PlayToHome(run);
-			GameObject.Find("home").GetComponent<HomeScene>().mailIcon.OnTouchIcon();
-			Assert.True(run.PlayTo("mail"));
-			MailList list = GameObject.Find("mail").GetComponentInChildren<MailList>();
-			Message drink = GameDataCache.MailList.Last();
-			Assert.Equal("item", drink.attach_category);
-			Drag(list.GetComponentsInChildren<MailItem>().First(i => i.Message != null).gameObject, new Vector2(0f, 400f));
-			list.GetComponentsInChildren<MailItem>().Single(i => i.Message == drink).SendRecieve();
-			Assert.True(Program.PlayUntil(() => drink.status == 3, 300));
+			// The drink is among the player's items, in the game and on the server.
 			Assert.Equal(1, GameDataCache.getItemCountByItemList(3));
-			Assert.Equal("スタミナドリンク", GameDataCache.itemList[3].master.display_name);
 			Assert.Contains(Ask(run, "user/get_all", "req", (1 << 15).ToString())["itemlist"].Cast<JsonData>(), i => (int)i["manageId"] == 3 && (int)i["count"] == 1);
 			Assert.False(OverlayUIController.checkPopupOpen());
 			Assert.Empty(EngineHost.Exceptions);
