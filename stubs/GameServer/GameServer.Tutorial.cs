@@ -16,6 +16,12 @@ namespace GameServerStandIn
 			actions["user_status/create_initialize_user_status"] = CreateUser;
 			actions["tutorial/start_tutorial_battle"] = TutorialStage;
 			actions["tutorial/get_battle_data"] = TutorialStage;
+			// The tutorial enemies' pictures (they are not in the card master), named as the client asks for an enemy's.
+			List<string> enemies = new List<string>();
+			foreach (JsonData wave in Seed("tutorial")["battle"]["enemyDeckList"])
+				foreach (JsonData e in wave["slotList"])
+					if (!enemies.Contains((string)e["spriteName"])) enemies.Add((string)e["spriteName"]);
+			foreach (string e in enemies) bundles.Add(Obj("n", "Card//" + e + "_.ast", "v", 1, "s", 0));
 		}
 
 		// The last tutorial step the player reported, as the server keeps it.

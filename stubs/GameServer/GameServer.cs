@@ -78,10 +78,11 @@ namespace GameServerStandIn
 			string dir = Path.GetDirectoryName(typeof(GameServer).Assembly.Location);
 			seed = JsonMapper.ToObject(File.ReadAllText(Path.Combine(dir, "seed.json")));
 			player = seed["player"];
-			// Each master card's pictures, a bundle each (status 0), named as the client's CardTexture names them.
+			// Each master card's pictures, a bundle each (status 0), named as the client's CardTexture names them (an
+			// enemy's, CardType.Enemy, has no type name: "Card//<resource>_.ast").
 			foreach (JsonData m in seed["cardMaster"])
 			{
-				foreach (string type in new[]{ "full", "bust", "iconbattle", "deck", "failure", "iconskill", "eyeline" })
+				foreach (string type in new[]{ "full", "bust", "iconbattle", "deck", "failure", "iconskill", "eyeline", "" })
 				{
 					bundles.Add(Obj("n", "Card/" + type + "/" + (string)m["resource"] + "_" + type + ".ast", "v", 1, "s", 0));
 				}
