@@ -129,7 +129,9 @@ public class FriendListScene : Scene
 			if (DLData != null)
 			{
 				DLData.friendList = friendList.ToArray();
+				friendCountLabel.text = friendList.Count + "/" + DLData.friendMax;
 			}
+			GameDataCache.GUserStatus.flen--;
 			selected = null;
 			yield return StartCoroutine(pageManager.Initialize(friendList.Count, friendPrefab));
 		}

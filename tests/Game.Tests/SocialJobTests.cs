@@ -198,9 +198,9 @@ public class SocialJobTests
 		using (GameRun run = new GameRun())
 		{
 			PlayToHome(run);
-			// Home's mail badge: the seed's unread mail and two presents, today's login bonus and the friend request.
+			// Home's mail badge: the seed's unread mail and two presents, today's login bonus and the two friend requests.
 			MailIcon icon = GameObject.Find("home").GetComponent<HomeScene>().mailIcon;
-			Assert.Equal("5", icon.numObj.label.text);
+			Assert.Equal("6", icon.numObj.label.text);
 			icon.OnTouchIcon();
 			Assert.True(run.PlayTo("mail"));
 			Message present = GameDataCache.MailList.Single(m => m.messageId == "1");
@@ -370,6 +370,63 @@ public class SocialJobTests
 			EngineHost.Boot("PreStart");
 			PlayToHome(run);
 			Assert.Single(bundles);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+
+	// The mail screen's friend requests: one accepted (a friend now), one rejected; the list empties.
+	[Fact]
+	public void FriendRequestsAreAcceptedAndRejectedFromTheMailScreen()
+	{
+		using (GameRun run = new GameRun())
+		{
+			PlayToHome(run);
+			GameObject.Find("home").GetComponent<HomeScene>().mailIcon.OnTouchIcon();
+			Assert.True(run.PlayTo("mail"));
+			FriendRequestList list = GameObject.Find("mail").GetComponentInChildren<FriendRequestList>();
+			UILabel count = Field<UILabel>(GameObject.Find("mail").GetComponent<MailScene>(), "friendCountLabel");
+			Assert.Equal("2", count.text);
+			System.Func<string, FriendRequest> row = name => list.GetComponentsInChildren<FriendRequest>().Single(r => r.gameObject.activeInHierarchy && r.isFriendRequest && r.Request != null && r.Request.name == name);
+
+			row("きた工場").SendFriendPermit();
+			FriendPermitPopup permit = Field<FriendPermitPopup>(list, "permitPopup");
+			Assert.True(Program.PlayUntil(() => permit.isOpen, 300));
+			permit.Permit();
+			Assert.True(Program.PlayUntil(() => count.text == "1", 300));
+			Assert.Contains(Ask(run, "friend/list")["friendList"].Cast<JsonData>(), f => (string)f["characterId"] == "200000004");
+
+			row("ひがし工場").SendFriendReject();
+			FriendRejectPopup reject = Field<FriendRejectPopup>(list, "rejectPopup");
+			Assert.True(Program.PlayUntil(() => reject.isOpen, 300));
+			reject.Reject();
+			Assert.True(Program.PlayUntil(() => !count.gameObject.activeSelf, 300));
+			Assert.DoesNotContain(list.GetComponentsInChildren<FriendRequest>(), r => r.gameObject.activeInHierarchy && r.isFriendRequest && r.Request != null);
+			Assert.True(Field<UITweener>(list, "noneDisp").gameObject.activeSelf);
+			Assert.Empty(Ask(run, "message/list")["requestList"]);
+			Assert.DoesNotContain(Ask(run, "friend/list")["friendList"].Cast<JsonData>(), f => (string)f["characterId"] == "200000005");
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+
+	// The friend list's detail popup: the friend removed is gone from the list, the counts and the server.
+	[Fact]
+	public void FriendRemovedFromTheDetailPopupLeavesTheListAndTheServer()
+	{
+		using (GameRun run = new GameRun())
+		{
+			FriendListScene scene = OpenFromHome<FriendListScene>(run, "FriendList");
+			FriendContent friend = Object.FindObjectsOfType<FriendContent>().Single(c => c.gameObject.activeInHierarchy && c.Friend != null);
+			friend.OnPush();
+			Assert.True(Program.PlayUntil(() => Scene.fButtonEnable, 300));
+			Field<FriendDetailPopup>(scene, "detailPopup").OnPushRemove();
+			Assert.True(Program.PlayUntil(() => FriendListScene.DLData.friendList.Length == 0, 300));
+			Assert.DoesNotContain(Object.FindObjectsOfType<FriendContent>(), c => c.gameObject.activeInHierarchy && c.Friend != null);
+			Assert.Equal("0/26", Field<UILabel>(scene, "friendCountLabel").text);
+			Assert.Empty(Ask(run, "friend/list")["friendList"]);
+			// The factory profile's count, from the kept user status.
+			run.TapOtherMenu("FactoryProfile");
+			Assert.True(run.PlayTo("FactoryProfile"));
+			Assert.Equal("0/26", GameObject.Find("FactoryProfile").GetComponent<FactoryProfileScene>().factoryProfileDisplay.text_friendCount.text);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}
