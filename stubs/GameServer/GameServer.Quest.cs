@@ -33,6 +33,7 @@ namespace GameServerStandIn
 			actions["quest/check_stamina"] = form => Obj("isSuccess", (int)player["stamina"] >= Int(form, "stamina"));
 			actions["quest/get_stage"] = StartStage;
 			actions["quest/end_quest"] = EndQuest;
+			actions["quest/use_ticket"] = UseTicket;
 		}
 
 		static int Int(Dictionary<string, string> form, string key)
@@ -72,13 +73,31 @@ namespace GameServerStandIn
 			return ClearedCount(qid) == StagesOf(qid).Count ? QUEST_CLEAR : QUEST_NEW;
 		}
 
+		// The end (unix time) of a ticket quest's opening by the player's tickets; 0 if not open now.
+		int TicketOpenUntil(int qid)
+		{
+			if (!player.ContainsKey("ticketOpen")) player["ticketOpen"] = Obj();
+			string k = qid.ToString();
+			int until = player["ticketOpen"].ContainsKey(k) ? (int)player["ticketOpen"][k] : 0;
+			return until > (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() ? until : 0;
+		}
+
+		// A quest with "ticket" (manageId, name, count, minutes) is locked until that many of the item are used
+		// (quest/use_ticket), then open for its minutes.
+		bool TicketLocked(JsonData q)
+		{
+			return q.ContainsKey("ticket") && TicketOpenUntil((int)q["questId"]) == 0;
+		}
+
 		JsonData QuestParams(JsonData q)
 		{
 			int qid = (int)q["questId"];
+			JsonData t = q.ContainsKey("ticket") ? q["ticket"] : Obj("manageId", 0, "name", "", "count", 0, "minutes", 0);
 			return Obj("questId", qid, "name", (string)q["name"], "explanation", (string)q["explanation"], "status", QuestStatus(q),
 				"stageMax", StagesOf(qid).Count, "stageCount", ClearedCount(qid), "resource", (string)q["resource"],
 				"quest_resource", (string)q["quest_resource"], "sortNo", (int)q["sortNo"], "category", (int)q["category"],
-				"questType", (int)q["questType"], "ticketLockCount", 0, "ticketLockItem", "", "ticketId", 0, "mLimitMinutes", 0,
+				"questType", (int)q["questType"], "ticketLockCount", TicketLocked(q) ? (int)t["count"] : 0, "ticketLockItem", (string)t["name"], "ticketId", (int)t["manageId"],
+				"mLimitMinutes", (int)t["minutes"], "limit", TicketOpenUntil(qid),
 				"campaign_type", 0, "campaign_resource", "", "campaign_limit", 0);
 		}
 
@@ -106,7 +125,7 @@ namespace GameServerStandIn
 		JsonData StageParams(JsonData s)
 		{
 			int qid = (int)s["qid"], sid = (int)s["sid"];
-			if (QuestStatus(QuestById(qid)) == QUEST_LOCKED) return null;
+			if (QuestStatus(QuestById(qid)) == QUEST_LOCKED || TicketLocked(QuestById(qid))) return null;
 			JsonData before = null;
 			foreach (JsonData o in StagesOf(qid)) if ((int)o["sn"] == (int)s["sn"] - 1) before = o;
 			if (before != null && Record(qid, (int)before["sid"]) == null) return null;
@@ -224,6 +243,18 @@ namespace GameServerStandIn
 				"stageAssetBundle", (string)s["res"], "retky", Convert.ToBase64String(Encoding.UTF8.GetBytes(key.ToString())),
 				"encky", (string)battle["save"], "stageId", sid, "questId", qid, "chipControlTime", 8,
 				"stageName", (string)s["n"], "questName", (string)QuestById(qid)["name"], "ctnu", 0);
+		}
+
+		// qe: a ticket quest opened with the player's tickets, if they hold enough.
+		JsonData UseTicket(Dictionary<string, string> form)
+		{
+			JsonData q = QuestById(Int(form, "qe"));
+			if (q == null || !TicketLocked(q)) throw Refuse("no locked ticket quest");
+			JsonData t = q["ticket"], held = HeldItem((int)t["manageId"]);
+			if (held == null || (int)held["count"] < (int)t["count"]) return Obj("isSuccess", false, "useCount", 0);
+			held["count"] = (int)held["count"] - (int)t["count"];
+			player["ticketOpen"][((int)q["questId"]).ToString()] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + (int)t["minutes"] * 60;
+			return Obj("isSuccess", true, "useCount", (int)t["count"]);
 		}
 
 		// The key the client sends back: the key XOR (reqTime + reqTime), char by char, in a 32-char buffer.

@@ -30,13 +30,14 @@ namespace GameServerStandIn
 			get { lock (sync) return progressId; }
 		}
 
-		// A player who left the tutorial after step id (done), as the server keeps it: the next program start resumes there.
-		public void ResumeTutorialAfter(int id)
+		// A player who left the tutorial after step id (done; status 0: with step id not done), as the server keeps it: the next
+		// program start resumes there.
+		public void ResumeTutorialAfter(int id, int status = 1)
 		{
 			lock (sync)
 			{
 				progressId = id;
-				progressStatus = 1;
+				progressStatus = status;
 			}
 		}
 

@@ -9,7 +9,7 @@ using static GameRun;
 // The quest jobs from the program's start: a quest started from PreQuest (area, stage, supporter, deck,
 // stamina), the puzzle battle it leads to, won (win overlay, Result's panels with the server's rewards and rank up)
 // or lost (retried for stones, or given up), the result key the server checks, the story of the stage a win opened,
-// and a unit's skill used from its skill window.
+// a unit's skill used from its skill window, and an event quest opened with the player's ticket.
 public class QuestJobTests
 {
 	// The stage as the server lists it: its status ("s": new or cleared) and best turns ("t").
@@ -43,6 +43,12 @@ public class QuestJobTests
 
 	static void TapStage(GameRun run, uint questId, uint stageId)
 	{
+		ToQuestList(run);
+		TapStage(questId, stageId);
+	}
+
+	static void ToQuestList(GameRun run)
+	{
 		Assert.True(run.PlayTo("home"));
 		if (run.PlayTo("GameInformation", 60))
 		{
@@ -51,7 +57,6 @@ public class QuestJobTests
 		}
 		TapFooter(f => f.quest);
 		Assert.True(run.PlayTo("PreQuest"));
-		TapStage(questId, stageId);
 	}
 
 	// On the quest list: the area of the quest, then its stage.
@@ -189,6 +194,33 @@ public class QuestJobTests
 		Field<UIButton>(window, "skipButton").SendMessage("OnClick");
 		Assert.True(run.PlayTo("Stage"), Errors());
 		Assert.Equal("駅前で洗濯物が飛ばされちゃった！", message.text);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ALockedEventQuestIsOpenedWithTheTicketTheServerTakesAndItsStagesFollow()
+	{
+		using GameRun run = new GameRun();
+		ToQuestList(run);
+		// The list's event button, then quest 6, locked by one of the player's two keys.
+		PreQestScene scene = GameObject.Find("PreQuest").GetComponent<PreQestScene>();
+		scene.pushChangeCategoryButton();
+		EventListItem item = null;
+		Assert.True(Program.PlayUntil(() => (item = Find<EventListItem>(e => e.memQuestParams != null && e.memQuestParams.questId == 6)) != null, 600), Errors());
+		Assert.True(Field<GameObject>(item, "lockedInfo").activeSelf);
+		item.SendMessage("OnClick");
+		TicketUseWindow window = Field<TicketUseWindow>(scene, "ticketUseWindow");
+		Assert.True(Field<PopupSimple>(window, "pop").IsOpen);
+		Assert.Equal("この先へ進むには、\n探索の鍵×1が必要です。\n探索の鍵を使用しますか？\n制限時間は1時間です。\n\n探索の鍵所持数：2個", Field<UILabel>(window, "windowText").text);
+		// Its use button: the server takes one key and opens the quest; the item shows it open.
+		scene.useTicket();
+		Assert.True(Program.PlayUntil(() => !Field<GameObject>(item, "lockedInfo").activeSelf && !Field<PopupSimple>(window, "pop").IsOpen, 300), Errors());
+		Assert.Equal(1, GameDataCache.getItemCountByItemList(7103));
+		Assert.Contains(Ask(run, "user/get_all", "req", (1 << 15).ToString())["itemlist"].Cast<JsonData>(), i => (int)i["manageId"] == 7103 && (int)i["count"] == 1);
+		Assert.Equal(0, (int)Ask(run, "quest/get_quest_list", "questType", "1")["questParams"][0]["ticketLockCount"]);
+		// A tap now goes on to the quest's stage.
+		item.SendMessage("OnClick");
+		Assert.True(Program.PlayUntil(() => Find<QuestStageListItem>(s => Field<QuestStageParams>(s, "stageParams") is QuestStageParams p && p.qid == 6) != null, 600), Errors());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -6,8 +6,8 @@ using UnityEngine;
 using Xunit;
 using static GameRun;
 
-// The tutorial from the program's start: consent, the first story, the name, the second story; and, for a
-// player the server keeps at a later step, the home steps, the full download, the tutorial gacha and the end.
+// The tutorial from the program's start: consent (or the opening movie), the first story, the name, the second story;
+// and, for a player the server keeps at a later step, the home steps, the full download, the tutorial gacha and the end.
 public class TutorialJobTests
 {
 	// A fresh program (the tutorial's statics as a process start leaves them) against the server.
@@ -258,6 +258,22 @@ public class TutorialJobTests
 			Assert.Equal(new[] { "Stage", "win", "Result", "home", "PreLoad" }, run.Levels.SkipWhile(l => l != "Stage").Where(l => l != "background_homeBG" && l != "headerandfooter"));
 			Assert.Equal(7, run.Server.TutorialProgressId);
 			Assert.Equal(7, GameDataCache.TutorialProgress);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void StepOneNotDoneShowsTheOpeningMovieThenTheFirstStory()
+	{
+		using (GameRun run = Start(newPlayer: true))
+		{
+			run.Server.ResumeTutorialAfter(1, status: 0);
+			// Start sends the player to the movie (the stand-in's movie ends at once), the movie on to the first story.
+			Assert.True(run.PlayTo("WorldView"), string.Join(",", run.Levels));
+			SkipTheStory("こたこ", "ようこそ、新しい工場へ！");
+			Assert.True(run.PlayTo("NameInput"));
+			Assert.Equal(new[] { "Start", "WorldView", "TutorialStory", "NameInput" }, run.Levels.SkipWhile(l => l != "Start").Take(4));
+			Assert.Equal(2, run.Server.TutorialProgressId);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}
