@@ -313,4 +313,30 @@ public class InfoJobTests
 		Assert.Equal(new[] { "DebugStart", "DebugTop", "PreStart", "PreLoad", "Start", "LoginBonus", "home" }, run.Levels.Take(7));
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	[Fact]
+	public void PointEventRankingRewardOpensItsPageAndTheEventPagesTradeLinkLeadsToTheTrade()
+	{
+		using GameRun run = new GameRun();
+		Assert.True(run.PlayTo("home"));
+		Root<HomeScene>("home").peventIcon.onTouchIcon();
+		Assert.True(run.PlayTo("EventLanding"));
+		Root<EventLandingScene>("EventLanding").pushRankingRewardButton();
+		Assert.True(run.PlayTo("PointEventRankingReward"));
+		PointEventRankingRewardWebView web = Root<PointEventRankingRewardScene>("PointEventRankingReward").webview;
+		Assert.True(Program.PlayUntil(() => web.isShow(), 300));
+		Assert.Equal("PointEventPage/ranking_reward_501", web.webViewImpl.RequestedUrl);
+		Assert.Equal(Account.Instance.getDeviceId(), web.postData["uid"]);
+		Assert.False(HeaderFooter().footer.gameObject.activeSelf);
+
+		// The page's trade link: the trade of the shop it names.
+		typeof(PointEventRankingRewardWebView).GetMethod("callBackMessage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(web, new object[] { new WebMediatorMessage("/trade?tid=1") });
+		Assert.True(run.PlayTo("Trade"));
+		Assert.False(web != null && web.isShow());
+		Assert.True(HeaderFooter().footer.gameObject.activeSelf);
+		List<GameObject> labels = Field<List<GameObject>>(Root<TradeScene>("Trade"), "labelTopList");
+		Assert.True(Program.PlayUntil(() => labels.Count == 1, 300));
+		Assert.StartsWith("交換メダル所持数 ", labels[0].GetComponentInChildren<UILabel>().text);
+		Assert.Empty(EngineHost.Exceptions);
+	}
 }
