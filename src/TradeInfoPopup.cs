@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// Content of the trade confirmation popup: the product's card and the items the trade takes.
@@ -15,6 +16,8 @@ public class TradeInfoPopup : MonoBehaviour
 	[SerializeField] private CardTexture productTexture;
 	[SerializeField] private UILabel needLabel;
 
+	private string productResource;
+
 	/// <summary>
 	/// One line a need: the item's name, the number taken and its held count text.
 	/// </summary>
@@ -23,15 +26,27 @@ public class TradeInfoPopup : MonoBehaviour
 		CardMasterParams master;
 		GameDataCache.cardMaster.TryGetValue(displayId.ToString(), out master);
 		productNameLabel.text = master != null ? master.display_name : string.Empty;
-		if (master != null)
-		{
-			StartCoroutine(productTexture.Load(master.resource, CardTexture.CardType.Battle, true));
-		}
+		productResource = master != null ? master.resource : null;
 		string text = string.Empty;
 		foreach (TradeNeedInfo need in needs)
 		{
 			text += (text.Length > 0 ? "\n" : string.Empty) + need.item.name + " x" + need.needNum + " (" + need.item.countStr + ")";
 		}
 		needLabel.text = text;
+	}
+
+	// The popup is set while hidden: the product's card picture loads once it is shown (after the picture's own Awake).
+	void OnEnable()
+	{
+		if (productResource != null)
+		{
+			StartCoroutine(LoadProduct());
+		}
+	}
+
+	private IEnumerator LoadProduct()
+	{
+		yield return null;
+		yield return StartCoroutine(productTexture.Load(productResource, CardTexture.CardType.Battle, true));
 	}
 }
