@@ -32,6 +32,8 @@ namespace GameServerStandIn
 			social = Seed("social");
 			// The comeback animation's bundle (status 0: fetched as raw bytes to the local cache, loaded from memory).
 			bundles.Add(social["comebackBundle"]);
+			// The items' atlas (the factory profile's item list, the login bonus, achievements and trades draw their icons from it).
+			bundles.Add(social["itemAtlasBundle"]);
 			foreach (JsonData id in social["friends"]) friends.Add((string)id);
 			foreach (JsonData id in social["requests"]) requests.Add((string)id);
 

@@ -313,4 +313,27 @@ public class InfoJobTests
 		Assert.Equal(new[] { "DebugStart", "DebugTop", "PreStart", "PreLoad", "Start", "LoginBonus", "home" }, run.Levels.Take(7));
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	[Fact]
+	public void HomesBannersLeadToTheirScreens()
+	{
+		using GameRun run = new GameRun();
+		// The notices open over home by themselves; the player closes them.
+		Assert.True(run.PlayTo("GameInformation"));
+		Root<GameInformationScene>("GameInformation").onCloseButton();
+		// The server's iOS link banner is left out on this (Android) client.
+		Assert.DoesNotContain(GameDataCache.GHomeData.bannerList, b => b.type == AppDefine.HOME_BANNER_TYPE.URL_IOS);
+		// Each banner that leads to a screen (the event quest's goes the daily quest's way; the invite's: SocialJobTests),
+		// tapped once home's turning banners show it, then back home.
+		foreach ((AppDefine.HOME_BANNER_TYPE type, string level) in new[] { (AppDefine.HOME_BANNER_TYPE.HOME_INFORMATION, "GameInformation"), (AppDefine.HOME_BANNER_TYPE.GACHA, "GachaShop"), (AppDefine.HOME_BANNER_TYPE.DAILY_QUEST, "PreQuest"), (AppDefine.HOME_BANNER_TYPE.POINT_EVENT, "EventLanding"), (AppDefine.HOME_BANNER_TYPE.COMMUNITY, "Community") })
+		{
+			HomeBanner banner = null;
+			Assert.True(Program.PlayUntil(() => Program.InPlay("home") && Scene.fButtonEnable && GameObject.Find("GameInformation") == null && (banner = Object.FindObjectsOfType<HomeBanner>().FirstOrDefault(b => Field<BannerInfo>(b, "bannerInfo")?.type == type)) != null, 3000), type.ToString());
+			banner.SendMessage("OnClick");
+			Assert.True(run.PlayTo(level), type.ToString());
+			if (level == "GameInformation") Root<GameInformationScene>(level).onCloseButton();
+			else TapFooter(f => f.home);
+		}
+		Assert.Empty(EngineHost.Exceptions);
+	}
 }

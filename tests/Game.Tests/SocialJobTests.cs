@@ -325,6 +325,11 @@ public class SocialJobTests
 		using (GameRun run = new GameRun())
 		{
 			FactoryProfileScene scene = OpenFromHome<FactoryProfileScene>(run, "FactoryProfile");
+			// The item list's button: the player's items, their icons from the item atlas that the screen loaded.
+			scene.factoryProfileDisplay.pushItemList();
+			ItemBase[] rows = scene.factoryProfileDisplay.popupItemWindow.itemsummaryManager.GetComponentsInChildren<ItemBase>();
+			Assert.Equal(new[] { "交換メダル12枚", "開発チケット1枚", "イベントチケット1枚", "探索の鍵2個" }, rows.Select(r => Field<UILabel>(r, "nameLabel").text + Field<UILabel>(r, "countLabel").text));
+			Assert.All(rows, r => Assert.NotNull(Field<UISprite>(r, "icon").atlas));
 			// One friend of the 26 that rank 12 allows.
 			Assert.Equal("1/26", scene.factoryProfileDisplay.text_friendCount.text);
 			// A name with an NG word: the server refuses it and keeps the old one.
