@@ -332,6 +332,10 @@ public class SocialJobTests
 			Assert.All(rows, r => Assert.NotNull(Field<UISprite>(r, "icon").atlas));
 			// One friend of the 26 that rank 12 allows.
 			Assert.Equal("1/26", scene.factoryProfileDisplay.text_friendCount.text);
+			// An empty name: the screen's warning, the client's own check.
+			scene.factoryProfileDisplay.text_displayName.text = "";
+			scene.factoryProfileDisplay.changeName();
+			Assert.True(Program.PlayUntil(() => scene.popupWorningWindow.text_Message.text == FactoryProfileScene.WORNING_ZOROWORD, 300));
 			// A name with an NG word: the server refuses it and keeps the old one.
 			scene.factoryProfileDisplay.text_displayName.text = "ばかもの";
 			scene.factoryProfileDisplay.changeName();
