@@ -357,4 +357,24 @@ public class QuestJobTests
 		UnityEngine.Object.FindObjectsOfType<PopupSimple>().First(p => p.IsOpen).OnPushOK();
 		Assert.True(run.PlayTo("Start"), Errors());
 	}
+
+	// The battle menu, opened in the player's turn, and its auto button: the battle makes the board's guided moves itself,
+	// turn after turn, until the enemy falls; the win goes on to Result and the server clears the stage.
+	[Fact]
+	public void TheBattleMenusAutoButtonPlaysTheBattleToItsWinAndTheServerClearsTheStage()
+	{
+		using GameRun run = new GameRun();
+		StartQuest(run, 1, 1);
+		Assert.True(run.PlayTo("Stage"), Errors());
+		BattleManager battle = Battle();
+		Assert.True(Program.PlayUntil(() => battle.GamePhase == BattleManager.GAME_PHASE.PHASE_PLAYER_TURN, 3000), battle.GamePhase + "\n" + Errors());
+		battle.pushMenu();
+		EngineHost.RunFrames(30);
+		battle.pushDebugSimpleAutoMode();
+		Assert.True(run.PlayTo("win", 3000), battle.GamePhase + "\n" + Errors());
+		GameObject.Find("win").GetComponent<WinScene>().end();
+		Assert.True(run.PlayTo("Result"), Errors());
+		Assert.Empty(EngineHost.Exceptions);
+		Assert.Equal(QuestManager.QUEST_STAGE_VIEW_STATUS_CLEAR, (int)Stage(run, 1, 1)["s"]);
+	}
 }
