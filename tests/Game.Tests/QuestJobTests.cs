@@ -358,10 +358,10 @@ public class QuestJobTests
 		Assert.True(run.PlayTo("Start"), Errors());
 	}
 
-	// The battle menu, opened in the player's turn, and its auto button: the battle makes the board's guided moves itself,
+	// The battle menu, opened in the player's turn, and its (debug) auto button: the battle makes the board's guided moves itself,
 	// turn after turn, until the enemy falls; the win goes on to Result and the server clears the stage.
 	[Fact]
-	public void TheBattleMenusAutoButtonPlaysTheBattleToItsWinAndTheServerClearsTheStage()
+	public void TheBattleMenusDebugAutoButtonPlaysTheBattleToItsWinAndTheServerClearsTheStage()
 	{
 		using GameRun run = new GameRun();
 		StartQuest(run, 1, 1);
