@@ -334,4 +334,70 @@ public class CardJobTests
 		Assert.Equal("こたこ", Field<UILabel>(detail, "displayNameLabel").text);
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	// Plays until the evolution screen's change of windows has run to its end with the window shown.
+	static void Shown(EvolutionScene scene, Component window)
+	{
+		Assert.True(Program.PlayUntil(() => !Field<bool>(scene, "isLock") && window.gameObject.activeSelf, 300));
+	}
+
+	// From the character menu, the evolution screen's recipe row of the base card touched: its standby window.
+	static EvolutionScene ToEvolutionStandby(ulong baseId, bool enter = true)
+	{
+		if (enter) Tap(CharMenu_ButtonTouchBehaviour.Category.EVOLVE);
+		Assert.True(PlayThroughGuide("Evolution"));
+		EvolutionScene scene = GameObject.Find("Evolution").GetComponent<EvolutionScene>();
+		Touch(scene.baseWindow.pageManager.GetComponentsInChildren<EvolutionSummaryItem>().First(i => i.gameObject.activeInHierarchy
+			&& i.getBasecardParam() != null && i.getBasecardParam().instanceId == baseId).baseIcon.GetComponent<IconBase>());
+		Shown(scene, scene.standbyWindow);
+		return scene;
+	}
+
+	[Fact]
+	public void EvolutionRefusalsShowTheirPopupsAndSendNothing()
+	{
+		int sent = 0;
+		System.Action<string> count = url => sent++;
+		// A player whose spare TV (card 4, Lv 1) is locked: the Lv 20 TV's recipe has no free material.
+		using (GameRun run = ToCharacterMenu(r => Ask(r, "inventory/change_character_lock_state", "slotId", "4", "lock", "1")))
+		{
+			EvolutionScene scene = ToEvolutionStandby(5);
+			// Its send does nothing, and its material list has no card to choose.
+			EngineHost.RequestSent += count;
+			scene.standbyWindow.pushSendButton();
+			scene.standbyWindow.pushMaterialSelect();
+			Shown(scene, scene.materialSelectWindow);
+			Assert.True(scene.NotCardPopup.IsOpen);
+			Assert.Equal("選択できる家電少女がいません。", Field<UILabel>(scene.NotCardPopup, "messageLabel").text);
+			scene.materialSelectWindow.pushOK();
+			Shown(scene, scene.standbyWindow);
+			scene.standbyWindow.pushReturnButton();
+			Shown(scene, scene.baseWindow);
+			// The locked TV itself, below its recipe's level.
+			ToEvolutionStandby(4, enter: false).standbyWindow.pushSendButton();
+			EngineHost.RunFrames(60);
+			EngineHost.RequestSent -= count;
+			Assert.True(scene.standbyWindow.LvPopupWindow.IsOpen);
+			Assert.Equal("この家電少女を改造するには、\nLvを20にする必要があります。", Field<UILabel>(scene.standbyWindow.LvPopupWindow, "messageLabel").text);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+		// A player with 1000 gold: the recipe, its material chosen, costs 2000.
+		using (GameRun run = ToCharacterMenu(r => r.Server.SetPlayerValue("gold", 1000)))
+		{
+			EvolutionScene scene = ToEvolutionStandby(5);
+			scene.standbyWindow.pushMaterialSelect();
+			Shown(scene, scene.materialSelectWindow);
+			Touch(Scroll(scene.materialSelectWindow.pageManager, c => c.instanceId == 4));
+			scene.materialSelectWindow.pushOK();
+			Shown(scene, scene.standbyWindow);
+			Assert.Equal("必要なゴールド: [ff0000]2000[-]", scene.standbyWindow.summaryItem.gold.text);
+			EngineHost.RequestSent += count;
+			scene.standbyWindow.pushSendButton();
+			EngineHost.RunFrames(60);
+			EngineHost.RequestSent -= count;
+			Assert.True(Program.InPlay("Evolution"));
+			Assert.Equal(0, sent);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
 }
