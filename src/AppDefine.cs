@@ -640,6 +640,7 @@ public class AppDefine
 		SORT_LABO_ORDER,
 	}
 
+	[System.Serializable]
 	public class SendMsg
 	{
 		public GameObject obj;

@@ -232,14 +232,17 @@ namespace GameServerStandIn
 				waves.Add(Obj("slotList", enemies));
 			}
 			JsonData appear = Arr();
-			foreach (JsonData c in QuestSeed["chips"]) appear.Add(Obj("manageId", (int)c["id"], "weight", (int)c["weight"]));
+			JsonData chips = Arr();
+			foreach (JsonData c in QuestSeed["chips"]) { appear.Add(Obj("manageId", (int)c["id"], "weight", (int)c["weight"])); chips.Add(c); }
+			// A stage's own chips (a unit's action skill chip, the enemy skills' chips) are placed by skills, not dealt.
+			if (s.ContainsKey("chips")) foreach (JsonData c in s["chips"]) chips.Add(c);
 			// The key: 20 letters (reqTime, 10 digits, twice, is what the client XORs it with).
 			Random random = new Random();
 			StringBuilder key = new StringBuilder();
 			for (int i = 0; i < 20; i++) key.Append((char)('A' + random.Next(26)));
 			battle = Obj("qid", qid, "sid", sid, "key", key.ToString(), "time", Get(form, "timestamp"),
 				"save", "q" + qid + "s" + sid + "n" + (++battleCount));
-			return Obj("chipList", appear, "enemyDeckList", waves, "playerDeck", Obj("slotList", slots), "chipDataList", QuestSeed["chips"],
+			return Obj("chipList", appear, "enemyDeckList", waves, "playerDeck", Obj("slotList", slots), "chipDataList", chips,
 				"stageAssetBundle", (string)s["res"], "retky", Convert.ToBase64String(Encoding.UTF8.GetBytes(key.ToString())),
 				"encky", (string)battle["save"], "stageId", sid, "questId", qid, "chipControlTime", 8,
 				"stageName", (string)s["n"], "questName", (string)QuestById(qid)["name"], "ctnu", 0);

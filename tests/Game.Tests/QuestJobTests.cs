@@ -9,7 +9,8 @@ using static GameRun;
 // The quest jobs from the program's start: a quest started from PreQuest (area, stage, supporter, deck,
 // stamina), the puzzle battle it leads to, won (win overlay, Result's panels with the server's rewards and rank up)
 // or lost (retried for stones, or given up), the result key the server checks, the story of the stage a win opened,
-// a unit's skill used from its skill window, and an event quest opened with the player's ticket.
+// a unit's skill used from its skill window and from its skill chip, an enemy's chip skill, and an event quest opened with the
+// player's ticket.
 public class QuestJobTests
 {
 	// The stage as the server lists it: its status ("s": new or cleared) and best turns ("t").
@@ -224,19 +225,27 @@ public class QuestJobTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	// The battle of a quest's first stage, once the deck's three cards and the supporter's leader are in: the leader, the enemy.
+	static BattleManager StartBattle(GameRun run, uint questId, out BattleUnit leader, out BattleUnit enemy)
+	{
+		StartQuest(run, questId, 1);
+		Assert.True(run.PlayTo("Stage"), Errors());
+		BattleManager battle = Battle();
+		PlayerUnitManager party = Field<PlayerUnitManager>(battle, "playerManager");
+		Assert.True(Program.PlayUntil(() => party.UnitCount == 4, 600), Errors());
+		leader = party.getUnitByIndex(0);
+		enemy = Field<EnemyUnitManager>(battle, "enemyManager").getUnitByIndex(0);
+		return battle;
+	}
+
 	// Quest 5's enemy (99999 hp, attack 1) outlasts many turns. The leader, こたこ, has its card master's skill
 	// (ぬくぬくアタック: an attack on every enemy for 10 points of power), charged by the red chips the moves link.
 	[Fact]
 	public void ATapOnAUnitWithAFullGaugeOpensItsSkillWindowAndItsUseButtonHitsTheEnemyWithTheSkill()
 	{
 		using GameRun run = new GameRun();
-		StartQuest(run, 5, 1);
-		Assert.True(run.PlayTo("Stage"), Errors());
-		BattleManager battle = Battle();
-		PlayerUnitManager party = Field<PlayerUnitManager>(battle, "playerManager");
-		Assert.True(Program.PlayUntil(() => party.UnitCount == 4, 600), Errors());
-		BattleUnit leader = party.getUnitByIndex(0);
-		BattleUnit enemy = Field<EnemyUnitManager>(battle, "enemyManager").getUnitByIndex(0);
+		BattleUnit leader, enemy;
+		BattleManager battle = StartBattle(run, 5, out leader, out enemy);
 		ChipManager chips = Field<ChipManager>(battle, "chipManager");
 		// Moves until the gauge is full at the start of a turn (the first move starts the control timer, which
 		// shuts the window out).
@@ -376,5 +385,53 @@ public class QuestJobTests
 		Assert.True(run.PlayTo("Result"), Errors());
 		Assert.Empty(EngineHost.Exceptions);
 		Assert.Equal(QuestManager.QUEST_STAGE_VIEW_STATUS_CLEAR, (int)Stage(run, 1, 1)["s"]);
+	}
+
+	// Quest 7's stage adds the action skill chip (category 3) to the chip data: when the leader's gauge fills, a chip of the
+	// board turns into the leader's skill chip (the icon of an attack skill), and the player's tap on it uses the skill.
+	[Fact]
+	public void AUnitsFullGaugePutsItsSkillChipOnTheBoardAndATapOnTheChipHitsTheEnemyWithTheSkill()
+	{
+		using GameRun run = new GameRun();
+		BattleUnit leader, enemy;
+		BattleManager battle = StartBattle(run, 7, out leader, out enemy);
+		ChipManager chips = Field<ChipManager>(battle, "chipManager");
+		Assert.True(Program.PlayUntil(() => battle.GamePhase == BattleManager.GAME_PHASE.PHASE_PLAYER_TURN && chips.CurrentState == ChipManager.State.STATE_USER
+			&& !ControlTimeManager.Instance.IsStart && chips.SkillChipList.Count > 0 || Play(battle), 20000), battle.GamePhase + " " + leader.SkillPoint + "\n" + Errors());
+		ChipObject chip = chips.SkillChipList.Single();
+		Assert.Equal(leader, chip.UserUnit);
+		Assert.Equal(10, leader.SkillPoint);
+		Assert.Equal("skillEf_1", Field<UISprite>(chip.turnEffectIcon, "sprite").spriteName);
+
+		// The tap (press, release) at a turn's start, before the turn's attack: the skill hits as from the skill window (219),
+		// spends the gauge and takes the chip away.
+		int before = enemy.Hitpoint;
+		chip.SendMessage("OnPress", true);
+		chip.SendMessage("OnPress", false);
+		Assert.True(Program.PlayUntil(() => enemy.Hitpoint < before, 600), Errors());
+		Assert.Equal(219, before - enemy.Hitpoint);
+		Assert.Equal(0, leader.SkillPoint);
+		Assert.True(Program.PlayUntil(() => chip.IsDeactive, 600), Errors());
+		Assert.Empty(chips.SkillChipList);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// Quest 7's enemy has a chip change skill (type 3) to the stage's time bomb chip (id 7, category 2, 3 turns): in its turn
+	// one chip of the board becomes a time bomb with its count, and the board goes back to the player.
+	[Fact]
+	public void AnEnemysChipSkillPutsItsTimeBombChipOnTheBoardAndThePlayersTurnFollows()
+	{
+		using GameRun run = new GameRun();
+		StartQuest(run, 7, 1);
+		Assert.True(run.PlayTo("Stage"), Errors());
+		BattleManager battle = Battle();
+		ChipManager chips = Field<ChipManager>(battle, "chipManager");
+		Assert.True(Program.PlayUntil(() => Field<int>(battle, "turnCount") == 2 && battle.GamePhase == BattleManager.GAME_PHASE.PHASE_PLAYER_TURN
+			&& chips.CurrentState == ChipManager.State.STATE_USER || Play(battle), 3000), battle.GamePhase + " " + chips.CurrentState + "\n" + Errors());
+		ChipObject bomb = chips.ChipMap.Cast<ChipObject>().Single(c => c != null && !c.IsDeactive && c.Category == AppDefine.ChipCategory.COUNT);
+		Assert.Equal("時限爆弾", bomb.MasterParameter.name);
+		Assert.Equal(3, bomb.Parameter.TurnCount);
+		Assert.Equal("number_W_03", Field<UISprite>(bomb.label, "sprite").spriteName);
+		Assert.Empty(EngineHost.Exceptions);
 	}
 }
