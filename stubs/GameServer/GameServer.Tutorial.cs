@@ -17,10 +17,9 @@ namespace GameServerStandIn
 			actions["tutorial/start_tutorial_battle"] = TutorialStage;
 			actions["tutorial/get_battle_data"] = TutorialStage;
 			// The tutorial enemies' pictures (they are not in the card master), named as the client asks for an enemy's.
-			List<string> enemies = new List<string>();
+			HashSet<string> enemies = new HashSet<string>();
 			foreach (JsonData wave in Seed("tutorial")["battle"]["enemyDeckList"])
-				foreach (JsonData e in wave["slotList"])
-					if (!enemies.Contains((string)e["spriteName"])) enemies.Add((string)e["spriteName"]);
+				foreach (JsonData e in wave["slotList"]) enemies.Add((string)e["spriteName"]);
 			foreach (string e in enemies) bundles.Add(Obj("n", "Card//" + e + "_.ast", "v", 1, "s", 0));
 		}
 

@@ -291,13 +291,8 @@ public class CardJobTests
 		Assert.Equal(AppDefine.EvolutionType.LEVEL_SHORTAGE, rows.First(i => i.getBasecardParam().instanceId == 4).State);
 		Touch(item.baseIcon.GetComponent<IconBase>());
 		// Each window change runs to its end before the next touch is taken.
-		System.Func<bool> idle = () => !Field<bool>(scene, "isLock");
-		Assert.True(Program.PlayUntil(() => idle() && scene.standbyWindow.gameObject.activeSelf, 300));
-		scene.standbyWindow.pushMaterialSelect();
-		Assert.True(Program.PlayUntil(() => idle() && scene.materialSelectWindow.gameObject.activeSelf, 300));
-		Touch(Scroll(scene.materialSelectWindow.pageManager, c => c.instanceId == 4));
-		scene.materialSelectWindow.pushOK();
-		Assert.True(Program.PlayUntil(() => idle() && scene.standbyWindow.gameObject.activeSelf, 300));
+		Shown(scene, scene.standbyWindow);
+		ChooseMaterial(scene, 4);
 		Assert.Equal(new ulong[] { 4 }, scene.standbyWindow.SelectMaterialList);
 		scene.standbyWindow.pushSendButton();
 		Assert.True(run.PlayTo("EvolutionProduction"));
@@ -339,6 +334,16 @@ public class CardJobTests
 	static void Shown(EvolutionScene scene, Component window)
 	{
 		Assert.True(Program.PlayUntil(() => !Field<bool>(scene, "isLock") && window.gameObject.activeSelf, 300));
+	}
+
+	// The standby window's material button, the card touched in the material list, its OK: back on the standby window.
+	static void ChooseMaterial(EvolutionScene scene, ulong instanceId)
+	{
+		scene.standbyWindow.pushMaterialSelect();
+		Shown(scene, scene.materialSelectWindow);
+		Touch(Scroll(scene.materialSelectWindow.pageManager, c => c.instanceId == instanceId));
+		scene.materialSelectWindow.pushOK();
+		Shown(scene, scene.standbyWindow);
 	}
 
 	// From the character menu, the evolution screen's recipe row of the base card touched: its standby window.
@@ -385,11 +390,7 @@ public class CardJobTests
 		using (GameRun run = ToCharacterMenu(r => r.Server.SetPlayerValue("gold", 1000)))
 		{
 			EvolutionScene scene = ToEvolutionStandby(5);
-			scene.standbyWindow.pushMaterialSelect();
-			Shown(scene, scene.materialSelectWindow);
-			Touch(Scroll(scene.materialSelectWindow.pageManager, c => c.instanceId == 4));
-			scene.materialSelectWindow.pushOK();
-			Shown(scene, scene.standbyWindow);
+			ChooseMaterial(scene, 4);
 			Assert.Equal("必要なゴールド: [ff0000]2000[-]", scene.standbyWindow.summaryItem.gold.text);
 			EngineHost.RequestSent += count;
 			scene.standbyWindow.pushSendButton();

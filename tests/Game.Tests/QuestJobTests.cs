@@ -238,6 +238,13 @@ public class QuestJobTests
 		return battle;
 	}
 
+	// The start of the player's turn: the board takes taps, and no move has started the control timer yet.
+	static bool AtTurnStart(BattleManager battle)
+	{
+		return battle.GamePhase == BattleManager.GAME_PHASE.PHASE_PLAYER_TURN && Field<ChipManager>(battle, "chipManager").CurrentState == ChipManager.State.STATE_USER
+			&& !ControlTimeManager.Instance.IsStart;
+	}
+
 	// Quest 5's enemy (99999 hp, attack 1) outlasts many turns. The leader, こたこ, has its card master's skill
 	// (ぬくぬくアタック: an attack on every enemy for 10 points of power), charged by the red chips the moves link.
 	[Fact]
@@ -246,11 +253,9 @@ public class QuestJobTests
 		using GameRun run = new GameRun();
 		BattleUnit leader, enemy;
 		BattleManager battle = StartBattle(run, 5, out leader, out enemy);
-		ChipManager chips = Field<ChipManager>(battle, "chipManager");
 		// Moves until the gauge is full at the start of a turn (the first move starts the control timer, which
 		// shuts the window out).
-		Assert.True(Program.PlayUntil(() => battle.GamePhase == BattleManager.GAME_PHASE.PHASE_PLAYER_TURN && chips.CurrentState == ChipManager.State.STATE_USER
-			&& !ControlTimeManager.Instance.IsStart && leader.enableSkill() || Play(battle), 20000), battle.GamePhase + " " + leader.SkillPoint + "\n" + Errors());
+		Assert.True(Program.PlayUntil(() => AtTurnStart(battle) && leader.enableSkill() || Play(battle), 20000), battle.GamePhase + " " + leader.SkillPoint + "\n" + Errors());
 
 		// A tap on the unit (press, click) opens its window; the battle's particles are hidden meanwhile.
 		leader.SendMessage("OnPress");
@@ -373,9 +378,7 @@ public class QuestJobTests
 	public void TheBattleMenusDebugAutoButtonPlaysTheBattleToItsWinAndTheServerClearsTheStage()
 	{
 		using GameRun run = new GameRun();
-		StartQuest(run, 1, 1);
-		Assert.True(run.PlayTo("Stage"), Errors());
-		BattleManager battle = Battle();
+		BattleManager battle = StartBattle(run, 1, out _, out _);
 		Assert.True(Program.PlayUntil(() => battle.GamePhase == BattleManager.GAME_PHASE.PHASE_PLAYER_TURN, 3000), battle.GamePhase + "\n" + Errors());
 		battle.pushMenu();
 		EngineHost.RunFrames(30);
@@ -396,8 +399,7 @@ public class QuestJobTests
 		BattleUnit leader, enemy;
 		BattleManager battle = StartBattle(run, 7, out leader, out enemy);
 		ChipManager chips = Field<ChipManager>(battle, "chipManager");
-		Assert.True(Program.PlayUntil(() => battle.GamePhase == BattleManager.GAME_PHASE.PHASE_PLAYER_TURN && chips.CurrentState == ChipManager.State.STATE_USER
-			&& !ControlTimeManager.Instance.IsStart && chips.SkillChipList.Count > 0 || Play(battle), 20000), battle.GamePhase + " " + leader.SkillPoint + "\n" + Errors());
+		Assert.True(Program.PlayUntil(() => AtTurnStart(battle) && chips.SkillChipList.Count > 0 || Play(battle), 20000), battle.GamePhase + " " + leader.SkillPoint + "\n" + Errors());
 		ChipObject chip = chips.SkillChipList.Single();
 		Assert.Equal(leader, chip.UserUnit);
 		Assert.Equal(10, leader.SkillPoint);
@@ -422,9 +424,7 @@ public class QuestJobTests
 	public void AnEnemysChipSkillPutsItsTimeBombChipOnTheBoardAndThePlayersTurnFollows()
 	{
 		using GameRun run = new GameRun();
-		StartQuest(run, 7, 1);
-		Assert.True(run.PlayTo("Stage"), Errors());
-		BattleManager battle = Battle();
+		BattleManager battle = StartBattle(run, 7, out _, out _);
 		ChipManager chips = Field<ChipManager>(battle, "chipManager");
 		Assert.True(Program.PlayUntil(() => Field<int>(battle, "turnCount") == 2 && battle.GamePhase == BattleManager.GAME_PHASE.PHASE_PLAYER_TURN
 			&& chips.CurrentState == ChipManager.State.STATE_USER || Play(battle), 3000), battle.GamePhase + " " + chips.CurrentState + "\n" + Errors());
