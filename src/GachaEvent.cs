@@ -74,7 +74,7 @@ public class GachaEvent : GachaUIBase
 
 	public void pushPayMulti()
 	{
-		pushPay(multiInfo, true);
+		pushPay(multiInfo, false);
 	}
 
 	public void onPushGachaInfo()

@@ -32,7 +32,7 @@ public class GachaLimitedUIBase : GachaUIBase
 		}
 		else
 		{
-			gachaConfirmFunc(info, info.buy_count > 1, false);
+			gachaConfirmFunc(info, false, false);
 		}
 	}
 

@@ -480,6 +480,7 @@ public class ShopJobTests
 		string Day(long t) => DateTimeOffset.FromUnixTimeSeconds(t).LocalDateTime.ToString("yyyy/MM/dd HH:mm");
 		Assert.Equal("提供期間：" + Day(1704067200) + "～" + Day(2145916800), Field<UILabel>(beginner, "limitTimeLabel").text);
 		beginner.pushPay();
+		Assert.Equal("家電石を50個消費して\n5回開発をします。\n本当によろしいでしょうか？", Field<UILabel>(Field<PayGachaConfirm>(scene, "payGachaConfirm"), "messageLabel").text);
 		Assert.Equal(5, ConfirmDraw(run, scene, cards).Length);
 		Assert.Equal(stones - 50, GameDataCache.getStoneNum());
 		Assert.Equal(stones - 50, Stones(run));
@@ -490,7 +491,7 @@ public class ShopJobTests
 	}
 
 	[Fact]
-	public void EventPanelDrawsItsSingleForStones()
+	public void EventPanelDrawsItsFiveForStones()
 	{
 		using GameRun run = new GameRun();
 		GachaShopScene scene = GoToGacha(run);
@@ -498,10 +499,11 @@ public class ShopJobTests
 		GachaEvent ev = UnityEngine.Object.FindObjectsOfType<GachaEvent>().Single();
 		Assert.Equal("25個", Field<UILabel>(ev, "singlePriceLabel").text);
 		Assert.Equal("100個", Field<UILabel>(ev, "multiPriceLabel").text);
-		ev.pushPaySingle();
-		Assert.Single(ConfirmDraw(run, scene, cards));
-		Assert.Equal(stones - 25, GameDataCache.getStoneNum());
-		Assert.Equal(stones - 25, Stones(run));
+		ev.pushPayMulti();
+		Assert.Equal("家電石を100個消費して\n5回開発をします。\n本当によろしいでしょうか？", Field<UILabel>(Field<PayGachaConfirm>(scene, "payGachaConfirm"), "messageLabel").text);
+		Assert.Equal(5, ConfirmDraw(run, scene, cards).Length);
+		Assert.Equal(stones - 100, GameDataCache.getStoneNum());
+		Assert.Equal(stones - 100, Stones(run));
 		Assert.Empty(UnityEngine.EngineHost.Exceptions);
 	}
 
