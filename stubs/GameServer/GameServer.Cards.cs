@@ -101,6 +101,7 @@ namespace GameServerStandIn
 
 		// Power-up, as the client's preview computes it (CompositionMaterialsSelect): each material gives its
 		// power-up exp, 1.5 times when its attribute is the base's; the price is base level * materials * 100;
+		// each material in the base's limit-break list (a copy of it) breaks its limit once more, at most 4 times;
 		// the exp stops at the level cap (level_max_default + 5 a limit break) and the level follows the growth table.
 		JsonData PowerUp(Dictionary<string, string> form)
 		{
@@ -110,7 +111,7 @@ namespace GameServerStandIn
 			int gold = (int)player["gold"];
 			if (card == null || subs.Count == 0 || subs.Contains(baseId)) return Obj("beforeGameMoney", gold, "afterGameMoney", gold, "totalGameMoneyCost", 0);
 			JsonData m = Master((int)card["mid"]);
-			int sum = 0;
+			int sum = 0, broken = (int)before["lbc"], breaks = broken;
 			bool rare = false, same = false;
 			foreach (int id in subs)
 			{
@@ -119,18 +120,20 @@ namespace GameServerStandIn
 				sum += (int)((int)s["pex"] * ((int)s["at"] == (int)before["at"] ? 1.5f : 1.0f));
 				rare |= (int)s["rare"] >= 2;
 				same |= (int)s["mid"] == (int)card["mid"];
+				if ((int)s["mid"] == (int)card["mid"]) breaks = Math.Min(4, breaks + 1);
 			}
 			int price = (int)card["level"] * subs.Count * 100;
 			if (gold < price) return Obj("beforeGameMoney", gold, "afterGameMoney", gold, "totalGameMoneyCost", price, "shortageGameMoney", true, "param", Arr(before, before));
-			int growth = (int)m["m_growth_id"], cap = (int)before["dlm"] + 5 * (int)before["lbc"];
+			int growth = (int)m["m_growth_id"], cap = (int)before["dlm"] + 5 * breaks;
 			int exp = Math.Min((int)card["exp"] + sum, NeedExp(growth, cap)), level = 1;
 			while (level < cap && NeedExp(growth, level + 1) <= exp) level++;
 			card["exp"] = exp;
 			card["level"] = level;
+			card["lbc"] = breaks;
 			player["gold"] = gold - price;
 			RemoveCards(subs);
 			return Obj("beforeGameMoney", gold, "totalGameMoneyCost", price, "afterGameMoney", gold - price, "perfect", false,
-				"inRareCard", rare, "inSameCard", same, "shortageGameMoney", false, "isLimitBreak", false, "param", Arr(before, Slot(baseId)));
+				"inRareCard", rare, "inSameCard", same, "shortageGameMoney", false, "isLimitBreak", breaks > broken, "param", Arr(before, Slot(baseId)));
 		}
 
 		// The client's own view of a card master: level 1 of that card.

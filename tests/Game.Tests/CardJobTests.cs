@@ -144,16 +144,18 @@ public class CardJobTests
 
 	// From the character menu, the power-up screen with the washing machine (card 3, Lv 5, exp 200) as base and the
 	// level-1 TV (card 4, power-up exp 100, another attribute) as material.
-	static CompositionScene ToPowerUpOfCard3WithCard4()
+	static CompositionScene ToPowerUpOfCard3WithCard4() => ToPowerUp(3, 4);
+
+	static CompositionScene ToPowerUp(ulong baseCard, ulong material)
 	{
 		Tap(CharMenu_ButtonTouchBehaviour.Category.TRAIN);
 		Assert.True(PlayThroughGuide("Composition"));
 		CompositionScene scene = GameObject.Find("Composition").GetComponent<CompositionScene>();
-		Touch(Scroll(scene.baseSelect.pageManager, c => c.instanceId == 3));
+		Touch(Scroll(scene.baseSelect.pageManager, c => c.instanceId == baseCard));
 		Assert.True(Program.PlayUntil(() => scene.stanby.gameObject.activeSelf && CompositionStanby.s_RankMasterList != null, 300));
 		scene.stanby.pushMaterialSelect();
 		Assert.True(Program.PlayUntil(() => scene.materialsSelect.gameObject.activeSelf && !scene.stanby.gameObject.activeSelf, 300));
-		Touch(Scroll(scene.materialsSelect.pageManager, c => c.instanceId == 4));
+		Touch(Scroll(scene.materialsSelect.pageManager, c => c.instanceId == material));
 		return scene;
 	}
 
@@ -185,6 +187,35 @@ public class CardJobTests
 		Assert.Equal("LVが1上昇した！", Field<UILabel>(popup, "levelText").text);
 		production.resultEnd();
 		Assert.True(run.PlayTo("Composition"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void PowerUpWithACopyOfTheBaseBreaksItsLevelLimit()
+	{
+		using GameRun run = ToCharacterMenu();
+		// The TV at its level cap (card 5, Lv 20, exp 3610) with the other TV (card 4, power-up exp 100, its attribute).
+		CompositionScene scene = ToPowerUp(5, 4);
+		scene.switcher.stanbyInitializeAndActive();
+		Assert.True(Program.PlayUntil(() => scene.stanby.gameObject.activeSelf, 300));
+		scene.stanby.pushCompositionButton();
+		// Its popup announces the raised cap; yes.
+		Assert.True(scene.stanby.limitBreakPopupWindow.IsOpen);
+		scene.stanby.limitBreakPopupWindow.OnPushYes();
+		Assert.True(run.PlayTo("CompositionProduction"));
+		CompositionProductionScene production = GameObject.Find("CompositionProduction").GetComponent<CompositionProductionScene>();
+		GameObject window = Field<GameObject>(production, "limitBreakTextWindow");
+		Assert.Equal("てれびは拡張性UPして\n最大LVが5上昇した！", window.transform.FindChild("text").GetComponent<UILabel>().text);
+		// Past the old cap of 20: the exp is no longer held at 3610.
+		Assert.Equal(3760u, CompositionData.s_CompositionResultData.afterParam.exp);
+		production.OnEndResultAnimation();
+		EngineHost.RunFrames(30);
+		production.resultEnd();
+		Assert.True(Program.PlayUntil(() => window.activeSelf, 300));
+		production.end();
+		Assert.True(run.PlayTo("Composition"));
+		Assert.Equal(1, GameDataCache.cardInventorySlots[5].limitBreakCount);
+		Assert.Equal(1, (int)Ask(run, "inventory/get_card_inventory_slots")["cardSlots"].Cast<LitJson.JsonData>().Single(c => (int)c["instanceId"] == 5)["lbc"]);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
