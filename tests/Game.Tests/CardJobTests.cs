@@ -178,12 +178,10 @@ public class CardJobTests
 		Assert.Equal(6, (int)Card(run, 3)["level"]);
 		Assert.Null(Card(run, 4));
 		Assert.Equal(24500, Gold(run));
-		// The end of the production's result animation (an animation event) opens the result popup.
+		// The end of the production's animation opens the result popup.
 		CompositionProductionScene production = GameObject.Find("CompositionProduction").GetComponent<CompositionProductionScene>();
-		production.OnEndResultAnimation();
-		EngineHost.RunFrames(30);
 		CompositionProductionPopUpWindow popup = Field<CompositionProductionPopUpWindow>(production, "resultPopupWindow");
-		Assert.Equal("EXPを100獲得した！", Field<UILabel>(popup, "expText").text);
+		Assert.True(Program.PlayUntil(() => Field<UILabel>(popup, "expText").text == "EXPを100獲得した！", 300));
 		Assert.Equal("LVが1上昇した！", Field<UILabel>(popup, "levelText").text);
 		production.resultEnd();
 		Assert.True(run.PlayTo("Composition"));
@@ -208,8 +206,8 @@ public class CardJobTests
 		Assert.Equal("てれびは拡張性UPして\n最大LVが5上昇した！", window.transform.FindChild("text").GetComponent<UILabel>().text);
 		// Past the old cap of 20: the exp is no longer held at 3610.
 		Assert.Equal(3760u, CompositionData.s_CompositionResultData.afterParam.exp);
-		production.OnEndResultAnimation();
-		EngineHost.RunFrames(30);
+		CompositionProductionPopUpWindow popup = Field<CompositionProductionPopUpWindow>(production, "resultPopupWindow");
+		Assert.True(Program.PlayUntil(() => Field<UILabel>(popup, "expText").text == "EXPを150獲得した！", 300));
 		production.resultEnd();
 		Assert.True(Program.PlayUntil(() => window.activeSelf, 300));
 		production.end();
