@@ -24,6 +24,8 @@ namespace GameServerStandIn
 				bundles.Add(Obj("n", path, "v", 1, "s", 0));
 				scripts[path] = stories[name].ToJson();
 			}
+			// Each event's home icon, a picture bundle.
+			foreach (string e in new[]{ "pointEvent", "materialEvent" }) bundles.Add(Obj("n", "Home/Icon/" + (string)info[e]["home_icon"] + ".ast", "v", 1, "s", 0));
 			actions["auth/get_push_permission"] = form => Obj("campaignFlag", (bool)info["push"]["campaign"], "eventFlag", (bool)info["push"]["event"], "staminaFlag", (bool)info["push"]["stamina"]);
 			// Only the flags that changed are sent, as "1" or "0".
 			actions["auth/push_permission"] = form =>

@@ -155,7 +155,7 @@ namespace GameServerStandIn
 			foreach (string id in requests)
 			{
 				JsonData p = Other(id);
-				list.Add(Obj("characterId", id, "name", (string)p["name"], "leader", ((int)p["leaderMid"]).ToString(), "level", (int)p["level"],
+				list.Add(Obj("characterId", id, "name", (string)p["name"], "leader", (string)Master((int)p["leaderMid"])["resource"], "level", (int)p["level"],
 					"recieveDate", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), "lastLogin", (string)p["lastLogin"]));
 			}
 			return list;

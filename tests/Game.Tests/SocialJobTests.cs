@@ -396,6 +396,8 @@ public class SocialJobTests
 			UILabel count = Field<UILabel>(GameObject.Find("mail").GetComponent<MailScene>(), "friendCountLabel");
 			Assert.Equal("2", count.text);
 			System.Func<string, FriendRequest> row = name => list.GetComponentsInChildren<FriendRequest>().Single(r => r.gameObject.activeInHierarchy && r.isFriendRequest && r.Request != null && r.Request.name == name);
+			// A row shows its sender's leader picture, a bundle that the server lists.
+			Assert.True(Program.PlayUntil(() => AssetBundleManager.Instance.GetMainAsset(CardTexture.getAssetBundlePath(row("きた工場").Request.leader, CardTexture.CardType.Battle), typeof(Texture2D)) != null, 300));
 
 			row("きた工場").SendFriendPermit();
 			FriendPermitPopup permit = Field<FriendPermitPopup>(list, "permitPopup");
