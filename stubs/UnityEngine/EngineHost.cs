@@ -285,7 +285,9 @@ namespace UnityEngine
 			{
 				candidates.AddRange(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(m => m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1));
 			}
-			Func<MethodInfo, bool> takesValue = m => m.GetParameters().Length == 1 && (value == null ? !m.GetParameters()[0].ParameterType.IsValueType || m.GetParameters()[0].HasDefaultValue : m.GetParameters()[0].ParameterType.IsInstanceOfType(value));
+			// A value fits its parameter's type; a number also fits an enum of that underlying type.
+			Func<Type, bool> fits = p => p.IsInstanceOfType(value) || p.IsEnum && Enum.GetUnderlyingType(p) == value.GetType();
+			Func<MethodInfo, bool> takesValue = m => m.GetParameters().Length == 1 && (value == null ? !m.GetParameters()[0].ParameterType.IsValueType || m.GetParameters()[0].HasDefaultValue : fits(m.GetParameters()[0].ParameterType));
 			found = value != null
 				? candidates.FirstOrDefault(takesValue) ?? candidates.FirstOrDefault(m => m.GetParameters().Length == 0)
 				: candidates.FirstOrDefault(m => m.GetParameters().Length == 0) ?? candidates.FirstOrDefault(takesValue);

@@ -350,6 +350,17 @@ public class CardJobTests
 		// The rare gacha's two cards are not met yet.
 		Assert.All(GameDataCache.PictureBook.Values, p => Assert.Equal(p.manage_id < 1005 ? 0 : 2, p.display_status));
 		PictrueBookScene scene = GameObject.Find("PictrueBook").GetComponent<PictrueBookScene>();
+		// Narrowed to the red cards (1001 and 1005), then to all again.
+		System.Func<ulong[]> shown = () => scene.pictrueBookList.pageManager.GetComponentsInChildren<IconBase>().Where(i => i.gameObject.activeInHierarchy)
+			.Select(i => Field<System.Collections.Generic.List<PictureBookCard>>(scene.pictrueBookList, "filteredCharacterCardList")[i.GetComponent<PictrueBookList.SelectedPos>().pos].manage_id).OrderBy(m => m).ToArray();
+		Assert.Equal(6, shown().Length);
+		scene.pushNarrow();
+		Assert.True(scene.narrowPopupWindow.isOpen);
+		scene.narrowPopupWindow.SelectButton((int)AppDefine.NARROW_BUTTON_TYPE.ATTRIBUTE_RED);
+		Assert.Equal(new ulong[] { 1001, 1005 }, shown());
+		scene.pushNarrow();
+		scene.narrowPopupWindow.SelectButton((int)AppDefine.NARROW_BUTTON_TYPE.ALL);
+		Assert.Equal(6, shown().Length);
 		IconBase icon = scene.pictrueBookList.pageManager.GetComponentsInChildren<IconBase>().First(i => i.gameObject.activeInHierarchy);
 		Assert.Equal("NO.1    ", Field<UILabel>(icon.attribute, "text").text);
 		Touch(icon);
