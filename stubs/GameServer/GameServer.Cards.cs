@@ -61,7 +61,10 @@ namespace GameServerStandIn
 
 		bool InDeck(int instanceId)
 		{
-			foreach (JsonData id in player["deck"]) if ((int)id == instanceId) return true;
+			for (int type = DECK_TYPE_DEFAULT; type < DECK_TYPE_DEFAULT + DECK_COUNT; type++)
+			{
+				foreach (JsonData id in Deck(type)) if ((int)id == instanceId) return true;
+			}
 			return false;
 		}
 
@@ -96,7 +99,11 @@ namespace GameServerStandIn
 				else kept.Add(c);
 			}
 			player["cards"] = kept;
-			for (int i = 0; i < player["deck"].Count; i++) if (ids.Contains((int)player["deck"][i])) player["deck"][i] = 0;
+			for (int type = DECK_TYPE_DEFAULT; type < DECK_TYPE_DEFAULT + DECK_COUNT; type++)
+			{
+				JsonData deck = Deck(type);
+				for (int i = 0; i < deck.Count; i++) if (ids.Contains((int)deck[i])) deck[i] = 0;
+			}
 		}
 
 		// Power-up, as the client's preview computes it (CompositionMaterialsSelect): each material gives its
@@ -197,11 +204,15 @@ namespace GameServerStandIn
 			next++;
 			player["cards"].Add(Obj("instanceId", next, "mid", (int)recipe["after"], "level", 1, "exp", 0, "love", 0));
 			JsonData changes = Arr();
-			for (int i = 0; i < player["deck"].Count; i++)
+			for (int type = DECK_TYPE_DEFAULT; type < DECK_TYPE_DEFAULT + DECK_COUNT; type++)
 			{
-				if ((int)player["deck"][i] != baseId) continue;
-				player["deck"][i] = next;
-				changes.Add(Obj("deckType", DECK_TYPE_DEFAULT, "slotId", i + 1));
+				JsonData deck = Deck(type);
+				for (int i = 0; i < deck.Count; i++)
+				{
+					if ((int)deck[i] != baseId) continue;
+					deck[i] = next;
+					changes.Add(Obj("deckType", type, "slotId", i + 1));
+				}
 			}
 			List<int> gone = new List<int>(materials);
 			gone.Add(baseId);

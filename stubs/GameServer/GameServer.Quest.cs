@@ -197,11 +197,13 @@ namespace GameServerStandIn
 			int qid = Int(form, "qe"), sid = Int(form, "st");
 			JsonData s = StageById(qid, sid);
 			if (s == null || StageParams(s) == null) throw Refuse("stage not open");
+			JsonData deck = Deck(Int(form, "de"));
+			if (deck == null) throw Refuse("no deck");
 			if ((int)player["stamina"] < (int)s["us"]) throw Refuse("not enough stamina");
 			player["stamina"] = (int)player["stamina"] - (int)s["us"];
-			// The units in slot order (slotNo: the unit's index), the supporter's leader last.
+			// The units of the chosen deck in slot order (slotNo: the unit's index), the supporter's leader last.
 			JsonData slots = Arr();
-			foreach (JsonData id in player["deck"])
+			foreach (JsonData id in deck)
 			{
 				foreach (JsonData c in player["cards"])
 				{
@@ -240,7 +242,7 @@ namespace GameServerStandIn
 			Random random = new Random();
 			StringBuilder key = new StringBuilder();
 			for (int i = 0; i < 20; i++) key.Append((char)('A' + random.Next(26)));
-			battle = Obj("qid", qid, "sid", sid, "key", key.ToString(), "time", Get(form, "timestamp"),
+			battle = Obj("qid", qid, "sid", sid, "deck", Int(form, "de"), "key", key.ToString(), "time", Get(form, "timestamp"),
 				"save", "q" + qid + "s" + sid + "n" + (++battleCount));
 			return Obj("chipList", appear, "enemyDeckList", waves, "playerDeck", Obj("slotList", slots), "chipDataList", chips,
 				"stageAssetBundle", (string)s["res"], "retky", Convert.ToBase64String(Encoding.UTF8.GetBytes(key.ToString())),
@@ -279,6 +281,7 @@ namespace GameServerStandIn
 			if (!KeyMatches(Get(form, "key"))) throw Refuse("wrong quest key");
 			int qid = (int)battle["qid"], sid = (int)battle["sid"];
 			bool tutorial = battle.ContainsKey("tutorial");
+			JsonData deck = tutorial ? null : Deck((int)battle["deck"]);
 			battle = null;
 			if (tutorial) return TutorialQuestEnd(form);
 			JsonData s = StageById(qid, sid);
@@ -361,7 +364,7 @@ namespace GameServerStandIn
 			// Cards of the deck: exp up to their level cap.
 			JsonData charas = Arr(), cards = Arr();
 			int cardExp = (int)s["cardExp"], slot = 0;
-			foreach (JsonData id in player["deck"])
+			foreach (JsonData id in deck)
 			{
 				foreach (JsonData c in player["cards"])
 				{
@@ -383,7 +386,7 @@ namespace GameServerStandIn
 			}
 			foreach (JsonData card in CardSlots())
 			{
-				foreach (JsonData id in player["deck"]) if ((int)id != 0 && (int)card["instanceId"] == (int)id) cards.Add(card);
+				foreach (JsonData id in deck) if ((int)id != 0 && (int)card["instanceId"] == (int)id) cards.Add(card);
 			}
 			res["charaData"] = charas;
 			res["updateMenuCardParamList"] = cards;

@@ -26,6 +26,7 @@ namespace GameServerStandIn
 			new[]{ "mml" }, new[]{ "lsl" },
 		};
 		const int DECK_TYPE_DEFAULT = 10;
+		const int DECK_COUNT = 6;	// deck types 10 to 15, the deck edit's six panels
 		const int STAMINA_SECONDS = 180;	// one stamina point
 
 		HttpListener listener;
@@ -327,15 +328,29 @@ namespace GameServerStandIn
 			return list;
 		}
 
+		// The player's deck of a type: the seed's "deck" is the first; the others start empty. Null for no deck type.
+		JsonData Deck(int type)
+		{
+			if (type == DECK_TYPE_DEFAULT) return player["deck"];
+			if (type < DECK_TYPE_DEFAULT || type >= DECK_TYPE_DEFAULT + DECK_COUNT) return null;
+			if (!player.ContainsKey("deck" + type)) player["deck" + type] = JsonMapper.ToObject("[0,0,0,0,0]");
+			return player["deck" + type];
+		}
+
 		JsonData Decks()
 		{
-			JsonData slots = Arr();
-			int i = 1;
-			foreach (JsonData id in player["deck"])
+			JsonData decks = Arr();
+			for (int type = DECK_TYPE_DEFAULT; type < DECK_TYPE_DEFAULT + DECK_COUNT; type++)
 			{
-				slots.Add(Obj("slot_id", i++, "instance_id", (int)id, "status", (int)id != 0 ? 1 : 0));
+				JsonData slots = Arr();
+				int i = 1;
+				foreach (JsonData id in Deck(type))
+				{
+					slots.Add(Obj("slot_id", i++, "instance_id", (int)id, "status", (int)id != 0 ? 1 : 0));
+				}
+				decks.Add(Obj("deckType", type, "inventory_id", type - DECK_TYPE_DEFAULT + 1, "slots", slots));
 			}
-			return Arr(Obj("deckType", DECK_TYPE_DEFAULT, "inventory_id", 1, "slots", slots));
+			return decks;
 		}
 
 		// "<decks>,<deckType>,<slots>,<slot_id>,<card slot id>,..." (DeckEditData.sendMessage).
@@ -351,7 +366,8 @@ namespace GameServerStandIn
 				for (int i = 0; i < count; i++, pos += 2)
 				{
 					int slot = int.Parse(v[pos]) - 1, card = int.Parse(v[pos + 1]);
-					if (type == DECK_TYPE_DEFAULT && slot >= 0 && slot < player["deck"].Count) player["deck"][slot] = card;
+					JsonData deck = Deck(type);
+					if (deck != null && slot >= 0 && slot < deck.Count) deck[slot] = card;
 				}
 			}
 			return true;

@@ -142,6 +142,38 @@ public class CardJobTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	// The deck edit's arrow to the second deck, which takes a free card (the level-1 TV, card 4); the quest's deck choice
+	// then starts on that deck, and the battle's party is that card and the supporter.
+	[Fact]
+	public void DeckEditsSecondDeckTakesACardAndTheQuestIsPlayedWithIt()
+	{
+		using GameRun run = ToCharacterMenu();
+		Tap(CharMenu_ButtonTouchBehaviour.Category.EDIT);
+		Assert.True(run.PlayTo("DeckEdit"));
+		DeckEditScene edit = GameObject.Find("DeckEdit").GetComponent<DeckEditScene>();
+		edit.shiftNext();
+		Assert.True(Program.PlayUntil(() => GameDataCache.CurrentDeckType == 11, 300));
+		edit.deckPanalList[1].pushAllOrganize();
+		Assert.True(run.PlayTo("DeckEdit_CharacterSelect"));
+		DeckEdit_CharSelectScene select = GameObject.Find("DeckEdit_CharacterSelect").GetComponent<DeckEdit_CharSelectScene>();
+		Touch(Scroll(select.together.pageManager, c => c.instanceId == 4));
+		select.together.panal.pushOKButton();
+		Assert.True(run.PlayTo("DeckEdit"));
+		LitJson.JsonData decks = Ask(run, "inventory/get_deck_list")["deckList"];
+		Assert.Equal(new[] { 1, 2, 3, 0, 0 }, decks[0]["slots"].Cast<LitJson.JsonData>().Select(d => (int)d["instance_id"]));
+		Assert.Equal(new[] { 4, 0, 0, 0, 0 }, decks[1]["slots"].Cast<LitJson.JsonData>().Select(d => (int)d["instance_id"]));
+
+		TapFooter(f => f.quest);
+		Assert.True(run.PlayTo("PreQuest"));
+		QuestJobTests.TapStage(1, 1);
+		QuestJobTests.ChooseSupporterAndDeck();
+		Assert.True(run.PlayTo("Stage"));
+		PlayerUnitManager party = Field<PlayerUnitManager>(QuestJobTests.Battle(), "playerManager");
+		Assert.True(Program.PlayUntil(() => party.UnitCount == 2, 600));
+		Assert.Equal("chara_1004", party.getUnitByIndex(0).CardImgName);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	// From the character menu, the power-up screen with the washing machine (card 3, Lv 5, exp 200) as base and the
 	// level-1 TV (card 4, power-up exp 100, another attribute) as material.
 	static CompositionScene ToPowerUpOfCard3WithCard4() => ToPowerUp(3, 4);

@@ -29,7 +29,7 @@ public class QuestJobTests
 		return string.Join("\n", EngineHost.Exceptions);
 	}
 
-	static BattleManager Battle()
+	internal static BattleManager Battle()
 	{
 		return Field<BattleManager>(GameObject.Find("Stage").GetComponent<BattleScene>(), "battleManager");
 	}
@@ -61,7 +61,7 @@ public class QuestJobTests
 	}
 
 	// On the quest list: the area of the quest, then its stage.
-	static void TapStage(uint questId, uint stageId)
+	internal static void TapStage(uint questId, uint stageId)
 	{
 		AreaSelect area = null;
 		Assert.True(Program.PlayUntil(() => (area = Find<AreaSelect>(a => a.questData != null && a.questData.questId == questId)) != null, 300), Errors());
@@ -74,7 +74,7 @@ public class QuestJobTests
 		stage.SendMessage("OnClick");
 	}
 
-	static void ChooseSupporterAndDeck()
+	internal static void ChooseSupporterAndDeck()
 	{
 		FriendList friends = Find<FriendList>(f => true);
 		Assert.True(Program.PlayUntil(() => friends.GetComponentsInChildren<UIButton>().Length > 0, 300), Errors());
