@@ -27,6 +27,19 @@ namespace GameServerStandIn
 			actions["inventory/inventory_buy"] = Sell;
 			actions["picture_book/get_master_data"] = form => Obj("result", Master(Int(Get(form, "manageId"))));
 			actions["picture_book/get_picture_book"] = form => Obj("cardList", PictureBook());
+			// A card got (drawn, traded, evolved) is new until the client takes every card's flag down (as a battle starts
+			// after the card screens): the cards whose flag went down.
+			actions["inventory/card_inventory_all_get_new_flag_down"] = form =>
+			{
+				JsonData down = Arr();
+				foreach (JsonData c in player["cards"])
+				{
+					if (!c.ContainsKey("new") || (int)c["new"] == 0) continue;
+					c["new"] = 0;
+					down.Add(Obj("instance_id", (int)c["instanceId"], "new_get_flag", 0));
+				}
+				return Obj("newGetFlagList", down);
+			};
 			multiAnswers["lbList"] = LimitBreakLists;
 			multiAnswers["picList"] = PictureBook;
 			multiAnswers["evolMatList"] = EvolutionMaterials;
@@ -202,7 +215,7 @@ namespace GameServerStandIn
 			int next = 0;
 			foreach (JsonData c in player["cards"]) next = Math.Max(next, (int)c["instanceId"]);
 			next++;
-			player["cards"].Add(Obj("instanceId", next, "mid", (int)recipe["after"], "level", 1, "exp", 0, "love", 0));
+			player["cards"].Add(Obj("instanceId", next, "mid", (int)recipe["after"], "level", 1, "exp", 0, "love", 0, "new", 1));
 			JsonData changes = Arr();
 			for (int type = DECK_TYPE_DEFAULT; type < DECK_TYPE_DEFAULT + DECK_COUNT; type++)
 			{

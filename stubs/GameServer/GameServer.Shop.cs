@@ -163,7 +163,7 @@ namespace GameServerStandIn
 					roll -= (int)p["weight"];
 					if (roll < 0) { mid = (int)p["mid"]; break; }
 				}
-				player["cards"].Add(Obj("instanceId", ++next, "mid", mid, "level", 1, "exp", 0, "love", 0));
+				player["cards"].Add(Obj("instanceId", ++next, "mid", mid, "level", 1, "exp", 0, "love", 0, "new", 1));
 				added.Add(next);
 				if (owned.Add(mid)) fresh.Add(next);
 			}
@@ -339,7 +339,7 @@ namespace GameServerStandIn
 			}
 			int next = 0;
 			foreach (JsonData c in player["cards"]) next = Math.Max(next, (int)c["instanceId"]);
-			player["cards"].Add(Obj("instanceId", ++next, "mid", (int)product["displayId"], "level", 1, "exp", 0, "love", 0));
+			player["cards"].Add(Obj("instanceId", ++next, "mid", (int)product["displayId"], "level", 1, "exp", 0, "love", 0, "new", 1));
 			JsonData cards = Arr();
 			foreach (JsonData slot in CardSlots()) if ((int)slot["instanceId"] == next) cards.Add(slot);
 			return Obj("getCardList", cards, "useItemInfo", used, "code", 0);

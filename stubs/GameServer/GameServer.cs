@@ -319,7 +319,7 @@ namespace GameServerStandIn
 				int lv = (int)c["level"], hp = Grow(m, "hitpoint", lv), ap = Grow(m, "attack", lv), rp = Grow(m, "recovery", lv);
 				int pex = (int)m["powerup_exp"];
 				list.Add(Obj("mid", (int)c["mid"], "instanceId", (int)c["instanceId"], "slotId", (int)c["instanceId"],
-					"level", lv, "love", (int)c["love"], "exp", (int)c["exp"], "ns", 0, "ls", c.ContainsKey("lock") ? (int)c["lock"] : 0, "lbc", c.ContainsKey("lbc") ? (int)c["lbc"] : 0,
+					"level", lv, "love", (int)c["love"], "exp", (int)c["exp"], "ns", c.ContainsKey("new") ? (int)c["new"] : 0, "ls", c.ContainsKey("lock") ? (int)c["lock"] : 0, "lbc", c.ContainsKey("lbc") ? (int)c["lbc"] : 0,
 					"hp", hp, "bhp", hp, "lehp", 0, "ap", ap, "bap", ap, "leap", 0, "rp", rp, "brp", rp, "lerp", 0,
 					"dlm", (int)m["level_max_default"], "res", (string)m["resource"], "rare", (int)m["rare"], "cost", (int)m["cost"],
 					"p", (int)m["price"] * lv, "at", (int)m["attribute"], "ct", (int)m["card_category"], "card_no", (int)m["card_no"],

@@ -143,7 +143,7 @@ public class CardJobTests
 	}
 
 	// The deck edit's arrow to the second deck, which takes a free card (the level-1 TV, card 4); the quest's deck choice
-	// then starts on that deck, and the battle's party is that card and the supporter.
+	// then starts on that deck, and the battle's party is that card and the supporter; the card is no longer new.
 	[Fact]
 	public void DeckEditsSecondDeckTakesACardAndTheQuestIsPlayedWithIt()
 	{
@@ -163,6 +163,8 @@ public class CardJobTests
 		Assert.Equal(new[] { 1, 2, 3, 0, 0 }, decks[0]["slots"].Cast<LitJson.JsonData>().Select(d => (int)d["instance_id"]));
 		Assert.Equal(new[] { 4, 0, 0, 0, 0 }, decks[1]["slots"].Cast<LitJson.JsonData>().Select(d => (int)d["instance_id"]));
 
+		// The TV, got last, shows as new until a battle starts after the card screens.
+		Assert.Equal(1u, GameDataCache.cardInventorySlots[4].new_status);
 		TapFooter(f => f.quest);
 		Assert.True(run.PlayTo("PreQuest"));
 		QuestJobTests.TapStage(1, 1);
@@ -171,6 +173,8 @@ public class CardJobTests
 		PlayerUnitManager party = Field<PlayerUnitManager>(QuestJobTests.Battle(), "playerManager");
 		Assert.True(Program.PlayUntil(() => party.UnitCount == 2, 600));
 		Assert.Equal("chara_1004", party.getUnitByIndex(0).CardImgName);
+		Assert.Equal(0u, GameDataCache.cardInventorySlots[4].new_status);
+		Assert.Equal(0, (int)Card(run, 4)["ns"]);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -380,7 +380,7 @@ public class ShopJobTests
 		return GameObject.Find("GachaShop").GetComponent<GachaShopScene>();
 	}
 
-	// Yes on the draw's confirmation: the reveal shows the cards that the server added last to the player's.
+	// Yes on the draw's confirmation: the reveal shows the cards that the server added last to the player's, new.
 	static MenuCardParam[] ConfirmDraw(GameRun run, GachaShopScene scene, int cards)
 	{
 		Assert.True(Field<PayGachaConfirm>(scene, "payGachaConfirm").IsOpen);
@@ -388,6 +388,8 @@ public class ShopJobTests
 		Assert.True(run.PlayTo("GachaPayNormal"));
 		JsonData kept = Ask(run, "inventory/get_card_inventory_slots")["cardSlots"];
 		Assert.Equal(Enumerable.Range(cards, kept.Count - cards).Select(i => (ulong)(int)kept[i]["instanceId"]), GachaPayNormalScene.s_MenuCardParamList.Select(c => c.instanceId));
+		// Each is new to the player's lists.
+		Assert.All(GachaPayNormalScene.s_MenuCardParamList, c => Assert.Equal(1u, GameDataCache.cardInventorySlots[c.instanceId].new_status));
 		return GachaPayNormalScene.s_MenuCardParamList;
 	}
 
