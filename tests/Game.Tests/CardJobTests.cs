@@ -99,26 +99,39 @@ public class CardJobTests
 		return panel.characterList.Select(c => Field<UILabel>(c, "LEVELLabel").text).ToArray();
 	}
 
+	// The character menu's deck edit.
+	static DeckEditScene ToDeckEdit(GameRun run)
+	{
+		Tap(CharMenu_ButtonTouchBehaviour.Category.EDIT);
+		Assert.True(run.PlayTo("DeckEdit"));
+		return GameObject.Find("DeckEdit").GetComponent<DeckEditScene>();
+	}
+
+	// A deck panel's all-organize: the card choice, where a touch on the first card that matches puts it into the first
+	// empty slot, then OK; back on the deck edit. The card chosen.
+	static ulong Organize(GameRun run, DeckEditDeckPanel panel, System.Func<MenuCardParam, bool> match)
+	{
+		panel.pushAllOrganize();
+		Assert.True(run.PlayTo("DeckEdit_CharacterSelect"));
+		DeckEdit_CharSelectScene select = GameObject.Find("DeckEdit_CharacterSelect").GetComponent<DeckEdit_CharSelectScene>();
+		IconBase icon = Scroll(select.together.pageManager, match);
+		Touch(icon);
+		select.together.panal.pushOKButton();
+		Assert.True(run.PlayTo("DeckEdit"));
+		return icon.GetComponent<IconCardParameter>().getMenuCardParam().instanceId;
+	}
+
 	[Fact]
 	public void DeckEditShowsTheDeckPutsAFreeCardIntoItAndSwapsOneSlot()
 	{
 		using GameRun run = ToCharacterMenu();
-		Tap(CharMenu_ButtonTouchBehaviour.Category.EDIT);
-		Assert.True(run.PlayTo("DeckEdit"));
-		DeckEditScene edit = GameObject.Find("DeckEdit").GetComponent<DeckEditScene>();
+		DeckEditScene edit = ToDeckEdit(run);
 		// The first deck: three cards (costs 8, 6 and 4) and two empty slots.
 		DeckEditDeckPanel panel = edit.deckPanalList[0];
 		Assert.Equal("18", panel.deckNowCostLabel.text);
 		Assert.Equal(new[] { "10", "8", "5", "0", "0" }, DeckLevels(panel));
-		panel.pushAllOrganize();
-		Assert.True(run.PlayTo("DeckEdit_CharacterSelect"));
-		DeckEdit_CharSelectScene select = GameObject.Find("DeckEdit_CharacterSelect").GetComponent<DeckEdit_CharSelectScene>();
-		// A card of the list that is in no deck, touched: it goes into the first empty slot (the fourth).
-		IconBase icon = Scroll(select.together.pageManager, c => !GameDataCache.isDeckSet(c.instanceId));
-		ulong id = icon.GetComponent<IconCardParameter>().getMenuCardParam().instanceId;
-		Touch(icon);
-		select.together.panal.pushOKButton();
-		Assert.True(run.PlayTo("DeckEdit"));
+		// A card of the list that is in no deck: it goes into the first empty slot (the fourth).
+		ulong id = Organize(run, panel, c => !GameDataCache.isDeckSet(c.instanceId));
 		Assert.Equal(new ulong[] { 1, 2, 3, id, 0 }, GameDataCache.getDeckData(GameDataCache.CurrentDeckType).slots.Select(s => s.instance_id));
 		Assert.Equal(new[] { 1, 2, 3, (int)id, 0 }, Ask(run, "inventory/get_deck_list")["deckList"][0]["slots"].Cast<LitJson.JsonData>().Select(d => (int)d["instance_id"]));
 		Assert.Equal("22", panel.deckNowCostLabel.text);
@@ -130,7 +143,8 @@ public class CardJobTests
 		fourth.SendMessage("OnPress", true);
 		fourth.SendMessage("OnPress", false);
 		Assert.True(run.PlayTo("DeckEdit_CharacterSelect"));
-		icon = Scroll(select.individual.pageManager, c => !GameDataCache.isDeckSet(c.instanceId));
+		DeckEdit_CharSelectScene select = GameObject.Find("DeckEdit_CharacterSelect").GetComponent<DeckEdit_CharSelectScene>();
+		IconBase icon = Scroll(select.individual.pageManager, c => !GameDataCache.isDeckSet(c.instanceId));
 		ulong other = icon.GetComponent<IconCardParameter>().getMenuCardParam().instanceId;
 		Touch(icon);
 		CharSelect_ChangeWindow window = Field<CharSelect_ChangeWindow>(select.individual, "changeWindow");
@@ -148,17 +162,10 @@ public class CardJobTests
 	public void DeckEditsSecondDeckTakesACardAndTheQuestIsPlayedWithIt()
 	{
 		using GameRun run = ToCharacterMenu();
-		Tap(CharMenu_ButtonTouchBehaviour.Category.EDIT);
-		Assert.True(run.PlayTo("DeckEdit"));
-		DeckEditScene edit = GameObject.Find("DeckEdit").GetComponent<DeckEditScene>();
+		DeckEditScene edit = ToDeckEdit(run);
 		edit.shiftNext();
 		Assert.True(Program.PlayUntil(() => GameDataCache.CurrentDeckType == 11, 300));
-		edit.deckPanalList[1].pushAllOrganize();
-		Assert.True(run.PlayTo("DeckEdit_CharacterSelect"));
-		DeckEdit_CharSelectScene select = GameObject.Find("DeckEdit_CharacterSelect").GetComponent<DeckEdit_CharSelectScene>();
-		Touch(Scroll(select.together.pageManager, c => c.instanceId == 4));
-		select.together.panal.pushOKButton();
-		Assert.True(run.PlayTo("DeckEdit"));
+		Organize(run, edit.deckPanalList[1], c => c.instanceId == 4);
 		LitJson.JsonData decks = Ask(run, "inventory/get_deck_list")["deckList"];
 		Assert.Equal(new[] { 1, 2, 3, 0, 0 }, decks[0]["slots"].Cast<LitJson.JsonData>().Select(d => (int)d["instance_id"]));
 		Assert.Equal(new[] { 4, 0, 0, 0, 0 }, decks[1]["slots"].Cast<LitJson.JsonData>().Select(d => (int)d["instance_id"]));
