@@ -19,6 +19,10 @@ public class StartScene : Scene
 	[SerializeField]
 	private StartTextVersionInfoPopupWindow versionInfoPopup;
 
+	// Asks whether a quest left in progress is resumed.
+	[SerializeField]
+	private PopupYesNo battlePopup;
+
 	private bool isPushEnable;
 	private bool isChange;
 
@@ -50,13 +54,13 @@ public class StartScene : Scene
 		// This version is refused: only the update button is offered.
 		if (GameDataCache.versiondata != null && !GameDataCache.versiondata.checkResult)
 		{
-			openVersionInfo("バージョンアップのお知らせ", "新しいバージョンが公開されています。\nストアからアップデートしてください。", true);
+			openVersionInfo(WordDefine.START_TITLE_TEXT_UPDATE, WordDefine.START_MESSAGE_TEXT_UPDATE_NEED, true);
 			yield break;
 		}
 		// An optional update: the notice offers to go on without it (pushNonUpdate).
 		if (GameDataCache.AppInfo != null && GameDataCache.AppInfo.existUpdate)
 		{
-			openVersionInfo("バージョンアップのお知らせ", "新しいバージョンが公開されています。", false);
+			openVersionInfo(WordDefine.START_TITLE_TEXT_UPDATE, WordDefine.START_MESSAGE_TEXT_UPDATE, false);
 			yield break;
 		}
 
@@ -109,13 +113,50 @@ public class StartScene : Scene
 			SceneManager.Instance.SetNextScene(TutorialDefine.getChangeSceneName((TutorialDefine.TUTORIAL_TYPE)GameDataCache.GameStartData.tutorialProgress.progressId));
 			return;
 		}
-		// A battle left unfinished is not resumed from here: the server is told at login.
+		// A quest left in its battle: the player is asked whether to resume it.
 		if (GameDataCache.GameStartData != null && !string.IsNullOrEmpty(GameDataCache.GameStartData.battleCode))
 		{
-			battle_deleted_flg = true;
-			GameDataCache.GameStartData.battleCode = string.Empty;
+			askResumeBattle();
+			return;
 		}
-		// Leaving the title screen is a login: the move home becomes LoginBonus.
+		goHome();
+	}
+
+	public void askResumeBattle()
+	{
+		battlePopup.Open(string.Empty, WordDefine.START_MESSAGE_TEXT_BATTLE, gameObject, "resumeBattle", "askDropBattle");
+	}
+
+	/// <summary>
+	/// Yes: the battle goes on from its save, with its stage fetched again (BattleManager.LoadStageData).
+	/// </summary>
+	public void resumeBattle()
+	{
+		GameDataCache.GameStartData.battleCode = string.Empty;
+		SceneManager.Instance.SetNextScene("Stage");
+	}
+
+	/// <summary>
+	/// No: the loss of the quest is confirmed, or the first question asked again.
+	/// </summary>
+	public void askDropBattle()
+	{
+		battlePopup.Open(string.Empty, WordDefine.START_MESSAGE_TEXT_BATTLE_CONFIRM, gameObject, "dropBattle", "askResumeBattle");
+	}
+
+	/// <summary>
+	/// The quest is dropped: the server is told at login.
+	/// </summary>
+	public void dropBattle()
+	{
+		battle_deleted_flg = true;
+		GameDataCache.GameStartData.battleCode = string.Empty;
+		goHome();
+	}
+
+	// Leaving the title screen is a login: the move home becomes LoginBonus.
+	private void goHome()
+	{
 		SceneManager.Instance.onChangeLogin();
 		SceneManager.Instance.SetNextScene("home");
 	}

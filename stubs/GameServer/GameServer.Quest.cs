@@ -33,6 +33,13 @@ namespace GameServerStandIn
 			actions["quest/check_stamina"] = form => Obj("isSuccess", (int)player["stamina"] >= Int(form, "stamina"));
 			actions["quest/get_stage"] = StartStage;
 			actions["quest/end_quest"] = EndQuest;
+			// The started stage again, for a battle resumed after the app was closed: its key now goes with this request's time.
+			actions["quest/get_lession_stage"] = form =>
+			{
+				if (battle == null || !battle.ContainsKey("stage")) throw Refuse("no quest started");
+				battle["time"] = Get(form, "timestamp");
+				return battle["stage"];
+			};
 			actions["quest/use_ticket"] = UseTicket;
 		}
 
@@ -244,10 +251,11 @@ namespace GameServerStandIn
 			for (int i = 0; i < 20; i++) key.Append((char)('A' + random.Next(26)));
 			battle = Obj("qid", qid, "sid", sid, "deck", Int(form, "de"), "key", key.ToString(), "time", Get(form, "timestamp"),
 				"save", "q" + qid + "s" + sid + "n" + (++battleCount));
-			return Obj("chipList", appear, "enemyDeckList", waves, "playerDeck", Obj("slotList", slots), "chipDataList", chips,
+			battle["stage"] = Obj("chipList", appear, "enemyDeckList", waves, "playerDeck", Obj("slotList", slots), "chipDataList", chips,
 				"stageAssetBundle", (string)s["res"], "retky", Convert.ToBase64String(Encoding.UTF8.GetBytes(key.ToString())),
 				"encky", (string)battle["save"], "stageId", sid, "questId", qid, "chipControlTime", 8,
 				"stageName", (string)s["n"], "questName", (string)QuestById(qid)["name"], "ctnu", 0);
+			return battle["stage"];
 		}
 
 		// qe: a ticket quest opened with the player's tickets, if they hold enough.

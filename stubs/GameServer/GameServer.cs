@@ -200,7 +200,10 @@ namespace GameServerStandIn
 			case "user_status/get_user_status":		return Obj("userStatus", UserStatus());
 			case "inventory/get_deck_list":			return Obj("deckList", Decks());
 			case "inventory/get_card_inventory_slots":	return Obj("cardSlots", CardSlots());
-			case "login_bonus/login":				return LoginBonus();
+			case "login_bonus/login":
+				// btd: the player dropped the quest left in progress.
+				if (Get(form, "btd") == "1") battle = null;
+				return LoginBonus();
 			case "tutorial/get_progress":			return Obj("isResult", true, "progress", Progress());
 			case "tutorial/insert_progress":
 			case "tutorial/update_progress":
@@ -257,7 +260,9 @@ namespace GameServerStandIn
 
 		JsonData StartData()
 		{
-			return Obj("isResult", true, "tutorialProgress", Progress(), "battleCode", "", "cno", 0);
+			// battleCode: the quest left in its battle (its save name), which the title offers to resume.
+			string code = battle != null && battle.ContainsKey("stage") ? (string)battle["save"] : "";
+			return Obj("isResult", true, "tutorialProgress", Progress(), "battleCode", code, "cno", 0);
 		}
 
 		JsonData Progress()

@@ -99,6 +99,61 @@ public class QuestJobTests
 		return false;
 	}
 
+	// A quest left in its battle when the app closed: after the start again, the title asks whether to resume it, and yes
+	// goes back to the battle as it was saved at its turn's start; the escape from it ends the quest on the server.
+	[Fact]
+	public void ABattleLeftWhenTheAppClosedIsResumedFromTheTitle()
+	{
+		using GameRun run = new GameRun();
+		BattleManager battle = StartBattle(run, 5, out BattleUnit leader, out BattleUnit enemy);
+		Assert.True(Program.PlayUntil(() => Play(battle) || AtTurnStart(battle) && Field<int>(battle, "turnCount") == 2, 3000), Errors());
+		int hp = enemy.Hitpoint;
+		Assert.True(hp < enemy.HitpointMax);
+
+		// The app closes and starts again: its title, tapped.
+		GameRun.ResetStatics();
+		EngineHost.Boot("PreStart");
+		Assert.True(run.PlayTo("Start"), Errors());
+		StartScene title = GameObject.Find("Start").GetComponent<StartScene>();
+		title.pushChangeScene();
+		PopupYesNo popup = Field<PopupYesNo>(title, "battlePopup");
+		Assert.True(Program.PlayUntil(() => popup.IsOpen, 300));
+		Assert.Equal(WordDefine.START_MESSAGE_TEXT_BATTLE, Field<UILabel>(popup, "messageLabel").text);
+		popup.OnPushYes();
+		Assert.True(run.PlayTo("Stage"), Errors());
+		battle = Battle();
+		Assert.True(Program.PlayUntil(() => AtTurnStart(battle), 600), Errors());
+		Assert.Equal(2, Field<int>(battle, "turnCount"));
+		Assert.Equal(hp, Field<EnemyUnitManager>(battle, "enemyManager").getUnitByIndex(0).Hitpoint);
+		battle.pushEscapeMenu();
+		EngineHost.RunFrames(30);
+		battle.pushEscapeConfirmButton();
+		Assert.True(run.PlayTo("home"), Errors());
+		Assert.Equal("", (string)Ask(run, "start/get_start_data")["data"]["battleCode"]);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// The same quest dropped at the title: no, then yes to its loss; home, and the server drops the quest.
+	[Fact]
+	public void ABattleLeftWhenTheAppClosedCanBeDroppedAtTheTitle()
+	{
+		using GameRun run = new GameRun();
+		StartBattle(run, 5, out _, out _);
+		GameRun.ResetStatics();
+		EngineHost.Boot("PreStart");
+		Assert.True(run.PlayTo("Start"), Errors());
+		StartScene title = GameObject.Find("Start").GetComponent<StartScene>();
+		title.pushChangeScene();
+		PopupYesNo popup = Field<PopupYesNo>(title, "battlePopup");
+		Assert.True(Program.PlayUntil(() => popup.IsOpen, 300));
+		popup.OnPushNo();
+		Assert.True(Program.PlayUntil(() => popup.IsOpen && Field<UILabel>(popup, "messageLabel").text == WordDefine.START_MESSAGE_TEXT_BATTLE_CONFIRM, 300));
+		popup.OnPushYes();
+		Assert.True(run.PlayTo("home"), Errors());
+		Assert.Equal("", (string)Ask(run, "start/get_start_data")["data"]["battleCode"]);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	[Fact]
 	public void NotEnoughStaminaOffersTheRefillForStonesAndTheQuestThenStarts()
 	{
