@@ -23,6 +23,10 @@ public class StartScene : Scene
 	[SerializeField]
 	private PopupYesNo battlePopup;
 
+	// Asks whether the downloaded data is cleared.
+	[SerializeField]
+	private PopupYesNo cacheClearPopup;
+
 	private bool isPushEnable;
 	private bool isChange;
 
@@ -152,6 +156,37 @@ public class StartScene : Scene
 		battle_deleted_flg = true;
 		GameDataCache.GameStartData.battleCode = string.Empty;
 		goHome();
+	}
+
+	/// <summary>
+	/// The cache clear button: once confirmed, the downloaded data is deleted and downloaded again (PreLoad); the
+	/// play data, kept by the server, stays.
+	/// </summary>
+	public void pushCacheClear()
+	{
+		if (!isPushEnable || isChange)
+		{
+			return;
+		}
+		isChange = true;
+		cacheClearPopup.Open(WordDefine.START_MESSAGE_TEXT_CACHECLEAR_TIELE, WordDefine.START_MESSAGE_TEXT_CACHECLEAR_CONFIRM, gameObject, "clearCache", "cancelCacheClear");
+	}
+
+	public void cancelCacheClear()
+	{
+		isChange = false;
+	}
+
+	public void clearCache()
+	{
+		LocalCache.getInstance.cleanLocalDataAll();
+		GameDataCache.clearAssetLoadData();
+		OverlayUIController.OpenPopup(WordDefine.START_MESSAGE_TEXT_DELETED_TIELE, WordDefine.START_MESSAGE_TEXT_DELETED, gameObject, "downloadAgain");
+	}
+
+	public void downloadAgain()
+	{
+		SceneManager.Instance.SetNextScene("PreLoad");
 	}
 
 	// Leaving the title screen is a login: the move home becomes LoginBonus.

@@ -110,12 +110,11 @@ public class QuestJobTests
 		int hp = enemy.Hitpoint;
 		Assert.True(hp < enemy.HitpointMax);
 
-		// The app closes and starts again: its title, tapped.
+		// The app closes and starts again: its title goes on by itself.
 		GameRun.ResetStatics();
 		EngineHost.Boot("PreStart");
 		Assert.True(run.PlayTo("Start"), Errors());
 		StartScene title = GameObject.Find("Start").GetComponent<StartScene>();
-		title.pushChangeScene();
 		PopupYesNo popup = Field<PopupYesNo>(title, "battlePopup");
 		Assert.True(Program.PlayUntil(() => popup.IsOpen, 300));
 		Assert.Equal(WordDefine.START_MESSAGE_TEXT_BATTLE, Field<UILabel>(popup, "messageLabel").text);
@@ -143,7 +142,6 @@ public class QuestJobTests
 		EngineHost.Boot("PreStart");
 		Assert.True(run.PlayTo("Start"), Errors());
 		StartScene title = GameObject.Find("Start").GetComponent<StartScene>();
-		title.pushChangeScene();
 		PopupYesNo popup = Field<PopupYesNo>(title, "battlePopup");
 		Assert.True(Program.PlayUntil(() => popup.IsOpen, 300));
 		popup.OnPushNo();

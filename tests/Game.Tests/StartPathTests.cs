@@ -24,6 +24,41 @@ public class StartPathTests
 		}
 	}
 
+	// The title's cache clear, confirmed: the downloaded data is deleted, its notice leads to the download, which fetches
+	// the bundles again, and the title goes on home.
+	[Fact]
+	public void TheTitlesCacheClearDeletesTheDownloadedDataAndDownloadsItAgain()
+	{
+		using (GameRun run = new GameRun())
+		{
+			// The title, once it takes taps (before it goes on by itself).
+			StartScene title = null;
+			Assert.True(Program.PlayUntil(() => (title = UnityEngine.Object.FindObjectOfType<StartScene>()) != null && GameRun.Field<bool>(title, "isPushEnable"), 3000));
+			title.pushCacheClear();
+			PopupYesNo popup = GameRun.Field<PopupYesNo>(title, "cacheClearPopup");
+			Assert.True(popup.IsOpen);
+			Assert.Equal(WordDefine.START_MESSAGE_TEXT_CACHECLEAR_CONFIRM, GameRun.Field<UILabel>(popup, "messageLabel").text);
+			int downloads = 0;
+			System.Action<string> count = url => { if (url.Contains("/assetbundles/")) downloads++; };
+			UnityEngine.EngineHost.RequestSent += count;
+			try
+			{
+				popup.OnPushYes();
+				PopupSimple done = null;
+				Assert.True(Program.PlayUntil(() => (done = UnityEngine.Object.FindObjectsOfType<PopupSimple>().FirstOrDefault(p => p.IsOpen && GameRun.Field<UILabel>(p, "titleLabel").text == WordDefine.START_MESSAGE_TEXT_DELETED_TIELE)) != null, 300));
+				done.OnPushOK();
+				Assert.True(run.PlayTo("home"));
+			}
+			finally
+			{
+				UnityEngine.EngineHost.RequestSent -= count;
+			}
+			Assert.Equal(new[] { "PreStart", "PreLoad", "Start", "PreLoad", "Start", "LoginBonus", "home" }, run.Levels.Where(l => l != "background_homeBG" && l != "headerandfooter").Take(7));
+			Assert.True(downloads > 0);
+			Assert.Empty(UnityEngine.EngineHost.Exceptions);
+		}
+	}
+
 	[Fact]
 	public void NewPlayerGoesFromStartIntoTheTutorial()
 	{
