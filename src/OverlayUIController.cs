@@ -223,13 +223,13 @@ public class OverlayUIController : SingletonMonoBehaviour<OverlayUIController>
 	/// <summary>The maintenance notice; closing it opens the information page.</summary>
 	public static void OpenPopupMaintenance(string message)
 	{
-		OpenPopup("メンテナンス", message, Instance.gameObject, "OnCloseMaintenance");
+		OpenPopup(WordDefine.START_TITLE_TEXT_MAINTENANCE, message, Instance.gameObject, "OnCloseMaintenance");
 	}
 
 	/// <summary>The update notice; closing it opens the store page.</summary>
 	public static void OpenPopupVersion(string message)
 	{
-		OpenPopup("アップデート", message, Instance.gameObject, "OnCloseVersion");
+		OpenPopup(WordDefine.START_TITLE_TEXT_UPDATE, message, Instance.gameObject, "OnCloseVersion");
 	}
 
 	private void OnCloseMaintenance()
