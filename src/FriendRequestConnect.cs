@@ -30,12 +30,13 @@ public class FriendRequestConnect : MonoBehaviour
 	{
 		switch (status)
 		{
-		case RequestStatus.Success:				return "フレンド申請しました。";
-		case RequestStatus.AlreadyFriend:		return "既にフレンドです。";
-		case RequestStatus.AlreadyRequested:	return "既にフレンド申請しています。";
-		case RequestStatus.FriendMax:			return "フレンド数が上限に達しています。";
-		case RequestStatus.TargetFriendMax:		return "相手のフレンド数が上限に達しています。";
-		default:								return "ユーザーが見つかりません。";
+		case RequestStatus.Success:				return WordDefine.FRIEND_REQUEST_RESULT_SUCCESS;
+		case RequestStatus.AlreadyFriend:		return WordDefine.FRIEND_REQUEST_RESULT_ISFRIEND;
+		case RequestStatus.AlreadyRequested:	return WordDefine.FRIEND_REQUEST_RESULT_ISREQUEST;
+		case RequestStatus.FriendMax:			return WordDefine.FRIEND_REQUEST_RESULT_OVERFLOWSELF;
+		case RequestStatus.TargetFriendMax:		return WordDefine.FRIEND_REQUEST_RESULT_OVERFLOWTARGET;
+		case RequestStatus.NotFound:			return WordDefine.FRIEND_SERCH_RESULT_NOTFOUND;
+		default:								return WordDefine.FRIEND_REQUEST_RESULT_ERROR;
 		}
 	}
 

@@ -54,7 +54,7 @@ public class FriendSerchScene : Scene
 		bool found = DLData != null && DLData.result == SerchStatus.Success && DLData.status != null;
 		nameLabel.text = found ? DLData.status.name : string.Empty;
 		levelLabel.text = found ? DLData.status.level.ToString() : string.Empty;
-		messageLabel.text = (DLData == null || found) ? string.Empty : (DLData.result == SerchStatus.Myself ? "自分のIDです。" : "ユーザーが見つかりません。");
+		messageLabel.text = (DLData == null || found) ? string.Empty : (DLData.result == SerchStatus.Myself ? WordDefine.FRIEND_SERCH_RESULT_MYSELF : WordDefine.FRIEND_SERCH_RESULT_NOTFOUND);
 		requestButton.SetActive(found);
 	}
 
@@ -68,7 +68,7 @@ public class FriendSerchScene : Scene
 
 	private void onFinishedRequest(FriendRequestConnect.Result res)
 	{
-		messageLabel.text = res != null ? FriendRequestConnect.getResultMessage(res.status) : "フレンド申請に失敗しました。";
+		messageLabel.text = res != null ? FriendRequestConnect.getResultMessage(res.status) : WordDefine.FRIEND_REQUEST_RESULT_ERROR;
 	}
 
 	public void pushReturnButton()

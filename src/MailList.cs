@@ -17,6 +17,9 @@ public class MailList : MonoBehaviour
 	private GameObject itemPrefab;
 	[SerializeField]
 	private PageManager pageManager;
+	// Asks before the delete-all.
+	[SerializeField]
+	private PopupYesNo deleteAllPopup;
 
 	private List<Message> mailList = new List<Message>();
 
@@ -56,7 +59,7 @@ public class MailList : MonoBehaviour
 		}
 		if (!res.result)
 		{
-			OverlayUIController.OpenPopup("受け取り失敗", "受け取りに失敗しました");
+			OverlayUIController.OpenPopup(WordDefine.MESSAGE_ITEM_WINDOW_TITLE_FAILED, WordDefine.MESSAGE_ITEM_WINDOW_MESSAGE_FAILED);
 			yield break;
 		}
 		SetReceived(message);
@@ -79,6 +82,7 @@ public class MailList : MonoBehaviour
 		}
 		if (ids.Count == 0)
 		{
+			OverlayUIController.OpenPopup(WordDefine.MESSAGE_NON_MESSAGE_TITLE, WordDefine.MESSAGE_NON_MESSAGE_SUCCESS);
 			return;
 		}
 		messageRecieveAllResult = null;
@@ -105,7 +109,7 @@ public class MailList : MonoBehaviour
 		pageManager.refresh();
 		if (res.failed != null && res.failed.Length > 0)
 		{
-			OverlayUIController.OpenPopup("受け取り失敗", "受け取れなかったメールがあります");
+			OverlayUIController.OpenPopup(WordDefine.MESSAGE_ITEM_WINDOW_TITLE_FAILED, WordDefine.MESSAGE_ITEM_WINDOW_MESSAGE_FAILED);
 		}
 	}
 
@@ -177,9 +181,14 @@ public class MailList : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The server deletes every mail but those with a present not yet received.
+	/// Asks first; the server then deletes the mails read and the presents received (not the unread ones).
 	/// </summary>
 	public void DeleteAll()
+	{
+		deleteAllPopup.Open(WordDefine.MESSAGE_CONFIRM_WINDOW_TITLE_DELETE, WordDefine.MESSAGE_CONFIRM_WINDOW_MESSAGE_DELETE, gameObject, "SendDeleteAll", null);
+	}
+
+	public void SendDeleteAll()
 	{
 		messageDeleteList = null;
 		SceneManager.Instance.SaveDeleteMessageAll();
@@ -189,10 +198,16 @@ public class MailList : MonoBehaviour
 	private IEnumerator DeleteAllCoroutine()
 	{
 		yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(CONNECT_TYPE.SAVE_DELETE_MESSAGE_ALL));
-		if (messageDeleteList != null && messageDeleteList.ids != null)
+		if (messageDeleteList == null)
+		{
+			yield break;
+		}
+		bool deleted = messageDeleteList.ids != null && messageDeleteList.ids.Length > 0;
+		if (deleted)
 		{
 			RemoveMessages(messageDeleteList.ids);
 		}
+		OverlayUIController.OpenPopup(WordDefine.MESSAGE_RESULT_DELETE_TITLE, deleted ? WordDefine.MESSAGE_RESULT_DELETE_MESSAGE_SUCCESS : WordDefine.MESSAGE_RESULT_DELETE_MESSAGE_FAILED);
 	}
 
 	private void RemoveMessages(string[] ids)

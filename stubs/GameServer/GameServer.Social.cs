@@ -60,7 +60,8 @@ namespace GameServerStandIn
 			actions["message/delete_all"] = form =>
 			{
 				JsonData ids = Arr();
-				foreach (JsonData m in MailList()) if ((int)m["status"] != MAIL_PRESENT && DeleteMail((string)m["messageId"])) ids.Add(m["messageId"]);
+				// The mails read and the presents received: an unread mail stays (WordDefine.MESSAGE_CONFIRM_WINDOW_MESSAGE_DELETE).
+				foreach (JsonData m in MailList()) if (((int)m["status"] == MAIL_OPENED || (int)m["status"] == MAIL_PRESENT_RECEIVED) && DeleteMail((string)m["messageId"])) ids.Add(m["messageId"]);
 				return Obj("ids", ids);
 			};
 			multiAnswers["messageList"] = MailList;

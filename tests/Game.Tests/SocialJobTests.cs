@@ -41,7 +41,7 @@ public class SocialJobTests
 
 			scene.pushRequestButton();
 			Assert.True(Program.PlayUntil(() => message.text != "", 300));
-			Assert.Equal("フレンド申請しました。", message.text);
+			Assert.Equal(WordDefine.FRIEND_REQUEST_RESULT_SUCCESS, message.text);
 
 			// A second request to the same player: the server remembers the first.
 			message.text = "";
@@ -49,7 +49,7 @@ public class SocialJobTests
 			Assert.True(Program.PlayUntil(() => FriendSerchScene.DLData != null, 300));
 			scene.pushRequestButton();
 			Assert.True(Program.PlayUntil(() => message.text != "", 300));
-			Assert.Equal("既にフレンド申請しています。", message.text);
+			Assert.Equal(WordDefine.FRIEND_REQUEST_RESULT_ISREQUEST, message.text);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}
@@ -232,8 +232,20 @@ public class SocialJobTests
 			Assert.Equal(3, GameDataCache.MailList.Single(m => m.messageId == "3").status);
 			Assert.Equal(0, GameDataCache.MailList.Single(m => m.messageId == "2").status);
 			PopupSimple failed = Object.FindObjectsOfType<PopupSimple>().Single(p => p.IsOpen);
-			Assert.Equal("受け取れなかったメールがあります", Field<UILabel>(failed, "messageLabel").text);
+			Assert.Equal(WordDefine.MESSAGE_ITEM_WINDOW_MESSAGE_FAILED, Field<UILabel>(failed, "messageLabel").text);
 			failed.OnPushOK();
+
+			// Delete-all, confirmed: the presents received go, the unread mail stays.
+			list.DeleteAll();
+			PopupYesNo confirm = Field<PopupYesNo>(list, "deleteAllPopup");
+			Assert.True(confirm.IsOpen);
+			Assert.Equal(WordDefine.MESSAGE_CONFIRM_WINDOW_MESSAGE_DELETE, Field<UILabel>(confirm, "messageLabel").text);
+			confirm.OnPushYes();
+			PopupSimple deleted = null;
+			Assert.True(Program.PlayUntil(() => (deleted = Object.FindObjectsOfType<PopupSimple>().FirstOrDefault(p => p.IsOpen && Field<UILabel>(p, "messageLabel").text == WordDefine.MESSAGE_RESULT_DELETE_MESSAGE_SUCCESS)) != null, 300));
+			deleted.OnPushOK();
+			Assert.Equal(new[] { "2" }, GameDataCache.MailList.Select(m => m.messageId));
+			Assert.Empty(Ask(run, "message/list")["messageList"]);
 			// The footer's shop, then home: home has the data it needs (no error popup).
 			Footer footer = SceneManager.Instance.getHeaderFooterScene().footer;
 			footer.trade.on();
