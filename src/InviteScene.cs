@@ -47,7 +47,7 @@ public class InviteScene : Scene
 		DLData = null;
 		yield return StartCoroutine(GameDataCache.getCacheConnector.saveInviteCode(code));
 		// checkResult 1 means accepted.
-		messageLabel.text = (DLData != null && DLData.checkResult == 1) ? "招待コードを送信しました。" : "招待コードが正しくありません。";
+		messageLabel.text = (DLData != null && DLData.checkResult == 1) ? WordDefine.MESSAGE_INVITE_OK : WordDefine.WORNING_CODE_NG;
 	}
 
 	public void pushReturnButton()

@@ -90,7 +90,7 @@ public class SocialJobTests
 			scene.pushSendButton();
 			UILabel message = Field<UILabel>(scene, "messageLabel");
 			Assert.True(Program.PlayUntil(() => message.text != "", 300));
-			Assert.Equal("招待コードを送信しました。", message.text);
+			Assert.Equal(WordDefine.MESSAGE_INVITE_OK, message.text);
 			Assert.Equal(1, (int)Ask(run, "invite/get_invite_data")["inviteData"]["invitedCount"]);
 			Assert.Empty(EngineHost.Exceptions);
 		}
