@@ -99,6 +99,18 @@ public class QuestJobTests
 		return false;
 	}
 
+	// The app closes and starts again: its title, going on by itself, asks whether to resume the quest left in its battle.
+	static PopupYesNo RestartToTheTitlesQuestion(GameRun run)
+	{
+		GameRun.ResetStatics();
+		EngineHost.Boot("PreStart");
+		Assert.True(run.PlayTo("Start"), Errors());
+		PopupYesNo popup = Field<PopupYesNo>(GameObject.Find("Start").GetComponent<StartScene>(), "battlePopup");
+		Assert.True(Program.PlayUntil(() => popup.IsOpen, 300));
+		Assert.Equal(WordDefine.START_MESSAGE_TEXT_BATTLE, Field<UILabel>(popup, "messageLabel").text);
+		return popup;
+	}
+
 	// A quest left in its battle when the app closed: after the start again, the title asks whether to resume it, and yes
 	// goes back to the battle as it was saved at its turn's start; the escape from it ends the quest on the server.
 	[Fact]
@@ -110,15 +122,7 @@ public class QuestJobTests
 		int hp = enemy.Hitpoint;
 		Assert.True(hp < enemy.HitpointMax);
 
-		// The app closes and starts again: its title goes on by itself.
-		GameRun.ResetStatics();
-		EngineHost.Boot("PreStart");
-		Assert.True(run.PlayTo("Start"), Errors());
-		StartScene title = GameObject.Find("Start").GetComponent<StartScene>();
-		PopupYesNo popup = Field<PopupYesNo>(title, "battlePopup");
-		Assert.True(Program.PlayUntil(() => popup.IsOpen, 300));
-		Assert.Equal(WordDefine.START_MESSAGE_TEXT_BATTLE, Field<UILabel>(popup, "messageLabel").text);
-		popup.OnPushYes();
+		RestartToTheTitlesQuestion(run).OnPushYes();
 		Assert.True(run.PlayTo("Stage"), Errors());
 		battle = Battle();
 		Assert.True(Program.PlayUntil(() => AtTurnStart(battle), 600), Errors());
@@ -138,12 +142,7 @@ public class QuestJobTests
 	{
 		using GameRun run = new GameRun();
 		StartBattle(run, 5, out _, out _);
-		GameRun.ResetStatics();
-		EngineHost.Boot("PreStart");
-		Assert.True(run.PlayTo("Start"), Errors());
-		StartScene title = GameObject.Find("Start").GetComponent<StartScene>();
-		PopupYesNo popup = Field<PopupYesNo>(title, "battlePopup");
-		Assert.True(Program.PlayUntil(() => popup.IsOpen, 300));
+		PopupYesNo popup = RestartToTheTitlesQuestion(run);
 		popup.OnPushNo();
 		Assert.True(Program.PlayUntil(() => popup.IsOpen && Field<UILabel>(popup, "messageLabel").text == WordDefine.START_MESSAGE_TEXT_BATTLE_CONFIRM, 300));
 		popup.OnPushYes();
