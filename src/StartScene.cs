@@ -4,7 +4,8 @@ using System.Collections;
 /// <summary>
 /// Title ("tap to start") screen, the hub every error and the date change return to. Checks the
 /// app version, shows the version notice when an update exists, then goes home after a tap or
-/// a few seconds.
+/// a few seconds, first offering to resume a quest left in its battle. Its cache clear button
+/// downloads the data again.
 /// </summary>
 public class StartScene : Scene
 {
