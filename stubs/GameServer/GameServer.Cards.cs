@@ -1,6 +1,6 @@
 // Stand-in for the game's server, cards part: card locks, the growth table (rank master), power-up
-// (composition), evolution by the recipes of seed.cards.json, sale (inventory_buy) and the picture book,
-// computed from the player's cards and kept in the player state.
+// (composition, with its limit breaks), evolution by the recipes of seed.cards.json, sale (inventory_buy),
+// the picture book and the cards' new flags, computed from the player's cards and kept in the player state.
 using System;
 using System.Collections.Generic;
 using LitJson;

@@ -1,6 +1,7 @@
 // Stand-in for the game server's quest part (the real server is not in the repository): the quest and
 // stage lists from seed.quest.json with the player's progress, supporting players, the stamina check,
-// the battle data of a started stage (quest/get_stage) and its result (quest/end_quest), which is
+// the battle data of a started stage (quest/get_stage, again for a resumed battle: quest/get_lession_stage)
+// and its result (quest/end_quest), which is
 // accepted only with the key the client derives from retky (a win, or a loss or escape: result 2).
 using System;
 using System.Collections.Generic;
