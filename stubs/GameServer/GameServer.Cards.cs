@@ -74,7 +74,7 @@ namespace GameServerStandIn
 
 		bool InDeck(int instanceId)
 		{
-			for (int type = DECK_TYPE_DEFAULT; type < DECK_TYPE_DEFAULT + DECK_COUNT; type++)
+			foreach (int type in DeckTypes())
 			{
 				foreach (JsonData id in Deck(type)) if ((int)id == instanceId) return true;
 			}
@@ -112,7 +112,7 @@ namespace GameServerStandIn
 				else kept.Add(c);
 			}
 			player["cards"] = kept;
-			for (int type = DECK_TYPE_DEFAULT; type < DECK_TYPE_DEFAULT + DECK_COUNT; type++)
+			foreach (int type in DeckTypes())
 			{
 				JsonData deck = Deck(type);
 				for (int i = 0; i < deck.Count; i++) if (ids.Contains((int)deck[i])) deck[i] = 0;
@@ -217,7 +217,7 @@ namespace GameServerStandIn
 			next++;
 			player["cards"].Add(Obj("instanceId", next, "mid", (int)recipe["after"], "level", 1, "exp", 0, "love", 0, "new", 1));
 			JsonData changes = Arr();
-			for (int type = DECK_TYPE_DEFAULT; type < DECK_TYPE_DEFAULT + DECK_COUNT; type++)
+			foreach (int type in DeckTypes())
 			{
 				JsonData deck = Deck(type);
 				for (int i = 0; i < deck.Count; i++)

@@ -333,6 +333,11 @@ namespace GameServerStandIn
 			return list;
 		}
 
+		static IEnumerable<int> DeckTypes()
+		{
+			for (int type = DECK_TYPE_DEFAULT; type < DECK_TYPE_DEFAULT + DECK_COUNT; type++) yield return type;
+		}
+
 		// The player's deck of a type: the seed's "deck" is the first; the others start empty. Null for no deck type.
 		JsonData Deck(int type)
 		{
@@ -345,7 +350,7 @@ namespace GameServerStandIn
 		JsonData Decks()
 		{
 			JsonData decks = Arr();
-			for (int type = DECK_TYPE_DEFAULT; type < DECK_TYPE_DEFAULT + DECK_COUNT; type++)
+			foreach (int type in DeckTypes())
 			{
 				JsonData slots = Arr();
 				int i = 1;
