@@ -380,10 +380,13 @@ public class ShopJobTests
 		return GameObject.Find("GachaShop").GetComponent<GachaShopScene>();
 	}
 
-	// Yes on the draw's confirmation: the reveal shows the cards that the server added last to the player's, new.
-	static MenuCardParam[] ConfirmDraw(GameRun run, GachaShopScene scene, int cards)
+	// Yes on the draw's confirmation (reading the message, when given): the reveal shows the cards that the server added
+	// last to the player's, new.
+	static MenuCardParam[] ConfirmDraw(GameRun run, GachaShopScene scene, int cards, string message = null)
 	{
-		Assert.True(Field<PayGachaConfirm>(scene, "payGachaConfirm").IsOpen);
+		PayGachaConfirm confirm = Field<PayGachaConfirm>(scene, "payGachaConfirm");
+		Assert.True(confirm.IsOpen);
+		if (message != null) Assert.Equal(message, Field<UILabel>(confirm, "messageLabel").text);
 		scene.pushPayYes();
 		Assert.True(run.PlayTo("GachaPayNormal"));
 		JsonData kept = Ask(run, "inventory/get_card_inventory_slots")["cardSlots"];
@@ -482,8 +485,7 @@ public class ShopJobTests
 		string Day(long t) => DateTimeOffset.FromUnixTimeSeconds(t).LocalDateTime.ToString("yyyy/MM/dd HH:mm");
 		Assert.Equal("提供期間：" + Day(1704067200) + "～" + Day(2145916800), Field<UILabel>(beginner, "limitTimeLabel").text);
 		beginner.pushPay();
-		Assert.Equal("家電石を50個消費して\n5回開発をします。\n本当によろしいでしょうか？", Field<UILabel>(Field<PayGachaConfirm>(scene, "payGachaConfirm"), "messageLabel").text);
-		Assert.Equal(5, ConfirmDraw(run, scene, cards).Length);
+		Assert.Equal(5, ConfirmDraw(run, scene, cards, "家電石を50個消費して\n5回開発をします。\n本当によろしいでしょうか？").Length);
 		Assert.Equal(stones - 50, GameDataCache.getStoneNum());
 		Assert.Equal(stones - 50, Stones(run));
 		// Drawn once, it is closed.
@@ -502,8 +504,7 @@ public class ShopJobTests
 		Assert.Equal("25個", Field<UILabel>(ev, "singlePriceLabel").text);
 		Assert.Equal("100個", Field<UILabel>(ev, "multiPriceLabel").text);
 		ev.pushPayMulti();
-		Assert.Equal("家電石を100個消費して\n5回開発をします。\n本当によろしいでしょうか？", Field<UILabel>(Field<PayGachaConfirm>(scene, "payGachaConfirm"), "messageLabel").text);
-		Assert.Equal(5, ConfirmDraw(run, scene, cards).Length);
+		Assert.Equal(5, ConfirmDraw(run, scene, cards, "家電石を100個消費して\n5回開発をします。\n本当によろしいでしょうか？").Length);
 		Assert.Equal(stones - 100, GameDataCache.getStoneNum());
 		Assert.Equal(stones - 100, Stones(run));
 		Assert.Empty(UnityEngine.EngineHost.Exceptions);
