@@ -44,7 +44,7 @@ namespace ADVEngine
         protected override bool setting(string[] argument, ADVResourceManager resourceManager, ADVObjectManager objectManager)
         {
             int type = int.Parse(argument[(int)ArgumentType.ID]);
-            string time = argument[(int)ArgumentType.TIME] ?? "5.0f";
+            string time = argument[(int)ArgumentType.TIME] ?? "5.0";
 
             float effectTime = float.Parse(time);
             switch ((EffectType)type)
