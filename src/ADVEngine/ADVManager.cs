@@ -137,6 +137,12 @@ namespace ADVEngine
 				colliderActive(false);
 				isReplacement = false;
 				stringReplacement = string.Empty;
+				nowState = State.END;
+				storyData = null;
+				if (loadingDraw)
+				{
+					yield return StartCoroutine(loadingEnd());
+				}
 				if (finishCallBack != null)
 				{
 					finishCallBack();
