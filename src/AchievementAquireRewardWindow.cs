@@ -34,7 +34,7 @@ public class AchievementAquireRewardWindow : MonoBehaviour
 			GameObject instance = (GameObject)UnityEngine.Object.Instantiate(this.iconPrefab, Vector3.zero, Quaternion.identity);
 			instance.SetActive(true);
 			LoginBonusItem tmpImage = instance.GetComponentInChildren<LoginBonusItem>();
-			base.StartCoroutine(tmpImage.setData(rewards, itemAtlas));
+			base.StartCoroutine(tmpImage.setData(new RewardDescription[] { rewards[i] }, itemAtlas));
 			UILabel tmpLabel = instance.GetComponentInChildren<UILabel>();
 			tmpLabel.text = rewards[i].name + " x " + rewards[i].count;
 			// Parent first, so the position and scale that follow are relative to the grid.
