@@ -615,13 +615,17 @@ public class AssetBundleManager : MonoBehaviour {
                     }
                     else
                     {
+                        this.isDownloadSuccess = false;
                         if (www.error != null)
                         {
                             MBEDebug.LogWarning(" PreLoadAssetBundle www is faild. error : @" + www.error + "@:" + path);
                         }
                     }
 
-                    GameDataCache.setAssetLoadData(wd.name, wd.version);
+                    if (www.IsSuccess)
+                    {
+                        GameDataCache.setAssetLoadData(wd.name, wd.version);
+                    }
                     // A download counts toward completion whether it succeeded or failed. This is
                     // what lets the loop end when some downloads fail.
                     this.downloadedNum++;
@@ -1250,6 +1254,11 @@ public class AssetBundleManager : MonoBehaviour {
 	                    loadedResources[resource_name] = o;
 	                }
 				}
+				// A named request whose object did not load gets a null entry, so LoadInvoled stops waiting.
+				string involedName = currentRequest.assetBundleName + "_" + currentRequest.objectName + "_" + currentRequest.objectType.ToString();
+				if( currentRequest.objectName.Length > 0 && !loadedResources.ContainsKey(involedName) ){
+					loadedResources[involedName] = null;
+				}
 
                 releaseAssetBundle = true;
             }
@@ -1278,6 +1287,7 @@ public class AssetBundleManager : MonoBehaviour {
             }
             else if (currentRequest.loadType == LoadType.Select)
             {
+				loadedResources[currentRequest.assetBundleName + "_" + currentRequest.objectName + "_" + currentRequest.objectType.ToString()] = null;
 				if( loadBundle != null ){
 	                UnityEngine.Object[] os = loadBundle.LoadAll();
 	                if( loadBundle.Contains( currentRequest.objectName ) )
@@ -1298,6 +1308,8 @@ public class AssetBundleManager : MonoBehaviour {
 	                if( loadBundle.mainAsset != null ) {
 	                    string resource_name = currentRequest.assetBundleName + "_" + currentRequest.objectType.ToString();
 	                    loadedResources[resource_name] = loadBundle.mainAsset;
+	                } else {
+	                    loadedResources[currentRequest.assetBundleName + "_" + currentRequest.objectType.ToString()] = null;
 	                }
 				}else{
                     // A null entry lets LoadSingle stop waiting when the bundle could not be
