@@ -2361,7 +2361,7 @@ public class BattleManager : MonoBehaviour
 		int target = -1;
 		// At least one player unit must be alive, or this loop never ends.
 		while (true) {
-			int tmp = UnityEngine.Random.Range (0, playerCardList.Length - 1);
+			int tmp = UnityEngine.Random.Range (0, playerCardList.Length);
 
 			if ( playerManager.isUnitAliveByIndex(tmp) == true ) {
 				target = tmp;
@@ -2554,10 +2554,10 @@ public class BattleManager : MonoBehaviour
 				}
 				// デバフ保存
 				for (int j = 0; j < enemy.debuffList.Count; ++j) {
+					saveData.enemyList[i].debuff[j] = new BattleAutoSaveData.BuffInfo();
 					if ( enemy.debuffList[j].effectPeriod == -1 ) {
 						continue;
 					}
-					saveData.enemyList[i].debuff[j] = new BattleAutoSaveData.BuffInfo();
 					saveData.enemyList[i].debuff[j].save(enemy.debuffList[j]);
 				}
 
