@@ -1799,6 +1799,10 @@ public class BattleUnit : MonoBehaviour {
 				// decrementing i keeps the loop on the next entry.
 				if(buffList[i].effectPeriod >= 0)
 				{
+					if(buffList[i].onRemoveCallBack != null)
+					{
+						buffList[i].onRemoveCallBack(buffList[i]);
+					}
 					this.buffList.Remove(buffList[i]);
 					--i;
 				}
