@@ -235,8 +235,11 @@ public class CardTexture : MonoBehaviour
 		if(texture != null && isDestory == true)
 		{
 			// Destroys whatever texture is currently assigned, with asset destruction allowed, not
-			// necessarily the one that was loaded.
-			DestroyImmediate(texture.mainTexture, true);
+			// necessarily the one that was loaded. The shared default texture is never destroyed.
+			if (texture.mainTexture != defaultTexture)
+			{
+				DestroyImmediate(texture.mainTexture, true);
+			}
 			texture.mainTexture = null;
 		}
 	}
@@ -262,6 +265,13 @@ public class CardTexture : MonoBehaviour
 		}
 	}
 	
+	void OnDisable()
+	{
+		// Deactivating the object stops the bundle load that Load runs on this component, so the
+		// flag is cleared for the next Load.
+		isLoading = false;
+	}
+
 	void Start()
 	{
 		if( loadOnStart )
