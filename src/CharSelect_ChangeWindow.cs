@@ -106,7 +106,7 @@ public class CharSelect_ChangeWindow : IWindowBase
 					}
 					
 					DeckEdit_CharSelectScene.s_SelectDeck.Slots[i].instance_id = (selectData == null) ? 0 : selectData.instanceId;
-					DeckEdit_CharSelectScene.s_SelectDeck.Slots[i].status = (selectData == null) ? 0 : 1;
+					DeckEdit_CharSelectScene.s_SelectDeck.Slots[i].status = (selectData == null || selectData.instanceId == 0) ? 0 : 1;
 				}
 			}
 		}
