@@ -154,6 +154,10 @@ public class CharacterGetProductionScene : Scene {
 	}
 
 	public void touchEvent() {
+		if (isFinish) {
+			return;
+		}
+		isFinish = true;
 		if (!isEnd) {
 			// A huge speed drives the running animations to their end almost at once.
 			gacha_get.GetComponent<Animator>().speed = 10000;
