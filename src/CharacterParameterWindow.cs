@@ -160,21 +160,25 @@ public class CharacterParameterWindow : IWindowBase
 	public IEnumerator WaitSaveChangeLockState(ulong instanceId, ulong slotId, int lockState)
 	{
 		isSend = true;
+		IconBase savedIconBase = selectIconBase;
 		yield return StartCoroutine (GameDataCache.getCacheConnector.SaveChangeLockState (instanceId, slotId, lockState));
 		// The button and icon follow the value cached after the save, not the requested value.
-		this.lockState = GameDataCache.getCardSlotProtection (instanceId);
+		int savedState = GameDataCache.getCardSlotProtection (instanceId);
         
 		// Remove then Add overwrites the entry; Add alone throws on a duplicate key.
-		if(!lockStateList.ContainsKey(this.instanceId)){
-			lockStateList.Add(this.instanceId, this.lockState);
+		if(!lockStateList.ContainsKey(instanceId)){
+			lockStateList.Add(instanceId, savedState);
 		}else{
-			lockStateList.Remove(this.instanceId);
-			lockStateList.Add(this.instanceId, this.lockState);
+			lockStateList.Remove(instanceId);
+			lockStateList.Add(instanceId, savedState);
 		}
         
-		ChangeLockButtonText ();
+		if (this.instanceId == instanceId) {
+			this.lockState = savedState;
+			ChangeLockButtonText ();
+		}
         // The icon's LOCK mark is shown only for state 1.
-        selectIconBase.setAttribute(IconAttribute.AttributeType.LOCK, (this.lockState == 1) ? true : false);
+        savedIconBase.setAttribute(IconAttribute.AttributeType.LOCK, (savedState == 1) ? true : false);
 		isSend = false;
 		yield break;
 	}
