@@ -651,6 +651,7 @@ public class CharacterSaleScene : Scene
 
         yield return StartCoroutine(ConnectorManager.getInstance.waitConnectionByType(17));
 
+        receiveResultData = null;
         List<CONNECTION_DATA> clist = ConnectorManager.getInstance.getFinishedConnection(17);
 
         // If more than one finished connection is returned, the result of the last one is kept.
