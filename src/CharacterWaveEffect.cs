@@ -393,6 +393,7 @@ public class CharacterWaveEffect:MonoBehaviour
 		}
 
 		state = EffectType.NONE;
+		isFriendEffect = false;
 
 	}
 
