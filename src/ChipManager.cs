@@ -876,7 +876,7 @@ public class ChipManager : MonoBehaviour
 			{
 				ChipObject chip = this.GetChip( x, y );
 
-				if (chip.Category == AppDefine.ChipCategory.ACTION_SKILL && chip.UserUnit == userUnit) {
+				if (chip != null && chip.Category == AppDefine.ChipCategory.ACTION_SKILL && chip.UserUnit == userUnit) {
 					skillChip = chip;
 				}
 			}
@@ -1223,6 +1223,8 @@ public class ChipManager : MonoBehaviour
 
 		if(waitTime > 0) {
 			yield return new WaitForSeconds( waitTime );
+		} else {
+			yield return null;
 		}
 
 
