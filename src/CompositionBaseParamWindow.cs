@@ -65,7 +65,11 @@ public class CompositionBaseParamWindow : MonoBehaviour
 		// At LevelMax the label shows 0.
 		nextExpLabel.text = isExpRemaining ? (maxExp - CompositionData.s_SelectIcon.exp).ToString() : ( "" + 0 );
 
-		setSliderParameter(expNum, nextExp);
+		if (nextExp > 0) {
+			setSliderParameter(expNum, nextExp);
+		} else {
+			expSlider.value = 1f;
+		}
 	}
 
 	public void setSliderParameter(float min, float max) {
