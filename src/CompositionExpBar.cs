@@ -96,10 +96,13 @@ public class CompositionExpBar : MonoBehaviour
 
             RENTEVANDebug.Log("bar:" + bar.ToString() );
 
-            // At max level the last bar is BAR_MIN, so the loop ends after the final full bar. By
-            // then the label already shows before + upLevel, which equals the level after.
+            // At max level the last bar is BAR_MIN, so the loop ends after the final full bar. The
+            // label is then set to the level after, which also covers a skip.
             if ((isMaxLevel && bar <= BAR_MIN) || isEnd == true)
+            {
+                setLevel(CompositionData.s_CompositionResultData.afterParam.level);
                 break;
+            }
 
             tweenWidth.to = bar;
             SoundManager.Instance.PlaySE("SE_Composition5", 0.5f);
