@@ -55,7 +55,8 @@ public class CompositionMaterialsSelect : SortRunnable
     {
         obj.SetActive(pos < charaList.Count);
         // Pooled objects may not carry the component yet, so it is added on first use.
-        IconCardParameter iconCardParam = obj.GetComponent<IconCardParameter>() ?? obj.AddComponent<IconCardParameter>();
+        IconCardParameter iconCardParam = obj.GetComponent<IconCardParameter>();
+        if (iconCardParam == null) iconCardParam = obj.AddComponent<IconCardParameter>();
         IconBase iconBase = obj.GetComponent<IconBase>();
 
         if (pos < charaList.Count)
