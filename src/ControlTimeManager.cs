@@ -73,6 +73,8 @@ public class ControlTimeManager : SingletonMonoBehaviour<ControlTimeManager>
 
 	private bool islabel = false;
 
+	private Coroutine timeCoroutine;
+
 	/// <summary>
 	/// Label that shows the remaining time
 	/// </summary>
@@ -91,7 +93,11 @@ public class ControlTimeManager : SingletonMonoBehaviour<ControlTimeManager>
 		get { return activeTime; }
 		// Increases apply at once. Decreases count down at 6 seconds of game time per real second,
 		// so 10 to 4 takes about one second. Each set starts a new coroutine.
-		set { StartCoroutine(timeAnimation(activeTime, value, 6.0f)); }
+		set
+		{
+			if (timeCoroutine != null) StopCoroutine(timeCoroutine);
+			timeCoroutine = StartCoroutine(timeAnimation(activeTime, value, 6.0f));
+		}
 	}
 	
 	/// <summary>
