@@ -155,7 +155,7 @@ public class DataCacheConnector : MonoBehaviour {
                         GameDataCache.cardMaster.Add(keystr, res.result);                        
                     }
 
-                    callback(res.result);
+                    callback(res != null ? res.result : null);
 
                     ConnectorManager.getInstance.deleteConnection(cd);
                 }
@@ -741,7 +741,7 @@ public class DataCacheConnector : MonoBehaviour {
                 //レスポンスコードが0番なら成功でレスポンスを保存する
                 CardStoryList res = cd.c.getResult<CardStoryList>();
                 //カードストーリー一覧をGameDataCacheに保存
-                if (res != null)
+                if (res != null && res.data != null)
                 {
                     // The cached story list is replaced outright rather than merged.
                     GameDataCache.cardStoryList = res.data;
@@ -1119,7 +1119,7 @@ public class DataCacheConnector : MonoBehaviour {
                 //レスポンスコードが0番なら成功でレスポンスを保存する
                 MainStoryList res = cd.c.getResult<MainStoryList>();
                 //メインストーリー一覧をGameDataCacheに保存
-                if (res != null)
+                if (res != null && res.mainStoryList != null)
                 {
                     // The whole list is replaced by the server's list.
                     GameDataCache.mainStoryList = res.mainStoryList;
