@@ -215,8 +215,10 @@ public class DeckList : MonoBehaviour
     public void pushNextButton()
     {
         int deckSlot = 0;
-        if ( deckIndex < deckList.Count ) {
-            deckSlot = deckList[deckIndex].DeckId;
+        QuestDeckItem deck = deckList[deckList.Count -1];
+        if ( deckIndex >= 0 && deckIndex < deckList.Count ) {
+            deck = deckList[deckIndex];
+            deckSlot = deck.DeckId;
         }
 
         // 左にいったあと右いったあとのアクセスは最後の数を参照する。
@@ -225,7 +227,7 @@ public class DeckList : MonoBehaviour
         }
 
         // Decks that cannot start the quest ignore the button.
-        if ( ! deckList[deckIndex].IsBeginQuest ) {
+        if ( ! deck.IsBeginQuest ) {
             return;
         }
 
