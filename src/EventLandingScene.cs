@@ -646,10 +646,10 @@ public  class EventLandingScene : Scene {
 		// 最新イベント1件取得
 		SceneManager.Instance.LoadPointEventList(true);
 		yield	return StartCoroutine( ConnectorManager.getInstance.waitDestroyByType(CONNECT_TYPES.GET_POINTEVENT_LIST) );
-		// Unlike LoadCoroutine, this takes the first cached event with no preference by
-		// event_type.
+		// As in LoadCoroutine, a later event with event_type below MaterialEventType is preferred
+		// over the first one.
 		foreach (var pair in GameDataCache.PointEvent) {
-			if (eventData == null) {
+			if (eventData == null || pair.Value.event_type < MaterialEventType) {
 				eventData = pair.Value;
 			}
 		}
