@@ -342,6 +342,9 @@ public class EvolutionScene : Scene {
 		notCardPopup.Close();
 		yield return StartCoroutine(materialSelectWindow.playTweener( false )); 												//素材選択リストトゥイーン停止
 		materialSelectWindow.gameObject.SetActive( false );
+		backEvent = delegate () {
+			SceneManager.Instance.SetNextSceneAdditive("CharacterMenu", true);
+		};
 		setNavigation( new string[]{"「改造する」をタッチすると家電少女が進化します。改造に選択された家電少女はなくなります。"} );
 		
 		standbyWindow.updateRecipeView();							//レシピの情報を更新
@@ -408,6 +411,13 @@ public class EvolutionScene : Scene {
 		
 		// Null when no result arrived. The screen then stays on standby and no animation plays.
 		if(receiveResult != null){										//通信が終わったら処理を開始させる
+			if(afterParam.master == null){
+				yield return StartCoroutine(standbyWindow.playTweener( false ));
+				standbyWindow.gameObject.SetActive( false );
+				isProduction = true;
+				NotifyChanged();
+				yield break;
+			}
 			//fadeout
 			OverlayUIController.FadeOut( 0.15f, 0, 0, 0, 1, true );
 			yield return StartCoroutine(OverlayUIController.Instance.waitFade());
