@@ -136,7 +136,7 @@ public class FooterIcon : MonoBehaviour
 		manager.onSwitch(this.gameObject.name);
 		this.manager.guardEnd(this);
 
-        if (this.nextSceneName == null) {
+        if (string.IsNullOrEmpty(this.nextSceneName)) {
             return ;
         }
         // fButtonEnable is cleared below once a transition starts, so further taps do nothing
