@@ -77,6 +77,10 @@ public class FooterOtherIcon : FooterIcon
 			int index = 0;
 			foreach(AutoMissionData data in GameDataCache.AutoMissionList.Values)
 			{
+				if(index >= timeDataList.Count)
+				{
+					timeDataList.Add (new TimeData ());
+				}
 				// An unchanged finishDistance keeps the old completeTime. Example: 300 first seen
 				// at 1000 gives 1300 until the value changes.
 				if( timeDataList[index].finishDistance == data.FinishDistance )
