@@ -442,9 +442,9 @@ public class GachaOffer : MonoBehaviour
 	// 確率が0(%)か判定
 	private bool IsRateZero(string rateStr)
 	{
-		// int.Parse throws on a non-integer string such as "0.5". Values like "00" also count as
+		// Fractional strings such as "0.5" are accepted. Values like "00" also count as
 		// zero.
-		int rate = int.Parse(rateStr);
+		double rate = double.Parse(rateStr, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
 		if(rate == 0)	return true;
 
 		return false;
