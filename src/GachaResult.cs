@@ -283,7 +283,10 @@ public class GachaResult : MonoBehaviour
 						{
 							component3.loadIcon(itemInfo.master.resource, 0);
 						}
-						component3.loadIcon(itemInfo.master.resource, 0);
+						else
+						{
+							component3.loadIcon(itemInfo.master.resource, 0);
+						}
 						component3.Index = charaNum + index;
 						component3.OnAnimationFinishedCallFunc = onAnimationFinishedCallFunc;
 					}
