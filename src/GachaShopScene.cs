@@ -732,6 +732,7 @@ public class GachaShopScene : Scene
                 // First entry into the result shows the result view. On return from a character
                 // scene (isGachaNew) the view is already set up, so only the next animation step
                 // is played.
+                __isReset = false;
                 if (!isGachaNew)
                 {
                     setTitle(4);
@@ -1206,7 +1207,7 @@ public class GachaShopScene : Scene
         payShortageInfo.Open();
         if (info.buy_count > 1)
         {
-            payShortageInfo.Initialize(info, isMulti: true);
+            payShortageInfo.Initialize(info, isMulti: false);
         }
         else
         {
@@ -1477,6 +1478,7 @@ public class GachaShopScene : Scene
     /// </summary>
     protected IEnumerator finishGachaResultAnimation()
     {
+        __isReset = true;
         gachaResult.closeAnimation();
         MultiTweenerController tween = MultiTweenerController.GetTweener(base.gameObject, "base_all");
         tween.Play(playing: false);

@@ -79,7 +79,9 @@ public class ShopJobTests
 		scene.pushGachaNext();
 		Assert.True(Program.PlayUntil(() => Field<bool>(scene, "isGachaAnimationFinished"), 300));
 		result.pushOnceMoreBtn();
-		Assert.True(Field<PopupSimple>(Field<PayShortageInfo>(scene, "payShortageInfo"), "pop").IsOpen);
+		PayShortageInfo shortage = Field<PayShortageInfo>(scene, "payShortageInfo");
+		Assert.True(Field<PopupSimple>(shortage, "pop").IsOpen);
+		Assert.Equal("家電石所持数：" + (stones - five.price) + "個\n5回開発：" + five.price + "個", Field<UILabel>(shortage, "countMessage").text);
 		Program.PlayUntil(() => false, 30);
 		Assert.DoesNotContain(sent, p => p.EndsWith("drow_shop"));
 		scene.closeShortageInfo();
@@ -97,6 +99,9 @@ public class ShopJobTests
 			GameObject.Find("CharacterDetail").GetComponent<CharacterDetailScene>().PushBackButton();
 		}
 		Assert.True(run.PlayTo("GachaShop"));
+		// Back on the result, a tap closes it to the gacha list.
+		scene.pushGachaNext();
+		Assert.True(Program.PlayUntil(() => Field<GameObject>(scene, "gachaListView").activeSelf && !result.gameObject.activeSelf, 300));
 		Assert.All(added, id => Assert.True(GameDataCache.cardInventorySlots.ContainsKey(id)));
 		Assert.Equal(stones - five.price, Stones(run));
 		// The popup's shop button, then the footer's home button: home has the data it needs (no error popup).
