@@ -154,7 +154,9 @@ public class GrayOutController : MonoBehaviour
 				margin = 0;
 				break;
 		}
-		this.tweenPosition.to			= this.targetSprite.transform.localPosition + new Vector3( 0 , margin );
+		Vector3 basePosition			= this.targetSprite.transform.localPosition;
+		if( this.isResizeWidth ){ basePosition.x = this.tweenPosition.to.x; }
+		this.tweenPosition.to			= basePosition + new Vector3( 0 , margin );
 	}
 
 	// グレーアウトの幅を変更する
@@ -182,7 +184,9 @@ public class GrayOutController : MonoBehaviour
 				margin = 0;
 				break;
 		}
-		this.tweenPosition.to			= this.targetSprite.transform.localPosition + new Vector3( margin , 0 );
+		Vector3 basePosition			= this.targetSprite.transform.localPosition;
+		if( this.isResizeHeight ){ basePosition.y = this.tweenPosition.to.y; }
+		this.tweenPosition.to			= basePosition + new Vector3( margin , 0 );
 	}
 
 	// グレーアウトの位置を変えるパターン
