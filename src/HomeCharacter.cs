@@ -78,8 +78,8 @@ public class HomeCharacter : MonoBehaviour {
 
 		public HomeCharacter.HomeWordData GetCurrent()
 		{
-			// Indexes directly, without the empty check the indexer has.
-			return words[currentWordIdx];
+			// Returns null when the list is empty.
+			return empty() ? null : words[currentWordIdx];
 		}
 
 		public HomeCharacter.HomeWordData SelectRandomWord()
@@ -90,8 +90,10 @@ public class HomeCharacter : MonoBehaviour {
 			int nextIdx = currentWordIdx;
 			int rateMax = 0;
 			// Weighted pick. Rates 10, 30, 60 give rateMax 100 and a draw of 0–99. Because the
-			// comparison is inclusive, 0–10 picks the first, 11–40 the second and 41–99 the third.
-			foreach(var item in words) rateMax += item.selectRate;
+			// comparison is strict, 0–9 picks the first, 10–39 the second and 40–99 the third.
+			// Only words with a weight above 0 can be drawn, so a change is needed only when two can.
+			int drawable = 0;
+			foreach(var item in words){ rateMax += item.selectRate; if( item.selectRate > 0 ) drawable++; }
 			do
 			{
 				int sum = 0;
@@ -99,13 +101,13 @@ public class HomeCharacter : MonoBehaviour {
 				for(int i = 0;i < words.Count;i++)
 				{
 					sum += words[i].selectRate;
-					if(rate <= sum)
+					if(rate < sum)
 					{
 						nextIdx = i;
 						break;
 					}
 				}
-			}while(words.Count > 1 && nextIdx == currentWordIdx);
+			}while(drawable > 1 && nextIdx == currentWordIdx);
 
 			currentWordIdx = nextIdx;
 			return words[ currentWordIdx ];
@@ -191,7 +193,8 @@ public class HomeCharacter : MonoBehaviour {
 		MakeWordList( ref currentWordList, master.wordList );
 		var data = currentWordList.SelectRandomWord();
 
-		wordFrame.SetCharacterWord(data.word, data.hasVoice);
+		if( data != null )
+			wordFrame.SetCharacterWord(data.word, data.hasVoice);
 		wordFrame.SetCharacterName(master.display_name);
 
 		wtween.Play(true);
