@@ -414,7 +414,9 @@ public class HomeScene : Scene {
             TutorialObject.SetActive(false);
 
             //< フッターをロック解除する
-            hfScene.setFooterButtonLockState(false);
+            if (hfScene != null) {
+                hfScene.setFooterButtonLockState(false);
+            }
             
             if(GameDataCache.g_comebackInfo != null) {
                 yield return StartCoroutine(comebackanimation());
@@ -583,6 +585,9 @@ public class HomeScene : Scene {
         yield return StartCoroutine(SceneManager.Instance.waitLoadHeaderFooter(5.0f));
         
         HeaderAndFooterScene hfScene = SceneManager.Instance.getHeaderFooterScene();
+        if (hfScene == null) {
+            yield break;
+        }
         hfScene.setNavigateMessage(tmpMessages);
         hfScene.setFooterButtonIcon("home");
 
