@@ -997,7 +997,7 @@ public class IBattleUnitManager : MonoBehaviour
 			}
 
 			if(flag ) {
-				debuffUnitList.Add(target);
+				debuffUnitList.Add(addTarget);
 			}
 
 			bEffect |= flag;
