@@ -81,6 +81,7 @@ public class IconAttribute : MonoBehaviour {
 	private List<string> rotationMessageList = new List<string>();
 	private int possessionNumber;
 	private int rotationCount	= 0;
+	private Coroutine missionAndOrganizeCoroutine;
 	#endregion
 
 	#region Public methods
@@ -155,11 +156,11 @@ public class IconAttribute : MonoBehaviour {
 		// once it sees its object inactive.
 		bool flag = false;
 
-		objectSetActive( text.gameObject, flag );
+		objectSetActive( text != null ? text.gameObject : null, flag );
 		objectSetActive( glaySprite, flag );
 		objectSetActive( setSprite, flag );
 		objectSetActive( lockSprite, flag );
-		objectSetActive( check.gameObject, flag );
+		objectSetActive( check, flag );
 		objectSetActive( back, flag );
 		objectSetActive( newSprite, flag );
 		objectSetActive( cost, flag );
@@ -480,7 +481,10 @@ public class IconAttribute : MonoBehaviour {
 		// Only showing the badge starts the blink. Hiding it lets the running loop stop at its
 		// next active check.
 		if( flag ) {
-			StartCoroutine( missionAndOrganizeAnimation() );
+			if( missionAndOrganizeCoroutine != null ) {
+				StopCoroutine( missionAndOrganizeCoroutine );
+			}
+			missionAndOrganizeCoroutine = StartCoroutine( missionAndOrganizeAnimation() );
 		}
 	}
 	#endregion
