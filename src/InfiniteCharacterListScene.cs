@@ -217,6 +217,7 @@ public class InfiniteCharacterListScene : Scene
             iconBase.setAtlas(characterListAtlas, "non_iconlist");
             iconBase.setLv(0,0);
             iconBase.setAttribute(IconAttribute.AttributeType.TEXT, false);
+            iconBase.setAttribute(IconAttribute.AttributeType.SET, false);
             iconBase.setAttribute(IconAttribute.AttributeType.ORGANIZATION, false);
             iconBase.setAttribute(IconAttribute.AttributeType.LOCK, false);
             iconBase.setAttribute(IconAttribute.AttributeType.NEW, false);
