@@ -519,7 +519,7 @@ class LinkChipAlgorithm
 			if (link.LinkLevel != LINK_LEVEL_NORMAL) continue;
 			foreach (OneLink innerLink in rowLinkList)		// 横ライン
 			{
-				if (link.LinkLevel != LINK_LEVEL_NORMAL) continue;
+				if (link.LinkLevel != LINK_LEVEL_NORMAL || innerLink.LinkLevel != LINK_LEVEL_NORMAL) continue;
 
 				if (    link.Head.FieldX <= innerLink.Head.FieldX && innerLink.Head.FieldX <= link.Tail.FieldX
 				    &&  innerLink.Head.FieldY <= link.Head.FieldY && link.Head.FieldY      <= innerLink.Tail.FieldY)
@@ -574,6 +574,7 @@ class LinkChipAlgorithm
 					link.Marge(innerLink);						// マージ
 					link.LinkLevel = LINK_LEVEL_SPECIAL;		// 変更
 					innerLink.LinkLevel = LINK_LEVEL_OVERRIDE;	// 無効化
+					specialLinkCount++;
 				}
 			}
 		}
@@ -602,6 +603,7 @@ class LinkChipAlgorithm
 					link.Marge(innerLink);						// マージ
 					link.LinkLevel = LINK_LEVEL_SPECIAL;		// 変更
 					innerLink.LinkLevel = LINK_LEVEL_OVERRIDE;	// 無効化
+					specialLinkCount++;
 				}
 			}
 		}
