@@ -323,6 +323,12 @@ public class LocalCache : MonoBehaviour
 			if (System.IO.File.Exists(localPath)) {
 				System.IO.File.Delete(localPath);
 			}
+
+			localPath = getPersistentDataPath( cacheKey );
+
+			if (System.IO.File.Exists(localPath)) {
+				System.IO.File.Delete(localPath);
+			}
 		} catch( System.Exception ) {
 		}
 	}
