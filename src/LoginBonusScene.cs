@@ -191,8 +191,9 @@ public class LoginBonusScene : Scene
 			yield return StartCoroutine (OverlayUIController.Instance.waitLoadingAction());
 		}
 
-		// The first page opens without a tap, and isLocked stays false. The queue keeps its own
+		// The first page opens without a tap, and isLocked is held until it has shown. The queue keeps its own
 		// references, so clearing LoginBonusData below does not affect it.
+		isLocked = true;
 		StartCoroutine (nextScene ());
 
 		fButtonEnable = true;
