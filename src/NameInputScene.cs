@@ -83,6 +83,7 @@ public class NameInputScene : Scene{
 		if (isSend){
 			return;
 		}
+		isSend = true;
 		// The name and code go to SceneManager together with DLData, and create() reads the
 		// outcome from DLData afterwards.
 		SceneManager.Instance.SaveCreateInitializeCharacter(input.label.text, code.label.text, DLData);
@@ -93,9 +94,10 @@ public class NameInputScene : Scene{
 	public IEnumerator create() {
 
 		yield return StartCoroutine(createCharacter());
+		isSend = false;
 
 		CreateCharacterData createResponse = DLData;
-		if(createResponse != null || createResponse.isResult == true) {
+		if(createResponse != null && createResponse.isResult == true) {
 			
 			MBEDebug.Log ("inviteResult : " +createResponse.inviteResult);
 			// NG-word and length rejections stop here and leave the player on this screen to try
@@ -138,6 +140,7 @@ public class NameInputScene : Scene{
 			MBEDebug.LogError("connect error.......");
 			yield break;
 		}
+		isSend = true;
 		TutorialResultResponse response = new TutorialResultResponse();
 		// Progress is reported only after the name is accepted, and before the exit tween.
 		yield return StartCoroutine(VoltAPI.getInstance.tutorialProgressReport(3, 1, response));

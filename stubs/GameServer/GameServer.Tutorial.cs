@@ -41,7 +41,8 @@ namespace GameServerStandIn
 		}
 
 		// The name as NameInputScene checks it (1 to 10 characters) and free of the NG words; the
-		// invite code, if any, must be another player's.
+		// invite code, if any, must be another player's. isResult says the request was read: NameInputScene
+		// reads a refusal from the flags under it.
 		JsonData CreateUser(Dictionary<string, string> form)
 		{
 			JsonData tutorial = Seed("tutorial");
@@ -53,7 +54,7 @@ namespace GameServerStandIn
 			else foreach (JsonData c in tutorial["inviteCodes"]) if ((string)c == code) invite = INVITE_OK;
 			bool ok = !outOfRange && !ng && (invite == INVITE_NONE || invite == INVITE_OK);
 			if (ok) player["name"] = name;
-			return Obj("isResult", ok, "isNGWord", ng, "isOutOfRange", outOfRange, "inviteResult", invite, "name", (string)player["name"]);
+			return Obj("isResult", true, "isNGWord", ng, "isOutOfRange", outOfRange, "inviteResult", invite, "name", (string)player["name"]);
 		}
 
 		// A name with one of the NG words of seed.tutorial.json in it.

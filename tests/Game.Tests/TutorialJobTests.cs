@@ -115,8 +115,13 @@ public class TutorialJobTests
 		using (GameRun run = Start(newPlayer: true))
 		{
 			ConsentToNameInput(run);
+			List<string> sent = new List<string>();
+			run.Server.RequestReceived += path => { lock (sent) sent.Add(path); };
 			NameInputScene scene = TypeName("ユウキ");
+			// A second tap while the name is on its way sends nothing more.
+			scene.pushOKButton();
 			Assert.True(Program.PlayUntil(() => run.Levels.Last() == "TutorialStory", 3000));
+			Assert.Single(sent, p => p.EndsWith("create_initialize_user_status"));
 			Assert.False(scene.popup.isOpen);
 			Assert.Equal(3, run.Server.TutorialProgressId);
 			Assert.Equal("ユウキ", GameDataCache.UserName);
