@@ -19,7 +19,7 @@ public class NumberLabelPositionCorrection : MonoBehaviour {
 
 		this.number = number;
 		
-		Vector3 pos = positionList[0];
+		Vector3 pos = positionList.Count > 0 ? positionList[0] : Vector3.zero;
 		int work = number;
 		
 		if(positionList.Count > 0)
