@@ -64,7 +64,9 @@ public class PRcodeScene : Scene {
 		if (tweenInput != null) {
 			tweenInput.Play(true);
 		}
-        yield return StartCoroutine(tween.WaitTween());
+        if (tween != null) {
+            yield return StartCoroutine(tween.WaitTween());
+        }
     }
 
     protected override IEnumerator EndCoroutine() {
@@ -78,7 +80,9 @@ public class PRcodeScene : Scene {
 		if (tweenInput != null) {
 			tweenInput.Play(false);
 		}
-        yield return StartCoroutine(tween.WaitTween());
+        if (tween != null) {
+            yield return StartCoroutine(tween.WaitTween());
+        }
     }
 	
 	// OtherMenuに戻る
@@ -210,7 +214,9 @@ public class PRcodeScene : Scene {
 			isInputSuccess = true;
 	        // Waits for the title tween that pushInputButton closed, then opens the completion
 	        // panel.
-	        yield return StartCoroutine(tween.WaitTween());
+	        if (tween != null) {
+	            yield return StartCoroutine(tween.WaitTween());
+	        }
             if (tweenComp != null) {
                 tweenComp.Play();
             }
@@ -260,7 +266,9 @@ public class PRcodeScene : Scene {
 		if (tween != null) {
 			tween.Play(false);
 		}
-		yield return StartCoroutine(tween.WaitTween());
+		if (tween != null) {
+			yield return StartCoroutine(tween.WaitTween());
+		}
 		if (tweenInput != null) {
 			tweenInput.Play(true);
 		}
