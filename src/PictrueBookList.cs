@@ -65,7 +65,8 @@ public class PictrueBookList : MonoBehaviour {
         }
 
         var tmpIconBase = obj.GetComponent<IconBase>();
-        var selectedPos = obj.GetComponent<SelectedPos>() ?? obj.AddComponent<SelectedPos>();
+        var selectedPos = obj.GetComponent<SelectedPos>();
+        if (selectedPos == null) selectedPos = obj.AddComponent<SelectedPos>();
         // Slots are reused. pos is rewritten on every call, so it always indexes the current
         // filtered list.
         selectedPos.pos = pos;
