@@ -1057,7 +1057,7 @@ public class PlayerUnitManager : IBattleUnitManager
                 continue;
             }
             //対象外
-            if (target != (int)AppDefine.SkillCalcTarget.PLAYER && target == calc.skillCalcTarget)
+            if (target != (int)AppDefine.SkillCalcTarget.PLAYER && target != calc.skillCalcTarget)
             {
                 continue;
             }
@@ -1354,7 +1354,7 @@ public class PlayerUnitManager : IBattleUnitManager
             return true;
         }
         int randValue = Random.Range(0, 100);
-        return value <= randValue;
+        return randValue < value;
     }
 
     public override float enchantDamageCutByLeaderSkill(float damage, AppDefine.ChipAttribute attribute)
