@@ -855,7 +855,7 @@ public class PreQestScene : Scene
 
 												changePhaseQueue.Enqueue (GAME_PHASE.FRIEND_SELECT);
 										} else {
-												bool isEnable = true;
+												bool isEnable = false;
 												ShopInfo shopInfo = GameDataCache.getShopByCategory (2);
 												SaleItemInfo saleItemInfo = null;
 												if (shopInfo != null) {
@@ -874,7 +874,10 @@ public class PreQestScene : Scene
 														// the back button does not queue quest select.
 														stagePhase = STAGE_SELECT_PHASE.STAMINAPOPUP;
 														yesnoPopup.Open ("体力が不足しています", message, null, null, null);
-												}				
+												} else {
+														stagePhase = STAGE_SELECT_PHASE.SELECT;
+														StartCoroutine (OpenPopupCommon ("体力不足", "バトル開始に必要な体力が足りません。", string.Empty));
+												}
 										}
 								}
 								ConnectorManager.getInstance.deleteConnection (c);
@@ -1059,6 +1062,7 @@ public class PreQestScene : Scene
 								
 								currentQuestParam = param;
 								activeKey = currentQuestParam.TiedConditionsType + "_" + currentQuestParam.TiedConditionsValue;
+								isSelectFrined = false;
 						} else {
 								StartCoroutine (OpenPopupCommon ("体力不足", "バトル開始に必要な体力が足りません。", string.Empty));
 						}
