@@ -116,7 +116,7 @@ public class QuestDeckItem : MonoBehaviour {
 		}
 		
 		MenuCardParam friendLeaderCard = null;
-		ActiveUserStatus aStatus = GameDataCache.getActiveUserStatus(param.questId, param.stageId, friendId);
+		ActiveUserStatus aStatus = param != null ? GameDataCache.getActiveUserStatus(param.questId, param.stageId, friendId) : null;
 		if(aStatus != null) {
 			friendLeaderCard = aStatus.leader;
 			if(friendLeaderCard != null) {
@@ -136,6 +136,7 @@ public class QuestDeckItem : MonoBehaviour {
 		
 		// Deck-wide rules mark every placed card, since no single card is at fault. With value 50,
 		// DECK_COST_UP marks a deck costing 50 or more.
+		if(param != null)
 		switch((AppDefine.QuestCondition)param.TiedConditionsType) {
 			case AppDefine.QuestCondition.DECK_COST_UP:
 				if((int)param.TiedConditionsValue <= deckCost) {
@@ -205,7 +206,7 @@ public class QuestDeckItem : MonoBehaviour {
 		}
 
 		// With no stage message, the condition box stays hidden even when a rule fails.
-		if(param.StageMessageText == string.Empty) {
+		if(param == null || param.StageMessageText == string.Empty) {
 			yield break;
 		}
 		UILabel label = conditionTextObj.transform.FindChild("text").transform.GetComponent<UILabel>();
