@@ -158,7 +158,10 @@ public class QuestStageListItem : MonoBehaviour {
 	  
 	    if (stageParams.bossResource != string.Empty)
 	    {
-	        this.bossImg.gameObject.SetActive(true);
+	        if (this.bossImg != null)
+	        {
+	            this.bossImg.gameObject.SetActive(true);
+	        }
 	        StartCoroutine(resourceLoad(stageParams.bossResource, CardTexture.CardType.Iconskill));
 	    }
 	    else if (this.bossImg != null)
