@@ -87,29 +87,33 @@ public class ResultCharacter : MonoBehaviour {
 			
 			if((int)this.workExp + this.nowExp >= this.nextLevelExpList[this.expIndex])
 			{
-				// Deactivating before activating restarts the effect even while it is still
-				// showing from the previous level-up.
-				this.levelUpEffect.SetActive(false);
-				this.levelUpEffect.SetActive(true);
-				SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("SE_PreQuest3", 0.5f, 0f, false);
+				do
+				{
+					// Deactivating before activating restarts the effect even while it is still
+					// showing from the previous level-up.
+					this.levelUpEffect.SetActive(false);
+					this.levelUpEffect.SetActive(true);
+					SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("SE_PreQuest3", 0.5f, 0f, false);
 
-				this.nowLevel++;
-				this.nowLevelLabel.text = this.nowLevel.ToString() + "/" + this.maxLevel.ToString();
-				
-				this.expIndex++;
-				if(this.expIndex >= this.nextLevelExpList.Length)
-				{
-					// Past the last threshold, the remaining gain is clamped so the count ends
-					// exactly at the final threshold with a full bar. The next step then finds
-					// nothing left and finishes.
-					this.getExp = this.nextLevelExpList[this.nextLevelExpList.Length - 1] - this.nowExp;
-					this.workExp = this.getExp;
-					this.expBar.value = 1;
+					this.nowLevel++;
+					this.nowLevelLabel.text = this.nowLevel.ToString() + "/" + this.maxLevel.ToString();
+					
+					this.expIndex++;
+					if(this.expIndex >= this.nextLevelExpList.Length)
+					{
+						// Past the last threshold, the remaining gain is clamped so the count ends
+						// exactly at the final threshold with a full bar. The next step then finds
+						// nothing left and finishes.
+						this.getExp = this.nextLevelExpList[this.nextLevelExpList.Length - 1] - this.nowExp;
+						this.workExp = this.getExp;
+						this.expBar.value = 1;
+					}
+					else
+					{
+						this.expBar.value = 0;
+					}
 				}
-				else
-				{
-					this.expBar.value = 0;
-				}
+				while(this.expIndex < this.nextLevelExpList.Length && (int)this.workExp + this.nowExp >= this.nextLevelExpList[this.expIndex]);
 			}
 			else
 			{
