@@ -853,15 +853,18 @@ public class SceneManager : MonoBehaviour
 				{
 					MBEDebug.Log(sceneName + " is created");
 				}
-				addSceneMap.Add(sceneName, new SceneMapData(findScene, SceneMapData.ADDITIVE_TYPE.DEFAULT) );
-				
-				if(uiRoot != null)
+				else
 				{
-					//NGUIのルートを置き換える.
-					yield return StartCoroutine(moveNGUIRoot(findScene.gameObject));
+					addSceneMap.Add(sceneName, new SceneMapData(findScene, SceneMapData.ADDITIVE_TYPE.DEFAULT) );
+					
+					if(uiRoot != null)
+					{
+						//NGUIのルートを置き換える.
+						yield return StartCoroutine(moveNGUIRoot(findScene.gameObject));
+					}
+					
+					findScene.Activation();
 				}
-				
-				findScene.Activation();
 			}
 			else
 			{
