@@ -53,6 +53,10 @@ public class SkillWindow : IPopupBase
 
 	protected string characterSpriteName = string.Empty;
 
+	private bool labelPositionStored = false;
+	private Vector3 attackLabelDefaultPosition;
+	private Vector3 recoverLabelDefaultPosition;
+
 
 
 #region メソッド
@@ -97,6 +101,12 @@ public class SkillWindow : IPopupBase
 		// Cleared on every open so a plain close after an earlier skill use still sends the close
 		// message.
 		useSkill = false;
+		if (!labelPositionStored)
+		{
+			attackLabelDefaultPosition = NormalAttackExplanationLabel.transform.localPosition;
+			recoverLabelDefaultPosition = RecoverLabel.transform.localPosition;
+			labelPositionStored = true;
+		}
 		MBEDebug.Log("Card Resource = " + unit.CardImgName);
 		StartCoroutine(cardTexture.Load(unit.CardImgName, CardTexture.CardType.Battle, true));
 		characterSpriteName = unit.CardImgName;
@@ -131,10 +141,9 @@ public class SkillWindow : IPopupBase
 			enemyWindowObject.enabled			= false;
 			line.SetActive(true);
 
-			var posPos = this.NormalAttackExplanationLabel.transform.localPosition;
-			this.NormalAttackExplanationLabel.transform.localPosition = posPos;
-			posPos = this.RecoverLabel.transform.localPosition;
-			this.RecoverLabel.transform.localPosition = posPos;
+			HitPointLabel.gameObject.SetActive(true);
+			this.NormalAttackExplanationLabel.transform.localPosition = attackLabelDefaultPosition;
+			this.RecoverLabel.transform.localPosition = recoverLabelDefaultPosition;
 
 			skill.SetActive(true);
 			enemyCloseButton.SetActive(false);
