@@ -133,9 +133,10 @@ public class StageClearParts : ResultParts {
 		
 		startMessageAnimation();
 		if(tmpArray != null) {
-			// The index is clamped to the last icon. For example, starIndex 3 with two icons uses
-			// index 1.
-			StageRewardIcon sicon = rIronList[starIndex - 1 < rIronList.Count ? starIndex - 1: rIronList.Count - 1].GetComponent<StageRewardIcon>();
+			// The icon is looked up under the current goal's root. A goal with an empty list has
+			// no icon.
+			GameObject iconObj = findRewardIcon(starIndex);
+			StageRewardIcon sicon = iconObj != null ? iconObj.GetComponent<StageRewardIcon>() : null;
 			if(sicon != null) {
 				sicon.startTween();
 			}
@@ -144,6 +145,14 @@ public class StageClearParts : ResultParts {
 			NotifyEnd();
 		}
 		yield return null;
+	}
+	
+	GameObject findRewardIcon(int rindex) {
+		Transform root = rindex == 1 ? iconRoot1 : (rindex == 2 ? iconRoot2 : iconRoot3);
+		foreach(GameObject icon in rIronList) {
+			if(icon != null && icon.transform.parent == root) return icon;
+		}
+		return null;
 	}
 	
 	IEnumerator startStarAnimation(string animName) {
