@@ -422,6 +422,8 @@ public class TradeScene : Scene
             tradeShopList.Add(shop);
         }
 
+        TradeShop selectedShop = null;
+        TradeInfo selectedInfo = null;
         foreach(TradeShop shop in tradeShopList)
         {
             foreach(TradeInfo info in shop.info)
@@ -429,6 +431,12 @@ public class TradeScene : Scene
                 if(info.tradeId != tradeId)
                 {
                     continue;
+                }
+
+                if(selectedInfo == null)
+                {
+                    selectedShop = shop;
+                    selectedInfo = info;
                 }
 
                 if(info.needList == null)
@@ -499,7 +507,7 @@ public class TradeScene : Scene
         List<TradeInfoPopup.TradeNeedInfo> needInfoList = new List<TradeInfoPopup.TradeNeedInfo>();
 
         // Only the first TradeItem in each need item's itemList is passed to the popup.
-        foreach(TradeNeedItem item in tradeShopList[0].info[0].needList)
+        foreach(TradeNeedItem item in selectedInfo.needList)
         {
             needId.Add(item.needGroupId);
             needManageId.Add(item.itemList[0].manageId);
@@ -510,7 +518,7 @@ public class TradeScene : Scene
             needInfoList.Add(needInfo);
         }
 
-        popupTradeInfo.GetComponent<PopupTradeInfo>().Set(tradeShopList[0].shopId,tradeId,needId.ToArray(),needManageId.ToArray(),productItem);
+        popupTradeInfo.GetComponent<PopupTradeInfo>().Set(selectedShop.shopId,tradeId,needId.ToArray(),needManageId.ToArray(),productItem);
         popupTradeInfo.GetComponent<TradeInfoPopup>().Aplly(productItem.displayId,needInfoList.ToArray());
         popupTradeInfo.GetComponent<PopupSimple>().Open();
 
