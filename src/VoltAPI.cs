@@ -1014,7 +1014,7 @@ public class VoltAPI : MonoBehaviour
                 }
                 else {
                     TutorialResultResponse r = c.c.getResult<TutorialResultResponse>();
-                    if (r.isResult) {
+                    if (r != null && r.isResult) {
                         GameDataCache.TutorialProgress = progressId;
                         if (GameDataCache.GameStartData != null && GameDataCache.GameStartData.tutorialProgress != null) {
                             GameDataCache.GameStartData.tutorialProgress.progressId = progressId;
@@ -1307,7 +1307,7 @@ public class VoltAPI : MonoBehaviour
     public IEnumerator getTradeShopList(bool isReset) {
         if (!isReset && GameDataCache.TradeShopList.Count > 0) { yield return null; yield break; }
 
-        ConnectorManager.getInstance.createConnectInstance<ShopList>(ConnectorManager.CONNECT_TRADE_SHOP_LIST,
+        ConnectorManager.getInstance.createConnectInstance<TradeShopListData>(ConnectorManager.CONNECT_TRADE_SHOP_LIST,
             AppDefine.URL_TRADE_SHOP_GET_LIST,
             new List<P_GET>(), true, string.Empty, false, true);
 
