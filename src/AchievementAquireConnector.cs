@@ -161,7 +161,8 @@ public class AchievementAquireConnector : SingletonMonoBehaviour<AchievementAqui
 	private void Awake()
 	{
 		// Reuses a VoltConnect on this object, or adds one.
-		this.connect = (base.GetComponent<VoltConnect>() ?? base.gameObject.AddComponent<VoltConnect>());
+		this.connect = base.GetComponent<VoltConnect>();
+		if (this.connect == null) this.connect = base.gameObject.AddComponent<VoltConnect>();
 	}
 
 	[SerializeField]

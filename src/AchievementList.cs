@@ -15,7 +15,8 @@ public class AchievementList : MonoBehaviour
 		{
 			return;
 		}
-		AchievementItem achievementItem = obj.GetComponent<AchievementItem>() ?? obj.AddComponent<AchievementItem>();
+		AchievementItem achievementItem = obj.GetComponent<AchievementItem>();
+		if (achievementItem == null) achievementItem = obj.AddComponent<AchievementItem>();
 		achievementItem.SetData(this.listAchievement[pos], this.itemAtlas);
 	}
 

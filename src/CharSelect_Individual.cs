@@ -210,7 +210,8 @@ public class CharSelect_Individual : SortRunnable
 			else
 			{
 				// 実データが無いため、詳細画面へのデータと描画オフ
-				IconCardParameter icp = obj.GetComponent<IconCardParameter>() ?? obj.AddComponent<IconCardParameter>();
+				IconCardParameter icp = obj.GetComponent<IconCardParameter>();
+				if (icp == null) icp = obj.AddComponent<IconCardParameter>();
 				icp.setMenuCardParam( null );
 				iconBase.setAttributeAllClear();
 				iconBase.setRendererActive( false );
@@ -225,7 +226,8 @@ public class CharSelect_Individual : SortRunnable
 	/// </summary>
 	public void changeIconState( IconBase iconBase , MenuCardParam param )
 	{
-		IconCardParameter icp = iconBase.GetComponent<IconCardParameter>() ?? iconBase.gameObject.AddComponent<IconCardParameter>();
+		IconCardParameter icp = iconBase.GetComponent<IconCardParameter>();
+		if (icp == null) icp = iconBase.gameObject.AddComponent<IconCardParameter>();
 
 
 		// A null param leaves the icon's previous visuals in place; only the parameter component
@@ -299,7 +301,8 @@ public class CharSelect_Individual : SortRunnable
 	/// <param name="iconBase"></param>
 	void changeRemoveIcon( IconBase iconBase )
 	{
-		IconCardParameter icp = iconBase.GetComponent<IconCardParameter>() ?? iconBase.gameObject.AddComponent<IconCardParameter>();
+		IconCardParameter icp = iconBase.GetComponent<IconCardParameter>();
+		if (icp == null) icp = iconBase.gameObject.AddComponent<IconCardParameter>();
 
 		// 個別
 		iconBase.setAtlas( characterListAtlas , "charaselect_off" );

@@ -140,7 +140,8 @@ public class CharSelect_Together : SortRunnable
 			else
 			{
 				// 実データが無いため、詳細画面へのデータと描画オフ
-				IconCardParameter icp = obj.GetComponent<IconCardParameter>() ?? obj.AddComponent<IconCardParameter>();
+				IconCardParameter icp = obj.GetComponent<IconCardParameter>();
+				if (icp == null) icp = obj.AddComponent<IconCardParameter>();
 				icp.setMenuCardParam( null );
 				iconBase.setAttributeAllClear();
 				iconBase.setRendererActive( false );
@@ -181,7 +182,8 @@ public class CharSelect_Together : SortRunnable
 	/// <param name="param"></param>
 	public void changeIconState( IconBase iconBase , MenuCardParam param )
 	{
-		IconCardParameter icp = iconBase.GetComponent<IconCardParameter>() ?? iconBase.gameObject.AddComponent<IconCardParameter>();
+		IconCardParameter icp = iconBase.GetComponent<IconCardParameter>();
+		if (icp == null) icp = iconBase.gameObject.AddComponent<IconCardParameter>();
 
 		if ( param == null )
 		{
@@ -251,7 +253,8 @@ public class CharSelect_Together : SortRunnable
 	{
 		iconBase.setRendererActive( true );
 		iconBase.setColliderActive(true);
-		IconCardParameter icp = iconBase.GetComponent<IconCardParameter>() ?? iconBase.gameObject.AddComponent<IconCardParameter>();
+		IconCardParameter icp = iconBase.GetComponent<IconCardParameter>();
+		if (icp == null) icp = iconBase.gameObject.AddComponent<IconCardParameter>();
 
 		// 一括
 		iconBase.setAtlas( characterListAtlas , "charaselect_alloff" );

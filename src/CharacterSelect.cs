@@ -192,7 +192,8 @@ public class CharacterSelect : SortRunnable {
     public void changeIconState(IconBase iconBase, MenuCardParam param) {
         // The component is added on first use, before the null check, so every icon passed here
         // ends up with one. The touch handlers read the card from it.
-        IconCardParameter iconCardParameter = iconBase.GetComponent<IconCardParameter>() ?? iconBase.gameObject.AddComponent<IconCardParameter>();
+        IconCardParameter iconCardParameter = iconBase.GetComponent<IconCardParameter>();
+        if (iconCardParameter == null) iconCardParameter = iconBase.gameObject.AddComponent<IconCardParameter>();
         
         // A null card returns before the renderer and collider are switched on, leaving the icon's
         // earlier visibility as it was.

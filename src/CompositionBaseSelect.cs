@@ -38,7 +38,8 @@ public class CompositionBaseSelect : SortRunnable {
             MenuCardParam param = charaList[pos];
 
             // Recycled rows reuse their component. It is added only the first time.
-            IconCardParameter cardParameter = obj.GetComponent<IconCardParameter>() ?? obj.AddComponent<IconCardParameter>();
+            IconCardParameter cardParameter = obj.GetComponent<IconCardParameter>();
+            if (cardParameter == null) cardParameter = obj.AddComponent<IconCardParameter>();
             cardParameter.setMenuCardParam(param);
 
             IconBase icon = obj.GetComponent<IconBase>();

@@ -216,7 +216,8 @@ public class GachaResult : MonoBehaviour
 					localPosition.x += num4;
 					localPosition.y += iconOffsetY * num2;
 					gameObject.transform.localPosition = localPosition;
-					IconCardParameter iconCardParameter = gameObject.GetComponent<IconCardParameter>() ?? gameObject.AddComponent<IconCardParameter>();
+					IconCardParameter iconCardParameter = gameObject.GetComponent<IconCardParameter>();
+					if (iconCardParameter == null) iconCardParameter = gameObject.AddComponent<IconCardParameter>();
 					IconBase component = gameObject.GetComponent<IconBase>();
 					iconCardParameter.setMenuCardParam(menuCardParam);
 					component.setTouchEvent("shortTouchEvent", "longTouchEvent", base.gameObject);

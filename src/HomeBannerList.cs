@@ -89,7 +89,8 @@ public class HomeBannerList : MonoBehaviour
 	{
 		HomeBanner banner = obj.GetComponent<HomeBanner>();
 
-		InnerTouchHandler handler = obj.GetComponent<InnerTouchHandler>() ?? obj.AddComponent<InnerTouchHandler>();
+		InnerTouchHandler handler = obj.GetComponent<InnerTouchHandler>();
+		if (handler == null) handler = obj.AddComponent<InnerTouchHandler>();
 		handler.owner = this;
 		
 		if(bannerList.Count > 0)

@@ -178,7 +178,8 @@ public class InfiniteCharacterListScene : Scene
     private void dataSetter(GameObject obj, int pos)
     {
         // Page items are reused, so the component is added only when the item lacks one.
-        IconCardParameter iconData = obj.GetComponent<IconCardParameter>()?? obj.AddComponent<IconCardParameter>();
+        IconCardParameter iconData = obj.GetComponent<IconCardParameter>();
+        if (iconData == null) iconData = obj.AddComponent<IconCardParameter>();
 			IconBase iconBase = obj.GetComponent<IconBase>();
 			
         // Positions past the owned cards become empty slots. Every attribute a reused item may
