@@ -453,6 +453,8 @@ public class CharacterSaleScene : Scene
             // 共通
             icon.setLv(0, 0);
             icon.setAttribute(IconAttribute.AttributeType.TEXT, false);
+            icon.setAttribute(IconAttribute.AttributeType.GLAY, false);
+            icon.setAttribute(IconAttribute.AttributeType.CHECK, false);
             icon.setAttribute(IconAttribute.AttributeType.ORGANIZATION, false);
             icon.setAttribute(IconAttribute.AttributeType.MISSION, false);
             icon.setAttribute(IconAttribute.AttributeType.ORGANIZATION_AND_MISSION, false);
