@@ -23,7 +23,7 @@ public  class EventLandingScene : Scene {
 	};
 
 	// イベント内容情報
-	private const int MaterialEventType = 2;
+	internal const int MaterialEventType = 2;
 	
 	private const string TITLE_IMG_EVENT_AREA          = "title_areaselect_Ev";
 	private const string TITLE_IMG_EVENT_POINT_REWARD  = "title_pointreward";

@@ -32,7 +32,8 @@ public class PointEventRankingRewardScene : Scene
 		
 		eventData = null;
 		foreach( KeyValuePair<ulong, PointEvent> kvp in GameDataCache.PointEvent ){
-			if( eventData == null )
+			// As on EventLandingScene, a later event below the material type is preferred.
+			if( eventData == null || kvp.Value.event_type < EventLandingScene.MaterialEventType )
 				eventData = kvp.Value;
 		}
 		
