@@ -194,130 +194,123 @@ public class GachaResult : MonoBehaviour
 		{
 			if (charaNum > 0)
 			{
-				MenuCardParam[] array = cardList;
-				foreach (MenuCardParam menuCardParam in array)
+				foreach (MenuCardParam menuCardParam in cardList)
 				{
-					GameObject gameObject = (GameObject)Object.Instantiate(baseIconPrefab, Vector3.zero, Quaternion.identity);
-					gameObject.SetActive(true);
+					GameObject icon = (GameObject)Object.Instantiate(baseIconPrefab, Vector3.zero, Quaternion.identity);
+					icon.SetActive(true);
 					// Scale and position are read before reparenting, which keeps the world pose,
 					// and are then applied as local values under the root.
-					Vector3 lossyScale = gameObject.transform.lossyScale;
-					Vector3 localPosition = gameObject.transform.localPosition;
-					gameObject.transform.parent = getCardRoot.transform;
-					gameObject.transform.localScale = lossyScale;
+					Vector3 lossyScale = icon.transform.lossyScale;
+					Vector3 localPosition = icon.transform.localPosition;
+					icon.transform.parent = getCardRoot.transform;
+					icon.transform.localScale = lossyScale;
 					// Grid slot: column = index % iconRange, row = index / iconRange.
-					int num = index % iconRange;
-					int num2 = index / iconRange;
+					int column = index % iconRange;
+					int row = index / iconRange;
 					// Columns are centred on the width of a full row. With iconRange 4 and offset
 					// 120 they sit at -180, -60, 60 and 180; with 2 cards, at -60 and 60. A short
 					// last row still uses full-row centring.
-					int num3 = ((charaNum >= iconRange) ? iconRange : charaNum);
-					float num4 = (float)(iconOffsetX * num) - (float)iconOffsetX * (float)(num3 - 1) * 0.5f;
-					localPosition.x += num4;
-					localPosition.y += iconOffsetY * num2;
-					gameObject.transform.localPosition = localPosition;
-					IconCardParameter iconCardParameter = gameObject.GetComponent<IconCardParameter>();
-					if (iconCardParameter == null) iconCardParameter = gameObject.AddComponent<IconCardParameter>();
-					IconBase component = gameObject.GetComponent<IconBase>();
+					int columnsInRow = ((charaNum >= iconRange) ? iconRange : charaNum);
+					float x = iconOffsetX * column - iconOffsetX * (columnsInRow - 1) * 0.5f;
+					localPosition.x += x;
+					localPosition.y += iconOffsetY * row;
+					icon.transform.localPosition = localPosition;
+					IconCardParameter iconCardParameter = icon.GetComponent<IconCardParameter>();
+					if (iconCardParameter == null) iconCardParameter = icon.AddComponent<IconCardParameter>();
+					IconBase iconBase = icon.GetComponent<IconBase>();
 					iconCardParameter.setMenuCardParam(menuCardParam);
-					component.setTouchEvent("shortTouchEvent", "longTouchEvent", base.gameObject);
-					component.setAtlas(iconAtlasLoader.AtlasFromCardName(menuCardParam.resource), menuCardParam.resource + "_iconlist");
+					iconBase.setTouchEvent("shortTouchEvent", "longTouchEvent", base.gameObject);
+					iconBase.setAtlas(iconAtlasLoader.AtlasFromCardName(menuCardParam.resource), menuCardParam.resource + "_iconlist");
 					// The NEW badge shows when the card is not yet in the picture book.
-					bool flag = false;
-					if (!GameDataCache.isCardDataInPictureBook(menuCardParam.manageId))
-					{
-						flag = true;
-					}
-					component.setAttribute(IconAttribute.AttributeType.NEW, flag);
+					iconBase.setAttribute(IconAttribute.AttributeType.NEW, !GameDataCache.isCardDataInPictureBook(menuCardParam.manageId));
 					// The card's reveal: its index among the drawn (cards, then items), the NEW animation of a card
 					// new to the player, and the scene's call when it ends.
-					GachaResultItem reveal = gameObject.GetComponent<GachaResultItem>();
+					GachaResultItem reveal = icon.GetComponent<GachaResultItem>();
 					if (reveal != null)
 					{
 						reveal.IsNewAnimation = newInsList.ContainsKey(menuCardParam.instanceId);
 						reveal.Index = index;
 						reveal.OnAnimationFinishedCallFunc = onAnimationFinishedCallFunc;
-						cardObjList.Add(gameObject);
+						cardObjList.Add(icon);
 					}
-					GameObject gameObject2 = component.transform.FindChild("Collider").gameObject;
-					gameObject2.GetComponent<IconCollider>().playTouchSE = false;
-					gameObject2.GetComponent<IconCollider>().playLongPressSE = true;
+					GameObject colliderObject = iconBase.transform.FindChild("Collider").gameObject;
+					colliderObject.GetComponent<IconCollider>().playTouchSE = false;
+					colliderObject.GetComponent<IconCollider>().playLongPressSE = true;
 					index++;
 				}
 				// The whole card root slides in as one tween, restarted from its beginning.
-				TweenPosition component2 = getCardRoot.GetComponent<TweenPosition>();
-				component2.tweenFactor = 0f;
-				component2.Play(true);
+				TweenPosition rootTween = getCardRoot.GetComponent<TweenPosition>();
+				rootTween.tweenFactor = 0f;
+				rootTween.Play(true);
 			}
 			delay = 0f;
 			duration = 0f;
 			index = 0;
 			if (itemNum > 0)
 			{
-				ItemInfo[] array2 = itemList;
-				foreach (ItemInfo itemInfo in array2)
+				foreach (ItemInfo itemInfo in itemList)
 				{
-					GameObject gameObject3 = (GameObject)Object.Instantiate(baseIconPrefab, Vector3.zero, Quaternion.identity);
-					gameObject3.SetActive(true);
-					Vector3 lossyScale2 = gameObject3.transform.lossyScale;
-					Vector3 localPosition2 = gameObject3.transform.localPosition;
-					gameObject3.transform.parent = getItemRoot.transform;
-					gameObject3.transform.localScale = lossyScale2;
-					int num5 = index % iconRange;
-					int num6 = index / iconRange;
-					int num7 = ((itemNum >= iconRange) ? iconRange : itemNum);
-					float num8 = (float)(iconOffsetX * num5) - (float)iconOffsetX * (float)(num7 - 1) * 0.5f;
+					GameObject icon = (GameObject)Object.Instantiate(baseIconPrefab, Vector3.zero, Quaternion.identity);
+					icon.SetActive(true);
+					Vector3 lossyScale = icon.transform.lossyScale;
+					Vector3 localPosition = icon.transform.localPosition;
+					icon.transform.parent = getItemRoot.transform;
+					icon.transform.localScale = lossyScale;
+					int column = index % iconRange;
+					int row = index / iconRange;
+					int columnsInRow = ((itemNum >= iconRange) ? iconRange : itemNum);
+					float x = iconOffsetX * column - iconOffsetX * (columnsInRow - 1) * 0.5f;
 					// Items start 2000 units to the right, off screen. Each item's own tween then
 					// moves it from x 800 to its slot.
-					localPosition2.x += num8 + 2000f;
-					localPosition2.y += iconOffsetY * num6;
-					gameObject3.transform.localPosition = localPosition2;
-					GachaResultItem component3 = gameObject3.GetComponent<GachaResultItem>();
-					if (component3 != null)
+					localPosition.x += x + 2000f;
+					localPosition.y += iconOffsetY * row;
+					icon.transform.localPosition = localPosition;
+					GachaResultItem reveal = icon.GetComponent<GachaResultItem>();
+					if (reveal != null)
 					{
-						component3.hiddenNewIcon();
+						reveal.hiddenNewIcon();
 						if (itemInfo.master.master_category == "item")
 						{
-							component3.setAtlas(itemAtlasLoader.getAtlas("ItemAtlas"), itemInfo.master.resource, 0);
+							reveal.setAtlas(itemAtlasLoader.getAtlas("ItemAtlas"), itemInfo.master.resource, 0);
 						}
 						else if (itemInfo.master.master_category == "card")
 						{
-							component3.loadIcon(itemInfo.master.resource, 0);
+							reveal.loadIcon(itemInfo.master.resource, 0);
 						}
 						else
 						{
-							component3.loadIcon(itemInfo.master.resource, 0);
+							reveal.loadIcon(itemInfo.master.resource, 0);
 						}
-						component3.Index = charaNum + index;
-						component3.OnAnimationFinishedCallFunc = onAnimationFinishedCallFunc;
+						reveal.Index = charaNum + index;
+						reveal.OnAnimationFinishedCallFunc = onAnimationFinishedCallFunc;
 					}
-					TweenPosition component4 = gameObject3.GetComponent<TweenPosition>();
+					TweenPosition tween = icon.GetComponent<TweenPosition>();
 					// Stagger is 0.01 s per item plus 0.1 s per column. Item 5 with iconRange 4
 					// (column 1) waits 0.15 s.
-					delay = (float)index * 0.01f + (float)num5 * 0.1f;
+					delay = index * 0.01f + column * 0.1f;
 					duration = 0.1f;
-					component4.from = new Vector3(800f, localPosition2.y, 0f);
-					component4.to = new Vector3(num8, localPosition2.y, 0f);
-					component4.delay = delay;
-					component4.duration = duration;
+					tween.from = new Vector3(800f, localPosition.y, 0f);
+					tween.to = new Vector3(x, localPosition.y, 0f);
+					tween.delay = delay;
+					tween.duration = duration;
 					index++;
 					// Cards, then items, go into cardObjList, so reveal stepping, WaitTween and
 					// removeObject act on both.
-					cardObjList.Add(gameObject3);
+					cardObjList.Add(icon);
 				}
 			}
-			TweenPosition component5 = titleTweenObject.GetComponent<TweenPosition>();
-			component5.tweenFactor = 0f;
-			component5.Play(true);
-			TweenPosition component6 = headlineTweenObject.GetComponent<TweenPosition>();
-			component6.tweenFactor = 0f;
-			component6.Play(true);
-			TweenPosition component7 = subHeadlineTweenObject.GetComponent<TweenPosition>();
-			component7.tweenFactor = 0f;
-			component7.Play(true);
-			TweenPosition component8 = buttonTweenObject.GetComponent<TweenPosition>();
-			component8.tweenFactor = 0f;
-			component8.Play(true);
+			TweenPosition titleTween = titleTweenObject.GetComponent<TweenPosition>();
+			titleTween.tweenFactor = 0f;
+			titleTween.Play(true);
+			TweenPosition headlineTween = headlineTweenObject.GetComponent<TweenPosition>();
+			headlineTween.tweenFactor = 0f;
+			headlineTween.Play(true);
+			TweenPosition subHeadlineTween = subHeadlineTweenObject.GetComponent<TweenPosition>();
+			subHeadlineTween.tweenFactor = 0f;
+			subHeadlineTween.Play(true);
+			TweenPosition buttonTween = buttonTweenObject.GetComponent<TweenPosition>();
+			buttonTween.tweenFactor = 0f;
+			buttonTween.Play(true);
 		}));
 	}
 
@@ -355,8 +348,8 @@ public class GachaResult : MonoBehaviour
 		{
 			if (i < cardObjList.Count)
 			{
-				GachaResultItem component = cardObjList[i].GetComponent<GachaResultItem>();
-				component.finished();
+				GachaResultItem resultItem = cardObjList[i].GetComponent<GachaResultItem>();
+				resultItem.finished();
 			}
 		}
 	}
@@ -368,8 +361,8 @@ public class GachaResult : MonoBehaviour
 	{
 		if (currentCharacterIndex < cardObjList.Count)
 		{
-			GachaResultItem component = cardObjList[currentCharacterIndex].GetComponent<GachaResultItem>();
-			component.startAnimation();
+			GachaResultItem resultItem = cardObjList[currentCharacterIndex].GetComponent<GachaResultItem>();
+			resultItem.startAnimation();
 			currentCharacterIndex++;
 			return true;
 		}
@@ -385,8 +378,8 @@ public class GachaResult : MonoBehaviour
 		{
 			for (int i = currentCharacterIndex; i < cardObjList.Count; i++)
 			{
-				GachaResultItem component = cardObjList[currentCharacterIndex].GetComponent<GachaResultItem>();
-				component.startAnimation();
+				GachaResultItem resultItem = cardObjList[currentCharacterIndex].GetComponent<GachaResultItem>();
+				resultItem.startAnimation();
 				currentCharacterIndex++;
 			}
 			return true;
@@ -410,26 +403,26 @@ public class GachaResult : MonoBehaviour
 	{
 		if (currentCharacterIndex > 0 && currentCharacterIndex <= cardObjList.Count)
 		{
-			GachaResultItem component = cardObjList[currentCharacterIndex - 1].GetComponent<GachaResultItem>();
-			if (component.IsAnimationSkipEnamble)
+			GachaResultItem resultItem = cardObjList[currentCharacterIndex - 1].GetComponent<GachaResultItem>();
+			if (resultItem.IsAnimationSkipEnamble)
 			{
-				component.animationSkip();
+				resultItem.animationSkip();
 			}
 		}
 	}
 
 	public void closeAnimation()
 	{
-		TweenPosition component = getCardRoot.GetComponent<TweenPosition>();
-		component.Play(false);
-		TweenPosition component2 = titleTweenObject.GetComponent<TweenPosition>();
-		component2.Play(false);
-		TweenPosition component3 = headlineTweenObject.GetComponent<TweenPosition>();
-		component3.Play(false);
-		TweenPosition component4 = subHeadlineTweenObject.GetComponent<TweenPosition>();
-		component4.Play(false);
-		TweenPosition component5 = buttonTweenObject.GetComponent<TweenPosition>();
-		component5.Play(false);
+		TweenPosition rootTween = getCardRoot.GetComponent<TweenPosition>();
+		rootTween.Play(false);
+		TweenPosition titleTween = titleTweenObject.GetComponent<TweenPosition>();
+		titleTween.Play(false);
+		TweenPosition headlineTween = headlineTweenObject.GetComponent<TweenPosition>();
+		headlineTween.Play(false);
+		TweenPosition subHeadlineTween = subHeadlineTweenObject.GetComponent<TweenPosition>();
+		subHeadlineTween.Play(false);
+		TweenPosition buttonTween = buttonTweenObject.GetComponent<TweenPosition>();
+		buttonTween.Play(false);
 	}
 
 	/// <summary>
@@ -501,14 +494,14 @@ public class GachaResult : MonoBehaviour
 
 	public void longTouchEvent(GameObject iconObject)
 	{
-		IconBase component = iconObject.GetComponent<IconBase>();
-		if (component == null)
+		IconBase iconBase = iconObject.GetComponent<IconBase>();
+		if (iconBase == null)
 		{
 			MBEDebug.Log("iconBase fiell");
 		}
 		else
 		{
-			StartCoroutine(changeDetailScene(component));
+			StartCoroutine(changeDetailScene(iconBase));
 		}
 	}
 
