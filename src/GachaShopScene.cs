@@ -575,26 +575,26 @@ public class GachaShopScene : Scene
     {
         if (isAutoScroll)
         {
-            float num = (float)(scrollIndex * 640);
+            float targetX = scrollIndex * 640;
             float autoMoveValue = getAutoMoveValue();
             // Each call moves 45 units toward the target and snaps on passing it. The drag vectors
             // are zeroed at the snap, so getAutoMoveValue returns 0 afterwards.
-            float num2 = gachaViewRoot.transform.localPosition.x + autoMoveValue * 45f;
-            if (autoMoveValue > 0f && num2 > num)
+            float nextX = gachaViewRoot.transform.localPosition.x + autoMoveValue * 45f;
+            if (autoMoveValue > 0f && nextX > targetX)
             {
-                num2 = num;
+                nextX = targetX;
                 isAutoScroll = false;
                 mouseDownVec = new Vector3(0f, 0f, 0f);
                 mouseCurrentVec = new Vector3(0f, 0f, 0f);
             }
-            if (autoMoveValue < 0f && num2 < num)
+            if (autoMoveValue < 0f && nextX < targetX)
             {
-                num2 = num;
+                nextX = targetX;
                 isAutoScroll = false;
                 mouseDownVec = new Vector3(0f, 0f, 0f);
                 mouseCurrentVec = new Vector3(0f, 0f, 0f);
             }
-            gachaViewRoot.transform.localPosition = new Vector3(num2, gachaViewRoot.transform.localPosition.y, gachaViewRoot.transform.localPosition.z);
+            gachaViewRoot.transform.localPosition = new Vector3(nextX, gachaViewRoot.transform.localPosition.y, gachaViewRoot.transform.localPosition.z);
         }
         if (!isAutoScroll && Input.touchCount > 0)
         {
@@ -839,19 +839,19 @@ public class GachaShopScene : Scene
         List<GachaShopInfo> shopInfoList = new List<GachaShopInfo>();
         // Panels created by a previous pass are destroyed and their lists emptied first. The fixed
         // gachaPay, gachaBeginner and gachaPoint panels are reused instead.
-        foreach (GachaEvent i in eventUIList)
+        foreach (GachaEvent eventUI in eventUIList)
         {
-            UnityEngine.Object.Destroy(i.gameObject);
+            UnityEngine.Object.Destroy(eventUI.gameObject);
         }
         eventUIList.Clear();
-        foreach (GachaStepup i2 in stepupUIList.Values)
+        foreach (GachaStepup stepupUI in stepupUIList.Values)
         {
-            UnityEngine.Object.Destroy(i2.gameObject);
+            UnityEngine.Object.Destroy(stepupUI.gameObject);
         }
         stepupUIList.Clear();
-        foreach (GachaEventTicket i3 in eventTicketUIList)
+        foreach (GachaEventTicket ticketUI in eventTicketUIList)
         {
-            UnityEngine.Object.Destroy(i3.gameObject);
+            UnityEngine.Object.Destroy(ticketUI.gameObject);
         }
         eventTicketUIList.Clear();
         // Only one fixed paid panel exists, so one rare entry is chosen by priority: type 4, then
@@ -876,19 +876,19 @@ public class GachaShopScene : Scene
         }
         int[] event_type_arr = new int[4] { 7, 8, 9, 13 };
         List<GachaShopInfo> eventShopInfoList = GameDataCache.getShopInfoByTypeArray(event_type_arr);
-        foreach (GachaShopInfo info4 in eventShopInfoList)
+        foreach (GachaShopInfo info in eventShopInfoList)
         {
-            shopInfoList.Add(info4);
+            shopInfoList.Add(info);
         }
         // Ascending sort_no sets the top-to-bottom order of the panels.
         shopInfoList.Sort((GachaShopInfo a, GachaShopInfo b) => a.sort_no - b.sort_no);
         List<GachaUIBase> sortlist = new List<GachaUIBase>();
         // gachaPay stays hidden unless one of the listed entries is of a type it serves.
         gachaPay.gameObject.SetActive(value: false);
-        foreach (GachaShopInfo info3 in shopInfoList)
+        foreach (GachaShopInfo info in shopInfoList)
         {
-            GameObject gameObject = null;
-            switch (info3.gacha_type)
+            GameObject panel = null;
+            switch (info.gacha_type)
             {
                 case 1:
                 case 2:
@@ -901,7 +901,7 @@ public class GachaShopScene : Scene
                 case 3:
                     gachaBeginner.gameObject.SetActive(value: true);
                     gachaPay.gameObject.SetActive(value: false);
-                    gachaBeginner.Initialize(info3);
+                    gachaBeginner.Initialize(info);
                     sortlist.Add(gachaBeginner);
                     break;
                 // Type 7 and 8 entries that share a gacha_group share one panel. The first entry
@@ -912,81 +912,81 @@ public class GachaShopScene : Scene
                         bool isFind = false;
                         foreach (GachaEvent ev2 in eventUIList)
                         {
-                            if (ev2.GachaGroup == info3.gacha_group)
+                            if (ev2.GachaGroup == info.gacha_group)
                             {
                                 isFind = true;
-                                ev2.setUp(info3);
+                                ev2.setUp(info);
                                 break;
                             }
                         }
                         if (!isFind)
                         {
-                            gameObject = (GameObject)UnityEngine.Object.Instantiate(eventGachaUI, Vector3.zero, Quaternion.identity);
-                            gameObject.SetActive(value: true);
+                            panel = (GameObject)UnityEngine.Object.Instantiate(eventGachaUI, Vector3.zero, Quaternion.identity);
+                            panel.SetActive(value: true);
                             // Assigning a parent keeps the world transform and so changes the
                             // local scale. Restoring the scale read before parenting keeps the
                             // prefab's own scale under the UI root.
-                            Vector3 iconScale2 = gameObject.transform.lossyScale;
-                            gameObject.transform.parent = gachaUIRoot.transform;
-                            gameObject.transform.localScale = iconScale2;
-                            GachaEvent tmp2 = gameObject.GetComponent<GachaEvent>();
-                            tmp2.LFunc = lotGacha;
-                            tmp2.GachaConfirmFunc = gachaConfirm;
-                            tmp2.OfferFunc = showGachaOffer;
-                            tmp2.HotFunc = showGachaInfo;
-                            tmp2.ShortageFunc = openShortageInfo;
-                            tmp2.Initialize(info3);
-                            eventUIList.Add(tmp2);
-                            sortlist.Add(tmp2);
+                            Vector3 iconScale2 = panel.transform.lossyScale;
+                            panel.transform.parent = gachaUIRoot.transform;
+                            panel.transform.localScale = iconScale2;
+                            GachaEvent eventUI = panel.GetComponent<GachaEvent>();
+                            eventUI.LFunc = lotGacha;
+                            eventUI.GachaConfirmFunc = gachaConfirm;
+                            eventUI.OfferFunc = showGachaOffer;
+                            eventUI.HotFunc = showGachaInfo;
+                            eventUI.ShortageFunc = openShortageInfo;
+                            eventUI.Initialize(info);
+                            eventUIList.Add(eventUI);
+                            sortlist.Add(eventUI);
                         }
                         break;
                     }
                 case 9:
                     // Step-up panels are keyed by gacha_group, so a group never gets two panels
                     // and the Add below never meets a key already present.
-                    if (stepupUIList.ContainsKey(info3.gacha_group))
+                    if (stepupUIList.ContainsKey(info.gacha_group))
                     {
-                        stepupUIList[info3.gacha_group].setUp(info3);
+                        stepupUIList[info.gacha_group].setUp(info);
                         break;
                     }
-                    gameObject = (GameObject)UnityEngine.Object.Instantiate(stepupGachaUI, Vector3.zero, Quaternion.identity);
-                    gameObject.SetActive(value: true);
-                    Vector3 iconScale = gameObject.transform.lossyScale;
-                    gameObject.transform.parent = gachaUIRoot.transform;
-                    gameObject.transform.localScale = iconScale;
-                    GachaStepup tmp = gameObject.GetComponent<GachaStepup>();
-                    tmp.LFunc = lotGacha;
-                    tmp.GachaConfirmFunc = gachaConfirm;
-                    tmp.OfferFunc = showGachaOffer;
-                    tmp.HotFunc = showGachaInfo;
-                    tmp.ShortageFunc = openShortageInfo;
-                    tmp.WebViewCloseFunction = pushWebViewClose;
-                    tmp.WebViewOpenFunction = pushWebViewOpen;
-                    tmp.initialize(info3, 0, 0, 0);
-                    stepupUIList.Add(info3.gacha_group, tmp);
-                    sortlist.Add(tmp);
+                    panel = (GameObject)UnityEngine.Object.Instantiate(stepupGachaUI, Vector3.zero, Quaternion.identity);
+                    panel.SetActive(value: true);
+                    Vector3 iconScale = panel.transform.lossyScale;
+                    panel.transform.parent = gachaUIRoot.transform;
+                    panel.transform.localScale = iconScale;
+                    GachaStepup stepupUI = panel.GetComponent<GachaStepup>();
+                    stepupUI.LFunc = lotGacha;
+                    stepupUI.GachaConfirmFunc = gachaConfirm;
+                    stepupUI.OfferFunc = showGachaOffer;
+                    stepupUI.HotFunc = showGachaInfo;
+                    stepupUI.ShortageFunc = openShortageInfo;
+                    stepupUI.WebViewCloseFunction = pushWebViewClose;
+                    stepupUI.WebViewOpenFunction = pushWebViewOpen;
+                    stepupUI.initialize(info, 0, 0, 0);
+                    stepupUIList.Add(info.gacha_group, stepupUI);
+                    sortlist.Add(stepupUI);
                     break;
                 case 13:
                     {
                         // Ticket draws appear only while the player holds at least one of their
                         // tickets.
-                        int haveTickets = GameDataCache.getItemCountByItemList(info3.pmndid);
+                        int haveTickets = GameDataCache.getItemCountByItemList(info.pmndid);
                         if (haveTickets > 0)
                         {
-                            gameObject = (GameObject)UnityEngine.Object.Instantiate(eventTicketGachaUI, Vector3.zero, Quaternion.identity);
-                            gameObject.SetActive(value: true);
-                            Vector3 iconScale5 = gameObject.transform.lossyScale;
-                            gameObject.transform.parent = gachaUIRoot.transform;
-                            gameObject.transform.localScale = iconScale5;
-                            GachaEventTicket tmp5 = gameObject.GetComponent<GachaEventTicket>();
-                            tmp5.LFunc = lotGacha;
-                            tmp5.GachaConfirmFunc = gachaConfirm;
-                            tmp5.OfferFunc = showGachaOffer;
-                            tmp5.HotFunc = showGachaInfo;
-                            tmp5.ShortageFunc = openShortageInfo;
-                            tmp5.Initialize(info3);
-                            eventTicketUIList.Add(tmp5);
-                            sortlist.Add(tmp5);
+                            panel = (GameObject)UnityEngine.Object.Instantiate(eventTicketGachaUI, Vector3.zero, Quaternion.identity);
+                            panel.SetActive(value: true);
+                            Vector3 iconScale5 = panel.transform.lossyScale;
+                            panel.transform.parent = gachaUIRoot.transform;
+                            panel.transform.localScale = iconScale5;
+                            GachaEventTicket ticketUI = panel.GetComponent<GachaEventTicket>();
+                            ticketUI.LFunc = lotGacha;
+                            ticketUI.GachaConfirmFunc = gachaConfirm;
+                            ticketUI.OfferFunc = showGachaOffer;
+                            ticketUI.HotFunc = showGachaInfo;
+                            ticketUI.ShortageFunc = openShortageInfo;
+                            ticketUI.Initialize(info);
+                            eventTicketUIList.Add(ticketUI);
+                            sortlist.Add(ticketUI);
                         }
                         break;
                     }
