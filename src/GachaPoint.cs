@@ -63,78 +63,78 @@ public class GachaPoint : GachaUIBase
 
 	public void Initialize()
 	{
-		GachaShopInfo shopInfoByType = GameDataCache.getShopInfoByType(5);
-		GachaShopInfo shopInfoByType2 = GameDataCache.getShopInfoByType(6);
-		if (shopInfoByType == null)
+		GachaShopInfo pointInfo = GameDataCache.getShopInfoByType(5);
+		GachaShopInfo normalInfo = GameDataCache.getShopInfoByType(6);
+		if (pointInfo == null)
 		{
 			return;
 		}
 		// Whole draws affordable, rounded down: 250 points at price 100 gives 2.
-		int num = GameDataCache.GUserStatus.gpoint / shopInfoByType.price;
+		int affordable = GameDataCache.GUserStatus.gpoint / pointInfo.price;
 		// With a normal draw on offer, the point buttons stay hidden and the message comes from
 		// the type 6 entry.
-		if (shopInfoByType2 != null)
+		if (normalInfo != null)
 		{
 			normalButton.SetActive(true);
 			pointButton.SetActive(false);
 			numberObj.SetActive(true);
-			if (shopInfoByType != null)
+			if (pointInfo != null)
 			{
-				myPointCountLabel.text = "所持" + shopInfoByType.itemName + "：" + GameDataCache.GUserStatus.gpoint + "pt";
-				countLabel.text = string.Empty + num;
+				myPointCountLabel.text = "所持" + pointInfo.itemName + "：" + GameDataCache.GUserStatus.gpoint + "pt";
+				countLabel.text = string.Empty + affordable;
 			}
-			gachaMessageLabel.text = shopInfoByType2.explanation;
+			gachaMessageLabel.text = normalInfo.explanation;
 		}
 		else
 		{
-			if (shopInfoByType == null)
+			if (pointInfo == null)
 			{
 				return;
 			}
 			// The multi-draw count is capped by multi_count: 7 affordable with a multi_count of 5
 			// gives 5.
-			int num2 = ((num <= shopInfoByType.multi_count) ? num : shopInfoByType.multi_count);
+			int multiCount = ((affordable <= pointInfo.multi_count) ? affordable : pointInfo.multi_count);
 			normalButton.SetActive(false);
 			pointButton.SetActive(true);
 			numberObj.SetActive(true);
-			payItemCountLabelLeft.text = shopInfoByType.price + "pt";
+			payItemCountLabelLeft.text = pointInfo.price + "pt";
 			// When nothing is affordable, the right button still shows a single-draw price and a
 			// count of 1.
-			if (num2 > 0)
+			if (multiCount > 0)
 			{
-				payItemCountLabelRight.text = shopInfoByType.price * num2 + "pt";
+				payItemCountLabelRight.text = pointInfo.price * multiCount + "pt";
 			}
 			else
 			{
-				payItemCountLabelRight.text = shopInfoByType.price + "pt";
+				payItemCountLabelRight.text = pointInfo.price + "pt";
 			}
-			myPointCountLabel.text = "所持" + shopInfoByType.itemName + "：" + GameDataCache.GUserStatus.gpoint + "pt";
-			gachaCountIconLeft.spriteName = "text_" + shopInfoByType.buy_count;
-			countLabel.text = string.Empty + num;
-			if (num2 > 0)
+			myPointCountLabel.text = "所持" + pointInfo.itemName + "：" + GameDataCache.GUserStatus.gpoint + "pt";
+			gachaCountIconLeft.spriteName = "text_" + pointInfo.buy_count;
+			countLabel.text = string.Empty + affordable;
+			if (multiCount > 0)
 			{
-				gachaCountIconRight.spriteName = "text_" + num2;
+				gachaCountIconRight.spriteName = "text_" + multiCount;
 			}
 			else
 			{
 				gachaCountIconRight.spriteName = "text_1";
 			}
-			gachaMessageLabel.text = shopInfoByType.explanation;
+			gachaMessageLabel.text = pointInfo.explanation;
 		}
 	}
 
 	public void pushPointSingle()
 	{
-		GachaShopInfo shopInfoByType = GameDataCache.getShopInfoByType(5);
-		if (shopInfoByType != null)
+		GachaShopInfo pointInfo = GameDataCache.getShopInfoByType(5);
+		if (pointInfo != null)
 		{
-			if (GameDataCache.GUserStatus.gpoint < shopInfoByType.price)
+			if (GameDataCache.GUserStatus.gpoint < pointInfo.price)
 			{
-				shortageMoneyFunc(shopInfoByType);
+				shortageMoneyFunc(pointInfo);
 			}
 			else
 			{
-				gachaConfirmFunc(shopInfoByType, false, false);
+				gachaConfirmFunc(pointInfo, false, false);
 			}
 		}
 	}
@@ -145,17 +145,17 @@ public class GachaPoint : GachaUIBase
 	/// </summary>
 	public void pushPointMulti()
 	{
-		GachaShopInfo shopInfoByType = GameDataCache.getShopInfoByType(5);
-		if (shopInfoByType != null)
+		GachaShopInfo pointInfo = GameDataCache.getShopInfoByType(5);
+		if (pointInfo != null)
 		{
-			int num = GameDataCache.GUserStatus.gpoint / shopInfoByType.price;
-			if (num <= 0)
+			int affordable = GameDataCache.GUserStatus.gpoint / pointInfo.price;
+			if (affordable <= 0)
 			{
-				shortageMoneyFunc(shopInfoByType);
+				shortageMoneyFunc(pointInfo);
 			}
 			else
 			{
-				gachaConfirmFunc(shopInfoByType, true, false);
+				gachaConfirmFunc(pointInfo, true, false);
 			}
 		}
 	}
@@ -163,10 +163,10 @@ public class GachaPoint : GachaUIBase
 	public void pushNormal()
 	{
 		MBEDebug.Log("pushNormal");
-		GachaShopInfo shopInfoByType = GameDataCache.getShopInfoByType(6);
-		if (shopInfoByType != null)
+		GachaShopInfo normalInfo = GameDataCache.getShopInfoByType(6);
+		if (normalInfo != null)
 		{
-			StartCoroutine(lFunc(shopInfoByType, false));
+			StartCoroutine(lFunc(normalInfo, false));
 		}
 	}
 }
