@@ -97,7 +97,7 @@ public class AutoMissionScene : Scene
         SceneManager.Instance.multiLoad(33554569ul, 33554432ul);
 
         //CONNECTIONが全部消えるの待ち
-        yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(1));
+        yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECT_MULTI));
 
         //キャラクターリスト用のアトラスをロード
         yield return StartCoroutine(loadMissionUIAtlas());

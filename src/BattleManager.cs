@@ -2077,7 +2077,7 @@ public class BattleManager : MonoBehaviour
 	private IEnumerator LoadStageData() {
 
 		//前の通信が終わっていない可能性があるため、待機してから開始
-		yield return StartCoroutine( ConnectorManager.getInstance.waitDestroyByType(8) );
+		yield return StartCoroutine( ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECT_BUTTLE_GET_STAGE) );
 
 		// Uses the stage already held by QuestManager, and fetches it only when that is missing.
 		stageRes = QuestManager.Instance.stageRes;

@@ -120,7 +120,7 @@ public class BattleScene : Scene
         }
 
         // コネクション破棄待ち
-        yield return StartCoroutine( ConnectorManager.getInstance.waitDestroyByType( 10 ) );
+        yield return StartCoroutine( ConnectorManager.getInstance.waitDestroyByType( ConnectorManager.CONNECT_QUEST_END ) );
     }
 
     /// <summary>
@@ -144,7 +144,7 @@ public class BattleScene : Scene
         if ( isTutorial ) {
 
             // いちどコネクション開放
-            yield return StartCoroutine( ConnectorManager.getInstance.waitDestroyByType( 1 ) );
+            yield return StartCoroutine( ConnectorManager.getInstance.waitDestroyByType( ConnectorManager.CONNECT_MULTI ) );
 
             // コルーチンの次の処理でコネクション使うかもしれないので、新規コネクションを立てておく
             // チュートリアル用
@@ -157,7 +157,7 @@ public class BattleScene : Scene
                 true );
 
             // コネクション開放
-            yield return StartCoroutine( ConnectorManager.getInstance.waitDestroyByType( 1 ) );
+            yield return StartCoroutine( ConnectorManager.getInstance.waitDestroyByType( ConnectorManager.CONNECT_MULTI ) );
 
             // チュートリアルロード追加
             yield return StartCoroutine( tutorialRunnable.loadCoroutine() );
@@ -178,7 +178,7 @@ public class BattleScene : Scene
                 true );
 
             // コネクション破棄待ち
-            yield return StartCoroutine( ConnectorManager.getInstance.waitDestroyByType( 1 ) );
+            yield return StartCoroutine( ConnectorManager.getInstance.waitDestroyByType( ConnectorManager.CONNECT_MULTI ) );
 
             // クリアフラグが立っていたら全て落とす
             if ( QuestManager.Instance.NewGetFlagClearFlag ) {

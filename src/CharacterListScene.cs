@@ -126,9 +126,9 @@ public class CharacterListScene : Scene {
 
 		// multiLoad is issued only after pending type-1 connections finish, and the list is built
 		// only after its own connections finish.
-		yield return StartCoroutine (ConnectorManager.getInstance.waitDestroyByType (1));
+		yield return StartCoroutine (ConnectorManager.getInstance.waitDestroyByType (ConnectorManager.CONNECT_MULTI));
 		SceneManager.Instance.multiLoad(137, 0, null, false, true);		
-		yield return StartCoroutine (ConnectorManager.getInstance.waitDestroyByType (1));
+		yield return StartCoroutine (ConnectorManager.getInstance.waitDestroyByType (ConnectorManager.CONNECT_MULTI));
 
 		var cSlotMax = GameDataCache.GUserStatus.inventoryMaxSlot;
 

@@ -115,11 +115,11 @@ public class CharacterSaleScene : Scene
                 
         // Waits for any type-1 connections to finish, both before and after the load request
         // below.
-        yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(1));
+        yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECT_MULTI));
 
         SceneManager.Instance.multiLoad(33554569UL, 0UL);
 
-        yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(1));
+        yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECT_MULTI));
 
         // 使用する画像だけ読み込む
         List<string> resourceNameList = new List<string>();

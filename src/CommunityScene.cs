@@ -288,7 +288,7 @@ public class CommunityScene : Scene {
 
 		// Cached menu data is read only after the connector manager has released its connectors of
 		// type 1.
-		yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(1));
+		yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECT_MULTI));
 
         // Cached entries are appended after any entries set in the inspector, in the order the
         // cache dictionary enumerates them. A null cache leaves the list as it is.

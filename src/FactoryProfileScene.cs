@@ -46,10 +46,10 @@ public class FactoryProfileScene : Scene
 		StartCoroutine(itemAtlasLoader.LoadAtlas("ItemAtlas"));
 
 		// Each wait lets the pending connection finish before the next step starts.
-		yield return StartCoroutine( ConnectorManager.getInstance.waitDestroyByType( 1 ) );
+		yield return StartCoroutine( ConnectorManager.getInstance.waitDestroyByType( ConnectorManager.CONNECT_MULTI ) );
 		SceneManager.Instance.multiLoad(7ul, 0 );
 
-		yield return StartCoroutine( ConnectorManager.getInstance.waitDestroyByType( 1 ) );
+		yield return StartCoroutine( ConnectorManager.getInstance.waitDestroyByType( ConnectorManager.CONNECT_MULTI ) );
 
 		yield return StartCoroutine(loadHeaderFooter());
 		
@@ -113,7 +113,7 @@ public class FactoryProfileScene : Scene
 		isSend = true;
 
         SceneManager.Instance.SaveUpdateUserName(factoryProfileDisplay.text_displayName.text);
-		yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(120));
+		yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(CONNECT_TYPE.SAVE_UPDATE_USER_NAME));
 		// DLData is static and filled by the response handler. It is read only after the wait.
 		receiveResultData = DLData;
 		if (DLData.isNGWord) {

@@ -125,7 +125,7 @@ public class FriendRequestList : MonoBehaviour {
 
 	private IEnumerator SendFriendPermitCoroutine(FriendRequest obj)
 	{
-		yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType (118));
+		yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType (CONNECT_TYPE.SAVE_FRIEND_PERMIT));
 		ConnectReturnCode notice = resultPermit;
 		// A null result means no response arrived. No popup is opened here.
 		if (notice == null) {
@@ -201,7 +201,7 @@ public class FriendRequestList : MonoBehaviour {
 
 	private IEnumerator SendFriendRejectCoroutine(FriendRequest obj)
 	{
-		yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType (119));
+		yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType (CONNECT_TYPE.SAVE_FRIEND_REJECT));
 		// The reject result is read from the static slot after the wait.
 		ConnectResultNotice notice = resultReject;
 		if (notice == null) {

@@ -62,7 +62,7 @@ public class MaterialEventLanding : MonoBehaviour {
 
 		this.eventData = eventData;
 		StartCoroutine(topTexture.WWWPNGTexture( "bn/" + eventData.event_page_top_resource, false));
-		yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(1));	
+		yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECT_MULTI));	
 		
 		foreach( UISprite sprite in applySpriteList ){
 			sprite.atlas = mainAtlas;

@@ -103,7 +103,7 @@ public class MultipleTradeScene : Scene
         yield return StartCoroutine(loadItemAtlas());
 
         // 交換API待ち
-        yield return StartCoroutine( ConnectorManager.getInstance.waitDestroyByType(1) );
+        yield return StartCoroutine( ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECT_MULTI) );
 
         // Built from a copy of the cached lab values.
         yield return StartCoroutine(tradeShopList.createSummary(new List<LaboData>(GameDataCache.LaboShopList.Values)));

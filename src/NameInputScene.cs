@@ -162,7 +162,7 @@ public class NameInputScene : Scene{
 	public IEnumerator createCharacter(){
 		
 		// Only waits for connections of type 121 to be destroyed; nothing is sent from here.
-		yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(121));
+		yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(CONNECT_TYPE.SAVE_CREATE_CHARACTER));
 		
 	}
 

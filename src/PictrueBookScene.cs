@@ -22,9 +22,9 @@ public class PictrueBookScene : Scene {
     {
         // Waits on type 1 connections both before and after multiLoad. The cache is read only
         // after the second wait.
-        yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(1));
+        yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECT_MULTI));
         SceneManager.Instance.multiLoad(256, 0, null, false, true, string.Empty, true);
-        yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(1));
+        yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECT_MULTI));
 
         // Makes NotifyChanged fade back in when returning from CharacterDetail.
         isCharacterDetail = true;

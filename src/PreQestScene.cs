@@ -225,9 +225,9 @@ public class PreQestScene : Scene
 
 				// Waits for connections of this type to be gone both before and after issuing the
 				// load, so the steps below run after the load has completed.
-				yield return StartCoroutine (ConnectorManager.getInstance.waitDestroyByType (1));
+				yield return StartCoroutine (ConnectorManager.getInstance.waitDestroyByType (ConnectorManager.CONNECT_MULTI));
 				SceneManager.Instance.multiLoad (671ul, resetCallApi, null, false);
-				yield return StartCoroutine (ConnectorManager.getInstance.waitDestroyByType (1));
+				yield return StartCoroutine (ConnectorManager.getInstance.waitDestroyByType (ConnectorManager.CONNECT_MULTI));
 				QuestManager.Instance.OnChangeQuestPhaseFunc = onChangeQuestPhase;
 				if (isFirstInitialize) {
 						isFirstInitialize = false;
@@ -277,7 +277,7 @@ public class PreQestScene : Scene
 						QuestManager.Instance.questData.friendId = 0;
 				}
 
-				yield return StartCoroutine (ConnectorManager.getInstance.waitDestroyByType (1));
+				yield return StartCoroutine (ConnectorManager.getInstance.waitDestroyByType (ConnectorManager.CONNECT_MULTI));
 
 				switch (gamePhase) {
 				case GAME_PHASE.QUEST_SELECT:
@@ -300,7 +300,7 @@ public class PreQestScene : Scene
 						StartCoroutine (loadQuestUIAtlas ());
 						friendList.gameObject.SetActive (true);
 						SceneManager.Instance.LoadActiveUserList (false, QuestManager.Instance.questData.questId, QuestManager.Instance.questData.stageId);
-						yield return StartCoroutine (ConnectorManager.getInstance.waitDestroyByType (4));
+						yield return StartCoroutine (ConnectorManager.getInstance.waitDestroyByType (CONNECT_TYPE.GET_ACTIVE_USER_LIST));
 
 						// currentQuestParam must already be set by pushQuestStageItem; this phase
 						// is only reached after a stage was picked.
@@ -506,7 +506,7 @@ public class PreQestScene : Scene
 						yield return StartCoroutine (SingletonMonoBehaviour<OverlayUIController>.Instance.waitFade ());
 				}
 
-				yield return StartCoroutine (ConnectorManager.getInstance.waitDestroyByType (8));
+				yield return StartCoroutine (ConnectorManager.getInstance.waitDestroyByType (ConnectorManager.CONNECT_BUTTLE_GET_STAGE));
 				yield return StartCoroutine (stopResourceLoad ());
 
 				SingletonMonoBehaviour<SoundManager>.Instance.cleanBGM ("BGM_Start1");
@@ -780,7 +780,7 @@ public class PreQestScene : Scene
 						changePhaseQueue.Enqueue (GAME_PHASE.DECK_SAME_SET);
 				} else {
 						SceneManager.Instance.LoadShopList ();
-						yield return StartCoroutine (ConnectorManager.getInstance.waitDestroyByType (103));
+						yield return StartCoroutine (ConnectorManager.getInstance.waitDestroyByType (ConnectorManager.CONNECT_SHOP_LIST));
 
 						if (isCreateUI) {
 								yield return StartCoroutine (createStageItem ());
@@ -1350,7 +1350,7 @@ public class PreQestScene : Scene
 		public IEnumerator updateActiveUser ()
 		{
 				SceneManager.Instance.LoadActiveUserList (true, QuestManager.Instance.questData.questId, QuestManager.Instance.questData.stageId);
-				yield return StartCoroutine (ConnectorManager.getInstance.waitDestroyByType (4));
+				yield return StartCoroutine (ConnectorManager.getInstance.waitDestroyByType (CONNECT_TYPE.GET_ACTIVE_USER_LIST));
 
 				friendList.resetSceneObjects ();
 				yield return StartCoroutine (getFriendData ());

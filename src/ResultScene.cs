@@ -88,7 +88,7 @@ public class ResultScene : Scene
 		SingletonMonoBehaviour<SoundManager>.Instance.PlayBGM("BGM_Common1", 0.25f, 0f, true, 0f);
 		
 		// Waits for connections to finish before questResult is read.
-		yield return this.StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(10));
+		yield return this.StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECT_QUEST_END));
 		
 		// Without a result or user status, isConnectError makes PHASE_PLAY show an error popup
 		// instead of the panels.
@@ -109,10 +109,10 @@ public class ResultScene : Scene
 		// Not awaited, so evolution voices load alongside the remaining setup.
 		this.StartCoroutine(this.LoadEvolutionVoice());
 		
-		yield return this.StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(1));
+		yield return this.StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECT_MULTI));
 		
 		SceneManager.Instance.multiLoad(134217735ul, 0ul, null, false, true, "Start", true);
-		yield return this.StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(1));
+		yield return this.StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECT_MULTI));
 		
 		//アイコンアトラス読み込み
 		if(this.resultData != null && this.resultData.stageRewardItem != null)

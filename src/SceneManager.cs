@@ -259,11 +259,11 @@ public class SceneManager : MonoBehaviour
 		if(hfScene != null)
 		{
 			//インスタンス破棄待ち
-			yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType( 1 ));
+			yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType( ConnectorManager.CONNECT_MULTI ));
 			//ゲームステータス問い合わせ
 			SceneManager.Instance.multiLoad( 0, callApiFlag, null, false, true, "Start", true );
 			//インスタンス破棄待ち
-			yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType( 1 ));
+			yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType( ConnectorManager.CONNECT_MULTI ));
 
 			if((callApiFlag & 131072ul) != 0)
 			{

@@ -214,9 +214,9 @@ public class ShopScene : Scene
 		MBEDebug.Log("@ lastBuyMonth : "+DateTime.Now.ToString("yyyy-MM-01 00:00:00") );
 
 		isWaitSubSceneLoad = true;
-		yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(1));
+		yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECT_MULTI));
 		SceneManager.Instance.multiLoad(67371161ul, 67108880ul, null, false, true, string.Empty, true);
-		yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(1));
+		yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECT_MULTI));
 
 		if(GameDataCache.getShortageShopInfo() != (ulong)ParamPack.CategoryShop.NONE)
 		{
@@ -1019,7 +1019,7 @@ public class ShopScene : Scene
 				}
 
 				SceneManager.Instance.multiLoad(16ul, 16ul, null, false, true, string.Empty, true);
-				yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(1));
+				yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECT_MULTI));
 				shopSaleList.cleanup();
 				yield return null;
 				yield return StartCoroutine(shopSaleList.createShopList(onRealPayWarnning,itemAtlasLoader,shopAtlas));

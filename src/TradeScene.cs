@@ -246,7 +246,7 @@ public class TradeScene : Scene
 
         SceneManager.Instance.multiLoad(67371016);
 
-        yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(1));
+        yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECT_MULTI));
 
         if(!GameDataCache.TradeShopList.ContainsKey(shopId))
         {

@@ -47,9 +47,9 @@ public class TutorialStoryScene : Scene
 			// With no cached name, the code waits for type-1 connections, loads, and waits again
 			// before taking the name from the user status.
 			if(GameDataCache.UserName.Length <= 0) {
-				yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(1));
+				yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECT_MULTI));
 				SceneManager.Instance.multiLoad(1, 0, null, false);
-				yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(1));
+				yield return StartCoroutine(ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECT_MULTI));
 				if(GameDataCache.GUserStatus != null) {
 					GameDataCache.UserName = GameDataCache.GUserStatus.name;
 				}

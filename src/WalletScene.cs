@@ -45,7 +45,7 @@ public class WalletScene : Scene
 	protected override IEnumerator LoadCoroutine()
     {
 		// User情報更新
-		yield return StartCoroutine( ConnectorManager.getInstance.waitDestroyByType(2));
+		yield return StartCoroutine( ConnectorManager.getInstance.waitDestroyByType(ConnectorManager.CONNECT_GET_GAMEUSERSTATUS));
 
 		// Read only after the wait above. The total comes from getStoneNum rather than from adding
 		// the two counts here.
