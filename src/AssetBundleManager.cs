@@ -612,6 +612,7 @@ public class AssetBundleManager : MonoBehaviour {
                                 loadBundle = null;
                             }
                         }
+                        GameDataCache.setAssetLoadData(wd.name, wd.version);
                     }
                     else
                     {
@@ -622,10 +623,6 @@ public class AssetBundleManager : MonoBehaviour {
                         }
                     }
 
-                    if (www.IsSuccess)
-                    {
-                        GameDataCache.setAssetLoadData(wd.name, wd.version);
-                    }
                     // A download counts toward completion whether it succeeded or failed. This is
                     // what lets the loop end when some downloads fail.
                     this.downloadedNum++;
