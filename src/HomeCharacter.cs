@@ -78,8 +78,8 @@ public class HomeCharacter : MonoBehaviour {
 
 		public HomeCharacter.HomeWordData GetCurrent()
 		{
-			// Returns null when the list is empty.
-			return empty() ? null : words[currentWordIdx];
+			// The indexer returns null when the list is empty.
+			return this[currentWordIdx];
 		}
 
 		public HomeCharacter.HomeWordData SelectRandomWord()
