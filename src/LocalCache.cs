@@ -451,6 +451,7 @@ public class LocalCache : MonoBehaviour
 			if(System.IO.File.Exists(localPath)) {
 				try {
 					System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+					binaryFormatter.Binder = new CacheTypeBinder();
 					System.IO.FileStream fileStream = new System.IO.FileStream(localPath, System.IO.FileMode.Open);
 			
 					// Read file
@@ -473,6 +474,7 @@ public class LocalCache : MonoBehaviour
 			try {
 
 				System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter ();
+				binaryFormatter.Binder = new CacheTypeBinder ();
 				System.IO.FileStream fileStream = new System.IO.FileStream (localPath, System.IO.FileMode.Open);
 			
 				// Read file
@@ -485,6 +487,20 @@ public class LocalCache : MonoBehaviour
 		return deserializeObject;
 	}
 	
+	// A cache file is read back only as the game's own saved types; any other type in it fails the read.
+	class CacheTypeBinder : System.Runtime.Serialization.SerializationBinder
+	{
+		public override System.Type BindToType(string assemblyName, string typeName)
+		{
+			System.Reflection.Assembly game = typeof(LocalCache).Assembly;
+			System.Type type = new System.Reflection.AssemblyName(assemblyName).Name == game.GetName().Name ? game.GetType(typeName) : null;
+			if (type == null) {
+				throw new System.Runtime.Serialization.SerializationException(typeName);
+			}
+			return type;
+		}
+	}
+
 	// clean temporary cache 
 	public void cleanOldTemporaryCache()
 	{
