@@ -66,17 +66,16 @@ public class GachaPayNormalScene : Scene
 
 		for(int i = 0; i < s_MenuCardParamList.Length; ++i)
 		{
-			// Only missing masters are fetched here, and rarityMax is raised only from those
-			// fetched entries.
+			// Only missing masters are fetched here; rarityMax is raised from every card.
 			if(s_MenuCardParamList[i].master == null)
 			{
 				yield return StartCoroutine(GameDataCache.getMasterDataByManageId(s_MenuCardParamList[i].manageId,(result)=>{
 					s_MenuCardParamList[i].master = result;
 				}));
+			}
 
-				if(rarityMax < s_MenuCardParamList[i].master.rare){
-					rarityMax = s_MenuCardParamList[i].master.rare;
-				}
+			if(rarityMax < s_MenuCardParamList[i].master.rare){
+				rarityMax = s_MenuCardParamList[i].master.rare;
 			}
 		}
 
