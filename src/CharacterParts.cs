@@ -120,9 +120,8 @@ public class CharacterParts : ResultParts
 		if (tween != null)
 		{
 			tween.Play();
+			yield return StartCoroutine(tween.WaitTween());
 		}
-
-		yield return StartCoroutine(tween.WaitTween());
 		isUpdateEnable = true;
 	}
 

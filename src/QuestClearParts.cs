@@ -277,9 +277,8 @@ public class QuestClearParts : ResultParts
         if (tween != null)
         {
             tween.Play(true);
+            yield return StartCoroutine(tween.WaitTween());
         }
-
-        yield return StartCoroutine(tween.WaitTween());
 
         // 挙動終了
         yield return new WaitForSeconds(waittime);

@@ -454,9 +454,8 @@ public class RankParts : ResultParts {
 		if(tween != null)
 		{
 			tween.Play(true);
+			yield return StartCoroutine(tween.WaitTween());
 		}
-
-		yield return StartCoroutine(tween.WaitTween());
 
         // Counting starts only after the "rankmain" tween has finished.
         this.isUpdateEnable = true;

@@ -195,8 +195,8 @@ public class ResultScene : Scene
 		if(tween != null)
 		{
 			tween.Play(false);
+			yield return StartCoroutine(tween.WaitTween());
 		}
-		yield return StartCoroutine(tween.WaitTween());
 		
 		OverlayUIController.FadeOut(0.15f, 0, 0, 0, 1, true);
 		

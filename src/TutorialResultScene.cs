@@ -79,9 +79,9 @@ public class TutorialResultScene:Scene {
 		MultiTweenerController tween = MultiTweenerController.GetTweener(base.gameObject, "title");
 		if(tween != null) {
 			tween.Play(true);
+			//終わり待ち
+			yield return StartCoroutine(tween.WaitTween());
 		}
-		//終わり待ち
-		yield return StartCoroutine(tween.WaitTween());
 
 		// Started without waiting, so loading completes while the sequence plays.
 		StartCoroutine(run());
@@ -98,8 +98,8 @@ public class TutorialResultScene:Scene {
 		MultiTweenerController tween = MultiTweenerController.GetTweener(base.gameObject, "title");
 		if(tween != null) {
 			tween.Play(false);
+			yield return StartCoroutine(tween.WaitTween());
 		}
-		yield return StartCoroutine(tween.WaitTween());
 		OverlayUIController.FadeOut(0.15f, 0f, 0f, 0f, 1f, true);
 		yield return StartCoroutine(SingletonMonoBehaviour<OverlayUIController>.Instance.waitFade());
 		// Result data is dropped only after the screen has faded out.

@@ -61,8 +61,8 @@ public class WalletScene : Scene
 		MultiTweenerController alltween = MultiTweenerController.GetTweener(gameObject, "all");
 		if(alltween != null) {
 			alltween.Play(true);
+			yield return StartCoroutine(alltween.WaitTween()); // 終わりを待つ。
 		}
-		yield return StartCoroutine(alltween.WaitTween()); // 終わりを待つ。
 
 		yield return null;
     }
@@ -77,8 +77,8 @@ public class WalletScene : Scene
 		MultiTweenerController alltween = MultiTweenerController.GetTweener(gameObject, "all");
 		if(alltween != null) {
 			alltween.Play(false);
+			yield return StartCoroutine(alltween.WaitTween()); // 終わりを待つ。
 		}
-		yield return StartCoroutine(alltween.WaitTween()); // 終わりを待つ。
 		// The tween plays out before the fade, the reverse of the load order.
 		OverlayUIController.FadeOut(0.5f,0f, 0f, 0f, 1f,true);
 		yield return StartCoroutine( SingletonMonoBehaviour<OverlayUIController>.Instance.waitFade() );
